@@ -1,0 +1,30 @@
+using Ciselniky;
+using CommuncationPC;
+using Myarray;
+using PELMELIO.Forms;
+using Prectiprecemodbus;
+using RFID_C;
+using System.Security.Cryptography;
+using System.Threading;
+using System.Windows.Forms;
+using TELVES;
+using Usb;
+using WAIT_MS_US;
+
+
+namespace EEPROM
+{
+#region Deklarace
+
+	/// <summary>
+	/// Bit positions in the status byte; several bits can be set at once.
+	/// </summary>
+	internal enum STATUS_DS2436       // pozice bitu FUNCTION COMMAND              
+	{
+		TB            = 0x01,       // Battery Valid 
+		NVB           = 0x02,       // Lockable OTP Available
+		LOCK          = 0x04,       // OTP Lock
+		ADB			  = 0x08,       // 1Wire bez napajeni
+	}
+#endregion
+}

@@ -1,0 +1,259 @@
+using ELCOR3MODULY;
+using MODBUS;
+using System.IO;
+using System.Windows.Forms;
+using Tester;
+using USBFLASHPROEFM;
+
+namespace Testovani
+{
+internal static partial class Testy
+{
+     public static partial class elcor3_d_SELNEZO
+     {
+         private static void IKL_AKU_MIN()
+         {
+             MUXNastav(MUX0.VG, MUX1.VG, MUX2.VG, MUX3.VG, MUX4.VG, MUX5.VG, MUX6.VG, MUX7.VG);
+             DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+             BINNastav(0); 
+             MNastav(MERVST.proud, 0);
+             ZNastav(13.5, 0);
+             // The 10 s wait after the first power-up lets the module start before its idle
+             // current is averaged.
+             wait.ms(10000);
+             // A single measurement is stored under both the MIN and MAX names; the limits are
+             // checked against the same value.
+             double Amp; CtiPrumer(out Amp, 100, 500); frm.Uloz_do_table("IKL_AKU_MIN", Amp.ToString(), 3); frm.Uloz_do_table("IKL_AKU_MAX", Amp.ToString(), 3);
+             MUXNastav(MUX0.VG, MUX1.BAT_PLUS, MUX2.VG, MUX3.VG, MUX4.VG, MUX5.BAT, MUX6.U12V, MUX7.VG);
+             DMUXNastav(0, 7, 0, 0, 0, 2, 0, 0);
+             BINNastav(0);
+             MNastav(MERVST.napeti, 0);
+             ZNastav(13.5, 0);
+             // The reading is scaled by 4.3/3300, so 3.3 gives 0.0043; the value recorded is a
+             // current derived from a voltage.
+             wait.ms(1000); CtiPrumer(out Amp, 100, 500); Amp = Amp * 4.3 / 3300; frm.Uloz_do_table("IZ_D2_MIN", Amp.ToString(), 3);  frm.Uloz_do_table("IZ_D2_MAX", Amp.ToString(), 3);
+             MUXNastav(MUX0.STAV1, MUX1.STAV4, MUX2.VG, MUX3.VG, MUX4.VG, MUX5.VG, MUX6.VG, MUX7.VG);
+             DMUXNastav(4, 6, 0, 0, 0, 0, 0, 0);
+             BINNastav(0);
+             MNastav(MERVST.proud, 0);
+             ZNastav(13.5, 0);
+             // The output is switched on only for this measurement and is switched off again
+             // afterwards, so later steps begin with every output off.
+             wait.ms(200);  Modbus.ZapisDIOModbus(usbC0, GetDO(false, false, true), AdrModul, 2); wait.ms(1000); CtiPrumer(out Amp, 100, 500); frm.Uloz_do_table("IKL_AKU_DO3_MIN", Amp.ToString(), 2); frm.Uloz_do_table("IKL_AKU_DO3_MAX", Amp.ToString(), 2); Modbus.ZapisDIOModbus(usbC0, GetDO(false, false, false), AdrModul, 2);
+             MUXNastav(MUX0.VG, MUX1.VG, MUX2.U_OUT, MUX3.VG, MUX4.VG, MUX5.BAT, MUX6.VG, MUX7.VG);
+             DMUXNastav(0, 0, 2, 0, 0, 1, 0, 0);
+             MNastav(MERVST.napeti, 0);
+             // The 1.33 factor scales the divided output; a reading of 3.0 is recorded as 3.99.
+             wait.ms(500); CtiPrumer(out Amp, 100, 500); Amp *= 1.33; frm.Uloz_do_table("U_CHGSLEEP_HIGH_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_CHGSLEEP_HIGH_MAX", Amp.ToString(), 2);
+             MUXNastav(MUX0.VG, MUX1.VG, MUX2.VG, MUX3.VG, MUX4.PWREN, MUX5.BAT, MUX6.U12V, MUX7.VG);
+             DMUXNastav(0, 0, 0, 0, 6, 2, 0, 0);
+             BINNastav(0);
+             MNastav(MERVST.napeti, 0);
+             // Two-pass calibration: the first reading, scaled by 4.3 and reduced by 5, feeds
+             // KalibraceU to correct the 11.5 V setpoint; the supply is then set to the corrected
+             // value and measured again, and only this second reading is stored. For example, a
+             // reading of 3.9 gives 16.77, and 11.77 is passed on.
+             ZNastav(13.5, 11.5); wait.ms(1000); CtiPrumer(out Amp, 100, 1000); Amp = Amp * 4.3; double CALIB_IZ1P5V_16V5f = KalibraceU(11.5, Amp - 5, 1); ZNastav(13.5, CALIB_IZ1P5V_16V5f); wait.ms(1000); CtiPrumer(out Amp, 100, 1000); Amp = Amp * 4.3; frm.Uloz_do_table("CALIB_IZ1P5V_16V5", Amp.ToString(), 2);
+             MNastav(MERVST.proud, 0); CtiPrumer(out Amp, 100, 500); frm.Uloz_do_table("IKL_AKU_SHADED_MIN", Amp.ToString(), 3); frm.Uloz_do_table("IKL_AKU_SHADED_MAX", Amp.ToString(), 3);
+             MUXNastav(MUX0.VG, MUX1.VG, MUX2.U_OUT, MUX3.VG, MUX4.PWREN, MUX5.BAT, MUX6.VG, MUX7.VG);
+             DMUXNastav(0, 0, 3, 0, 6, 1, 0, 0);
+             MNastav(MERVST.napeti, 0);
+             wait.ms(500); CtiPrumer(out Amp, 100, 500); frm.Uloz_do_table("U_MPPSET_HIGH_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_MPPSET_HIGH_MAX", Amp.ToString(), 2);
+             MUXNastav(MUX0.VG, MUX1.VG, MUX2.U_OUT, MUX3.VG, MUX4.PWREN, MUX5.BAT, MUX6.VG, MUX7.VG);
+             DMUXNastav(0, 0, 5, 0, 6, 1, 0, 0);
+             MNastav(MERVST.napeti, 0);
+             wait.ms(500); CtiPrumer(out Amp, 100, 500); Amp *= 1.33; frm.Uloz_do_table("U_PWRMIN_HIGH_MIN", Amp.ToString(), 2);  frm.Uloz_do_table("U_PWRMIN_HIGH_MAX", Amp.ToString(), 2);
+             MUXNastav(MUX0.VG, MUX1.VG, MUX2.VG, MUX3.VG, MUX4.PWREN, MUX5.BAT, MUX6.U12V, MUX7.VG);
+             DMUXNastav(0, 0, 0, 0, 6, 2, 0, 0);
+             BINNastav(0);
+             MNastav(MERVST.napeti, 0);
+             // Same two-pass calibration at the 10.5 V setpoint; the stored value is the reading
+             // after the correction.
+             ZNastav(13.5, 10.5); wait.ms(1000); CtiPrumer(out Amp, 100, 1000); Amp = Amp * 4.3; double CALIB_IZ1P5V_15V5f = KalibraceU(10.5, Amp - 5, 1); ZNastav(13.5, CALIB_IZ1P5V_15V5f); wait.ms(1000); CtiPrumer(out Amp, 100, 1000); Amp = Amp * 4.3; frm.Uloz_do_table("CALIB_IZ1P5V_15V5", Amp.ToString(), 2);
+             MNastav(MERVST.proud, 0); CtiPrumer(out Amp, 100, 500); frm.Uloz_do_table("IKL_AKU_SHADED16VL_MIN", Amp.ToString(), 3); frm.Uloz_do_table("IKL_AKU_SHADED16VL_MAX", Amp.ToString(), 3);
+             MUXNastav(MUX0.VG, MUX1.VG, MUX2.U_OUT, MUX3.VG, MUX4.PWREN, MUX5.BAT, MUX6.VG, MUX7.VG);
+             DMUXNastav(0, 0, 3, 0, 6, 1, 0, 0);
+             MNastav(MERVST.napeti, 0);
+             wait.ms(500); CtiPrumer(out Amp, 100, 500); frm.Uloz_do_table("U_MPPSET_LOW_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_MPPSET_LOW_MAX", Amp.ToString(), 2);
+             MUXNastav(MUX0.VG, MUX1.VG, MUX2.U_OUT, MUX3.VG, MUX4.PWREN, MUX5.BAT, MUX6.VG, MUX7.VG);
+             DMUXNastav(0, 0, 5, 0, 6, 1, 0, 0);
+             MNastav(MERVST.napeti, 0);
+             wait.ms(500); CtiPrumer(out Amp, 100, 500); frm.Uloz_do_table("U_PWRMIN_LOW_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_PWRMIN_LOW_MAX", Amp.ToString(), 2);
+             OdpojSignal();
+         }
+
+         private static void CALIB_IZ1P5V_3_15V5()
+         {
+             MUXNastav(MUX0.VG, MUX1.VG, MUX2.VG, MUX3.INH1, MUX4.PWREN, MUX5.BAT, MUX6.VG, MUX7.VG);
+             DMUXNastav(0, 0, 0, 0, 7, 2, 0, 0);
+             MNastav(MERVST.napeti, 0);
+             // Same calibration without the 4.3 scale, since this route measures through INH1; the
+             // 3000 ms wait gives the supply time to settle after the first supply was switched to
+             // 0.
+             ZNastav(0, 10.5); wait.ms(3000); double Amp; CtiPrumer(out Amp, 100, 1000); double CALIB_IZ1P5V_3_15V5f = KalibraceU(10.5, Amp - 5, 1); ZNastav(0, CALIB_IZ1P5V_3_15V5f);  wait.ms(1000); CtiPrumer(out Amp, 100, 1000);   frm.Uloz_do_table("CALIB_IZ1P5V_3_15V5", Amp.ToString(), 2);                 
+             MUXNastav(MUX0.VG, MUX1.VG, MUX2.U_OUT, MUX3.VG, MUX4.PWREN, MUX5.BAT, MUX6.VG, MUX7.VG);
+             DMUXNastav(0, 0, 6, 0, 7, 1, 0, 0);
+             MNastav(MERVST.napeti, 0);
+             wait.ms(500); CtiPrumer (out Amp, 100, 500); Amp *= 1.33; frm.Uloz_do_table("U_AKUMAX_HIGH_MIN", Amp.ToString(), 2);  frm.Uloz_do_table("U_AKUMAX_HIGH_MAX", Amp.ToString(), 2);
+             MUXNastav(MUX0.STAV1, MUX1.STAV4, MUX2.VG, MUX3.VG, MUX4.PWREN, MUX5.VG, MUX6.VG, MUX7.VG);
+             DMUXNastav(4, 6, 0, 0, 7, 0, 0, 0);
+             wait.ms(500);
+             long AkuMaxHighCpu;  Modbus.CtiRegModbus(usbC0, out AkuMaxHighCpu, AdrModul, 382, 4, 2);
+             // Bit 18 (value 262144) of the register read from address 382 carries the state; a
+             // cleared bit is recorded as HIGH and a set bit as LOW, so the test inverts the raw
+             // bit.
+             bool AkuMaxHigh = (AkuMaxHighCpu & 262144L) == 0; frm.Uloz_do_table("U_AKUMAX_HIGH_CPU", AkuMaxHigh ? "HIGH" : "LOW");
+             MUXNastav(MUX0.VG, MUX1.VG, MUX2.VG, MUX3.INH1, MUX4.PWREN, MUX5.BAT, MUX6.VG, MUX7.VG);
+             DMUXNastav(0, 0, 0, 2, 7, 2, 0, 0);
+             MNastav(MERVST.napeti, 0);
+             wait.ms(500); CtiPrumer(out Amp, 100, 500);  frm.Uloz_do_table("U_LOAD_ON_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_LOAD_ON_MAX", Amp.ToString(), 2);
+             MUXNastav(MUX0.VG, MUX1.VG, MUX2.VG, MUX3.INH1, MUX4.PWREN, MUX5.BAT, MUX6.VG, MUX7.VG);
+             DMUXNastav(0, 0, 0, 0, 7, 2, 0, 0);
+             MNastav(MERVST.napeti, 0);
+             // Second calibration point for the same output; the threshold checks that follow
+             // depend on this setpoint.
+             ZNastav(0, 11.5); wait.ms(1000); CtiPrumer(out Amp, 100, 1000); double CALIB_IZ1P5V_3_16V5f = KalibraceU(11.5, Amp - 5, 1); ZNastav(0, CALIB_IZ1P5V_3_16V5f); wait.ms(1000); CtiPrumer(out Amp, 100, 1000); frm.Uloz_do_table("CALIB_IZ1P5V_3_16V5", Amp.ToString(),2);
+             MUXNastav(MUX0.VG, MUX1.VG, MUX2.U_OUT, MUX3.VG, MUX4.PWREN, MUX5.BAT, MUX6.VG, MUX7.VG);
+             DMUXNastav(0, 0, 6, 0, 7, 1, 0, 0);
+             MNastav(MERVST.napeti, 0);
+             wait.ms(500); CtiPrumer(out Amp, 100, 500); Amp *= 1.33; frm.Uloz_do_table("U_AKUMAX_LOW_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_AKUMAX_LOW_MAX", Amp.ToString(), 2);
+             MUXNastav(MUX0.STAV1, MUX1.STAV4, MUX2.VG, MUX3.VG, MUX4.PWREN, MUX5.VG, MUX6.VG, MUX7.VG);
+             DMUXNastav(4, 6, 0, 0, 7, 0, 0, 0);
+             wait.ms(500);
+             // Re-reads the same register after the supply was raised to the second calibration
+             // point, so the result reflects the new threshold state.
+             Modbus.CtiRegModbus(usbC0, out AkuMaxHighCpu, AdrModul, 382, 4, 2); AkuMaxHigh = (AkuMaxHighCpu & 262144L) == 0; frm.Uloz_do_table("U_AKUMAX_LOW_CPU", AkuMaxHigh ? "HIGH" : "LOW");
+             MUXNastav(MUX0.STAV1, MUX1.STAV4, MUX2.VG, MUX3.INH1, MUX4.PWREN, MUX5.BAT, MUX6.VG, MUX7.VG);
+             DMUXNastav(4, 6, 0, 2, 7, 2, 0, 0);
+             // This output stays on for the load measurement in the next step; OdpojSignal ends
+             // the test.
+             MNastav(MERVST.napeti, 0); wait.ms(200); Modbus.ZapisDIOModbus(usbC0, GetDO(false, false, true), AdrModul, 2); wait.ms(1000); CtiPrumer(out Amp, 100, 500); frm.Uloz_do_table("U_LOAD_OFF_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_LOAD_OFF_MAX", Amp.ToString(), 2);
+             MNastav(MERVST.zatez, 0);
+                          wait.ms(500); CtiPrumer(out Amp, 100, 500); frm.Uloz_do_table("IKL_AKU_ZATREZ_MIN", Amp.ToString(), 2); frm.Uloz_do_table("IKL_AKU_ZATREZ_MAX", Amp.ToString(), 2);
+                          OdpojSignal();
+         }
+
+         private static void U_UPRS485_MIN() 
+         {
+             MUXNastav(MUX0.VG, MUX1.VG, MUX2.VG, MUX3.INH1, MUX4.VG, MUX5.BAT, MUX6.VG, MUX7.VG);
+             DMUXNastav(0, 0, 0, 3, 0, 1, 0, 0);
+             BINNastav(0);
+             // The same 10 s start-up wait at 13.5 V, after which the supply is lowered to 12 V
+             // for the measurement.
+             MNastav(MERVST.napeti, 0); ZNastav(13.5, 0); wait.ms(10000); 
+             ZNastav(12.0, 0); wait.ms(1000); double Amp; CtiPrumer(out Amp, 100, 500); frm.Uloz_do_table("U_UPRS485_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_UPRS485_MAX", Amp.ToString(), 2);
+             BINNastav(2);
+             MNastav(MERVST.napeti, 0); wait.ms(1000); CtiPrumer(out Amp, 100, 500); double AmpU = Amp; frm.Uloz_do_table("U_UPRS485_ZAT_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_UPRS485_ZAT_MAX", Amp.ToString(), 2);  // U při připojené zátěži
+             MNastav(MERVST.proud, 0); wait.ms(200); CtiPrumer(out Amp, 100, 500); frm.Uloz_do_table("I_UPRS485_ZAT_MIN", Amp.ToString(), 2); frm.Uloz_do_table("I_UPRS485_ZAT_MAX", Amp.ToString(), 2);          // proud I při připojené zátěži
+             MUXNastav(MUX0.VG, MUX1.VG, MUX2.VG, MUX3.INH2, MUX4.VG, MUX5.VG, MUX6.VG, MUX7.ODPOR);
+             DMUXNastav(0, 0, 0, 3, 0, 0, 0, 6);
+             // The resistance reading is divided by the load current AmpU/820, taken from the
+             // voltage measured at line 121 across an 820 ohm reference; with 8.2 V there the
+             // current is 0.01 A, so a reading of 0.5 gives 50. AmpU must be measured before this
+             // line and must not be zero.
+             MNastav(MERVST.odpor, 0); wait.ms(1000); CtiPrumer(out Amp, 100, 500); Amp /= AmpU/820; frm.Uloz_do_table("R74_MIN", Amp.ToString(), 5); frm.Uloz_do_table("R74_MAX", Amp.ToString(), 5);                // reálný odpor rezistoru R74 
+             BINNastav(4);
+             MNastav(MERVST.proud, 0); wait.ms(1000); CtiPrumer(out Amp, 100, 500); frm.Uloz_do_table("I_UPRS485_ZKRAT_MIN", Amp.ToString(), 2); frm.Uloz_do_table("I_UPRS485_ZKRAT_MAX", Amp.ToString(), 2);      // proud I při zkratu na RS485
+             OdpojSignal();
+         }
+
+         private static void U_DO1_OFF_MIN()
+         {
+             MUXNastav(MUX0.STAV1, MUX1.STAV4, MUX2.VG, MUX3.VG, MUX4.INH2, MUX5.BAT, MUX6.VG, MUX7.VG);
+             DMUXNastav(4, 6, 0, 0, 1, 1, 0, 0);
+             BINNastav(8);
+
+             MNastav(MERVST.napeti, 0);
+             ZNastav(12, 15); wait.ms(1000);
+             Modbus.ZapisDIOModbus(usbC0, GetDO(false, false, false), AdrModul, 2); wait.ms(1000);
+             // The 2.1 factor scales the divided output; a reading of 5.0 gives 10.5.
+             double Amp; CtiPrumer(out Amp, 100, 500); Amp *= 2.1; frm.Uloz_do_table("U_DO1_OFF_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_DO1_OFF_MAX", Amp.ToString(), 2);
+             Modbus.ZapisDIOModbus(usbC0, GetDO(true, false, false), AdrModul, 2); wait.ms(1000);
+             CtiPrumer(out Amp, 100, 500); Amp *= 2.1; frm.Uloz_do_table("U_DO1_ON_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_DO1_ON_MAX", Amp.ToString(), 2);
+             Modbus.ZapisDIOModbus(usbC0, GetDO(false, false, false), AdrModul, 2);
+
+             MUXNastav(MUX0.STAV1, MUX1.STAV4, MUX2.VG, MUX3.VG, MUX4.INH2, MUX5.BAT, MUX6.VG, MUX7.VG);
+             DMUXNastav(4, 6, 0, 0, 2, 1, 0, 0); wait.ms(1000);
+             CtiPrumer(out Amp, 100, 500); Amp *= 2.1; frm.Uloz_do_table("U_DO2_OFF_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_DO2_OFF_MAX", Amp.ToString(), 2);
+             Modbus.ZapisDIOModbus(usbC0, GetDO(false, true, false), AdrModul, 2); wait.ms(1000);
+             CtiPrumer(out Amp, 100, 500); Amp *= 2.1; frm.Uloz_do_table("U_DO2_ON_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_DO2_ON_MAX", Amp.ToString(), 2);
+             OdpojSignal();
+         }
+
+         private static void DI1_PULZY_D1()
+         {
+             MUXNastav(MUX0.STAV1, MUX1.STAV4, MUX2.VG, MUX3.VG, MUX4.VG, MUX5.VG, MUX6.DI_IN, MUX7.VG);
+             DMUXNastav(4, 6, 0, 0, 0, 0, 6, 0);
+             BINNastav(0);  MNastav(MERVST.napeti, 0);  ZNastav(12, 0); wait.ms(1000);
+             double di1, di2; di1 = 0; di2 = 0;
+             // The two counter registers at 402 and 408 are cleared before the input is routed, so
+             // the counts read back cover only the 3000 ms window.
+             Modbus.ZapisRegModbus(usbC0, di1, 374, AdrModul, 402, SECTION.Servisni, 1); Modbus.ZapisRegModbus(usbC0, di2, 374, AdrModul, 408, SECTION.Servisni, 1);
+             MUXNastav(MUX0.STAV1, MUX1.STAV4, MUX2.VG, MUX3.VG, MUX4.VG, MUX5.BAT_PLUS_AD_DIV, MUX6.DI_IN, MUX7.VG);
+             DMUXNastav(4, 6, 0, 0, 0, 4, 6, 0); wait.ms(3000); 
+             Modbus.CtiRegModbus(usbC0, out di1, AdrModul, 402, 1);   Modbus.CtiRegModbus(usbC0, out di2, AdrModul, 408, 1);
+             frm.Uloz_do_table("DI1_PULZY_D1", di1.ToString(), 2); frm.Uloz_do_table("DI1_PULZY_D2", di2.ToString(), 2);
+             MUXNastav(MUX0.STAV1, MUX1.STAV4, MUX2.VG, MUX3.VG, MUX4.VG, MUX5.VG, MUX6.DI_IN, MUX7.VG);
+             DMUXNastav(4, 6, 0, 0, 0, 0, 7, 0);
+             BINNastav(0);  MNastav(MERVST.napeti, 0);  ZNastav(12, 0); wait.ms(1000);
+             di1 = 0; di2 = 0;
+             // The counters are cleared again so that the DI2 counts do not include the DI1
+             // pulses.
+             Modbus.ZapisRegModbus(usbC0, di1, 374, AdrModul, 402, SECTION.Servisni, 1); Modbus.ZapisRegModbus(usbC0, di2, 374, AdrModul, 408, SECTION.Servisni, 1);
+             MUXNastav(MUX0.STAV1, MUX1.STAV4, MUX2.VG, MUX3.VG, MUX4.VG, MUX5.BAT_PLUS_AD_DIV, MUX6.DI_IN, MUX7.VG);
+             DMUXNastav(4, 6, 0, 0, 0, 4, 7, 0); wait.ms(3000);
+             Modbus.CtiRegModbus(usbC0, out di1, AdrModul, 402, 1); Modbus.CtiRegModbus(usbC0, out di2, AdrModul, 408, 1);
+             frm.Uloz_do_table("DI2_PULZY_D1", di1.ToString(), 2); frm.Uloz_do_table("DI2_PULZY_D2", di2.ToString(), 2);
+             OdpojSignal();
+         }
+
+         private static void U_LED_LOADER_MIN()
+         {
+             MUXNastav(MUX0.STAV1, MUX1.STAV4, MUX2.VG, MUX3.VG, MUX4.INH2, MUX5.BAT, MUX6.VG, MUX7.VG);
+             DMUXNastav(4, 6, 0, 0, 5, 1, 0, 0);
+             BINNastav(0); MNastav(MERVST.napeti, 0); ZNastav(12, 0); wait.ms(1000);
+
+             // Test mode must be switched on before the LED coil, otherwise the LED command is not
+             // applied.
+             Modbus.FSCoilModbus(usbC0, AdrModul, CA.ZapVypTestMod, 374, SECTION.Tovarni, true, 2); Modbus.FSCoilModbus(usbC0, AdrModul, CA.ZapVypLED, 374, SECTION.Tovarni, true, 2);
+             wait.ms(1000);
+             double Amp; CtiPrumer(out Amp, 100, 500); frm.Uloz_do_table("U_LED_LOADER_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_LED_LOADER_MAX", Amp.ToString(), 2);
+             DMUXNastav(0, 0, 0, 0, 3, 1, 0, 0); wait.ms(200); CtiPrumer(out Amp, 100, 500); frm.Uloz_do_table("U_LED1_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_LED1_MAX", Amp.ToString(), 2);
+             DMUXNastav(0, 0, 0, 0, 4, 1, 0, 0); wait.ms(200);
+             // Waits up to 3000 ms for this reading instead of sampling once, because the LED
+             // output may settle later.
+             CekejNaInterval("U_LED2_MIN", out Amp, 2, 100, 3000, 20); frm.Uloz_do_table("U_LED2_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_LED2_MAX", Amp.ToString(), 2);
+             OdpojSignal();
+         }
+
+         private static void PARAM_DEFAULT()
+         {
+             // The flash image is read into this file and the defaults are then written back from
+             // it; any stale file is deleted first, so the read starts from nothing.
+             string moduleFlashPath = Application.StartupPath + "\\module_flash.bin";
+             Modul modul = new Modul(Modul.TYP_MODULE_INFO.SELNEZO_Module), modul_default = new Modul(Modul.TYP_MODULE_INFO.SELNEZO_Module);
+             int adr = 0;
+             if (File.Exists(moduleFlashPath)) File.Delete(moduleFlashPath);
+             READ_USER_DATA(moduleFlashPath, modul.GetFlashAddr(), modul.SELNEZOConst.GetStructSize());
+             // adr is the read offset for Deserialize and starts at 0, the beginning of the image.
+             modul.SELNEZOConst.Deserialize(File.ReadAllBytes(moduleFlashPath), ref adr);
+             // Defaults for the module type are loaded first and the battery type is applied on
+             // top, so the battery settings override the general defaults.
+             modul_default.SELNEZOConst.T_SELNEZO_Const_Default(Modul.TYP_MODULE_INFO.SELNEZO_Module);
+             modul_default.SELNEZOConst.ModBaterie(typ_bat);
+             // The hardware ID, serial number and both calibration values are copied from the
+             // module that was read, so only the user parameters are reset and the per-unit data
+             // is kept.
+             modul_default.SELNEZOConst.fac_IdHwDps = modul.SELNEZOConst.fac_IdHwDps;
+             modul_default.SELNEZOConst.fac_VyrobniCislo = modul.SELNEZOConst.fac_VyrobniCislo;
+             modul_default.SELNEZOConst.cal_TemperVal = modul.SELNEZOConst.cal_TemperVal;
+             modul_default.SELNEZOConst.cal_ADregVal = modul.SELNEZOConst.cal_ADregVal;
+             modul_default.SaveToFile(moduleFlashPath);
+             // Writes the merged image back to the same flash address it was read from.
+             DOWNLOAD_FW(moduleFlashPath, modul_default.GetFlashAddr());
+             frm.Uloz_do_table("PARAM_DEFAULT", USBFlashProEFM.OK());
+         }
+
+     }
+}
+}

@@ -1,0 +1,118 @@
+using System;
+using System.Linq;
+using Telves.Comms.Windows;
+using System.IO.Ports;
+using System.Windows.Forms;
+using System.Data;
+using FTD2XX_NET;
+using FTChipID;
+using Amt.Functionality.ChipDetector;
+using Ciselniky;
+using Zavady;
+using TesterPPZ148;
+using Tester;
+
+
+namespace Testovani
+{
+    //Tester PPZ148 + adapter
+    internal static partial class Testy
+    {
+        public static class d_komunikace_RS485B_A
+        {
+            //---------------------------------------------------------------------------------------
+            public static void Parametry()
+            //---------------------------------------------------------------------------------------
+            {
+                // If the cast fails, it throws outside the try block, and the tester is not
+                // closed.
+                DataTable dt = (DataTable)frm.grid.DataSource;
+
+                try
+                {
+                    DataRow[] dr = dt.Select(frm.grid.Columns["TESTUJ"].Visible ? "TESTUJ = 1" : "");
+                    if ((dr == null) || (dr.Length.Equals(0))) return;
+                    Tester_Open("PPZ213");
+                    usbC0.Open_Desc("PPZ148C0");
+                    // Only C1 is opened at 115200 with a true flag.
+                    usbC1.Open_Desc("PPZ148C1", 115200, true);
+
+                    foreach (DataRow row in dr)
+                    {
+                        string param = row["PARAMETR"].ToString();
+                        // Because MIN and MAX are filled together, the second row of a pair is
+                        // skipped.
+                        if (string.IsNullOrEmpty(param) || (!string.IsNullOrEmpty(Namereno(param)))) continue;
+
+                        frm.Blikej_gridem(param);
+                        // Only IKL1 and the communication tests are handled; other names are
+                        // ignored.
+                        switch (param)
+                        {
+                            case "POLE":
+                            case "POLE_D_VYR_C":
+                            case "TESTER_VYR_C":
+                                Testy.Tester_identif();
+                                break;
+                            case "VER_DPS":
+                                Testy.VER_DPS();
+                                break;
+                            case "IKL1_MIN":
+                            case "IKL1_MAX":
+                                IKL1();
+                                break;                           
+                            case "KOM_TTL_485":
+                            case "KOM_485_TTL":
+                                KOM_TTL_485();
+                                break;
+                        }
+                    }
+                }
+                finally
+                {
+                    // Closes the tester on every exit.
+                    Testy.Tester_Close();
+                }
+            }
+            //---------------------------------------------------------------------------------------
+            private static void IKL1() //m n mereni ikl
+            //---------------------------------------------------------------------------------------
+            {
+                string param = "IKL1_MIN";
+                double vysl;
+
+                MUXNastav(MUX0.X, MUX1.X, MUX2.GND, MUX3.X, MUX4.X, MUX5.X, MUX6.X, MUX7.R);
+                MNastav(MERVST.CYKL, 0);
+                ZNastav(7.2, 3.3);
+
+                // This step uses the explicit arguments 3, 100 and 3000.
+                CekejNaIntervalPrumerMin(param, out vysl, 3, 100, 3000);
+                frm.Uloz_do_table(param, vysl.ToString());
+
+                param = "IKL1_MAX";
+                frm.Uloz_do_table(param, vysl.ToString());
+
+            }
+            //---------------------------------------------------------------------------------------            
+            private static void KOM_TTL_485()
+            //---------------------------------------------------------------------------------------
+            {
+                string param = "KOM_TTL_485";
+                // MUX2 is set to RE1 for the TTL to RS485 direction.
+                MUXNastav(MUX0.TXD, MUX1.RST, MUX2.RE1, MUX3.X, MUX4.RE2, MUX5.RST, MUX6.X, MUX7.R);
+                DMUXNastav(0, 0, 0, 0, 0, 1, 0, 0);
+                MNastav(MERVST.NAHODNE, 0);
+                ZNastav(7.2, 3.3);
+                frm.Uloz_do_table(param, TestKomunikace(usbC0, usbC1) ? "OK" : "ERR");
+
+                param = "KOM_485_TTL";
+                // MUX2 goes to GND for the reverse direction, and everything else is kept.
+                MUXNastav(MUX0.TXD, MUX1.RST, MUX2.GND, MUX3.X, MUX4.RE2, MUX5.RST, MUX6.X, MUX7.R);
+                frm.Uloz_do_table(param, TestKomunikace(usbC1, usbC0) ? "OK" : "ERR");
+            }
+            //---------------------------------------------------------------------------------------
+        } //public static class d_komunikace_RS485B_A
+        //---------------------------------------------------------------------------------------
+    } //internal static partial class Testy
+    //--------------------
+}

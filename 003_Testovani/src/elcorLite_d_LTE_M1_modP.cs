@@ -1,0 +1,34 @@
+using System.IO.Ports;
+using System.Net.Sockets;
+using PELMELIO;
+using Telves.Comms.Windows;
+using Telves.Comms.Core.Drivers.PelmelioII;
+using KeyManager;
+using Telves.Comms.Core.Enums;
+using Telves.Comms.Core.DataFabric;
+using Telves.Comms.Core.Security;
+using GenDB;
+using Zavady;
+using System.Diagnostics.Eventing.Reader;
+using Telves.Comms.Common;
+using static Telves.Comms.Core.DataFabric.PARAM;
+using static Telves.Comms.Core.DataFabric.SYSTEMDATAKONST;
+using Tester;
+using Tester.Net.Commands;
+
+namespace Testovani
+{
+    internal static partial class Testy
+    {
+        public static partial class elcorLite_d_LTE_M1_modP
+        {
+            /// <summary>
+            /// Modem ini state for this product, kept apart from the same fields in the other test
+            /// classes.
+            /// </summary>
+            static IniReaderModem ini;
+            static string path_ini;
+            static string vyr_c_modemu;
+        }
+    }
+}
