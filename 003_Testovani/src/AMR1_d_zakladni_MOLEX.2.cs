@@ -27,7 +27,7 @@ namespace Testovani
 
 				ZNastav(7, 0);
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.ZDROJ, MUX3.ZDROJ, MUX4.pouzdro, MUX5.ZDROJ, MUX6.P2, MUX7.P3);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 1, DO3: 0, DO4: 0, DO5: 6, DO6: 1, DO7: 6);
+				DMUXNastav(0, 0, 1, 0, 0, 6, 1, 6);
 				MNastav(Tester.MERVST.AD1, 0);
 				CekejNaIntervalPrumerMin(item, out value);
 				frm.Uloz_do_table(item, value.ToString());
@@ -40,7 +40,7 @@ namespace Testovani
 
 				ZNastav(7, 0);
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.ZDROJ, MUX3.ZDROJ, MUX4.pouzdro, MUX5.ZDROJ, MUX6.P2, MUX7.P3);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 1, DO3: 0, DO4: 0, DO5: 6, DO6: 1, DO7: 6);
+				DMUXNastav(0, 0, 1, 0, 0, 6, 1, 6);
 				MNastav(Tester.MERVST.AD5, 0);
 				CekejNaIntervalPrumerMin(item, out value);
 				frm.Uloz_do_table(item, value.ToString());
@@ -55,7 +55,7 @@ namespace Testovani
 				ZNastav(7, 0);
 				//dU7 v3
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.ZDROJ, MUX3.ZDROJ, MUX4.P1, MUX5.ZDROJ, MUX6.P2, MUX7.N_A);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 2, DO3: 0, DO4: 6, DO5: 6, DO6: 1, DO7: 0);
+				DMUXNastav(0, 0, 2, 0, 6, 6, 1, 0);
 				MNastav(Tester.MERVST.AD1, 0);
 				// Waits 4 s so the hysteresis settles before the first averaged reading; the
 				// second reading below gets no extra wait after DO4 changes.
@@ -64,7 +64,7 @@ namespace Testovani
 				CtiPrumer(out value3);
 
 				//dU7 v6
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 2, DO3: 0, DO4: 7, DO5: 6, DO6: 1, DO7: 0);
+				DMUXNastav(0, 0, 2, 0, 7, 6, 1, 0);
 
 
 				CtiPrumer(out value6);
@@ -85,7 +85,7 @@ namespace Testovani
 
 				ZNastav(4, 0);
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.pouzdro, MUX3.ZDROJ, MUX4.pouzdro, MUX5.ZDROJ, MUX6.P2, MUX7.P3);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 6, DO6: 1, DO7: 6);
+				DMUXNastav(0, 0, 0, 0, 0, 6, 1, 6);
 				MNastav(Tester.MERVST.AD1, 0);			
 				CekejNaIntervalPrumerMin(item, out value);
 				frm.Uloz_do_table(item, value.ToString());
@@ -97,7 +97,7 @@ namespace Testovani
 				double value = 0.0;
 				KorekceZdroje(4.1);
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.ZDROJ, MUX3.ZDROJ, MUX4.pouzdro, MUX5.ZDROJ, MUX6.P2, MUX7.P3);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 1, DO3: 0, DO4: 0, DO5: 6, DO6: 1, DO7: 6);
+				DMUXNastav(0, 0, 1, 0, 0, 6, 1, 6);
 				MNastav(Tester.MERVST.AD1, 0);
 				CekejNaIntervalPrumerMin(item, out value);
 				frm.Uloz_do_table(item, value.ToString());
@@ -109,7 +109,7 @@ namespace Testovani
 				double value = 0.0;
 				KorekceZdroje(4.1);
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.ZDROJ, MUX3.ZDROJ, MUX4.pouzdro, MUX5.ZDROJ, MUX6.P2, MUX7.P3);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 1, DO3: 0, DO4: 0, DO5: 6, DO6: 1, DO7: 6);
+				DMUXNastav(0, 0, 1, 0, 0, 6, 1, 6);
 				MNastav(Tester.MERVST.AD5, 0);
 				CekejNaIntervalPrumerMin(item, out value);
 				frm.Uloz_do_table(item, value.ToString());
@@ -125,7 +125,7 @@ namespace Testovani
 				double Ui = 0.0, Uk = 0.0;
 				ZNastav(U, 0);
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.ZDROJ, MUX3.ZDROJ, MUX4.P1, MUX5.ZDROJ, MUX6.P2, MUX7.N_A);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 1, DO3: 0, DO4: 3, DO5: 6, DO6: 1, DO7: 0);
+				DMUXNastav(0, 0, 1, 0, 3, 6, 1, 0);
 				MNastav(Tester.MERVST.AD1, 0);
 				wait.ms(3000);
 				MCti(out Ui);
@@ -152,7 +152,7 @@ namespace Testovani
 
 				//nastavení v3
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.ZDROJ, MUX3.ZDROJ, MUX4.P1, MUX5.ZDROJ, MUX6.P2, MUX7.N_A);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 2, DO3: 0, DO4: 3, DO5: 6, DO6: 1, DO7: 0);
+				DMUXNastav(0, 0, 2, 0, 3, 6, 1, 0);
 				MNastav(Tester.MERVST.AD1, 0);
 				wait.ms(3000);//projevení hyster.
 				MCti(out valueTemp);//pro korekci zdroje pro 4 (ne 4.1)
@@ -162,14 +162,14 @@ namespace Testovani
 
 				//nastavení v6
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.ZDROJ, MUX3.ZDROJ, MUX4.P1, MUX5.ZDROJ, MUX6.P2, MUX7.N_A);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 2, DO3: 0, DO4: 6, DO5: 6, DO6: 1, DO7: 0);
+				DMUXNastav(0, 0, 2, 0, 6, 6, 1, 0);
 				MNastav(Tester.MERVST.AD1, 0);
 				wait.ms(4000);
 
 				CtiPrumer(out value3);
 
 				//nastavení v6
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 2, DO3: 0, DO4: 7, DO5: 6, DO6: 1, DO7: 0);
+				DMUXNastav(0, 0, 2, 0, 7, 6, 1, 0);
 
 				CtiPrumer(out value6);
 
@@ -186,7 +186,7 @@ namespace Testovani
 
 				ZNastav(7, 0);
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.pouzdro, MUX3.pouzdro, MUX4.pouzdro, MUX5.pouzdro, MUX6.P2, MUX7.P3);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 0, DO6: 1, DO7: 2);
+				DMUXNastav(0, 0, 0, 0, 0, 0, 1, 2);
 				MNastav(Tester.MERVST.AD1, 0);
 				CekejNaIntervalPrumerMin(item, out value);
 				frm.Uloz_do_table(item, value.ToString());
@@ -199,7 +199,7 @@ namespace Testovani
 
 				ZNastav(7, 0);
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.pouzdro, MUX3.pouzdro, MUX4.pouzdro, MUX5.pouzdro, MUX6.P2, MUX7.P3);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 0, DO6: 1, DO7: 1);
+				DMUXNastav(0, 0, 0, 0, 0, 0, 1, 1);
 				BINNastav(BIN2);
 				MNastav(Tester.MERVST.AD1, 0);
 				CekejNaIntervalPrumerMin(item, out value);
@@ -216,7 +216,7 @@ namespace Testovani
 
 				ZNastav(7, 0);
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.pouzdro, MUX3.pouzdro, MUX4.pouzdro, MUX5.pouzdro, MUX6.P2, MUX7.P3);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 0, DO6: 1, DO7: 0);
+				DMUXNastav(0, 0, 0, 0, 0, 0, 1, 0);
 				BINNastav(BIN3);
 				MNastav(Tester.MERVST.AD1, 0);
 				// Passes the off-state window from -0.3 to 3; the other arguments are timing
@@ -242,7 +242,7 @@ namespace Testovani
 
 				ZNastav(7, 0);
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.pouzdro, MUX3.ZDROJ, MUX4.pouzdro, MUX5.pouzdro, MUX6.P3, MUX7.P2);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 0, DO6: 3, DO7: 7);
+				DMUXNastav(0, 0, 0, 0, 0, 0, 3, 7);
 				MNastav(Tester.MERVST.AD1, 0);
 				CekejNaIntervalPrumerMin(item, out value);
 				frm.Uloz_do_table(item, value.ToString());
@@ -259,7 +259,7 @@ namespace Testovani
 				// Waits 2 s for the module to start up before PWR_CTL is routed to the meter.
 				wait.ms(2000);//iniciace modulu
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.pouzdro, MUX3.ZDROJ, MUX4.pouzdro, MUX5.P3, MUX6.P2, MUX7.N_A);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 1, DO6: 1, DO7: 0);
+				DMUXNastav(0, 0, 0, 0, 0, 1, 1, 0);
 				MNastav(Tester.MERVST.AD1, 0);
 				CekejNaIntervalPrumer(itemOff, out value, -1);
 				frm.Uloz_do_table(itemOff, value.ToString());
@@ -276,7 +276,7 @@ namespace Testovani
 
 				ZNastav(7, 12);
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.pouzdro, MUX3.pouzdro, MUX4.pouzdro, MUX5.pouzdro, MUX6.P2, MUX7.P3);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 0, DO6: 1, DO7: 5);
+				DMUXNastav(0, 0, 0, 0, 0, 0, 1, 5);
 				MNastav(Tester.MERVST.AD1, 0);
 				CekejNaIntervalPrumerMin(item, out value);
 				frm.Uloz_do_table(item, value.ToString());
@@ -289,7 +289,7 @@ namespace Testovani
 
 				ZNastav(7, 12);
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.ZDROJ, MUX3.pouzdro, MUX4.pouzdro, MUX5.pouzdro, MUX6.P2, MUX7.P3);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 0, DO6: 1, DO7: 4);
+				DMUXNastav(0, 0, 0, 0, 0, 0, 1, 4);
 				MNastav(Tester.MERVST.AD1, 0);
 				CekejNaIntervalPrumer(itemOn, out value, 1);
 				frm.Uloz_do_table(itemOn, value.ToString());
@@ -311,14 +311,14 @@ namespace Testovani
 				usbC1.SetDtr(false);
 
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.pouzdro, MUX3.pouzdro, MUX4.RL_ZDROJ, MUX5.P4, MUX6.P2, MUX7.N_A);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 5, DO6: 1, DO7: 0);
+				DMUXNastav(0, 0, 0, 0, 0, 5, 1, 0);
 				// The coil write resets the module and makes it reload its coefficients, which is
 				// needed before DO1 can be checked.
 				Modbus.FSCoilModbus(usbC1, (byte)AdrModul, MODBUS.CA.Reset_nacti_koef_MS, true, 2);//puslit pozit COIL aby se provedl reset a inicializace
 				wait.ms(300);//projevyeni RELE
 										 //stoupnutí rel. spojení s po-diodou (RL_ZDROJ==D)
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.pouzdro, MUX3.ZDROJ, MUX4.pouzdro, MUX5.pouzdro, MUX6.P2, MUX7.P3);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 0, DO6: 1, DO7: 3);
+				DMUXNastav(0, 0, 0, 0, 0, 0, 1, 3);
 				MNastav(Tester.MERVST.AD1, 0);
 				CekejNaIntervalPrumer(itemOn, out value, 1);
 				frm.Uloz_do_table(itemOn, value.ToString());
@@ -339,7 +339,7 @@ namespace Testovani
 				ZNastav(5.1, 0);
 
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.pouzdro, MUX3.ZDROJ, MUX4.P1, MUX5.pouzdro, MUX6.P2, MUX7.N_A);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 5, DO5: 0, DO6: 1, DO7: 0);
+				DMUXNastav(0, 0, 0, 0, 5, 0, 1, 0);
 				MNastav(Tester.MERVST.AD1, 0);
 				// i is read after the loop: 7 means the voltage never went above 2.8 V within
 				// about 7 s. A stop request also exits early, so it is not logged as a failure.
@@ -381,7 +381,7 @@ namespace Testovani
 
 				ZNastav(7, 12);
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.pouzdro, MUX3.pouzdro, MUX4.pouzdro, MUX5.pouzdro, MUX6.P3, MUX7.P2);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 0, DO6: 5, DO7: 7);
+				DMUXNastav(0, 0, 0, 0, 0, 0, 5, 7);
 				MNastav(Tester.MERVST.AD1, 0);
 				CekejNaIntervalPrumerMin(item, out value);
 				frm.Uloz_do_table(item, value.ToString());
@@ -398,7 +398,7 @@ namespace Testovani
 				ZNastav(7, 0);
 
 				MUXNastav(MUX0.C_RxD, MUX1.T_TxD, MUX2.pouzdro, MUX3.pouzdro, MUX4.pouzdro, MUX5.pouzdro, MUX6.P3, MUX7.P2);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 0, DO6: 6, DO7: 7);
+				DMUXNastav(0, 0, 0, 0, 0, 0, 6, 7);
 				MNastav(Tester.MERVST.AD1, 0);
 				CekejNaInterval(item1, out value, 2);
 				frm.Uloz_do_table(item1, value.ToString());
@@ -425,7 +425,7 @@ namespace Testovani
 				usbC1.SetDtr(true);
 				ZNastav(7, 0);
 				MUXNastav(MUX0.C_RxD, MUX1.T_TxD, MUX2.pouzdro, MUX3.pouzdro, MUX4.B_A, MUX5.P4, MUX6.P2, MUX7.N_A);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 0, DO6: 7, DO7: 0);
+				DMUXNastav(0, 0, 0, 0, 0, 0, 7, 0);
 				int i;//pozor i je definováno dale mimo cycle
 				// Up to 5 tries of the link test, 1 s apart. i ends at 5 only when every try
 				// failed, and that value becomes "ERR".
@@ -448,7 +448,7 @@ namespace Testovani
 				ZNastav(7, 0);
 
 				MUXNastav(MUX0.C_RxD, MUX1.T_TxD, MUX2.pouzdro, MUX3.ZDROJ, MUX4.B_A, MUX5.P4, MUX6.P2, MUX7.N_A);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 2, DO6: 7, DO7: 0);
+				DMUXNastav(0, 0, 0, 0, 0, 2, 7, 0);
 				int i;//i definováno i pro cyklus dale
 				// Same 5-try scheme as RXD_ALL, with DO5 = 2 routing the TxD path instead.
 				for (i = 0; i < 5; i++)
@@ -477,7 +477,7 @@ namespace Testovani
 				if (!PrepModemBd(usbC1, 38400, new uint[] { 115200, 38400, 4800 })) throw new System.Exception("Nepodařilo se přepnout modem na 38400Bd");
 
 				MUXNastav(MUX0.C_RxD, MUX1.T_TxD, MUX2.pouzdro, MUX3.ZDROJ, MUX4.B_A, MUX5.P4, MUX6.P2, MUX7.N_A);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 3, DO6: 7, DO7: 0);
+				DMUXNastav(0, 0, 0, 0, 0, 3, 7, 0);
 				usbC0.SetBaud(38400);
 				usbC0.SetDtr(true);
 				usbC1.SetBaud(38400);
@@ -519,7 +519,7 @@ namespace Testovani
 				if (!PrepModemBd(usbC1, 38400, new uint[] { 38400, 115200, 4800 })) throw new System.Exception("Nepodařilo se přepnout modem na 38400Bd");
 
 				MUXNastav(MUX0.C_RxD, MUX1.T_TxD, MUX2.pouzdro, MUX3.ZDROJ, MUX4.B_A, MUX5.P4, MUX6.P2, MUX7.N_A);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 3, DO6: 7, DO7: 0);
+				DMUXNastav(0, 0, 0, 0, 0, 3, 7, 0);
 
 				usbC0.SetBaud(38400);
 				usbC0.SetDtr(true);
@@ -542,7 +542,7 @@ namespace Testovani
 
 				ZNastav(7, 0);
 				MUXNastav(MUX0.B_A, MUX1.Pouzdro, MUX2.pouzdro, MUX3.ZDROJ, MUX4.pouzdro, MUX5.pouzdro, MUX6.P2, MUX7.N_A);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 0, DO6: 1, DO7: 0);
+				DMUXNastav(0, 0, 0, 0, 0, 0, 1, 0);
 				MNastav(Tester.MERVST.AD5, 0);
 				// Waits up to 60 s, which leaves time for the module's current to settle after it
 				// switches on.
@@ -562,7 +562,7 @@ namespace Testovani
 				usbC1.SetDtr(true);
 
 				MUXNastav(MUX0.C_RxD, MUX1.T_TxD, MUX2.pouzdro, MUX3.ZDROJ, MUX4.B_A, MUX5.P4, MUX6.P2, MUX7.N_A);
-				DMUXNastav(DO0: 0, DO1: 0, DO2: 0, DO3: 0, DO4: 0, DO5: 4, DO6: 7, DO7: 0);
+				DMUXNastav(0, 0, 0, 0, 0, 4, 7, 0);
 
 				MonitorPrint(rn + "==========" + rn + "test komunikace 38400");
 				// Echo off is sent up to 10 times; any OK reply counts as a working modem TxD at

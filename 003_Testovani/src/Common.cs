@@ -1,11 +1,7 @@
 namespace Testovani
 {
-    using Telves.Comms;
-    using Telves.Comms.IO;
-    using Param_NV;
-
     /// <summary>
-    /// Member order fixes the numeric values 0 to 7; inserting a model in the middle renumbers
+    /// Member order fixes the numeric values 0 to 12; inserting a model in the middle renumbers
     /// every later one.
     /// </summary>
     public enum ELCORTYP
@@ -18,6 +14,11 @@ namespace Testovani
         indexer,
         EXT2,
         ULTRAlite,
+        picoELCOR2,
+        RA2L1,
+        RA2L1_32kb,
+        ELCOR_ALFA2_0,
+        ELCOR_ALFA2_2,
     }
 
     public enum NetVyrobaMessageType

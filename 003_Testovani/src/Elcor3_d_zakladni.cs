@@ -158,7 +158,7 @@ namespace Testovani
                 wait.ms(100);
                 // This waits until three consecutive readings fall inside the interval, or 6000 ms
                 // pass, before the 100-sample average is taken.
-                CekejNaInterval(par, out v, pocet: 3, dt_cekani: 100, timeout: 6000, dtmezi: 3000);
+                CekejNaInterval(par, out v, 3, 100, 6000, 3000);
                 CtiPrumer(out v, n: 100, dt_mereni: 500);
                 frm.Uloz_do_table(par, v.ToString());
                 frm.Uloz_do_table("IKL_BAT_MAX", v.ToString());
@@ -195,7 +195,7 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.NIC, Tester.MUX1.NIC, Tester.MUX2.NIC, Tester.MUX3.NIC, Tester.MUX4.NIC, Tester.MUX5.NIC, Tester.MUX6.NIC, Tester.MUX7.NIC);
                 MNastav(Tester.MERVST.MERVST_15mA, 0);
                 double v;
-                CekejNaInterval(par, out v, pocet: 3, dt_cekani: 100, timeout: 10000);
+                CekejNaInterval(par, out v, 3, 100, 10000);
                 wait.ms(100);
                 CtiPrumer(out v, 100, 1000);
                 // The 15 mA range is used for the average current. The value is stored with 1
@@ -207,7 +207,7 @@ namespace Testovani
                 // Setting S4 lets the board fall to its low-consumption state. CtiMin keeps the
                 // lowest of 100 samples, so the dip is caught and not averaged away.
                 BINNastav(Tester.BINPIN.ELCOR3_KLAV_S4, true, ModbusPPZ.ADDR.PPZ309_0x4);
-                CekejNaInterval(par, out v, pocet: 3, dt_cekani: 100, timeout: 25000, dtmezi: 500);
+                CekejNaInterval(par, out v, 3, 100, 25000, 500);
                 CtiMin(out v, 100, 5000);
                 frm.Uloz_do_table(par, v.ToString());
                 frm.Uloz_do_table("I_BAT_LO_G_MAX", v.ToString());
@@ -240,7 +240,7 @@ namespace Testovani
                 MNastav(Tester.MERVST.MERVST_11mA, 0);
                 wait.ms(100);
                 double v;
-                CekejNaInterval(par, out v, pocet: 3, dt_cekani: 100, timeout: 5000);
+                CekejNaInterval(par, out v, 3, 100, 5000);
                 CtiPrumer(out v, n: 100, dt_mereni: 300);
                 frm.Uloz_do_table(par, v.ToString(), 2);
                 frm.Uloz_do_table("U_ZALB30_MAX", v.ToString(), 2);
@@ -257,7 +257,7 @@ namespace Testovani
                 // around it use the 11 mA range.
                 MNastav(Tester.MERVST.MERVST_0Ohm, 0);
                 wait.ms(100);
-                CekejNaInterval(par, out v, pocet: 3, dt_cekani: 100, timeout: 4000);
+                CekejNaInterval(par, out v, 3, 100, 4000);
                 CtiPrumer(out v, n: 100, dt_mereni: 300);
                 frm.Uloz_do_table(par, v.ToString(), 2);
                 frm.Uloz_do_table("I_ZALB30_MAX", v.ToString(), 2);
@@ -268,7 +268,7 @@ namespace Testovani
                 // Clearing ZALB30_EN drops the current. The 2 s wait and dtmezi of 1000 ms allow
                 // for the slow decay before the average is taken.
                 wait.ms(2000);
-                CekejNaInterval(par, out v, pocet: 3, dt_cekani: 100, timeout: 7000, dtmezi: 1000);
+                CekejNaInterval(par, out v, 3, 100, 7000, 1000);
                 CtiPrumer(out v, n: 100, dt_mereni: 1000);
                 frm.Uloz_do_table(par, v.ToString(), 1);
                 frm.Uloz_do_table("IZ_ZALB30_MAX", v.ToString(), 1);
@@ -284,7 +284,7 @@ namespace Testovani
                 wait.ms(100);
                 MNastav(Tester.MERVST.MERVST_11mA, 0);
                 wait.ms(500);
-                CekejNaInterval(par, out v, pocet: 3, dt_cekani: 100, timeout: 3000, dtmezi: 100);
+                CekejNaInterval(par, out v, 3, 100, 3000, 100);
                 CtiPrumer(out v, n: 100, dt_mereni: 300);
                 frm.Uloz_do_table(par, v.ToString(), 2);
                 frm.Uloz_do_table("U_VCC_ZB30_MAX", v.ToString(), 2);
@@ -331,7 +331,7 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.NIC, Tester.MUX1.NIC, Tester.MUX2.NIC, Tester.MUX3.NIC, Tester.MUX4.NIC, Tester.MUX5.NIC, Tester.MUX6.NIC, Tester.MUX7.NIC);
                 MNastav(Tester.MERVST.MERVST_15mA, 0);
                 double v;
-                CekejNaInterval(par, out v, pocet: 3, dt_cekani: 100, timeout: 10000);
+                CekejNaInterval(par, out v, 3, 100, 10000);
                 wait.ms(100);
                 CtiPrumer(out v, 100, 1000);
                 frm.Uloz_do_table(par, v.ToString(), 1);
@@ -339,7 +339,7 @@ namespace Testovani
 
                 par = "I_BAT_LO_S_MIN";
                 BINNastav(Tester.BINPIN.ELCOR3_KLAV_S4, true, ModbusPPZ.ADDR.PPZ309_0x4);
-                CekejNaInterval(par, out v, pocet: 3, dt_cekani: 100, timeout: 20000, dtmezi: 500);
+                CekejNaInterval(par, out v, 3, 100, 20000, 500);
                 CtiMin(out v, 100, 5000);
                 frm.Uloz_do_table(par, v.ToString());
                 frm.Uloz_do_table("I_BAT_LO_S_MAX", v.ToString());
@@ -368,7 +368,7 @@ namespace Testovani
                 MNastav(Tester.MERVST.MERVST_11mA, 0);
                 wait.ms(100);
                 double v;
-                CekejNaInterval(par, out v, pocet: 3, dt_cekani: 100, timeout: 5000);
+                CekejNaInterval(par, out v, 3, 100, 5000);
                 CtiPrumer(out v, n: 100, dt_mereni: 300);
                 frm.Uloz_do_table(par, v.ToString(), 2);
                 frm.Uloz_do_table("U_ZALB36_MAX", v.ToString(), 2);
@@ -383,7 +383,7 @@ namespace Testovani
                 wait.ms(100);
                 MNastav(Tester.MERVST.MERVST_0Ohm, 0);
                 wait.ms(100);
-                CekejNaInterval(par, out v, pocet: 3, dt_cekani: 100, timeout: 4000);
+                CekejNaInterval(par, out v, 3, 100, 4000);
                 CtiPrumer(out v, n: 100, dt_mereni: 300);
                 frm.Uloz_do_table(par, v.ToString(), 2);
                 frm.Uloz_do_table("I_ZALB36_MAX", v.ToString(), 2);
@@ -392,7 +392,7 @@ namespace Testovani
                 par = "IZ_ZALB36_MIN";
                 BINNastav(Tester.BINPIN.ELCOR3_D_ZAKL_ZALB36_EN, false, ModbusPPZ.ADDR.PPZ309_0x2);
                 wait.ms(2000);
-                CekejNaInterval(par, out v, pocet: 3, dt_cekani: 100, timeout: 7000, dtmezi: 1000);
+                CekejNaInterval(par, out v, 3, 100, 7000, 1000);
                 CtiPrumer(out v, n: 100, dt_mereni: 1000);
                 frm.Uloz_do_table(par, v.ToString(), 1);
                 frm.Uloz_do_table("IZ_ZALB36_MAX", v.ToString(), 1);
@@ -408,7 +408,7 @@ namespace Testovani
                 wait.ms(100);
                 MNastav(Tester.MERVST.MERVST_11mA, 0);
                 wait.ms(500);
-                CekejNaInterval(par, out v, pocet: 3, dt_cekani: 100, timeout: 3000, dtmezi: 100);
+                CekejNaInterval(par, out v, 3, 100, 3000, 100);
                 CtiPrumer(out v, n: 100, dt_mereni: 300);
                 frm.Uloz_do_table(par, v.ToString(), 2);
                 frm.Uloz_do_table("U_VCC_ZB36_MAX", v.ToString(), 2);

@@ -74,7 +74,7 @@ namespace Testovani
     private CheckBox checkBoxHelios;
     private IContainer components = null;
 
-    public FormTestKomunikace(int id_operace)
+    public FormTestKomunikace(int id_operace = Testy.OPERACE_TEST_KOMUNIKACE_PRISTROJE)
     {
       InitializeComponent();
 
@@ -239,7 +239,7 @@ namespace Testovani
         int por_cislo = 0;
         int id_opearece_por_cislo = 0;
         bool add = true;
-        if (!GenDB.DB.TestVyr_c(vyr_c, ref id_vyr_c, ref por_cislo, hlaska))
+        if (!GenDB.DB.TestVyr_c(vyr_c, out id_vyr_c, out por_cislo, hlaska))
           return;
 
         if( delRow )

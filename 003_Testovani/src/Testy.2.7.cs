@@ -227,7 +227,7 @@ namespace Testovani
                 BINNastav(0);
                 ZNastav(0, 0);
                 MUXNastav(MUX0.General0, MUX1.General0, MUX2.General0, MUX3.General0, MUX4.General0, MUX5.General0, MUX6.AIN2, MUX7.General0);
-                DMUXNastav(ZPrip: 0, ZNeg: 0, CH022: 0, CH11: 0, CH10: 0, DAC10: 0, DAC11: 0, DAC03: 0);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
 
                 MonitorPrint("\r\n=============================\r\nNapájení vypnuto");
                 wait.ms(200);
@@ -266,7 +266,7 @@ namespace Testovani
 
                 MUXNastav(MUX0.General0, MUX1.AIN1, MUX2.D0_, MUX3.D0_, MUX4.General0, MUX5.General0, MUX6.D0_, MUX7.General0);
 
-                DMUXNastav(ZPrip: 0, ZNeg: 0b100, CH022: 0b110, CH11: 0b100, CH10: 0, DAC10: 0, DAC11: 0b110, DAC03: 0);
+                DMUXNastav(0, 0b100, 0b110, 0b100, 0, 0, 0b110, 0);
                 ZNastav(0, 3);
                 BINNastav(BINPIN.S10, true);
                 wait.ms(500);
@@ -291,7 +291,7 @@ namespace Testovani
                 byte[] rawData = new byte[ee.moduleInfo.GetStructSize()];
 
                 MUXNastav(MUX0.General0, MUX1.AIN1, MUX2.D0_, MUX3.D0_, MUX4.General0, MUX5.General0, MUX6.D0_, MUX7.General0);
-                DMUXNastav(ZPrip: 0, ZNeg: 0b100, CH022: 0b110, CH11: 0b100, CH10: 0, DAC10: 0, DAC11: 0b110, DAC03: 0);
+                DMUXNastav(0, 0b100, 0b110, 0b100, 0, 0, 0b110, 0);
                 ZNastav(0, 3);
                 BINNastav(BINPIN.S10, true);
                 wait.ms(500);
@@ -322,7 +322,7 @@ namespace Testovani
 
 
                 MUXNastav(MUX0.General0, MUX1.AIN1, MUX2.D0_, MUX3.D0_, MUX4.General0, MUX5.General0, MUX6.D0_, MUX7.General0);
-                DMUXNastav(ZPrip: 0, ZNeg: 0b100, CH022: 0b110, CH11: 0b100, CH10: 0, DAC10: 0, DAC11: 0b110, DAC03: 0);
+                DMUXNastav(0, 0b100, 0b110, 0b100, 0, 0, 0b110, 0);
                 ZNastav(0, 3);
                 BINNastav(BINPIN.S10, true);
                 wait.ms(500);
@@ -346,7 +346,7 @@ namespace Testovani
                 BINNastav(BINPIN.S4, true);
                 wait.ms(1000);
                 MUXNastav(MUX0.General0, MUX1.General0, MUX2.General0, MUX3.General0, MUX4.General0, MUX5.General0, MUX6.General0, MUX7.AIN1);
-                DMUXNastav(ZPrip: 0, ZNeg: 0, CH022: 0, CH11: 0, CH10: 0, DAC10: 0, DAC11: 0, DAC03: 0b100);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0b100);
 
                 // ini must already be loaded here; FLASH_FW does not check for null the way
                 // KOMUNIKACE_MODEM does.

@@ -149,7 +149,7 @@ namespace Testovani
         /// <summary>
         /// Cekani az bude namerena hodnota soucasti rovnosti s definovanou v konfiguracnim souboru
         /// </summary>
-        private static bool CekejNaHodnotu(string parametr, out double namereno, int pocetMist, long takt_ms, long timeOut_ms, long jesteMer_ms)
+        private static bool CekejNaHodnotu(string parametr, out double namereno, int pocetMist = 3, long takt_ms = 100, long timeOut_ms = 3000, long jesteMer_ms = 300)
         {
             double n_namereno = double.NaN;
             long citac = 0, pocetMereni = timeOut_ms / takt_ms;
@@ -234,7 +234,7 @@ namespace Testovani
         /// <summary>
         /// Ctení průměrné hodnoty
         /// </summary>
-        private static void CtiPrumer(out double prumer_namereno, long takt_ms, long timeOut_ms)
+        private static void CtiPrumer(out double prumer_namereno, long takt_ms = 100, long timeOut_ms = 500)
         {
             MonitorPrint("\r\nStart CtiPrumer takt_ms = (" + takt_ms.ToString() + "), timeOut_ms = (" + timeOut_ms.ToString() + ")");
             double n_namereno = double.NaN;
@@ -676,10 +676,15 @@ namespace Testovani
         /// <summary>
         /// zavolat tester.MNastav()
         /// </summary>
-        private static void MNastav(Tester.MERVST Vstup, ushort Zesileni)
+        private static void MNastav(Tester.MERVST Vstup, ushort Zesileni = 0)
         {
             tester.MNastav(Vstup, Zesileni);
             ChybaTester();
+        }
+
+        private static void MNastav(int Vstup)
+        {
+            MNastav((Tester.MERVST)Vstup);
         }
 
         /// <summary>
@@ -689,6 +694,11 @@ namespace Testovani
         {
             tester.MUXNastav(M0, M1, M2, M3, M4, M5, M6, M7);
             ChybaTester();
+        }
+
+        private static void MUXNastav(int M0, int M1, int M2, int M3, int M4, int M5, int M6, int M7)
+        {
+            MUXNastav((Tester.MUX0)M0, (Tester.MUX1)M1, (Tester.MUX2)M2, (Tester.MUX3)M3, (Tester.MUX4)M4, (Tester.MUX5)M5, (Tester.MUX6)M6, (Tester.MUX7)M7);
         }
 
         /// <summary>
@@ -754,7 +764,7 @@ namespace Testovani
         /// <summary>
         /// zavolat tester.ZNastav()
         /// </summary>
-        private static void ZNastav(double NapetiZ0, double NapetiZ1)
+        private static void ZNastav(double NapetiZ0 = 0, double NapetiZ1 = 0)
         {
             tester.ZNastav(NapetiZ0, NapetiZ1);
             ChybaTester();

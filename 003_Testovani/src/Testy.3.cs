@@ -33,7 +33,6 @@ using static Usb.DevicesUSB;
 using static FTD2XX_NET.FTDI;
 using static Telves.Services.EdisWeb.Common.CommonTasks;
 using static WAIT_MS_US.Wait;
-using static Tester.FormTest;
 using static PELMELIO.Pelmelio;
 using static Testovani.Konstanty;
 using static Testovani.Properties.Resources;
@@ -72,7 +71,7 @@ namespace Testovani
             ChybaTester();
             return z1;
         }
-        public static double KalibraceU(double U, double namerU, double dU)
+        public static double KalibraceU(double U, double namerU, double dU = 1)
         {
             double napeti = 0;
             // The measured error is mirrored around the target: napeti = 2*U - namerU. Example:

@@ -25,7 +25,7 @@ namespace Testovani
                 string TEST_NAME = nameof(U_Q8_MIN);
 
                 MUXNastav(MUX0.General0, MUX1.General0, MUX2.General0, MUX3.AIN3, MUX4.AIN2, MUX5.General0, MUX6.General0, MUX7.General0);
-                DMUXNastav(ZPrip: 0, ZNeg: 0, CH022: 0, CH11: 0b111, CH10: 0, DAC10: 0, DAC11: 0, DAC03: 0);
+                DMUXNastav(0, 0, 0, 0b111, 0, 0, 0, 0);
                 ZNastav(3.3, 0);
                 BINNastav(BINPIN.S4, true);
                 // Settling time after switching S4 and the supply, before the second routing stage
@@ -37,7 +37,7 @@ namespace Testovani
                 // Same routing as above except MUX7 now goes to AIN1 and DAC03 gets 0b100. The
                 // 1000 ms wait and S2 follow before the reading is taken.
                 MUXNastav(MUX0.General0, MUX1.General0, MUX2.General0, MUX3.AIN3, MUX4.AIN2, MUX5.General0, MUX6.General0, MUX7.AIN1);
-                DMUXNastav(ZPrip: 0, ZNeg: 0, CH022: 0, CH11: 0b111, CH10: 0, DAC10: 0, DAC11: 0, DAC03: 0b100);
+                DMUXNastav(0, 0, 0, 0b111, 0, 0, 0, 0b100);
                 wait.ms(1000);
                 BINNastav(BINPIN.S2, true);
                 wait.ms(200);
@@ -54,7 +54,7 @@ namespace Testovani
                 // The Q1/Q4 step keeps S0, S2 and S4 from the Q8 step switched on and changes only
                 // the routing. Run it only after the Q8 step.
                 MUXNastav(MUX0.General0, MUX1.AIN2, MUX2.General0, MUX3.General0, MUX4.AIN2_, MUX5.General0, MUX6.General0, MUX7.AIN1);
-                DMUXNastav(ZPrip: 0, ZNeg: 0, CH022: 0, CH11: 0, CH10: 0, DAC10: 0, DAC11: 0, DAC03: 0b100);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0b100);
                 MNastav(MERVST.U_AIN3_DC, 0);
 
                 wait.ms(100);
@@ -83,7 +83,7 @@ namespace Testovani
                 string TEST_NAME = nameof(U_TP15_VCC_ZAP_MIN);
 
                 MUXNastav(MUX0.General0, MUX1.General0, MUX2.AIN3, MUX3.General0, MUX4.General0, MUX5.General0, MUX6.AIN2, MUX7.General0);
-                DMUXNastav(ZPrip: 0, ZNeg: 0, CH022: 1, CH11: 0, CH10: 0, DAC10: 0, DAC11: 0, DAC03: 0);
+                DMUXNastav(0, 0, 1, 0, 0, 0, 0, 0);
                 ZNastav(3.3, 3.3);
                 BINNastav(BINPIN.S7, true);
                 wait.ms(500);
@@ -100,7 +100,7 @@ namespace Testovani
                 BINNastav(BINPIN.S4, true);
                 wait.ms(500);
                 MUXNastav(MUX0.General0, MUX1.General0, MUX2.AIN3, MUX3.General0, MUX4.General0, MUX5.General0, MUX6.AIN2, MUX7.AIN1);
-                DMUXNastav(ZPrip: 0, ZNeg: 0, CH022: 1, CH11: 0, CH10: 0, DAC10: 0, DAC11: 0, DAC03: 0b100);
+                DMUXNastav(0, 0, 1, 0, 0, 0, 0, 0b100);
                 wait.ms(500);
                 MNastav(MERVST.U_AIN3_DC, 0);
                 wait.ms(100);
@@ -127,7 +127,7 @@ namespace Testovani
                 string TEST_NAME = nameof(U1_ON_NAP_MIN);
 
                 MUXNastav(MUX0.General0, MUX1.General0, MUX2.General0, MUX3.AIN1, MUX4.General0, MUX5.AIN3, MUX6.AIN2, MUX7.General0);
-                DMUXNastav(ZPrip: 0, ZNeg: 0, CH022: 0, CH11: 0b011, CH10: 0, DAC10: 1, DAC11: 0, DAC03: 0);
+                DMUXNastav(0, 0, 0, 0b011, 0, 1, 0, 0);
                 ZNastav(3.3, 4.5);
                 BINNastav(BINPIN.S4, true);
                 wait.ms(500);
@@ -172,7 +172,7 @@ namespace Testovani
                 string TEST_NAME = nameof(U2_ON_NAP_MIN);
 
                 MUXNastav(MUX0.General0, MUX1.General0, MUX2.General0, MUX3.AIN1, MUX4.General0, MUX5.AIN3, MUX6.AIN2, MUX7.General0);
-                DMUXNastav(ZPrip: 0, ZNeg: 0, CH022: 0, CH11: 0b001, CH10: 0, DAC10: 0b100, DAC11: 0, DAC03: 0);
+                DMUXNastav(0, 0, 0, 0b001, 0, 0b100, 0, 0);
                 ZNastav(3.3, 4.5);
                 BINNastav(BINPIN.S4, true);
                 wait.ms(500);
@@ -216,7 +216,7 @@ namespace Testovani
                 byte[] rawData = new byte[ee.moduleInfo.GetStructSize()];
 
                 MUXNastav(MUX0.A0, MUX1.General0, MUX2.D0_, MUX3.D0_, MUX4.General0, MUX5.General0, MUX6.D0_, MUX7.General0);
-                DMUXNastav(ZPrip: 0b110, ZNeg: 0, CH022: 0b110, CH11: 0b100, CH10: 0, DAC10: 0, DAC11: 0b110, DAC03: 0);
+                DMUXNastav(0b110, 0, 0b110, 0b100, 0, 0, 0b110, 0);
                 ZNastav(0, 3.6);
                 BINNastav(BINPIN.S10, true);
                 // Waits 2 s after powering through S10 before the I2C read.
@@ -270,7 +270,7 @@ namespace Testovani
                 BINNastav(BINPIN.S10, true);
 
                 MUXNastav(MUX0.TES_COM_TX, MUX1.General0, MUX2.General0, MUX3.General0, MUX4.D0_, MUX5.D0_, MUX6.General0, MUX7.AIN1);
-                DMUXNastav(ZPrip: 7, ZNeg: 0, CH022: 0, CH11: 0, CH10: 0b110, DAC10: 0b101, DAC11: 0, DAC03: 0b100);
+                DMUXNastav(7, 0, 0, 0, 0b110, 0b101, 0, 0b100);
 
                 // This reopens usbC1, which Parametry has already opened at 115200 baud, at the
                 // baud rate taken from the ini file.

@@ -26,7 +26,6 @@ namespace Testovani
     static partial class Testy
     {
         public static Monitor monitor;
-        public delegate void Monitor(string txt);
         #region CisloOPERACE
         public const int
             OPERACE_PARAMETRIZACE1 = 82,
@@ -719,7 +718,7 @@ namespace Testovani
         /// <summary>
         /// Cekaci funkce ceka na test, průměr se nulují od pozice prvního správného impulsu. Vraci bool.
         /// </summary>
-        private static bool CekejNaIntervalPrumerMin(string parametrMIN, out double namereno, int pocetMist, long takt_ms, long timeOut_ms, long merPrumer_ms)
+        private static bool CekejNaIntervalPrumerMin(string parametrMIN, out double namereno, int pocetMist = 3, long takt_ms = 100, long timeOut_ms = 3000, long merPrumer_ms = 300)
         {
 
             double camera = double.NaN;
@@ -801,7 +800,7 @@ namespace Testovani
         /// <summary>
         /// Cekaci funkce ceka na test a vraci bool.
         /// </summary>
-        private static bool CekejNaInterval(string parametrMIN, out double namereno, int pocetMist, long takt_ms, long timeOut_ms, long jesteMer_ms)
+        private static bool CekejNaInterval(string parametrMIN, out double namereno, int pocetMist = 3, long takt_ms = 100, long timeOut_ms = 2000, long jesteMer_ms = 300)
         {
 
             double camera = double.NaN;

@@ -465,7 +465,7 @@ namespace Testovani
                 }
 
                 idLog = "VBATM_P_MIN";
-                Testy.NastavKomunikaciHIE();
+                NastavKomunikaciHIE();
                 param = Pelmelio.ReadParam(usbC1, 1024, paramKonst);
                 okam = Pelmelio.ReadOkamHodnoty(usbC1, param, 3);
                 // Channel 05 of U_mereni is selected by ActualValue, while d40 used
@@ -476,7 +476,7 @@ namespace Testovani
                 frm.Uloz_do_table("VBATM_P_MAX", res.ToString(), 2);
 
                 idLog = "INT_TEMP_MIN";
-                Testy.NastavKomunikaciHIE();
+                NastavKomunikaciHIE();
                 try
                 {
                     // If the read or the lookup fails, 0 is stored instead of stopping the test.

@@ -232,7 +232,7 @@ namespace Testovani
 
                 Testy.BINNastav(0);//stav in/out z rozhraní
                 // Test_krytu runs before any transformer bit is set.
-                Testy.Test_krytu();
+                Test_krytu();
 
                 Testy.MUXNastav(MUX0.SER_SA, MUX1.FREE, MUX2.FREE, MUX3.FREE, MUX4.FREE, MUX5.FREE, MUX6.ANA_UDC, MUX7.FREE);
                 Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);

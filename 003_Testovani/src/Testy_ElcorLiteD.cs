@@ -24,7 +24,7 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.ODP, Tester.MUX1.ODP, Tester.MUX2.M130_ASTAB,
                           Tester.MUX3.ODP, Tester.MUX4.ODP, Tester.MUX5.ODP,
                           Tester.MUX6.M130_NEODP, Tester.MUX7.ODP);
-                DMUXNastav(MUX0: 0, MUX1: 0, MUX2: 0, MUX3: 0, MUX4: 0, MUX5: 0, MUX6: 0, MUX7: 0);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
                 BINNastav(Tester.BINPIN.BIN5, true);
                 wait.ms(500);
 
@@ -63,7 +63,7 @@ namespace Testovani
                 DMUXEnable(ModbusPPZ.ADDR.PPZ2, false);
                 MUXNastav(Tester.MUX0.M256, Tester.MUX1.ODP, Tester.MUX2.M64, Tester.MUX3.ODP,
                     Tester.MUX4.ODP, Tester.MUX5.M1, Tester.MUX6.ODP, Tester.MUX7.M1);
-                DMUXNastav(MUX0: 0, MUX1: 0, MUX2: 0, MUX3: 0, MUX4: 0, MUX5: 5, MUX6: 0, MUX7: 0);
+                DMUXNastav(0, 0, 0, 0, 0, 5, 0, 0);
                 Zapni_zdroje(3.6, 0);
                 MNastav(Tester.MERVST.VMERENO, 0);
 

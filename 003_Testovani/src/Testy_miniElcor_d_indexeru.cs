@@ -118,7 +118,7 @@ namespace Testovani
                 // polarity to the others. This selection matches NastavKomunikaci, so
                 // communication stays up.
                 MUXNastav(ModA ? MUX0.VCC : MUX0.Com, ModA ? MUX1.Com: MUX1.VCC, MUX2.TP6, MUX3.Dis, MUX4.Dis, MUX5.Dis, MUX6.UCC, MUX7.Dis);
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 1, Ena3: 0, Ena4: 0, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 1, 0, 0, 0, 0, 0);
                 // The service section has to be unlocked with the password register before the
                 // coils are written; without it the test-mode and LED coil writes would not take
                 // effect.
@@ -144,7 +144,7 @@ namespace Testovani
                 MUXNastav(ModA ? MUX0.VCC : MUX0.Com, ModA ? MUX1.Com: MUX1.VCC, MUX2.TP6, MUX3.Dis, MUX4.Dis, MUX5.Dis, MUX6.UCC, MUX7.Dis);
                 // The demultiplexer channel on Ena2 picks the test point: 1 for TP22, 2 for TP14
                 // and 3 for TP31.
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 2, Ena3: 0, Ena4: 0, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 2, 0, 0, 0, 0, 0);
                 Modbus.PovolZapisModbus(usbC0, AdrModul, regCPU.heslo, MODBUS.SECTION.Servisni);
                 Modbus.FSCoilModbus(usbC0, (byte)AdrModul, MODBUS.CA.ZapVypTestMod, true);
                 // The OFF reading needs the module's VCC switched off through test mode. The meter
@@ -180,7 +180,7 @@ namespace Testovani
 
                 NastavKomunikaci();
                 MUXNastav(ModA ? MUX0.VCC : MUX0.Com, ModA ? MUX1.Com : MUX1.VCC, MUX2.TP6, MUX3.Dis, MUX4.Dis, MUX5.Dis, MUX6.UCC, MUX7.Dis);
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 3, Ena3: 0, Ena4: 0, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 3, 0, 0, 0, 0, 0);
                 Modbus.PovolZapisModbus(usbC0, AdrModul, regCPU.heslo, MODBUS.SECTION.Servisni);
                 Modbus.FSCoilModbus(usbC0, (byte)AdrModul, MODBUS.CA.ZapVypTestMod, true);
                 wait.ms(300);
@@ -218,7 +218,7 @@ namespace Testovani
 
                 par = "U_TP20_OFF_MIN";
                 frm.Blikej_gridem(par);
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 0, Ena3: 0, Ena4: 1, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 0, 0, 1, 0, 0, 0);
                 wait.ms(300);
                 CekejNaIntervalPrumerMin(par, out pom, 3, 100, 4000, 300);
                 frm.Uloz_do_table(par, pom.ToString(), 3);
@@ -226,7 +226,7 @@ namespace Testovani
 
                 par = "U_TP21_OFF_MIN";
                 frm.Blikej_gridem(par);
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 0, Ena3: 0, Ena4: 2, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 0, 0, 2, 0, 0, 0);
                 wait.ms(300);
                 CekejNaIntervalPrumerMin(par, out pom, 3, 100, 4000, 300);
                 frm.Uloz_do_table(par, pom.ToString(), 3);
@@ -234,7 +234,7 @@ namespace Testovani
 
                 par = "U_TP23_OFF_MIN";
                 frm.Blikej_gridem(par);
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 0, Ena3: 0, Ena4: 3, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 0, 0, 3, 0, 0, 0);
                 wait.ms(300);
                 CekejNaIntervalPrumerMin(par, out pom, 3, 100, 4000, 300);
                 frm.Uloz_do_table(par, pom.ToString(), 3);
@@ -245,7 +245,7 @@ namespace Testovani
                 // BINNastav is changed before the demultiplexer is reset to channel 0, so the
                 // first reading of each group is TP1 under the new setting.
                 BINNastav(2);
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 0, Ena3: 0, Ena4: 0, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
                 wait.ms(300);
                 CekejNaIntervalPrumerMin(par, out pom, 3, 100, 4000, 300);
                 frm.Uloz_do_table(par, pom.ToString(), 3);
@@ -253,7 +253,7 @@ namespace Testovani
 
                 par = "U6_TP20_ON_MIN";
                 frm.Blikej_gridem(par);
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 0, Ena3: 0, Ena4: 1, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 0, 0, 1, 0, 0, 0);
                 wait.ms(300);
                 CekejNaIntervalPrumerMin(par, out pom, 3, 100, 4000, 300);
                 frm.Uloz_do_table(par, pom.ToString(), 3);
@@ -261,7 +261,7 @@ namespace Testovani
 
                 par = "U6_TP21_OFF_MIN";
                 frm.Blikej_gridem(par);
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 0, Ena3: 0, Ena4: 2, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 0, 0, 2, 0, 0, 0);
                 wait.ms(300);
                 CekejNaIntervalPrumerMin(par, out pom, 3, 100, 4000, 300);
                 frm.Uloz_do_table(par, pom.ToString(), 3);
@@ -269,7 +269,7 @@ namespace Testovani
 
                 par = "U6_TP23_ON_MIN";
                 frm.Blikej_gridem(par);
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 0, Ena3: 0, Ena4: 3, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 0, 0, 3, 0, 0, 0);
                 wait.ms(300);
                 CekejNaIntervalPrumerMin(par, out pom, 3, 100, 4000, 300);
                 frm.Uloz_do_table(par, pom.ToString(), 3);
@@ -279,7 +279,7 @@ namespace Testovani
                 par = "U8_TP1_OFF_MIN";
                 frm.Blikej_gridem(par);
                 BINNastav(4);
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 0, Ena3: 0, Ena4: 0, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
                 wait.ms(300);
                 CekejNaIntervalPrumerMin(par, out pom, 3, 100, 4000, 300);
                 frm.Uloz_do_table(par, pom.ToString(), 3);
@@ -287,7 +287,7 @@ namespace Testovani
 
                 par = "U8_TP20_OFF_MIN";
                 frm.Blikej_gridem(par);
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 0, Ena3: 0, Ena4: 1, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 0, 0, 1, 0, 0, 0);
                 wait.ms(300);
                 CekejNaIntervalPrumerMin(par, out pom, 3, 100, 4000, 300);
                 frm.Uloz_do_table(par, pom.ToString(), 3);
@@ -295,7 +295,7 @@ namespace Testovani
 
                 par = "U8_TP21_ON_MIN";
                 frm.Blikej_gridem(par);
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 0, Ena3: 0, Ena4: 2, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 0, 0, 2, 0, 0, 0);
                 wait.ms(300);
                 CekejNaIntervalPrumerMin(par, out pom, 3, 100, 4000, 300);
                 frm.Uloz_do_table(par, pom.ToString(), 3);
@@ -303,7 +303,7 @@ namespace Testovani
 
                 par = "U8_TP23_ON_MIN";
                 frm.Blikej_gridem(par);
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 0, Ena3: 0, Ena4: 3, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 0, 0, 3, 0, 0, 0);
                 wait.ms(300);
                 CekejNaIntervalPrumerMin(par, out pom, 3, 100, 4000, 300);
                 frm.Uloz_do_table(par, pom.ToString(), 3);
@@ -321,7 +321,7 @@ namespace Testovani
 
                 NastavKomunikaci();
                 MUXNastav(ModA ? MUX0.VCC : MUX0.Com, ModA ? MUX1.Com : MUX1.VCC, MUX2.TP6, MUX3.Dis, MUX4.Dis, MUX5.Dis, MUX6.UCC, MUX7.Dis);
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 0, Ena3: 0, Ena4: 0, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
                 Modbus.PovolZapisModbus(usbC0, AdrModul, regCPU.heslo, MODBUS.SECTION.Servisni);
                 Modbus.FSCoilModbus(usbC0, (byte)AdrModul, MODBUS.CA.ZapVypTestMod, true);
                 Modbus.FSCoilModbus(usbC0, (byte)AdrModul, MODBUS.CA.TestLED1, true);

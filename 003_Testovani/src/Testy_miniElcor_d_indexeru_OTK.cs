@@ -109,7 +109,7 @@ namespace Testovani
                 BINNastav(0);
                 MUXNastav(ModA ? MUX0.VCC : MUX0.Com, ModA ? MUX1.Com : MUX1.VCC, 
                     MUX2.Dis, MUX3.Dis, MUX4.Dis, MUX5.Dis, MUX6.UCC, MUX7.Dis);
-                DMUXNastav(Ena0: 0, Ena1: 0, Ena2: 0, Ena3: 0, Ena4: 0, Ena5: 0, Ena6: 0, Ena7: 0);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
                 MNastav(MERVST.ZAV);
                 ZNastav(3.6, 3.3);
 

@@ -113,14 +113,14 @@ namespace Testovani
                 string nazev;
                 nazev = "DI1_LF";
                 double di1_lf1 = PELMELIO.Pelmelio.ActualValue(okam, (TYP)OPERACE_TEST_MODULU, 1); //D1_LF
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, (di1_lf1 - di1_lf).ToString(), 3);
+                frm.Uloz_do_table(nazev, (di1_lf1 - di1_lf).ToString(), 3);
                 //4data OK => 0Hz
                 nazev = "DI2_LF";
                 double di2_lf1 = PELMELIO.Pelmelio.ActualValue(okam, (TYP)OPERACE_TEST_MODULU, 2); //D2_LF
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, (di2_lf1 - di2_lf).ToString(), 3);
+                frm.Uloz_do_table(nazev, (di2_lf1 - di2_lf).ToString(), 3);
                 nazev = "DI3_LF";
                 double di3_lf1 = PELMELIO.Pelmelio.ActualValue(okam, (TYP)OPERACE_TEST_MODULU, 3); //D3_LF
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, (di3_lf1 - di3_lf).ToString(), 3);
+                frm.Uloz_do_table(nazev, (di3_lf1 - di3_lf).ToString(), 3);
 
                 //Open = P1=Vcc, P0=gen 5V_100Hz  HIGH.100Hz, OK
                 Testy.DMUXEnable(ModbusPPZ.ADDR.M01A,false);
@@ -149,14 +149,14 @@ namespace Testovani
                 // the first baseline. This only holds while the LF block above runs first and
                 // leaves its readings in di1_lf1 to di3_lf1.
                 di1_lf1 = PELMELIO.Pelmelio.ActualValue(okam, (TYP)OPERACE_TEST_MODULU, 1) - di1_lf1; //D1_LF;
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, di1_lf1.ToString(), 3);
+                frm.Uloz_do_table(nazev, di1_lf1.ToString(), 3);
                 //4data OK => 0Hz
                 nazev = "DI2_HF";
                 di2_lf1 = PELMELIO.Pelmelio.ActualValue(okam, (TYP)OPERACE_TEST_MODULU, 2) - di2_lf1; //D2_LF;
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, di2_lf1.ToString(), 3);
+                frm.Uloz_do_table(nazev, di2_lf1.ToString(), 3);
                 nazev = "DI3_HF";
                 di3_lf1 = PELMELIO.Pelmelio.ActualValue(okam, (TYP)OPERACE_TEST_MODULU, 3) - di3_lf1; //D3_LF;
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, di3_lf1.ToString(), 3);
+                frm.Uloz_do_table(nazev, di3_lf1.ToString(), 3);
                 
 
                 nazev = "DI_GND_MIN";
@@ -171,8 +171,8 @@ namespace Testovani
                 // One meter reading with DI1 routed to GND is stored as both DI_GND_MIN and
                 // DI_GND_MAX. The record then holds the same value under both names.
                 Testy.MCti(out di1_lf1);
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, di1_lf1.ToString(), 0);
-                ((BB.FormCtesMenu)frm).Uloz_do_table("DI_GND_MAX", di1_lf1.ToString(), 0);
+                frm.Uloz_do_table(nazev, di1_lf1.ToString(), 0);
+                frm.Uloz_do_table("DI_GND_MAX", di1_lf1.ToString(), 0);
                 
                 NastavKomunikaciHIE();
 
@@ -192,7 +192,7 @@ namespace Testovani
                         wait.ms(500);
                     }
                 }
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, writeIa.Length > 0 ? "OK" : "ERR");
+                frm.Uloz_do_table(nazev, writeIa.Length > 0 ? "OK" : "ERR");
                 // writeIa is reset here so the next test does not see the previous reply.
                 writeIa = new byte[0]; 
                
@@ -218,20 +218,20 @@ namespace Testovani
                         wait.ms(500);
                     }
                 }
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, Ok1 ? "OK" : "ERR");
+                frm.Uloz_do_table(nazev, Ok1 ? "OK" : "ERR");
                 writeIa = new byte[0];
                 
                 nazev = "I2C1_BATM";
                 // The battery-level test passes only when the first byte of the reply is 1.
                 writeIa = PELMELIO.Pelmelio.Protokol5Toshiba(usbC1, VYROBNI_PRIKAZ.TESTER_UROVEN_BATERIE);
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, writeIa[0].Equals(1) ? "OK" : "ERR");
+                frm.Uloz_do_table(nazev, writeIa[0].Equals(1) ? "OK" : "ERR");
                 writeIa = new byte[0];
 
                 nazev = "I2C2_KLAV";
                 // The keypad I2C test passes when neither reply byte 1 nor byte 2 is 0xFF. The
                 // same check is used for TEST_KLAV_G and TEST_KLAV_S.
                 writeIa = PELMELIO.Pelmelio.ProtPelmelio(usbC1, PacketGroup.TEST_CELKOVY, PELMELIO.HESLO_ELG.Uplne, write3, 3500, 3);
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, writeIa[1] != 0xFF && writeIa[2] != 0xFF ? "OK" : "ERR");
+                frm.Uloz_do_table(nazev, writeIa[1] != 0xFF && writeIa[2] != 0xFF ? "OK" : "ERR");
                 writeIa = new byte[0];
 
                 nazev = "PIEZO_MIN";
@@ -247,8 +247,8 @@ namespace Testovani
 
                 Testy.CekejNaInterval(nazev,out di2_lf1,3,100,5000, 100);                            
 
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, di2_lf1.ToString(), 2);
-                ((BB.FormCtesMenu)frm).Uloz_do_table("PIEZO_MAX", di2_lf1.ToString(), 2);
+                frm.Uloz_do_table(nazev, di2_lf1.ToString(), 2);
+                frm.Uloz_do_table("PIEZO_MAX", di2_lf1.ToString(), 2);
 
 
                 nazev = "COM0_TXD_RXD";
@@ -258,11 +258,11 @@ namespace Testovani
                     // PING has no reply check, so the result is OK whenever the call does not
                     // throw.
                     PELMELIO.Pelmelio.ProtPelmelio(usbC1, PacketGroup.PING, PELMELIO.HESLO_ELG.Uplne, null, 3000, 0x09);
-                    ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, "OK");
+                    frm.Uloz_do_table(nazev, "OK");
                 }
                 catch (Exception e1)
                 {
-                    ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, "ERR");
+                    frm.Uloz_do_table(nazev, "ERR");
                 }
 
                 nazev = "VBATM_P_MIN";
@@ -272,8 +272,8 @@ namespace Testovani
                 okam = PELMELIO.Pelmelio.ReadOkamHodnoty(usbC1, param, 3);
                 di2_lf1 = PELMELIO.Pelmelio.ActualValue(okam, TYP.EID_STATUS, 5); //PARALELNI BATERIE
 
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, di2_lf1.ToString(), 2);
-                ((BB.FormCtesMenu)frm).Uloz_do_table("VBATM_P_MAX", di2_lf1.ToString(), 2);
+                frm.Uloz_do_table(nazev, di2_lf1.ToString(), 2);
+                frm.Uloz_do_table("VBATM_P_MAX", di2_lf1.ToString(), 2);
                 
                 // Mode "L" skips the COM1 test. Mode "A" tests over RS485 and mode "B" over RS232.
                 if (!frm.mod.Equals("L"))
@@ -304,7 +304,7 @@ namespace Testovani
                                 {
                                     writeReada = "ERR";
                                 }
-                                ((BB.FormCtesMenu) frm).Uloz_do_table(nazev, writeReada);
+                                frm.Uloz_do_table(nazev, writeReada);
                             Testy.BINNastav(BINPIN._2, false, ModbusPPZ.ADDR.M01B);
                         }
 
@@ -322,8 +322,8 @@ namespace Testovani
                     di2_lf1 = 0.0;
                 }
 
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, di2_lf1.ToString(), 1);
-                ((BB.FormCtesMenu)frm).Uloz_do_table("INT_TEMP_MAX", di2_lf1.ToString(), 1);
+                frm.Uloz_do_table(nazev, di2_lf1.ToString(), 1);
+                frm.Uloz_do_table("INT_TEMP_MAX", di2_lf1.ToString(), 1);
                
                 nazev = "BAT_IKL_MIN";
                 // The processor is put to sleep before the sleep-current measurement. Any later
@@ -349,9 +349,9 @@ namespace Testovani
                 // 500 ms average on the next line, and only that average is stored.
                 Testy.CekejNaInterval(nazev,out di2_lf1,3,100,15000, 3000);                
                 Testy.CtiPrumer(out di2_lf1,100,500);
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, di2_lf1.ToString(), 0);
+                frm.Uloz_do_table(nazev, di2_lf1.ToString(), 0);
 
-                ((BB.FormCtesMenu)frm).Uloz_do_table("BAT_IKL_MAX", di2_lf1.ToString(), 0);
+                frm.Uloz_do_table("BAT_IKL_MAX", di2_lf1.ToString(), 0);
                                 
                 OdpojSignal();//V1.00a
             }
@@ -379,8 +379,8 @@ namespace Testovani
                                 DO_SIGNAL, DO_SIGNAL, DO_SIGNAL, DO_SIGNAL, ModbusPPZ.ADDR.M01B);                    
                     Testy.MNastav(MERVST.VAHA2, 0);
                     Testy.CekejNaInterval(nazev, out di2_lf1, 3, 100, 5000, 300);
-                    ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, di2_lf1.ToString(), 2);
-                    ((BB.FormCtesMenu)frm).Uloz_do_table("DO_JUMP_MAX", di2_lf1.ToString(), 2);
+                    frm.Uloz_do_table(nazev, di2_lf1.ToString(), 2);
+                    frm.Uloz_do_table("DO_JUMP_MAX", di2_lf1.ToString(), 2);
                     BINNastav(BINPIN.V24INV, false, ModbusPPZ.ADDR.M01B);
                     OdpojSignal();
                 }
@@ -416,7 +416,7 @@ namespace Testovani
                     // method, so the keypad and current tests below do not run.
                     if (!formObrazek.stav)
                         throw new Exception("Chyba displeje");
-                    ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, "OK"); //závěrečný výsledek
+                    frm.Uloz_do_table(nazev, "OK"); //závěrečný výsledek
                 }
 
                 nazev = "TEST_KLAV_G";
@@ -428,7 +428,7 @@ namespace Testovani
                 // The SVETLO relay is on only while the keypad test command runs.
                 Testy.BINNastav(BINPIN.SVETLO, true, ModbusPPZ.ADDR.M01B);//11  SVETLO
                 byte[] writeReadb = PELMELIO.Pelmelio.ProtPelmelio(usbC1, PacketGroup.TEST_CELKOVY, PELMELIO.HESLO_ELG.Uplne, write3, 3500, 0x03);
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, writeReadb[1] != 0xFF && writeReadb[2] != 0xFF ? "OK" : "ERR");
+                frm.Uloz_do_table(nazev, writeReadb[1] != 0xFF && writeReadb[2] != 0xFF ? "OK" : "ERR");
                 writeReadb = new byte[0];
                 Testy.BINNastav(BINPIN.SVETLO, false, ModbusPPZ.ADDR.M01B);//11 SVETLO
                 
@@ -448,8 +448,8 @@ namespace Testovani
                 
                 Testy.CtiPrumer(out di1_lf1, 100, 1000);
                 
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, di1_lf1.ToString(), 1);
-                ((BB.FormCtesMenu)frm).Uloz_do_table("I_BAT_AVG_G_MAX", di1_lf1.ToString(), 1);
+                frm.Uloz_do_table(nazev, di1_lf1.ToString(), 1);
+                frm.Uloz_do_table("I_BAT_AVG_G_MAX", di1_lf1.ToString(), 1);
 
                 nazev = "I_BAT_LO_G_MIN";// "I_BAT_LO";
                 // LOCK is set true to enter the low-battery state before that current is measured.
@@ -465,9 +465,9 @@ namespace Testovani
                 // The minimum over 5000 ms is stored, not the average. After the 2 s wait, this
                 // keeps short wake-up peaks out of the low-battery current.
                 Testy.CtiMin(out di1_lf1, 100, 5000);
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, di1_lf1.ToString(), 0);//--
+                frm.Uloz_do_table(nazev, di1_lf1.ToString(), 0);//--
 
-                ((BB.FormCtesMenu)frm).Uloz_do_table("I_BAT_LO_G_MAX", di1_lf1.ToString(), 0);
+                frm.Uloz_do_table("I_BAT_LO_G_MAX", di1_lf1.ToString(), 0);
                 
                 // This disconnects the signals and also closes the supply and capacitors, so the
                 // next step starts with the module unpowered.
@@ -495,7 +495,7 @@ namespace Testovani
                 formObrazek.ShowDialog();
                 if (!formObrazek.stav)
                     throw new Exception("Chyba displeje");
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, "OK"); //závěrečný výsledek
+                frm.Uloz_do_table(nazev, "OK"); //závěrečný výsledek
 
 
                 nazev = "TEST_KLAV_S";
@@ -506,7 +506,7 @@ namespace Testovani
                 NastavKomunikaciHIE();
                 Testy.BINNastav(BINPIN.SVETLO, true, ModbusPPZ.ADDR.M01B);//11  SVETLO
                 byte[] writeReadb = PELMELIO.Pelmelio.ProtPelmelio(usbC1, PacketGroup.TEST_CELKOVY, PELMELIO.HESLO_ELG.Uplne, write3, 3500, 0x03);
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, writeReadb[1] != 0xFF && writeReadb[2] != 0xFF ? "OK" : "ERR");
+                frm.Uloz_do_table(nazev, writeReadb[1] != 0xFF && writeReadb[2] != 0xFF ? "OK" : "ERR");
                 writeReadb = new byte[0];
                 Testy.BINNastav(BINPIN.SVETLO, false, ModbusPPZ.ADDR.M01B);//11 SVETLO
 
@@ -524,8 +524,8 @@ namespace Testovani
                 
                 Testy.CtiPrumer(out di1_lf1, 100, 1000);
                 
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, di1_lf1.ToString(), 1);
-                ((BB.FormCtesMenu)frm).Uloz_do_table("I_BAT_AVG_S_MAX", di1_lf1.ToString(), 1);
+                frm.Uloz_do_table(nazev, di1_lf1.ToString(), 1);
+                frm.Uloz_do_table("I_BAT_AVG_S_MAX", di1_lf1.ToString(), 1);
                 
                 nazev = "I_BAT_LO_S_MIN"; // "I_BAT_LO";
                 Testy.BINNastav(BINPIN.LOCK, true, ModbusPPZ.ADDR.M01A);//9     BAT IKLIDOVANI/LOCK P1=Low Baterie
@@ -543,9 +543,9 @@ namespace Testovani
                 wait.s(2); //V1.02c, V1.03a doplneno MIN
                 Testy.CtiMin(out di1_lf1, 100, 5000);
 
-                ((BB.FormCtesMenu)frm).Uloz_do_table(nazev, di1_lf1.ToString(), 0);//--
+                frm.Uloz_do_table(nazev, di1_lf1.ToString(), 0);//--
 
-                ((BB.FormCtesMenu)frm).Uloz_do_table("I_BAT_LO_S_MAX", di1_lf1.ToString(), 0);
+                frm.Uloz_do_table("I_BAT_LO_S_MAX", di1_lf1.ToString(), 0);
 
                 OdpojSignal(); //zavírá zdroj, kondy
             }

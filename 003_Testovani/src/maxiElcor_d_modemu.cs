@@ -19,7 +19,7 @@ namespace Testovani
 
                 Testy.ZNastav(7.2, 0);
                 Testy.MUXNastav(Tester.MUX0.TL, Tester.MUX1.TL, Tester.MUX2.Nika, Tester.MUX3.nyni_V_PROUD, Tester.MUX4.TL, Tester.MUX5.TL, Tester.MUX6.NE, Tester.MUX7.TL);
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 1, DMUX03: 4, DMUX04: 0, DMUX05: 0, DMUX06: 0, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 1, 4, 0, 0, 0, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
                 // The outputs are driven to OPERACE_EDT_INIC, then to 96 for 2 s, then back again.
@@ -66,7 +66,7 @@ namespace Testovani
                 Testy.ZNastav(12.2, 0);
                 Testy.MUXNastav(Tester.MUX0.TL, Tester.MUX1.TL, Tester.MUX2.Nika, Tester.MUX3.nyni_V_PROUD, Tester.MUX4.Baterie_12, Tester.MUX5.Baterie_12, Tester.MUX6.NE, Tester.MUX7.TL);
 
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 1, DMUX03: 4, DMUX04: 0, DMUX05: 6, DMUX06: 0, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 1, 4, 0, 6, 0, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
                 Testy.wait.ms(2000);
@@ -96,7 +96,7 @@ namespace Testovani
                 Testy.ZNastav(4.0, 0);
  
                 Testy.MUXNastav(Tester.MUX0.TL, Tester.MUX1.TL, Tester.MUX2.TL, Tester.MUX3.nyni_V_PROUD, Tester.MUX4.Baterie_12, Tester.MUX5.Baterie_12, Tester.MUX6.NE, Tester.MUX7.TL);
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 0, DMUX03: 2, DMUX04: 0, DMUX05: 6, DMUX06: 0, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 0, 2, 0, 6, 0, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
                 // The value is taken from CekejNaIntervalPrumerMin with the arguments 3, 200, 5000
@@ -114,7 +114,7 @@ namespace Testovani
                 Testy.ZNastav(4.0, 0);
 
                 Testy.MUXNastav(Tester.MUX0.TL, Tester.MUX1.TL, Tester.MUX2.TL, Tester.MUX3.nyni_V_PROUD, Tester.MUX4.TL, Tester.MUX5.TL, Tester.MUX6.NE, Tester.MUX7.TL);
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 0, DMUX03: 2, DMUX04: 0, DMUX05: 0, DMUX06: 0, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 0, 2, 0, 0, 0, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
                 Testy.BINNastav(OPERACE_EDT_INIC);
@@ -140,7 +140,7 @@ namespace Testovani
                 // methods use for setting the supply.
                 NapajeniKalibrovane(4, true);
 
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 0, DMUX03: 2, DMUX04: 0, DMUX05: 6, DMUX06: 0, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 0, 2, 0, 6, 0, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
                 Testy.CekejNaIntervalPrumerMin(param, out result, 3, 200, 5000, 1000);
@@ -160,7 +160,7 @@ namespace Testovani
                 Testy.wait.ms(500);
 
                 Testy.MUXNastav(Tester.MUX0.TL, Tester.MUX1.TL, Tester.MUX2.Nika, Tester.MUX3.nyni_V_PROUD, Tester.MUX4.TL, Tester.MUX5.TL, Tester.MUX6.NE, Tester.MUX7.TL);
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 0, DMUX03: 3, DMUX04: 0, DMUX05: 0, DMUX06: 2, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 0, 3, 0, 0, 2, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
                 Testy.wait.ms(500);
@@ -176,7 +176,7 @@ namespace Testovani
                 // The supply is set to 8 minus the measured value. For example, a reading of 4.1 V
                 // sets the supply to 3.9 V. A reading above 8 would give a negative setpoint.
                 Testy.ZNastav(8 - temp, 0);
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 0, DMUX03: 2, DMUX04: 0, DMUX05: 0, DMUX06: 0, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 0, 2, 0, 0, 0, 0);
                 // This reading follows the DMUX change with no wait, unlike the other measurements
                 // in this file.
                 Testy.MCti(out temp);
@@ -199,7 +199,7 @@ namespace Testovani
                 
                 NapajeniKalibrovane(4, true);
 
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 0, DMUX03: 0, DMUX04: 0, DMUX05: 6, DMUX06: 0, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 0, 0, 0, 6, 0, 0);
                 Testy.MNastav(Tester.MERVST.I_DC, 0);
 
                 Testy.CekejNaIntervalPrumerMin(param, out temp, 3, 200, 5000, 1000);
@@ -219,7 +219,7 @@ namespace Testovani
                 Testy.wait.ms(500);
                 
                 Testy.MUXNastav(Tester.MUX0.TL, Tester.MUX1.TL, Tester.MUX2.Nika, Tester.MUX3.nyni_V_PROUD, Tester.MUX4.TL, Tester.MUX5.TL, Tester.MUX6.NE, Tester.MUX7.TL);
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 0, DMUX03: 3, DMUX04: 0, DMUX05: 0, DMUX06: 2, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 0, 3, 0, 0, 2, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
                 Testy.BINNastav(OPERACE_EDT_INIC);
@@ -248,7 +248,7 @@ namespace Testovani
 
                 Testy.ZNastav(4.0, 0);
                 Testy.MUXNastav(Tester.MUX0.TL, Tester.MUX1.TL, Tester.MUX2.Nika, Tester.MUX3.nyni_V_PROUD, Tester.MUX4.Baterie_12, Tester.MUX5.Baterie_12, Tester.MUX6.NE, Tester.MUX7.TL);
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 1, DMUX03: 4, DMUX04: 0, DMUX05: 6, DMUX06: 0, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 1, 4, 0, 6, 0, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
                 Testy.wait.ms(2000);
@@ -273,7 +273,7 @@ namespace Testovani
 
                 Testy.ZNastav(4.0, 0);
                 Testy.MUXNastav(Tester.MUX0.TL, Tester.MUX1.TL, Tester.MUX2.Nika, Tester.MUX3.nyni_V_PROUD, Tester.MUX4.TL, Tester.MUX5.TL, Tester.MUX6.NE, Tester.MUX7.TL);
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 1, DMUX03: 4, DMUX04: 0, DMUX05: 0, DMUX06: 0, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 1, 4, 0, 0, 0, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
                 Testy.BINNastav(OPERACE_EDT_INIC);
@@ -304,7 +304,7 @@ namespace Testovani
 
                 Testy.ZNastav(7.2, 0);
                 Testy.MUXNastav(Tester.MUX0.TL, Tester.MUX1.TL, Tester.MUX2.TL, Tester.MUX3.PRMIY_Ctyrka, Tester.MUX4.TL, Tester.MUX5.TL, Tester.MUX6.NE, Tester.MUX7.TL);
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 0, DMUX03: 7, DMUX04: 0, DMUX05: 0, DMUX06: 2, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 0, 7, 0, 0, 2, 0);
 
                 Testy.BINNastav(OPERACE_EDT_INIC);
                 Testy.wait.ms(6000);
@@ -331,7 +331,7 @@ namespace Testovani
                 // The first point is at 3.4 V and the second at 3.2 V, with each result stored
                 // separately as BAT_ERR_1 and BAT_ERR_0.
                 NapajeniKalibrovane(3.4, false);
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 0, DMUX03: 0, DMUX04: 0, DMUX05: 6, DMUX06: 0, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 0, 0, 0, 6, 0, 0);
 
                 // CekejNaInterval is called with the arguments 0, 3, 200, 10000 and 1000. This
                 // test passes 10000 where the current tests use 5000.
@@ -341,7 +341,7 @@ namespace Testovani
                 param = "BAT_ERR_0";
                 NapajeniKalibrovane(3.2, false);
 
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 0, DMUX03: 0, DMUX04: 0, DMUX05: 6, DMUX06: 0, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 0, 0, 0, 6, 0, 0);
 
                 Testy.CekejNaInterval(param, out d_ui0, 0, 3, 200, 10000, 1000);
                 Testy.frm.Uloz_do_table(param, d_ui0.ToString(), 3); 
@@ -356,7 +356,7 @@ namespace Testovani
                 NapajeniKalibrovane(3.4, false);
 
                 Testy.MUXNastav(Tester.MUX0.TL, Tester.MUX1.TL, Tester.MUX2.TL, Tester.MUX3.nyni_V_PROUD, Tester.MUX4.TL, Tester.MUX5.TL, Tester.MUX6.NE, Tester.MUX7.TL);
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 0, DMUX03: 3, DMUX04: 0, DMUX05: 0, DMUX06: 2, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 0, 3, 0, 0, 2, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
                 Testy.BINNastav(OPERACE_EDT_INIC);
@@ -370,7 +370,7 @@ namespace Testovani
                 // The supply is corrected to 6.8 minus the reading taken just above. For example,
                 // 3.0 V sets 3.8 V.
                 Testy.ZNastav(6.8 - result, 0);
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 0, DMUX03: 0, DMUX04: 0, DMUX05: 0, DMUX06: 2, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 2, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
                 Testy.CekejNaInterval(param, out result, 0, 3, 200, 10000, 1000);
                 Testy.frm.Uloz_do_table(param, result.ToString(), 3);
@@ -379,7 +379,7 @@ namespace Testovani
                 NapajeniKalibrovane(3.2, false);
 
                 Testy.MUXNastav(Tester.MUX0.TL, Tester.MUX1.TL, Tester.MUX2.TL, Tester.MUX3.nyni_V_PROUD, Tester.MUX4.TL, Tester.MUX5.TL, Tester.MUX6.NE, Tester.MUX7.TL);
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 0, DMUX03: 3, DMUX04: 0, DMUX05: 0, DMUX06: 2, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 0, 3, 0, 0, 2, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
                 // For the second point, the reading is taken again without the output sequence,
@@ -388,7 +388,7 @@ namespace Testovani
 
                 // The supply is corrected to 6.4 minus the reading, which gives the lower point.
                 Testy.ZNastav(6.4 - result, 0);
-                Testy.DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 0, DMUX03: 0, DMUX04: 0, DMUX05: 0, DMUX06: 2, DMUX07:0);
+                Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 2, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
                 Testy.CekejNaInterval(param, out result, 0, 3, 200, 10000, 1000);
                 Testy.frm.Uloz_do_table(param, result.ToString(), 3); 

@@ -196,7 +196,7 @@ namespace Testovani
             {
                 ZNastav(5.0, 0);
                 MUXNastav(Tester.MUX0.TL, Tester.MUX1.TL, Tester.MUX2.TL, Tester.MUX3.TL, Tester.MUX4.PRAMNA_POLE, Tester.MUX5.TL, Tester.MUX6.NE, Tester.MUX7.TL);
-                DMUXNastav(DMUX00: 0, DMUX01: 0, DMUX02: 0, DMUX03: 0, DMUX04: 3, DMUX05: 0, DMUX06: 0, DMUX07: 0);
+                DMUXNastav(0, 0, 0, 0, 3, 0, 0, 0);
                 BINNastav(1);
                 MNastav(Tester.MERVST.V_DC_5);
                 double odp;

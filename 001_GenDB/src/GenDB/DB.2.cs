@@ -13,7 +13,6 @@ namespace GenDB
     using System.Text;
     using System.Windows.Forms;
     using Ciselniky;
-    using DevExpress.XtraReports.UI;
     using RWREG;
 
     public static partial class DB
@@ -896,12 +895,6 @@ namespace GenDB
             return table.Rows.Count > 0 ? (string)table.Rows[0]["PATH"] : "";
         }
         #endregion
-
-        private static string SqlText(string value)
-        {
-            // Doubles single quotes for embedding in a quoted SQL literal; null stays null.
-            return value == null ? null : value.Replace("'", "''");
-        }
 
         #endregion
     }

@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Linq;
 using Myarray;
-using Myarray.DevExpress;
-using GenReport;
 
 namespace GenDB
 {

@@ -9,6 +9,12 @@ namespace GenDB
     {
         ok = 0,
         err = -1,
-        nic = -2
+        nic = -2,
+        CHYBA = err,
+        ZRUSIT = -3,
+        Close = -4,
+        Combobox = -5,
+        Error = err,
+        OK = ok
     }
 }

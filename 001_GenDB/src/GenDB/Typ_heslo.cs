@@ -3,7 +3,7 @@ namespace GenDB
     using System.Runtime.CompilerServices;
 
     /// <summary>
-    /// Role types; None is fixed at 999, apart from the others numbered 0 to 3.
+    /// Role types; None is fixed at 999, apart from the first four numbered 0 to 3; later roles follow None.
     /// </summary>
     public enum Typ_heslo
     {
@@ -11,6 +11,10 @@ namespace GenDB
         Power,
         SQL,
         Helios,
-        None = 999
+        None = 999,
+        SERVIS,
+        l1,
+        Opravar,
+        Destruct
     }
 }

@@ -835,7 +835,7 @@ namespace Myarray
                     break;
                 }
         }
-        public static void SetCulture(string strCulture,string separator)
+        public static void SetCulture(string strCulture = null, string separator = null)
         {
             CultureInfo culture = (CultureInfo)Thread.CurrentThread.CurrentCulture.Clone();
             // A named culture replaces the cloned current one; the separator override applies to

@@ -119,7 +119,7 @@ namespace RWREG
         /// </summary>
         /// <param name="KEY">jméno klíče</param>
         /// <param name="value">string hodnota klíče</param>
-        public static object WriteRegCurrUser(string KEY, object value, object defaultValue)
+        public static object WriteRegCurrUser(string KEY, object value, object defaultValue = null)
         {
             // The key and the value have the same name, so the data is stored at ParentKey\KEY,
             // value KEY. GetPrinter stores the printer name this way.

@@ -19,10 +19,7 @@ namespace TiskStitku
         {
             // Create a new instance of the BarTender ActiveX Automation
             // server.
-            Type barTenderType = Type.GetTypeFromCLSID(new Guid("B9425246-4131-11D2-BE48-004005A04EDF"));
-            // Creating an instance from the registered class ID starts the automation server. The
-            // result is cast to the interop Application interface.
-            BarTender.Application btApp = (BarTender.Application)Activator.CreateInstance(barTenderType);
+            BarTender.Application btApp = new BarTender.Application();
             // Keeps the BarTender window from appearing while the label prints.
             btApp.Visible = false;
 

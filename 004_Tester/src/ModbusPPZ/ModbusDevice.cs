@@ -88,7 +88,7 @@ namespace ModbusPPZ
             serialPort1.Parity = Parita;
             serialPort1.StopBits = StopBits.One;
             serialPort1.Encoding = Encoding.UTF8;
-            serialPort1.ReceivedBytesThreshold = 1;
+            // ReceivedBytesThreshold stays at its default of 1: Mono throws NotImplementedException on setting it.
 
             ListenBuffer = new int[ListenBufferSize];
         }
@@ -994,7 +994,7 @@ namespace ModbusPPZ
         }
 
         // Pelmelio 2
-        private void VypoctiKontrolniZnaky(string buffer, out byte LRC, out byte CKSUM, out byte DRC)
+        public static void VypoctiKontrolniZnaky(string buffer, out byte LRC, out byte CKSUM, out byte DRC)
         {
             int i;
             byte c;

@@ -234,8 +234,8 @@ namespace Tester
 			}
 		}
 		/// <summary>
-		/// Same framing as SProved, but the reply is read from word 2 onward, skipping two leading
-		/// words.
+		/// Same framing as SProved; the tester's reply starts with two header words, the emulated
+		/// one has none.
 		/// </summary>
 		public override void SProvedNova(SFUNKCE funkce, int ZapsatBytu, int CistBytu, byte[] DataIn, out byte[] DataOut)
 		{
@@ -266,10 +266,9 @@ namespace Tester
 			else {
 				DataOut = new byte[CistBytu];
 				for(int i=0; i < CistBytu; i++) {
-					// (i+4)/2 starts at word 2: bytes 0 and 1 come from word 2, bytes 2 and 3 from
-					// word 3.
-					if((i%2)==0) DataOut[i] = (byte)(dataOut1[(i+4)/2] / 256);
-					else DataOut[i] = (byte)((dataOut1[(i+4)/2]) % 256);
+					// The emulated reply has no header words, so bytes 0 and 1 come from word 0.
+					if((i%2)==0) DataOut[i] = (byte)(dataOut1[i/2] / 256);
+					else DataOut[i] = (byte)((dataOut1[i/2]) % 256);
 				}
 			}
 		}

@@ -254,8 +254,11 @@ namespace Tester
 
             foreach (var d in devices)
             {
-                // Every device is opened one after another and compared by the production number
-                // read from it. Devices without the "A" suffix are not skipped here.
+                // Every channel A device is opened one after another and compared by the production
+                // number read from it.
+                if (!d.Description.EndsWith("A", StringComparison.OrdinalIgnoreCase))
+                    continue;
+
                 modbusDevice1.USBDeviceDescriptor = "";
                 modbusDevice1.USBSerialNumber = d.SerialNumber;
 

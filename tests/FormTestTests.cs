@@ -1,0 +1,112 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Testovani;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// FormTest in XML mode: the data files of 002 (Testy.xml, Testy\BezTesteru.xml) are put where DB reads them
+    /// (Application.StartupPath, the runner's folder under xunit).
+    /// </summary>
+    public class FormTestTests
+    {
+        static readonly string dir = Application.StartupPath;
+
+        public FormTestTests()
+        {
+            string src = AppDomain.CurrentDomain.BaseDirectory;
+            RWREG.RWReg.ParentKey = "NetVyrobaXML";     // as Program.Main sets it
+            Directory.CreateDirectory(Path.Combine(dir, "Testy"));
+            Directory.CreateDirectory(Path.Combine(dir, "data"));
+            File.Copy(Path.Combine(src, "Testy.xml"), Path.Combine(dir, "Testy.xml"), true);
+            File.Copy(Path.Combine(src, "Testy", "BezTesteru.xml"), Path.Combine(dir, "Testy", "BezTesteru.xml"), true);
+        }
+
+        static string[] Vysledky(string vyr_c)
+        {
+            return Directory.GetFiles(Path.Combine(dir, "data"), vyr_c + " *.txt");
+        }
+
+        [Fact]
+        public void Run_WritesResultFileWithRowVerdicts()
+        {
+            string vyr_c = "1" + DateTime.Now.ToString("HHmmssfff");
+            using (FormTest f = new FormTest())
+            {
+                f.txtVyrC.Text = vyr_c;
+                f.Testuj();
+                Assert.Equal(0, f.id_sestava);
+                string[] files = Vysledky(vyr_c);
+                Assert.Single(files);
+                Assert.EndsWith(f.result ? " OK.txt" : " ERR.txt", files[0]);
+                string[] lines = File.ReadAllLines(files[0]);
+                Assert.Equal(new[] { "1", "2" }, lines.Select(l => l.Split('|')[0]));
+                Assert.All(lines, l => Assert.Contains(l.Split('|')[1], new[] { "OK", "ERR" }));
+                Assert.Equal("PROG_SW", lines[1].Split('|')[3]);
+            }
+        }
+
+        [Fact]
+        public void SerialNumberNoMaskMatches_TakesLastRowOfTestyXml()
+        {
+            using (FormTest f = new FormTest())
+            {
+                f.txtVyrC.Text = "3000000001";
+                f.Testuj();
+                Assert.Equal(1, f.id_sestava);
+                Assert.Equal(2, ((DataTable)f.grid.DataSource).Rows.Count);
+            }
+        }
+
+        [Fact]
+        public void RepairMode_TestujMarksComeBackAndFilterTheRun()
+        {
+            string vyr_c = "2" + DateTime.Now.ToString("HHmmssfff");
+            using (FormTest f = new FormTest())
+            {
+                f.checkBoxOpravar.Checked = true;
+                f.TAB_PARAMETR_POR_CISLO(1);
+                Assert.True(f.grid.Columns["TESTUJ"].Visible);
+                DataTable tab = (DataTable)f.grid.DataSource;
+                f.grid.Rows[0].Cells["TESTUJ"].Value = false;
+                f.grid.Rows[1].Cells["TESTUJ"].Value = true;
+                f.grid.EndEdit();
+                tab.Rows[0]["TESTUJ"] = true;          // not through the grid: not remembered
+                f.TAB_PARAMETR_POR_CISLO(1);
+                tab = (DataTable)f.grid.DataSource;
+                Assert.Equal(new[] { "PROG_SW" }, tab.Select("TESTUJ = 1").Select(r => r["PARAMETR"].ToString()));
+
+                f.txtVyrC.Text = vyr_c;
+                f.Testuj();
+                tab = (DataTable)f.grid.DataSource;
+                Assert.False((bool)tab.Rows[0]["TEST"]);
+                Assert.True((bool)tab.Rows[1]["TEST"]);
+                Assert.Empty(Vysledky(vyr_c));          // repair mode does not save
+            }
+        }
+
+        [Fact]
+        public void Checkpoint_SavedOnItsRowAndNoResumeInRepairMode()
+        {
+            using (FormTest f = new FormTest())
+            {
+                f.TAB_PARAMETR_POR_CISLO(0);
+                f.Blikej_gridem("PROG_SW");
+                Type testy = typeof(FormTest).Assembly.GetType("Testovani.Testy");
+                testy.GetMethod("SaveCheckpoint", BindingFlags.Public | BindingFlags.Static).Invoke(null, null);
+                DataRow row = ((DataTable)f.grid.DataSource).Rows[1];
+                Assert.Equal("0", row["NAMERENO"]);
+                Assert.True((bool)row["TEST"]);
+
+                f.checkBoxOpravar.Checked = true;
+                MethodInfo load = testy.GetMethod("LoadCheckpoint", BindingFlags.Public | BindingFlags.Static);
+                Assert.Equal("", load.Invoke(null, new object[] { "1000000001", 0 }));
+            }
+        }
+    }
+}
