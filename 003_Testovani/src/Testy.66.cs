@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Tester;
+using Ciselniky;
 
 namespace Testovani
 {

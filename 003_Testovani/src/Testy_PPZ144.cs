@@ -2,7 +2,6 @@ using System;
 using System.IO.Ports;
 using System.Data;
 using Tester;
-using static Ciselniky.Ciselniky;
 using static Testovani.Testy;
 
 namespace Testovani

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Telves.Comms.Core;
 using Telves.Comms.Core.Enums;
 using Ciselniky;
-using Ciselniky.Parametry__lite_modP;
 using EEPROM;
 using Telves.Comms.Core.Messages.Designtime;
 using Telves.Comms;

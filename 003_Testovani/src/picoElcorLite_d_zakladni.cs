@@ -6,6 +6,7 @@ using GenDB;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using PELMELIO;
 using Tester;
+using Ciselniky;
 namespace Testovani
 {
     static partial class Testy

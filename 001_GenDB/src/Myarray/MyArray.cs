@@ -339,7 +339,7 @@ namespace Myarray
         {
             uint I = (uint)Offset;
             int Sign = 0;
-            byte Exp = 0;
+            int Exp = 0;
             if (X == 0d)
             {
                 Buff[I] = 0;
@@ -350,9 +350,9 @@ namespace Myarray
             }
             if (X < 0d) { Sign = 1; X = -X; }
             else { Sign = 0; }
-            // A negative exponent wraps when cast to byte; byte arithmetic on Exp + 129 wraps
-            // again, so values below 1 still get the expected biased byte.
-            Exp = (byte)Math.Floor(Math.Log(X) / Math.Log(2));
+            // The exponent stays signed, so values below 1 scale up into [1, 2); Exp + 129 is the
+            // biased byte.
+            Exp = (int)Math.Floor(Math.Log(X) / Math.Log(2));
             X = X / Math.Pow(2, Exp);
             Buff[I] = (byte)(Exp + 129);
             Buff[I + 1] = (byte)(X * 128);
@@ -363,6 +363,11 @@ namespace Myarray
             // Operator precedence makes the mask 0x7F + 0x80 * Sign, applied before combining the
             // sign.
             Buff[I + 1] = (byte)(Buff[I + 1] & 0x7F + 0x80 * Sign);
+        }
+        // float firmy Pelraro: IEEE single, vyssi byte prvni
+        public static void FloatToBuffPelraro(byte[] Buff, int Offset, double X)
+        {
+            FloatToBuff((float)X, Buff, Offset);
         }
         // f l o a t   firmy V i l d a
         public static double BuffToFloatAlronor(ushort Data1, ushort Data2)

@@ -102,27 +102,30 @@ namespace MODBUS
             usb.WriteBuf(ramec, ramec.Length);
             Vypis("TX", ramec, ramec.Length);
             if (adr == 0) return null;
+            int n;
+            byte[] odp = PrijmiRTU(usb, out n);
+            return ZkontrolujRTU(odp, n, adr, pdu[0]);
+        }
 
-            // ramec je cely, jakmile posledni dva bajty jsou jeho CRC
+        /// <summary>Prijima, dokud posledni dva bajty nejsou CRC predchozich, nejdele TIMEOUT.</summary>
+        static byte[] PrijmiRTU(USB usb, out int n)
+        {
             byte[] odp = new byte[300];
-            int n = 0;
             byte[] kus = new byte[300];
+            n = 0;
             Stopwatch sw = Stopwatch.StartNew();
             while (sw.ElapsedMilliseconds < TIMEOUT)
             {
                 int k = 0;
                 usb.ReadBuf(kus, ref k);
-                if (k > 0)
-                {
-                    if (n + k > odp.Length) k = odp.Length - n;
-                    Buffer.BlockCopy(kus, 0, odp, n, k);
-                    n += k;
-                    if (n >= 4 && CRCModbus(odp, n - 2) == MyArray.BuffToUInt16(odp, n - 2)) break;
-                }
-                else Thread.Sleep(2);
+                if (k == 0) { Thread.Sleep(2); continue; }
+                k = Math.Min(k, odp.Length - n);
+                Buffer.BlockCopy(kus, 0, odp, n, k);
+                n += k;
+                if (n >= 4 && CRCModbus(odp, n - 2) == MyArray.BuffToUInt16(odp, n - 2)) break;
             }
             Vypis("RX", odp, n);
-            return ZkontrolujRTU(odp, n, adr, pdu[0]);
+            return odp;
         }
 
         static byte[] DotazI2C(int adr, byte[] pdu, int delkaOdp)
@@ -493,14 +496,29 @@ namespace MODBUS
         }
 
         /// <summary>
-        /// Test cidla Toshiba tunelem: cteni registru status_okam modulu pokusy-krat, stridave
-        /// pres obe linky.
+        /// Test tunelu pres procesor pristroje (usbTosh) na sbernici cidla (usbCidlo, port v
+        /// pristroji): stanice hraje cidlo s adresou 1 - prijme tunelovany dotaz na registr 0 a
+        /// odpovi hodnotou 0x1234, ktera se musi vratit tunelem zpet.
         /// </summary>
-        public static void TestToshCidloModbusTunel(USB usb0, USB usb1, int adr)
+        public static void TestToshCidloModbusTunel(USB usbTosh, USB usbCidlo, int port)
         {
-            long stav;
-            CtiRegModbusTunel(usb0, out stav, adr, COM_REG_MSP.RTC_STAT, 1);
-            CtiRegModbusTunel(usb1, out stav, adr, COM_REG_MSP.RTC_STAT, 1);
+            byte[] pdu = { (byte)MODBUS_COMMAND.READ_HOLD_REG, 0, 0, 0, 1 };
+            byte[] data = new byte[pdu.Length + 1];
+            data[0] = 1;
+            Buffer.BlockCopy(pdu, 0, data, 1, pdu.Length);
+            usbCidlo.PurgeTxRx();
+            Pelmelio.Posli(usbTosh, 0x84, ADR_TUNEL, port, data);
+
+            int n;
+            byte[] dotaz = PrijmiRTU(usbCidlo, out n);
+            ZkontrolujRTU(dotaz, n, 1, pdu[0]);
+            byte[] odp = RamecRTU(1, new byte[] { pdu[0], 2, 0x12, 0x34 });
+            usbCidlo.WriteBuf(odp, odp.Length);
+
+            byte typ;
+            byte[] vysledek = Pelmelio.Prijmi(usbTosh, TIMEOUT_TUNEL, out typ);
+            if (vysledek.Length != 5 || vysledek[0] != 1 || vysledek[3] != 0x12 || vysledek[4] != 0x34)
+                throw new Exception("fce TestToshCidloModbusTunel(odpověď cidla neprošla tunelem)");
         }
         #endregion
     }

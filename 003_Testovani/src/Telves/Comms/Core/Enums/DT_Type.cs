@@ -1,0 +1,11 @@
+namespace Telves.Comms.Core.Enums
+{
+    /// <summary>
+    /// Jaký obsah souboru DT zpracovává ContentDT.Parse.
+    /// </summary>
+    public enum DT_Type
+    {
+        PARAMETER,
+        EXTERNAL_DT
+    }
+}

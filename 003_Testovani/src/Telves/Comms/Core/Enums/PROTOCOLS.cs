@@ -1,0 +1,13 @@
+namespace Telves.Comms.Core.Enums
+{
+    /// <summary>
+    /// Komunikační protokol přístroje.
+    /// </summary>
+    public enum PROTOCOLS
+    {
+        DLMS,
+        PRIMARY,
+        BIDIRECTIONAL,
+        SERIAL
+    }
+}

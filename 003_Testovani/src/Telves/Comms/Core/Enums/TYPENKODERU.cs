@@ -1,0 +1,10 @@
+namespace Telves.Comms.Core.Enums
+{
+    /// <summary>
+    /// Typ enkodéru počítadla plynoměru.
+    /// </summary>
+    public enum TYPENKODERU
+    {
+        NEDEFINOVANO
+    }
+}
