@@ -1,6 +1,3 @@
-using GenDB;
-using Testovani;
-
 namespace NetVyrobaXML
 {
     partial class FormNetVyrobaXML

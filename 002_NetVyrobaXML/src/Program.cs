@@ -42,6 +42,11 @@ namespace NetVyrobaXML
             // Taking initial ownership means a second start with the same name sees createNew
             // false and quits.
             var mutex = new System.Threading.Mutex(true, mutexName, out createNew);
+            // Under Mono a named mutex is seen only inside its own process: a lock on a file of the same
+            // name in the temp folder refuses a second process with the same profile as well.
+            FileStream zamek = new FileStream(Path.Combine(Path.GetTempPath(), mutexName + ".lock"), FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
+            try { zamek.Lock(0, 1); }
+            catch (IOException) { createNew = false; }
             if (!createNew)
             {
                 string configInfo = !string.IsNullOrEmpty(CustomConfigPath)
@@ -67,6 +72,7 @@ namespace NetVyrobaXML
             // Keeps the mutex alive until the main window closes so the garbage collector cannot
             // release it earlier.
             GC.KeepAlive(mutex);
+            GC.KeepAlive(zamek);
         }
 
         static void LoadConfig(string configPath)

@@ -2,7 +2,6 @@ namespace Testovani
 {
     using Usb;
     using GenDB;
-    using Zavady;
 
     static partial class Testy
     {

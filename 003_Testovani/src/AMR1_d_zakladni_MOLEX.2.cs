@@ -3,12 +3,6 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 
-using Obvivo.Comms.Classes;
-using Obvivo.Comms.Interfaces;
-using Obvivo.Config.States;
-using Obvivo.Config.Types;
-using Obvivo.Utils;
-using Obvivo.Zasobniky;
 using MODBUS;
 using GenDB;
 using Tester;

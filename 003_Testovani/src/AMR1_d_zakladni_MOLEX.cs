@@ -4,7 +4,6 @@ namespace Testovani
 {
     using Usb;
     using GenDB;
-    using Zavady;
     using MUX0 = Tester.MUX0;
     using MUX1 = Tester.MUX1;
     using MUX2 = Tester.MUX2;

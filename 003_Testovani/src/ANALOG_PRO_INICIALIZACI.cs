@@ -1,6 +1,6 @@
 using System;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.DataFabric.PARAM;
+using static Telves.Comms.Core.DataFabric.PARAM;
 
 namespace Testovani
 {

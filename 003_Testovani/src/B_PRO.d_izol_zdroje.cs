@@ -2,7 +2,6 @@ using StandardPlatformControl;
 using System;
 using System.Windows.Forms;
 using Tester;
-using Telves.Comms.Windows;
 
 namespace Testovani
 {

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using Tester;
-using Telves.Comms.Windows;
 
 namespace Testovani
 {

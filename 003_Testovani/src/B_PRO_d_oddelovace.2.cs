@@ -1,4 +1,3 @@
-using Obvivo;
 using Tester;
 
 namespace Testovani

@@ -5,10 +5,6 @@ using System.IO.Ports;
 using System.Security.AccessControl;
 using Komunikace;
 using Tester;
-using Obvivo.Series.PPZ148;
-using Obvivo.Specification;
-using Obvivo.Specification.Motronic;
-using Comms = Obvivo.Comms.Core;
 
 namespace Testovani
 {

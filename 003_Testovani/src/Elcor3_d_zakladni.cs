@@ -1,10 +1,7 @@
 using System;
 using System.Windows.Forms;
-using Telves.Comms;
-using Telves.Comms.Core;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Windows.Forms;
 
 namespace Testovani
 {

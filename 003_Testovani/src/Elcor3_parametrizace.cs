@@ -8,7 +8,6 @@ using System.Data;
 using System.Windows.Forms;
 using Telves.Comms.Core.DataFabric;
 using Telves.Comms.Core.Drivers;
-using Telves.Comms.Windows;
 using KeyManager;
 
 namespace Testovani

@@ -2,7 +2,6 @@ using System;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using PELMELIO;
 using System.Windows.Forms;
-using Telves.Comms.Windows;
 
 namespace Testovani
 {

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using Telves.Comms.Core.DataFabric.PARAM;
+using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Events;
-using Telves.Comms.Core.Commands;
-using Telves.Comms.Core.InOut;
 
 namespace Testovani
 {

@@ -6,11 +6,9 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 
-using Obvivo.Comms.Core;
-using Obvivo.Comms.Core.Drivers;
-using Obvivo.Comms.Core.DataFabric;
-using Obvivo.Comms.Core.Drivers.PelmelioII;
-using Obvivo.Comms.Windows.APP;
+using Telves.Comms.Core.Drivers;
+using Telves.Comms.Core.DataFabric;
+using Telves.Comms.Core.Drivers.PelmelioII;
 
 using Ciselniky;
 using Testovani.Properties;

@@ -15,6 +15,7 @@ using Telves.Comms.Core.Enums;
 using Tester;
 using Usb;
 using WAIT_MS_US;
+using Zavady;
 
 namespace Testovani
 {

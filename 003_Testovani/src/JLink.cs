@@ -13,7 +13,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.Management.Instrumentation;
 using System.Runtime.CompilerServices;
 using WAIT_MS_US;
-using Telves.Comms.Core;
 using System.Globalization;
 
 namespace Testovani

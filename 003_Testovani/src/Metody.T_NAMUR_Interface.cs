@@ -2,8 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using ELCOR3MODULY.Modul;
-using Telves.Comms.Core;
+using static ELCOR3MODULY.Modul;
 using Telves.Comms.Core.Enums;
 using MODBUS;
 
@@ -371,7 +370,7 @@ namespace Testovani
                     if (foundRows == null || foundRows.Length.Equals(0)) return;
                     // The fixture opened depends on the operation: one fixture after coating,
                     // another otherwise.
-                    if (frm.id_operace_input == ZAVADY.GeneralClass.WorkFlow.OPERACE_PO_LAKU)
+                    if (frm.id_operace_input == Testy.OPERACE_PO_LAKU)
                         Testy.Tester_Open("PPZ346", 10);
                     else
                         Testy.Tester_Open("PPZ345", 10);
@@ -535,7 +534,7 @@ namespace Testovani
             {
                 string Table = "EEPROM_PWR3_WR";
 
-                EEPROM.WRITE_M24C01 zapis = new EEPROM.WRITE_M24C01(TYP_MODULE_INFO.PWR_3);
+                EEPROM.WRITE_M24C01 zapis = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.PWR_3);
                 // This buffer is replaced by the serialized structure below, so its size only
                 // reflects the structure size.
                 byte[] buff = new byte[zapis.moduleInfo.GetStructSize()];

@@ -235,7 +235,7 @@ namespace Testovani
             {
                 ZNastav(0, 0);
                 wait.ms(300);
-                BINNastav(BINPIN.OFF);                           // Vypni napajeci desky
+                BINNastav((ushort)BINPIN.OFF);                           // Vypni napajeci desky
                 MUXNastav(MUX0.F07, MUX1.F07, MUX2.F07, MUX3.F07, MUX4.F07, MUX5.F07, MUX6.F07, MUX7.F07);   // PRED zmenou generuj 0V / vystup DAC
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
                 MonitorPrint("\r\n=============================\r\nNapájení vypnuto");
@@ -254,7 +254,7 @@ namespace Testovani
             {
                 MUXNastav(MUX0.F07, MUX1.F07, MUX2.F07, MUX3.F03, MUX4.F07, MUX5.F07, MUX6.F02, MUX7.F07);
                 DMUXNastav(0, 0, 0, 2, 0, 0, 6, 0);
-                BINNastav(BINPIN.OFF);                              //binm, binp = 0 vypnuti srv.B0: binm, B1: binp
+                BINNastav((ushort)BINPIN.OFF);                              //binm, binp = 0 vypnuti srv.B0: binm, B1: binp
                 MNastav(MERVST.MP01, 0);                              // MP01
                 ZNastav(0, 10);
                 wait.ms(200);
@@ -270,7 +270,7 @@ namespace Testovani
                 string xname = "U_Z1_P_MIN";
                 MUXNastav(MUX0.F07, MUX1.F07, MUX2.F05, MUX3.F07, MUX4.F07, MUX5.F07, MUX6.F02, MUX7.F07);            // MUX0, MUX1, MUX2, MUX3, MUX4, MUX5, MUX6, MUX7
                 DMUXNastav(0, 0, 1, 0, 0, 0, 2, 0);                                                                  //// f0:   U_SIG_Z1         f2:   U_out_hi          f6:    GND
-                BINNastav(BINPIN.B4 | BINPIN.B7);                                                                   //binp vypnuto, binm zapnuto
+                BINNastav((ushort)(BINPIN.B4 | BINPIN.B7));                                                                   //binp vypnuto, binm zapnuto
                 MNastav(MERVST.MP00, 0);
                 ZNastav(0, 10);
                 wait.ms(200);
@@ -294,7 +294,7 @@ namespace Testovani
                 string xname = "U_Z1_N_MIN";
                 MUXNastav(MUX0.F07, MUX1.F07, MUX2.F05, MUX3.F07, MUX4.F07, MUX5.F07, MUX6.F02, MUX7.F07);         // MUX0, MUX1, MUX2, MUX3, MUX4, MUX5, MUX6, MUX7
                 DMUXNastav(0, 0, 1, 0, 0, 0, 2, 0);                                                               //// f0:   U_SIG_Z1         f2:   U_out_hi          f6:    GND
-                BINNastav(BINPIN.B5 | BINPIN.B6);                                                                   //binp vypnuto, binm zapnuto
+                BINNastav((ushort)(BINPIN.B5 | BINPIN.B6));                                                                   //binp vypnuto, binm zapnuto
                 MNastav(MERVST.MP00, 0);                                                                              // MP00
                 ZNastav(0, 10);
                 wait.ms(200);
@@ -311,7 +311,7 @@ namespace Testovani
                 string xname = "KALIBZ1P_7V";
                 MUXNastav(MUX0.F07, MUX1.F07, MUX2.F07, MUX3.F03, MUX4.F07, MUX5.F07, MUX6.F02, MUX7.F07);
                 DMUXNastav(0, 0, 0, 2, 0, 0, 6, 0);
-                BINNastav(BINPIN.OFF);                              //binm, binp = 0 vypnuti srv.B0: binm, B1: binp
+                BINNastav((ushort)BINPIN.OFF);                              //binm, binp = 0 vypnuti srv.B0: binm, B1: binp
                 MNastav(MERVST.MP01, 0);                              // MP01
                 ZNastav(0, 7);
                 wait.ms(200);
@@ -327,7 +327,7 @@ namespace Testovani
                 string xname = "I_TP1_TP6Z_MIN";
                 MUXNastav(MUX0.F07, MUX1.F07, MUX2.F05, MUX3.F07, MUX4.F07, MUX5.F07, MUX6.F02, MUX7.F07);
                 DMUXNastav(0, 0, 2, 0, 0, 0, 2, 0);
-                BINNastav(BINPIN.B4 | BINPIN.B8 | BINPIN.B9);
+                BINNastav((ushort)(BINPIN.B4 | BINPIN.B8 | BINPIN.B9));
                 // Unlike most routines here, the source is set before the meter channel, and the
                 // current is read before the voltage. Both readings share the same routing.
                 ZNastav(0,7);
@@ -371,7 +371,7 @@ namespace Testovani
                 // the winding are connected.
                 MUXNastav(MUX0.F07, MUX1.F07, MUX2.F07, MUX3.F07, MUX4.F07, MUX5.F07, MUX6.F07, MUX7.F07);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
-                BINNastav(BINPIN.B10);
+                BINNastav((ushort)BINPIN.B10);
                 wait.ms(500);
                 MUXNastav(MUX0.F07, MUX1.F01, MUX2.F05, MUX3.F07, MUX4.F07, MUX5.F07, MUX6.F02, MUX7.F07);
                 DMUXNastav(0, 1, 3, 0, 0, 0, 1, 0);                                                             // tp7 + zavity
@@ -404,7 +404,7 @@ namespace Testovani
                 string xname = "U_TP13_39_0_MIN";
                 MUXNastav(MUX0.F07, MUX1.F07, MUX2.F07, MUX3.F03, MUX4.F07, MUX5.F07, MUX6.F02, MUX7.F07);
                 DMUXNastav(0, 0, 0, 4, 0, 0, 1, 0);           // F7   U_TP13_39_0 = DMUX15
-                BINNastav(BINPIN.B10);                             // binm, binp = 0 vypnuti srv.B0: binm, B1: binp
+                BINNastav((ushort)BINPIN.B10);                             // binm, binp = 0 vypnuti srv.B0: binm, B1: binp
                 ZNastav(0, 10);
                 MNastav(MERVST.MP01, 0);                      // MP01                    
 
@@ -472,7 +472,7 @@ namespace Testovani
                 string xname = "KALIBZ0_10V";
                 MUXNastav(MUX0.F07, MUX1.F07, MUX2.F07, MUX3.F03, MUX4.F07, MUX5.F07, MUX6.F02, MUX7.F07);
                 DMUXNastav(0, 0, 0, 1, 0, 0, 6, 0);
-                BINNastav(BINPIN.OFF);                              //binm, binp = 0 vypnuti srv.B0: binm, B1: binp
+                BINNastav((ushort)BINPIN.OFF);                              //binm, binp = 0 vypnuti srv.B0: binm, B1: binp
                 MNastav(MERVST.MP01, 0);                              // MP01
                 // Z0 and Z1 are set together to 10 V and 6 V. Z0 is calibrated first, then the
                 // routing is switched to Z1 for its 6 V calibration, with no new source setting in
@@ -494,7 +494,7 @@ namespace Testovani
                 string xname = "U_TP19_39_TP20Z_ON_MIN";
                 MUXNastav(MUX0.F07, MUX1.F01, MUX2.F07, MUX3.F03, MUX4.F07, MUX5.F07, MUX6.F02, MUX7.F07);
                 DMUXNastav(0, 2, 0, 6, 0, 0, 1, 0);
-                BINNastav(BINPIN.B11 | BINPIN.B1 | BINPIN.B0);
+                BINNastav((ushort)(BINPIN.B11 | BINPIN.B1 | BINPIN.B0));
                 MNastav(MERVST.MP01, 0);                              // MP01                    
                 ZNastav(10, 5.9);
                 wait.ms(200);
@@ -522,7 +522,7 @@ namespace Testovani
                 // This routine matches the TP20 one apart from DMUX channel 1 (3 instead of 2) and
                 // BIN pin B2 in place of B1.
                 DMUXNastav(0, 3, 0, 6, 0, 0, 1, 0);              
-                BINNastav(BINPIN.B11 | BINPIN.B2 | BINPIN.B0);
+                BINNastav((ushort)(BINPIN.B11 | BINPIN.B2 | BINPIN.B0));
                 MNastav(MERVST.MP01, 0);                              // MP01       
                 ZNastav(10, 5.9);   
                 wait.ms(200);
@@ -544,7 +544,7 @@ namespace Testovani
                     string xname = "KALIBZ1P_3V";
                     MUXNastav(MUX0.F07, MUX1.F07, MUX2.F07, MUX3.F03, MUX4.F07, MUX5.F07, MUX6.F02, MUX7.F07);
                     DMUXNastav(0, 0, 0, 2, 0, 0, 6, 0);
-                    BINNastav(BINPIN.OFF);                              //binm, binp = 0 vypnuti srv.B0: binm, B1: binp
+                    BINNastav((ushort)BINPIN.OFF);                              //binm, binp = 0 vypnuti srv.B0: binm, B1: binp
                     MNastav(MERVST.MP01, 0);                              // MP01
                     ZNastav(0, 3);
                     wait.ms(200);

@@ -5,17 +5,9 @@ using System.Data;
 using System.Windows.Forms;
 using Enums;
 using Tester;
-using Modbus;
-using _HeliosCompiler.Comon;
-using _HeliosCompiler.Compilation;
 using _PVT;
 using EEPROM;
-using Obvivo.Comms.Core;
-using Obvivo.Comms.Core.Enums;
-using Obvivo.Comms.Windows;
-using Obvivo.Comms.Core.Algorithm;
-using Zavady;
-using LinkToMccC0;
+using Telves.Comms.Core.Enums;
 
 #endregion
 

@@ -7,16 +7,10 @@ using System.Windows.Forms;
 using Enums;
 using EEPROM;
 using HelpersLocal;
-using Obvivo.Comms.Core;
-using Obvivo.Comms.Core.Algorithm;
 using Tester;
-using Modbus;
 using _PVT;
-using Obvivo.Comms.Core.Enums;
-using Obvivo.Comms.Windows;
-using Zavady;
+using Telves.Comms.Core.Enums;
 
-using LinkToMccC0;
 
 
 #endregion
@@ -305,7 +299,7 @@ namespace Testovani
                 DMUXNastav(7, 0, 7, 0, 0, 0, 0, 0);
                 ZNastav(5, 0);
                 BINNastav(OPERACE_X6, true);
-                BINNastav(OPERACE_TEST_PRISTROJE, true);
+                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
                 BINNastav(OPERACE_CAP_MODUL, true);
                 MNastav(MERVST.RESISTANCE, 0);
 

@@ -3,19 +3,12 @@
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Windows.Forms;
-using Accord.Statistics.Testing;
 using PELMELIO;
 using Enums;
 using EEPROM;
-using Obvivo.Comms.Core;
 using Tester;
-using Modbus;
 using _PVT;
-using Obvivo.Comms.Core.Enums;
-using Obvivo.Comms.Core.Algorithm;
-using Assigment = _HeliosCompiler.Comon.Assigment;
-using Assembler = _HeliosCompiler.Compilation.Assembler;
-using LinkToMccC0;
+using Telves.Comms.Core.Enums;
 
 #endregion
 
@@ -85,7 +78,7 @@ namespace Testovani
                 // Sets the first supply to 4.1 V before the init operation is switched on, so the
                 // corrector starts from external power.
                 ZNastav(4.1, 0);
-                BINNastav(OPERACE_EDT_INIC, true);
+                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
                 // Two seconds lets the device boot and notice the external power before it is
                 // polled.
                 wait.s(2);

@@ -236,8 +236,8 @@ namespace Testovani
                 MUXNastav(Tester.MUX0._Deakt, Tester.MUX1._Deakt, Tester.MUX2._120, Tester.MUX3._120, Tester.MUX4._140, Tester.MUX5._Deakt, Tester.MUX6._120, Tester.MUX7._Deakt);
                 DMUXNastav(0, 0, 6, 4, 2, 0, 6, 0);
                 ZNastav(3, 3);
-                BINNastav(Tester.BINPIN.EXT_PWR_OFF);
-                BINNastav(Tester.BINPIN.INPUT_EXT_V);
+                BINNastav((ushort)Tester.BINPIN.EXT_PWR_OFF);
+                BINNastav((ushort)Tester.BINPIN.INPUT_EXT_V);
                 wait.ms(500);
                 // A read uses a 500 ms wait with MUX4 and DMUX channel 4 switched in. The write
                 // variants use 100 ms with MUX4 deactivated.
@@ -265,8 +265,8 @@ namespace Testovani
                 MUXNastav(Tester.MUX0._Deakt, Tester.MUX1._Deakt, Tester.MUX2._120, Tester.MUX3._120, Tester.MUX4._Deakt, Tester.MUX5._Deakt, Tester.MUX6._120, Tester.MUX7._Deakt);
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
                 ZNastav(3, 3);
-                BINNastav(Tester.BINPIN.EXT_PWR_OFF);
-                BINNastav(Tester.BINPIN.INPUT_EXT_V);
+                BINNastav((ushort)Tester.BINPIN.EXT_PWR_OFF);
+                BINNastav((ushort)Tester.BINPIN.INPUT_EXT_V);
                 wait.ms(100);
                 m24c01.moduleInfo.serialNo = Convert.ToUInt32(frm.txtVyrC.Text);
                 m24c01.moduleInfo.PCBver = HeliosVER_DPS();
@@ -291,8 +291,8 @@ namespace Testovani
                 MUXNastav(Tester.MUX0._Deakt, Tester.MUX1._Deakt, Tester.MUX2._120, Tester.MUX3._120, Tester.MUX4._140, Tester.MUX5._Deakt, Tester.MUX6._120, Tester.MUX7._Deakt);
                 DMUXNastav(0, 0, 6, 4, 2, 0, 6, 0);
                 ZNastav(3, 3);
-                BINNastav(Tester.BINPIN.EXT_PWR_OFF);
-                BINNastav(Tester.BINPIN.INPUT_EXT_V);
+                BINNastav((ushort)Tester.BINPIN.EXT_PWR_OFF);
+                BINNastav((ushort)Tester.BINPIN.INPUT_EXT_V);
                 wait.ms(500);
                 CteniI2C(EEPROM_I2C_address, EEPROM_ADDR_T_MODULE_INFO, ref data, data.Length, 4);
                 m24c01Read.moduleInfo.Deserialize(data);
@@ -314,8 +314,8 @@ namespace Testovani
                 MUXNastav(Tester.MUX0._Deakt, Tester.MUX1._Deakt, Tester.MUX2._120, Tester.MUX3._120, Tester.MUX4._Deakt, Tester.MUX5._Deakt, Tester.MUX6._120, Tester.MUX7._Deakt);
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
                 ZNastav(3, 3);
-                BINNastav(Tester.BINPIN.EXT_PWR_OFF);
-                BINNastav(Tester.BINPIN.INPUT_EXT_V);
+                BINNastav((ushort)Tester.BINPIN.EXT_PWR_OFF);
+                BINNastav((ushort)Tester.BINPIN.INPUT_EXT_V);
                 wait.ms(100);
                 m24c01.moduleInfo.serialNo = Convert.ToUInt32(frm.txtVyrC.Text);
                 m24c01.moduleInfo.PCBver = HeliosVER_DPS();
@@ -339,8 +339,8 @@ namespace Testovani
                 MUXNastav(Tester.MUX0._Deakt, Tester.MUX1._Deakt, Tester.MUX2._120, Tester.MUX3._120, Tester.MUX4._140, Tester.MUX5._Deakt, Tester.MUX6._120, Tester.MUX7._Deakt);
                 DMUXNastav(0, 0, 6, 4, 2, 0, 6, 0);
                 ZNastav(3, 3);
-                BINNastav(Tester.BINPIN.EXT_PWR_OFF);
-                BINNastav(Tester.BINPIN.INPUT_EXT_V);
+                BINNastav((ushort)Tester.BINPIN.EXT_PWR_OFF);
+                BINNastav((ushort)Tester.BINPIN.INPUT_EXT_V);
                 wait.ms(500);
                 CteniI2C(EEPROM_I2C_address, EEPROM_ADDR_T_MODULE_INFO, ref data, data.Length, 4);
                 m24c01Read.moduleInfo.Deserialize(data);
@@ -367,7 +367,7 @@ namespace Testovani
                 MUXNastav(Tester.MUX0._1, Tester.MUX1._Deakt, Tester.MUX2._Deakt, Tester.MUX3._Deakt, Tester.MUX4._120, Tester.MUX5._100, Tester.MUX6._Deakt, Tester.MUX7._Deakt);
                 DMUXNastav(3, 0, 0, 0, 6, 5, 0, 0);
                 ZNastav(3.5, 0);
-                BINNastav(Tester.BINPIN.EXT_PWR_OFF);
+                BINNastav((ushort)Tester.BINPIN.EXT_PWR_OFF);
                 wait.ms(100);
                 MUXNastav(Tester.MUX0._1, Tester.MUX1._1, Tester.MUX2._Deakt, Tester.MUX3._Deakt, Tester.MUX4._120, Tester.MUX5._100, Tester.MUX6._Deakt, Tester.MUX7._Deakt);
                 DMUXNastav(3, 3, 0, 0, 6, 5, 0, 0);
@@ -447,7 +447,7 @@ namespace Testovani
                 ModemAnswer(usbC1, usbC1, POWER_DOWN_LTE, POWER_DOWN_OK, 1);
                 wait.s(3);
                 BINNastav(0);
-                BINNastav(Tester.BINPIN.EXT_PWR_ON);
+                BINNastav((ushort)Tester.BINPIN.EXT_PWR_ON);
                 wait.s(1);
                 OdpojSignal();
             }
@@ -460,8 +460,8 @@ namespace Testovani
             static void KALIBZ0P_3V0()
             {
                 var nazev = "KALIBZ0P_3V0";
-                BINNastav(Tester.BINPIN.EXT_PWR_ON);
-                BINNastav(Tester.BINPIN.SPII_VSELECT);
+                BINNastav((ushort)Tester.BINPIN.EXT_PWR_ON);
+                BINNastav((ushort)Tester.BINPIN.SPII_VSELECT);
                 wait.ms(500);
                 OdpojSignal();
                 MUXNastav(Tester.MUX0._B1, Tester.MUX1._Deakt, Tester.MUX2._Deakt, Tester.MUX3._Deakt, Tester.MUX4._Deakt, Tester.MUX5._Deakt, Tester.MUX6._P10V, Tester.MUX7._Deakt);
@@ -475,8 +475,8 @@ namespace Testovani
                 // again. The input relays therefore never switch under voltage.
                 ZNastav(0, 0);
                 wait.ms(100);
-                BINNastav(Tester.BINPIN.INPUT_EXT_V);
-                BINNastav(Tester.BINPIN.EXT_IN_BAT);
+                BINNastav((ushort)Tester.BINPIN.INPUT_EXT_V);
+                BINNastav((ushort)Tester.BINPIN.EXT_IN_BAT);
                 wait.ms(100);
                 ZNastav(3.0, 3.0);
                 //======
@@ -500,11 +500,11 @@ namespace Testovani
                 var nazev = "IVST_3V0_ZAT_MIN";
                 //=== Z5 < 1.4V, DC/DC vypnuty=====
                 ZNastav(3.5, 0);
-                BINNastav(Tester.BINPIN.SPII_RESET);
+                BINNastav((ushort)Tester.BINPIN.SPII_RESET);
                 MUXNastav(Tester.MUX0._1, Tester.MUX1._Deakt, Tester.MUX2._Deakt, Tester.MUX3._500, Tester.MUX4._Deakt, Tester.MUX5._Deakt, Tester.MUX6._P10V, Tester.MUX7._Deakt);
                 DMUXNastav(3, 0, 0, 3, 0, 0, 0, 0);
                 wait.ms(1500);
-                BINNastav(Tester.BINPIN.RELE_OVERLOAD_CLEAR); //===vypnuti stab. na inicializaci
+                BINNastav((ushort)Tester.BINPIN.RELE_OVERLOAD_CLEAR); //===vypnuti stab. na inicializaci
                 MNastav(Tester.MERVST._1A, 0);
                 wait.ms(2000); //====nekonecna smycka==zapnuta ext stabilizatoru
                 double iodm;
@@ -524,7 +524,7 @@ namespace Testovani
                 nazev = "I_OMEZ_MIN";//=============lm4600
                 BINNastav(Tester.BINPIN.RELE_OVERLOAD_CLEAR, false);
                 wait.ms(1000);
-                BINNastav(Tester.BINPIN.EXT_PWR_ON);
+                BINNastav((ushort)Tester.BINPIN.EXT_PWR_ON);
                 MNastav(Tester.MERVST._1A, 0);
                 wait.ms(2000);
                 MCti(out iodm);        //**

@@ -1,10 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Testovani.Obsluha;
-using Zavady;
 using System.Data.SqlClient;
-using Telves.Comms.Core;
-using Telves.Comms.Core.Port;
 using Testovani.Pripojeni;
 
 namespace Testovani

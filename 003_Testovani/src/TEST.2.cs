@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using System.Linq;
-using Telves.Comms.Windows;
 using System.Runtime.InteropServices;
 using Tester;
 

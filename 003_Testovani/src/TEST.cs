@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Ciselniky;
-using Telves.Controls;
 
 
 namespace Testovani

@@ -6,8 +6,6 @@ using Microsoft.CSharp;
 using RFID_ID20LA.RFID_C;
 using System.Media;
 using Prectiprecemodbus;
-using PELMELIO.Initialize;
-using PELMELIO.Forms;
 using TELVES;
 using EEPROM;
 

@@ -3,7 +3,6 @@ using PELMELIO;
 using System.IO;
 using Telves.Comms.Core.Enums;
 using System.Net.Sockets;
-using Telves.Comms.Windows;
 
 namespace Testovani
 {

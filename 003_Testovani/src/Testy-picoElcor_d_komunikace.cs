@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
 using System.Data;
-using Obvivo.Comms.Windows;
 
 using Tester;
-using TesterPPZ148;
 using System.Windows.Forms;
 
 namespace Testovani

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Data;
 
-using TesterPPZ148;
-using Obvivo.Comms.Windows;
 using System.Windows.Forms;
 
 namespace Testovani

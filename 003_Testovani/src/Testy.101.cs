@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Telves.Comms.Core.Protocols;
-using Telves.Comms.Core.Communication;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Ciselniky;
 using EEPROM;

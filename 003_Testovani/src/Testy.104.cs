@@ -2,21 +2,18 @@ using System;
 using System.Data;
 using System.IO;
 using System.Windows.Forms;
-using Telves.Comms;
 using Usb;
 using ComEflash;
 using System.Linq;
 using GenDB;
-using Telves.WinForms;
-using Telves.Comms.WIN32;
 
 namespace Testovani
 {
     //PM68i farta
     //podfarty -> MIDI, DMIDI
-    internal static class Testy
+    internal static partial class Testy
     {
-        public static class midiElcor_d_GSM_A
+        public static partial class midiElcor_d_GSM_A
         {
             //karta PPZ148D -> Test
             private static long takt_ms = 100;
@@ -165,17 +162,8 @@ namespace Testovani
         }
 
         //DPS_MODEM
-        public static class midiElcor_d_modemu
+        public static partial class midiElcor_d_modemu
         {
-            private static byte repeatWakeup;
-            private static byte repeatRead;
-            private static string ATBAUD;
-            private static string ATW;
-            private static string OK;
-            private static string IMEI;
-            private static string FW;
-            private static string FWVER;
-            private static string SYSHALT;
 
             #region public static void Parametry() -> control cyklus
             public static void Parametry()

@@ -9,16 +9,14 @@ using System.Data;
 using System.Data.OleDb;
 using System.Linq;
 using System.Windows.Forms;
-using Telves.Comms.Core;
 using Telves.Comms.Core.DataFabric;
-using Telves.Comms.Core.DataFabric.PARAM;
+using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.DataFabric.PARAM.AKTUALNIDATA;
 using Telves.Comms.Core.DataFabric.PARAM.ClePelmelio;
 using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;
 using Tester;
-using TesterPPZ148;
 using Usb;
 using wait;
 

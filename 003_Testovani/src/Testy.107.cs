@@ -2,20 +2,11 @@ using System;
 using System.Linq;
 using System.Data;
 using Comm;
-using Telves.Comms.Core.Lib;
 using System.Windows.Forms;
 using System.Management;
-using Telves.Comms.Core;
 using Ciselniky;
-using TesterPPZ148;
-using TesterPPZ258;
-using TesterPPZ189;
 using JetKomunikace;
-using Zavady;
-using TesterPPZ198;
-using TesterMenic;
 using RazeniStoja;
-using TesterPPZ182;
 
 namespace Testovani
 {

@@ -1,15 +1,12 @@
 using System;
 using System.Linq;
-using Telves.Comms.Core.Convertor;
 using Telves.Comms.Core.Drivers;
-using Telves.Comms.Core.Exceptions;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.DataFabric;
 using GenDB;
 using System.Data;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using KeyManager;
-using TesterPPZ148;
 using PELMELIO;
 using Usb;
 using Myarray;
@@ -17,9 +14,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Sys = Param_NV.SYSTEMDATAKONST;
 using PPZ148 = TesterPPZ148.PPZ148;
-using Telves.Comms.Core;
 using Param_NV;
-using ZAV = Zavady;
 namespace Testovani
 {
     internal static partial class Testy

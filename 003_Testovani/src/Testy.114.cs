@@ -1,12 +1,10 @@
 using System;
 using System.Data;
 using System.Linq;
-using Telves.Comms.Core.Interfaces.BaseProtocol;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.Drivers;
 using PELMELIO;
-using Telves.Comms.Core.Interfaces.SerialPort;
 using System.Windows.Forms;
 using Tester;
 using Manager;

@@ -1,10 +1,9 @@
 using System;
-using Telves.Comms.Core;
 
 using MODBUS;
 using USBFLASHPRO430;
 
-using static Tester;
+using Tester;
 
 namespace Testovani
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Ciselniky;
-using Telves.Controls;
 using FTD2XX_NET;
 using Tester;
 

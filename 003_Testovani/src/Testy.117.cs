@@ -4,23 +4,15 @@ using System.Threading;
 using GenDB;
 using PELMELIO;
 using Vyrobek;
-using Tester.Properties;
 using GenFunc;
 using JLinkARMDotNet;
 using FTD2XX_NET;
-using Obvivo.Comms.Core;
-using Obvivo.Comms.Windows;
-using Obvivo.Comms.Core.Utilities;
-using TesterPPZ148.Utilities;
 using KeyManager;
 using Project.Core;
 using System.Windows.Forms;
-using Obvivo.Comms.Core.Enums;
+using Telves.Comms.Core.Enums;
 using System.ServiceProcess;
 using Ciselniky;
-using Obvivo.Test.Utilities.USB;
-using ObvivoUSB;
-using Zavady;
 using Tester;
 
 namespace Testovani

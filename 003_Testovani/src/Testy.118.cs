@@ -3,12 +3,9 @@ using System.Windows.Forms;
 
 
 using System.IO.Ports;
-using Telves.Comms.Core;
-using Telves.Comms.Modbus;
 
 using ModbusPPZ;
 using Tester;
-using Tester.Register;
 using MxLibDotNet;
 using FTD2XX_NET;
 using System.Xml.Serialization;

@@ -4,12 +4,9 @@ using PELMELIO;
 using Myarray;
 using Tester;
 using ModbusPPZ;
-using Telves.Comms.Core;
 using System.Windows.Forms;
-using TesterPPZ147;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Drivers;
-using Telves.Comms.Windows;
 using System.Threading;
 
 namespace Testovani

@@ -2,7 +2,7 @@ namespace Testovani
 {
     static partial class Testy
     {
-        public static class B_DO_d_oddelovace
+        public static partial class B_DO_d_oddelovace
         {
             /// <summary>
             /// Builds reference limits at a 9 V supply from a known good unit. The method

@@ -2,9 +2,6 @@ using System.Windows.Forms;
 
 using Tester;
 using _FixErr;
-using Telves.Protocols.Iser;
-using Telves.Comms.Serial;
-using Zavady;
 using Potvrzeni;
 
 

@@ -4,7 +4,6 @@ using FTD2XX_NET;
 using Comms;
 using Ciselniky;
 using CustomForms;
-using Zavady;
 using Tester;
 
 namespace Testovani

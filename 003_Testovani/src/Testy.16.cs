@@ -4,10 +4,7 @@ using Ciselniky;
 using System.Windows.Forms;
 using KeyManager;
 using System.Management;
-using Telves.Comms.Core.Ports;
 using Tester;
-using Telves.Comms.Windows.Ports;
-using Zavady;
 using Microsoft.Win32;
 
 using FTD2XX_NET;
@@ -120,7 +117,7 @@ namespace Testovani
             Testy.DMUXNastav(BIN0.B_OFF, BIN1.B_OFF, BIN2.B_OFF, BIN3.B_OFF, BIN4.B_OFF, BIN5.B_OFF, BIN6.B_OFF, BIN7.B_ON);
             // BINNastav now takes a pin, not the supply word, to switch RTS off, and the wait
             // rises to 1000 ms before the TP39 reading so the board settles after the change.
-            Testy.BINNastav(BINPIN.P9);
+            Testy.BINNastav((ushort)BINPIN.P9);
             Testy.MNastav(MERVST.M5, 0);
             Testy.wait.ms(1000);
             Testy.MCti(out outValue);

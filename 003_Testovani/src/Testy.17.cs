@@ -4,8 +4,6 @@ using System.Data;
 
 using FTD2XX_NET;
 using Tester;
-using Telves.Comms;
-using Zavady;
 
 
 namespace Testovani

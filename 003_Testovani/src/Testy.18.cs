@@ -2,10 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Forms;
 using FTD2XX_NET;
-using Telves.Comms.Core;
-using Telves.Comms.Core.Modbus;
-using Telves.Comms.Core.Modbus.Utility;
-using Telves.Comms.Port;
 using System.Xml.Schema;
 using System.Data;
 using System.Drawing.Imaging;
@@ -141,7 +137,7 @@ namespace Testovani
                 MCti(out pom);
 
                 // BIN=xx0xx000
-                BINNastav(Tester.BINPIN.C1_D4_D5_D7_K21);
+                BINNastav((ushort)Tester.BINPIN.C1_D4_D5_D7_K21);
 
                 // parameter; // :MCti()  >> [HodnotaProm]
                 frm.Uloz_do_table(parameter, pom.ToString(), 2);
@@ -176,7 +172,7 @@ namespace Testovani
                 MCti(out pom);
 
                 // BIN=xx0xx000
-                BINNastav(Tester.BINPIN.C5_DVERE__K22);
+                BINNastav((ushort)Tester.BINPIN.C5_DVERE__K22);
 
                 // parameter; // :MCti()  >> [HodnotaProm]
                 frm.Uloz_do_table(parameter, pom.ToString(), 2);
@@ -212,7 +208,7 @@ namespace Testovani
                 MCti(out pom);
 
                 // BIN=xx0xx000
-                BINNastav(Tester.BINPIN.C7_TALNELIO__K23);
+                BINNastav((ushort)Tester.BINPIN.C7_TALNELIO__K23);
 
                 // parameter; // :MCti()  >> [HodnotaProm]
                 frm.Uloz_do_table(parameter, pom.ToString(), 2);
@@ -248,7 +244,7 @@ namespace Testovani
                 MCti(out pom);
 
                 // BIN=xx0xx000
-                BINNastav(Tester.BINPIN.C4__K21_20__SIGN);
+                BINNastav((ushort)Tester.BINPIN.C4__K21_20__SIGN);
 
                 // parameter; // :MCti()  >> [HodnotaProm]
                 frm.Uloz_do_table(parameter, pom.ToString(), 2);

@@ -2,6 +2,7 @@ using ftdi;
 using System;
 using System.Data;
 using System.Linq;
+using Tester;
 
 namespace Testovani
 {

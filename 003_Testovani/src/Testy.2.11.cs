@@ -4,7 +4,6 @@ using System.Data;
 
 using Tester;
 using Ciselniky;
-using Modbus;
 
 namespace Testovani
 {

@@ -8,6 +8,7 @@ using FTD2XX_NET;
 using GenDB;
 using MODBUS;
 using USBFLASHPROEFM;
+using Tester;
 
 namespace Testovani
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Telves.Comms.Core;
 using System.Management;
 using System.Windows.Forms;
 using System.Data;
@@ -9,8 +8,6 @@ using Ciselniky;
 using Tester;
 using FTD2XX_NET;
 using System.Data.SqlClient;
-using Telves.Common;
-using Telves.Comms.Windows;
 using KeyManager;
 
 namespace Testovani

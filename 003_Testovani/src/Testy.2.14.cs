@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 
 using GenericDB;
-using Obvivo.Comms;
 
 namespace Testovani
 {

@@ -12,10 +12,8 @@ using MODBUS;
 using Terminal;
 using PELMELIO;
 
-using Telves.Comms.Core;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Structs.ts_FW;
-using Telves.Comms.Windows;
+using Tester;
 
 namespace Testovani
 {

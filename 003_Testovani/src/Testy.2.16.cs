@@ -1,11 +1,10 @@
-using Telves.Comms.Core;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Tlg;
 
 using System;
 using System.Data;
 
 using Channels;
+using Tester;
 
 namespace Testovani
 {

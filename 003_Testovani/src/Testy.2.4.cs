@@ -5,10 +5,8 @@ using FTD2XX_NET;
 using CustomForms;
 using System.Data;
 using Comms;
-using Zavady;
 using Ciselniky;
 using System.Management;
-using TesterPPZ148;
 using Tester;
 
 namespace Testovani

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Telves.Comms.Serial;
 using Tester;
 
 namespace Testovani

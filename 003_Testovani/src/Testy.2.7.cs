@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using static Tester;
+using Tester;
 using Telves.Comms.Core.Enums;
 
 namespace Testovani

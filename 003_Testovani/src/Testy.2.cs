@@ -704,7 +704,7 @@ namespace Testovani
         /// <summary>
         /// zavolat tester.DMUXEnable()
         /// </summary>
-        private static void DMUXEnable(ModbusPPZ.ADDR Adresa, bool Enable)
+        private static void DMUXEnable(ModbusPPZ.ADDR Adresa, bool Enable = false)
         {
             tester.DMUXEnable(Adresa, Enable);
             ChybaTester();
@@ -713,7 +713,7 @@ namespace Testovani
         /// <summary>
         /// zavolat tester.DMUXNastav(), defaul udresa je ADDR_DMUT_1 = 2, tj. první DMUX
         /// </summary>
-        private static void DMUXNastav(ushort M0, ushort M1, ushort M2, ushort M3, ushort M4, ushort M5, ushort M6, ushort M7)
+        private static void DMUXNastav(ushort M0 = 0, ushort M1 = 0, ushort M2 = 0, ushort M3 = 0, ushort M4 = 0, ushort M5 = 0, ushort M6 = 0, ushort M7 = 0)
         {
             tester.DMUXNastav(M0, M1, M2, M3, M4, M5, M6, M7);
             ChybaTester();

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using USBFLASHPRO430;
 using Tester;
-using TesterPPZ148;
 using Fusion32;
 using IniParser;
 using Ciselniky;
@@ -14,10 +13,8 @@ using MODBUS;
 using Testovani;
 using FCHIP;
 using Packages;
-using Zavady;
 
 using UART_USB;
-using Telves.Comms.Core;
 namespace Testovani
 {
     static partial class Testy

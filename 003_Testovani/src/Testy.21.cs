@@ -5,8 +5,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Data;
 using System.IO;
-using Obvivo.Comms.Windows;
-using Obvivo.Comms.Core;
 using Myarray;
 using MODBUS;
 using Globals;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Data;
 using System.IO;
 
-using Telves.Comms.Serial;
 
 using AHoHASP;
 using MODBUS;

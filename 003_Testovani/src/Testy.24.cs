@@ -2,12 +2,8 @@ using System;
 using System.Linq;
 using System.Data;
 
-using Telves.Comms.Core;
-using Telves.Comms.Core.Commands;
-using Telves.Comms.Core.ClientServer;
 using Telves.Comms.Core.Enums;
 using System.Windows.Forms;
-using Telves.Comms.Common;
 
 using EEPROM;
 using FTD2XX_NET;

@@ -8,8 +8,7 @@ using Ciselniky;
 using KeyMan;
 using tester_V208.Objekty;
 using Tester;
-using Obvivo.Comms.Core.Enums;
-using Obvivo.Comms.Windows;
+using Telves.Comms.Core.Enums;
 
 namespace Testovani
 {

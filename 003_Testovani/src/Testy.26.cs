@@ -1,20 +1,14 @@
 using System;
 using System.Windows.Forms;
 using FTD2XX_NET;
-using FTChipIDNet;
 using System.IO.Ports;
 using System.Data;
 
-using Telves.Comms.Core.Modules;
 using Telves.Comms.Core.Enums;
-using Telves.ModuleInfo;
-using Telves.Utils;
 using PPZ_DLL;
 using Tester;
 using Microsoft.Win32;
 using System.Net.NetworkInformation;
-using Telves.Can.Core;
-using Telves.Com.Core;
 
 namespace Testovani
 {

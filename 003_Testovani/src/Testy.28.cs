@@ -2,11 +2,8 @@ using Myarray;
 using System;
 using System.IO;
 using System.Windows.Forms;
-using Telves.Comms.Core;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Structures;
-using Telves.Comms.Core.Structures.Informace;
-using TesterPPZ148;
+using Tester;
 
 namespace Testovani
 {

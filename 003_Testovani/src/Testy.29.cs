@@ -7,7 +7,6 @@ using System.Linq;
 using System.IO.Ports;
 using System.Windows.Forms;
 using FTD2XX_NET;
-using Telves.Comms.Core;
 using Telves.Comms.Core.Enums;
 using Tester;
 
@@ -278,7 +277,7 @@ namespace Testovani
                 MUXNastav(MUX0.nutne, MUX1.nutne, MUX2.nejde, MUX3.nejde, MUX4.Q8, MUX5.nutne, MUX6.nejde, MUX7.nutne);
                 DMUXNastav(0, 0, 6, 4, 2, 0, 6, 0);
                 ZNastav(0, 3);
-                BINNastav(Tester.BINPIN.EDT_MODUL, on: true);
+                BINNastav(Tester.BINPIN.EDT_MODUL, true);
                 wait.ms(500);
                 // The module info block is read from the EEPROM's start address, and its size is
                 // taken from the structure, so the buffer always matches what Deserialize expects.
@@ -304,7 +303,7 @@ namespace Testovani
                 MUXNastav(MUX0.nutne, MUX1.nutne, MUX2.nejde, MUX3.nejde, MUX4.Q8, MUX5.nutne, MUX6.nejde, MUX7.nutne);
                 DMUXNastav(0, 0, 6, 4, 2, 0, 6, 0);
                 ZNastav(0, 3);
-                BINNastav(Tester.BINPIN.EDT_MODUL, on: true);
+                BINNastav(Tester.BINPIN.EDT_MODUL, true);
                 wait.ms(500);
 
                 // Only the serial number and PCB version are filled in; the other fields keep the
@@ -331,7 +330,7 @@ namespace Testovani
                 MUXNastav(MUX0.nutne, MUX1.nutne, MUX2.nejde, MUX3.nejde, MUX4.Q8, MUX5.nutne, MUX6.nejde, MUX7.nutne);
                 DMUXNastav(0, 0, 6, 4, 2, 0, 6, 0);
                 ZNastav(0, 3);
-                BINNastav(Tester.BINPIN.EDT_MODUL, on: true);
+                BINNastav(Tester.BINPIN.EDT_MODUL, true);
                 wait.ms(500);
 
                 CteniI2C(i2c_address: EEPROM_I2C_address, Addr: EEPROM_ADDR_T_MODULE_INFO, data: ref buffer, dataSize: buffer.Length, AddrSize: 4);
@@ -366,7 +365,7 @@ namespace Testovani
 
                 // DPOWER_EN is switched on 100 ms before the routing to UQ1_Q4 changes. The
                 // following 5 s give the modem time to boot before the first AT command.
-                BINNastav(Tester.BINPIN.DPOWER_EN, on: true);
+                BINNastav(Tester.BINPIN.DPOWER_EN, true);
                 wait.ms(100);
 
                 MUXNastav(MUX0.nutne, MUX1.nutne, MUX2.nutne, MUX3.nutne, MUX4.Q1, MUX5.U1nap, MUX6.nutne, MUX7.UQ1_Q4);
@@ -430,8 +429,8 @@ namespace Testovani
                 ModemAnswer(usbC1, usbC1, POWER_DOWN, POWER_DOWN_OK, 1);
                 wait.s(1);
                 BINNastav(0);
-                BINNastav(Tester.BINPIN.ZAROVKA, on: true);
-                BINNastav(Tester.BINPIN.DPOWEROFF, on: true);
+                BINNastav(Tester.BINPIN.ZAROVKA, true);
+                BINNastav(Tester.BINPIN.DPOWEROFF, true);
                 wait.s(1);
                 OdpojSignal();
             }
@@ -445,10 +444,10 @@ namespace Testovani
                 MUXNastav(MUX0.nutne, MUX1.nutne, MUX2.nejde, MUX3.nejde, MUX4.Q8, MUX5.nutne, MUX6.nejde, MUX7.nutne);
                 DMUXNastav(0, 0, 6, 4, 2, 0, 6, 0);
                 ZNastav(3, 3); //U1_3V3           //U2_Napajeni
-                BINNastav(Tester.BINPIN.ONU1, on: true);
-                BINNastav(Tester.BINPIN.EDT_MODUL, on: true);
+                BINNastav(Tester.BINPIN.ONU1, true);
+                BINNastav(Tester.BINPIN.EDT_MODUL, true);
                 wait.ms(500);
-                BINNastav(Tester.BINPIN.EDT_INIC, on: true);
+                BINNastav(Tester.BINPIN.EDT_INIC, true);
                 wait.ms(1000);
 
                 // Three in-range readings end the loop early; at most five readings are taken. The
@@ -486,7 +485,7 @@ namespace Testovani
 
                 BINNastav(0);
                 ZNastav(0, 0);
-                BINNastav(Tester.BINPIN.DPOWEROFF, on: true);
+                BINNastav(Tester.BINPIN.DPOWEROFF, true);
                 wait.s(1);
                 OdpojSignal();
             }
@@ -516,7 +515,7 @@ namespace Testovani
 
                 //=======================================KALIBRACE_3V===========================================================
 
-                BINNastav(Tester.BINPIN.ONU1, on: true);
+                BINNastav(Tester.BINPIN.ONU1, true);
 
                 param_name = "I_KLID_MIN";
                 MNastav(Tester.MERVST.IPROUDU1, 0);
@@ -548,12 +547,12 @@ namespace Testovani
                 // 5.5 V and then at 3 V.
                 ZNastav(5.5, 0);
                 wait.ms(1000);
-                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, on: true);
+                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
 
                 param_name = "U_NAP38_5V5_MIN";
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, on: true);
+                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);
                 wait.ms(500);
-                BINNastav(Tester.BINPIN.ONU2, on: true);
+                BINNastav(Tester.BINPIN.ONU2, true);
                 MUXNastav(MUX0.nutne, MUX1.nejde, MUX2.nutne, MUX3.nutne, MUX4.nutne, MUX5.nutne, MUX6.UI1nap, MUX7.nutne);
                 DMUXNastav(0, 6, 0, 0, 0, 0, 0, 0);
                 MNastav(Tester.MERVST.I1, 0);
@@ -588,10 +587,10 @@ namespace Testovani
                 // For the current limit test, U2 is switched off and the supply is dropped to 4 V.
                 // Only then is the bulb load connected, so the limiter is the only thing holding
                 // the current.
-                BINNastav(Tester.BINPIN.ONU2, on: false);
+                BINNastav(Tester.BINPIN.ONU2, false);
                 ZNastav(4, 0);
                 wait.ms(500);
-                BINNastav(Tester.BINPIN.ZAROVKA, on: true);
+                BINNastav(Tester.BINPIN.ZAROVKA, true);
                 MNastav(Tester.MERVST.IPROUDU1, 0);
                 wait.ms(200);
 
@@ -626,7 +625,7 @@ namespace Testovani
                 // that rate. PROG_MODEM sets it when the command file contains AT+IPR=57600.
                 usbC1.Open_Desc("PPZ148C1", 57600);
                 ZNastav(5.5, 0);
-                BINNastav(Tester.BINPIN.DPOWER_EN, on: true);
+                BINNastav(Tester.BINPIN.DPOWER_EN, true);
                 MUXNastav(MUX0.nutne, MUX1.nutne, MUX2.nutne, MUX3.nejde, MUX4.Q1, MUX5.U1nap, MUX6.nutne, MUX7.nutne);
                 DMUXNastav(0, 0, 0, 0, 6, 5, 0, 4);
                 wait.ms(200); // stabilizace napájení
@@ -720,8 +719,8 @@ namespace Testovani
                 ZNastav(0, 0);
                 // PWRKEY and DPOWEROFF are switched on only after all outputs have been reset by
                 // BINNastav(0), so that they are the only active outputs during the 3 s wait.
-                BINNastav(Tester.BINPIN.PWRKEY, on: true);
-                BINNastav(Tester.BINPIN.DPOWEROFF, on: true);
+                BINNastav(Tester.BINPIN.PWRKEY, true);
+                BINNastav(Tester.BINPIN.DPOWEROFF, true);
                 wait.s(3);
                 OdpojSignal();
                 #endregion
@@ -736,11 +735,11 @@ namespace Testovani
                 MUXNastav(MUX0.U3_3V, MUX1.nutne, MUX2.UQ2nap, MUX3.nutne, MUX4.nutne, MUX5.nutne, MUX6.nutne, MUX7.NAP);
                 DMUXNastav(6, 0, 7, 0, 0, 0, 0, 3);
                 ZNastav(3.3, 0);
-                BINNastav(Tester.BINPIN.ONU1, on: true);
+                BINNastav(Tester.BINPIN.ONU1, true);
                 wait.ms(500);
                 // Q2 is measured after PWR_ON, with MUX7 routed to NAP. The ON value is then taken
                 // by releasing MUX7 while PWR_ON stays active.
-                BINNastav(Tester.BINPIN.PWR_ON, on: true);
+                BINNastav(Tester.BINPIN.PWR_ON, true);
                 wait.ms(500);
 
                 MNastav(Tester.MERVST.I1, 0);

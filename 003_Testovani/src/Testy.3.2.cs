@@ -3,7 +3,6 @@ using System.Linq;
 using GenDB;
 using Ciselniky;
 using MODBUS;
-using Obvivo.Comms.Windows;
 using FTDI_USB;
 using Tester;
 using System.Data;

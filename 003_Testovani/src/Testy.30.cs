@@ -3,11 +3,8 @@ using System.IO.Ports;
 using System.Windows.Forms;
 using FTD2XX_NET;
 using RALLERO.LANRILIO.Testovani;
-using static Tester;
-using static Tester.TCA9535;
+using Tester;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.CommChannels;
-using Telves.Comms.Core.Logging;
 
 namespace Testovani
 {

@@ -1,7 +1,4 @@
-using Telves.Comms;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Struct;
-using Telves.Comms.Windows;
 using System;
 using Terminal;
 using System.Windows.Forms;

@@ -1,9 +1,8 @@
 using System;
 using System.Linq;
-using Telves.Comms.Core;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.DataFabric;
-using Telves.Comms.Core.DataFabric.PARAM;
+using static Telves.Comms.Core.DataFabric.PARAM;
 using GenDB;
 using Ciselniky;
 using thc;

@@ -4,17 +4,12 @@ using System;
 using System.Data;
 using System.Xml.XPath;
 using System.IO;
-using Obvivo.Comms.Core;
-using Obvivo.Comms.Core.DataFabric;
-using Obvivo.Comms.Core.DataFabric.BASE;
-using Obvivo.Comms.Core.DataFabric.DATA;
-using Obvivo.Comms.Core.DataFabric.MODBUSDATA;
-using Obvivo.Comms.Core.DataFabric.PARAM;
-using Obvivo.Comms.Core.Enums;
-using Obvivo.Comms.Core.Errors;
-using Obvivo.Comms.Core.Interfaces;
-using Obvivo.Comms.Windows.Comunications;
-using Obvivo.Comms.Windows.FileStorage;
+using Telves.Comms.Core.DataFabric;
+using Telves.Comms.Core.DataFabric.BASE;
+using Telves.Comms.Core.DataFabric.DATA;
+using Telves.Comms.Core.DataFabric.MODBUSDATA;
+using Telves.Comms.Core.DataFabric.PARAM;
+using Telves.Comms.Core.Enums;
 using Tester;
 using Testovani;
 using Ciselniky;
@@ -24,7 +19,7 @@ namespace Testovani
 {
     static partial class Testy
     {
-        public static class elcor3_d_OTK
+        public static partial class elcor3_d_OTK
         {
             #region AI
             /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 
-using Telves.Comms; // KOMUNIKACE
 using ModbusPPZ; //KOMUNIKACE S PPZ
 using Ini; //INI FILE MANIPULATION
 using KeyGen; //ZAMCENI part 1

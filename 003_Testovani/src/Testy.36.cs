@@ -1,6 +1,4 @@
 using System;
-using Telves.Comms;
-using Telves.Comms.Windows;
 using System.Windows.Forms;
 using System.IO;
 using Tester;

@@ -1,5 +1,4 @@
 using ELTEST;
-using Modbus;
 using ModbusPPZ;
 using Myarray;
 using System;

@@ -7,15 +7,8 @@ using System;
 using System.Data;
 using System.IO;
 using System.Linq;
-using Telves.Comms.Core;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Infos;
-using Telves.Comms.Core.interfaces;
-using Telves.Comms.Core.Messages;
-using Telves.Comms.Windows;
-using Telves.Serialization.Core;
 using Tester;
-using TesterPPZ148;
 using static System.String;
 
 namespace Testovani

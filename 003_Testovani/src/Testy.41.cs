@@ -10,12 +10,9 @@ using System.Media;
 using ModbusPPZ;
 using System.Security.Cryptography;
 using WinFormsInputBox;
-using Telves.Comms.Core;
-using Telves.Comms.Windows;
 using System.IO.Ports;
 using System.Data.SqlClient;
 using ScreenMessage;
-using Telves.Comms.Windows.Devices;
 using NetVyroba;
 using FTD2XX_NET;
 
@@ -314,7 +311,7 @@ namespace Testovani
                 frm.Blikej_gridem(testName2);
                 DMUXEnable(ADDR.D4067_ADDR_1, false);
                 DMUXEnable(ADDR.D4067_ADDR_0, false);
-                BINNastav(OPERACE_TEST_PRISTROJE, true, ADDR.D4067_ADDR_1);
+                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true, ADDR.D4067_ADDR_1);
 
 
                 // The firmware path comes from the PATH cell of the current grid row and is
@@ -352,7 +349,7 @@ namespace Testovani
 
                 frm.Uloz_do_table(testName2, "OK");
 
-                BINNastav(OPERACE_TEST_PRISTROJE, false, ADDR.D4067_ADDR_1);
+                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, false, ADDR.D4067_ADDR_1);
 
 
                 // JAZ_IN checks one digital input on PA15. It is read with the input unconnected

@@ -2,7 +2,6 @@ namespace Testovani
 {
     using GenDB;
     using Ini;
-    using Modbus;
     using ModbusPPZ;
     using Tester;
     using Ciselniky;

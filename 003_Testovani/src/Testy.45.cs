@@ -2,9 +2,7 @@ using System;
 using System.Data;
 
 using EEPROM;
-using Telves.Comms.Core;
 using Tester;
-using static ModbusPPZ;
 
 namespace Testovani
 {

@@ -7,7 +7,6 @@ using PELMELIO;
 using System.Data;
 using System.Windows.Forms;
 using Telves.Comms.Core.Drivers;
-using Telves.Comms.Windows;
 using KeyManager;
 
 namespace Testovani

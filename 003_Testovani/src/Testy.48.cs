@@ -2,13 +2,11 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using Ciselniky;
-using Zavady;
 
 using System.Data;
 using ConfigForm;
 using ConfigXML;
-using Telves.Comms.Core;
-using Telves.Comms.Windows;
+using Tester;
 
 namespace Testovani
 {
@@ -17,7 +15,7 @@ namespace Testovani
         /// <summary>
         /// Ridici program pro ovladani tester pro modul ELCOR 3 verze 2.
         /// </summary>
-        public static class elcor3_d_vstupu_zona2
+        public static partial class elcor3_d_vstupu_zona2
         {
             /// <summary>
             /// Postupné čte potřebné parametry ze seznamu. 
@@ -329,8 +327,8 @@ namespace Testovani
                 // The steps from here to the first reading must keep their order: the 12 V supply,
                 // then the test and initialisation modes, then output n8 and the EXTB input.
                 BINNastav(_A0_n1_PLUS_12V, true);
-                BINNastav(OPERACE_TEST_PRISTROJE, true);
-                BINNastav(OPERACE_EDT_INIC, true);
+                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);
                 BINNastav(_A1_n8, true);
                 BINNastav(_A3_n1_Vstup_EXTB, true);
 
@@ -350,7 +348,7 @@ namespace Testovani
                 name = "CIDLO1_ON_MIN";
                 // Dropping OPERACE_EDT_INIC is the only change from the previous step. The ON
                 // reading therefore differs from the OFF reading only by that signal.
-                BINNastav(OPERACE_EDT_INIC, false);
+                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, false);
 
                 MNastav(MERVST.U, 0);
                 wait.ms(500);
@@ -476,8 +474,8 @@ namespace Testovani
                 DMUXNastav(0, Proud_5mA, 0, 0, 0, 0, 0, 0);  //I_PROUD_SET                    
                 ZNastav(3.3, 0.0); //Um_Vcc_ZTP81  PUP_VCC
                 BINNastav(_A0_n1_PLUS_12V, true);
-                BINNastav(OPERACE_TEST_PRISTROJE, true);
-                BINNastav(OPERACE_EDT_INIC, true);
+                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);
                 BINNastav(_A1_n8, true);
                 BINNastav(_A3_n1_Vstup_EXTB, true);
                 MNastav(MERVST.U, 0);

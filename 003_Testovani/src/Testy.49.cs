@@ -1,4 +1,5 @@
-using Telves.Comms.Core;
+using ModbusPPZ;
+using Tester;
 
 namespace Testovani
 {

@@ -16,7 +16,6 @@ using GenDB;
 using Generator;
 
 using PELMELIO;
-using Telves.Comms.Core;
 using Telves.Comms.Core.DataFabric;
 using Telves.Comms.Core.Enums;
 using PARAM = Telves.Comms.Core.DataFabric.PARAM;

@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
-using Telves.Comms.Windows;
-using Telves.Comms.Core;
 using Telves.Comms.Core.Enums;
-using PPZ148;
+using Tester;
 using ftdi;
 using System.Data.OleDb;
 using KeyManager;

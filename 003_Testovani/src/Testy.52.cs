@@ -1,14 +1,9 @@
 using System;
 using Tester;
-using Obvivo.Comms.Core;
-using Obvivo.Comms.Core.Enums;
+using Telves.Comms.Core.Enums;
 using KmLib;
 using ModuleErrors;
-using KeyManager.Helios;
 using Ciselniky;
-using Zavady;
-using TesterPPZ148;
-using Obvivo.Comms.Windows;
 
 namespace Testovani
 {
@@ -453,7 +448,7 @@ namespace Testovani
             static private byte EEPROM_ADDR_T_MODULE_INFO = 0;
 
         }
-        public static class elcor3_SCR_interface
+        public static partial class elcor3_SCR_interface
         {
             const int AdrModul = 249;
             const int AdrBroadcast = 0;

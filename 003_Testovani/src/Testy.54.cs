@@ -1,12 +1,10 @@
 using System;
 using System.Text;
 using Ftd2xxLibrary;
-using Telves.Comms.Core;
 using System.Windows.Forms;
 using System.IO;
 using GenDB;
 using mtnomo;
-using Telves.Comms.Windows;
 using Tester;
 
 namespace Testovani

@@ -3,12 +3,9 @@ using System.Linq;
 using System.Windows.Forms;
 using Telves.Comms.Core.Enums;
 using Ciselniky;
-using Zavady;
 
 using MS_SQL;
 using System.Data;
-using Telves.Comms.Core.Structr;
-using Telves.Comms.Windows;
 using EEPROM;
 
 namespace Testovani

@@ -1,10 +1,8 @@
 using FTD2XX_NET;
 
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Windows;
 using Ciselniky;
 using Ini;
-using Telves.Comms.Windows.UsbIO;
 
 
 namespace Testovani

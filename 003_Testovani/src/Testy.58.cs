@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Obvivo.Comms.Core.DataFabric;
-using Obvivo.Comms.Core.Drivers.PelmelioII;
+using Telves.Comms.Core.DataFabric;
+using Telves.Comms.Core.Drivers.PelmelioII;
 using USBFLASHPROEFM;
 
 namespace Testovani
@@ -356,7 +356,7 @@ namespace Testovani
                 
                 // This runs after the results are stored, so its outcome is not reflected in the
                 // PROG_* entries.
-                USBFlashProEFM.BrokenBootloader(lite2 ? cpuType2 : cpuType);
+                GPIO.BrokenBootloader(lite2 ? cpuType2 : cpuType);
                 
                 // Generated key and user-data backup files are removed so the next board cannot
                 // reuse them.
@@ -384,8 +384,8 @@ namespace Testovani
                 string[] pas = new string[0];
                 PELMELIO.Pelmelio.FakeHASP();
                 KeyManager.ClassKeyManager.SetExpire(24 * 60);
-                KeyManager.ClassKeyManager.SetStorage(KeyManager.ClassKeyManager.TYPE_KEY_STOREGE.SQL, "");
-                KeyManager.ClassKeyManager.LoadOrGenerate(KeyManager.ClassKeyManager.EnumKey.FACTORY, (uint)UInt32.Parse(frm.txtVyrC.Text), ref key, ref pas);
+                KeyManager.ClassKeyManager.SetStorage(KeyManager.ClassKeyManager.TYP_STORAGE.SQL.ToString(), "");
+                KeyManager.ClassKeyManager.LoadOrGenerate(KeyManager.EnumKey.FACTORY, (uint)UInt32.Parse(frm.txtVyrC.Text), ref key, ref pas);
                 // An all-zero stored key counts as no key, and a fresh one is generated. Missing
                 // or empty passwords are regenerated the same way with length 6.
                 if (key[0].All(t => t == 0))
@@ -404,8 +404,8 @@ namespace Testovani
                 // the password must therefore be at least that long, or BlockCopy throws.
                 Buffer.BlockCopy(System.Text.Encoding.ASCII.GetBytes(pas[0]), 0, file.ELCOR3Const.factory_PASS, 0, file.ELCOR3Const.factory_PASS.Length);
                 
-                KeyManager.ClassKeyManager.SetStorage(KeyManager.ClassKeyManager.TYPE_KEY_STOREGE.SQL, "");
-                KeyManager.ClassKeyManager.Save(KeyManager.ClassKeyManager.EnumKey.FACTORY, UInt32.Parse(frm.txtVyrC.Text), 0, ref key, ref pas, null);
+                KeyManager.ClassKeyManager.SetStorage(KeyManager.ClassKeyManager.TYP_STORAGE.SQL.ToString(), "");
+                KeyManager.ClassKeyManager.Save(KeyManager.EnumKey.FACTORY, UInt32.Parse(frm.txtVyrC.Text), 0, ref key, ref pas, null);
                 // The SQL storage is set again before Save so the keys are stored where
                 // LoadOrGenerate read them.
                 KeyManager.ClassKeyManager.ForceKeysAndPasswords((ulong)(uint)UInt32.Parse(frm.txtVyrC.Text));

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using Obvivo.Comms.Core.Enums;
+using Telves.Comms.Core.Enums;
 using EEPROM;
 using Tester;
 

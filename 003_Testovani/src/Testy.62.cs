@@ -1,14 +1,9 @@
 using System;
 using System.Linq;
-using Obvivo.Comms.Core;
 using System.Windows.Forms;
 using System.Data;
-using Obvivo.Comms.Core.Interface;
-using Obvivo.Comms.Core.Enums;
-using Obvivo.Comms.Core.PPSPackets;
-using Obvivo.Comms.Core.PP148Packets;
+using Telves.Comms.Core.Enums;
 using System.Xml.Serialization;
-using Obvivo.Comms.Core.PPPackets;
 
 namespace Testovani
 {

@@ -1,3 +1,4 @@
+using Tester;
 namespace Testovani
 {
     static partial class Testy

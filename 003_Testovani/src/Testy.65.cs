@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using GenDB;
-using Telves.Comms.Core;
 
 namespace Testovani
 {

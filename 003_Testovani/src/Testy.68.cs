@@ -4,6 +4,7 @@ using MODBUS;
 using ELCOR3MODULY;
 
 using FuncTope;
+using Tester;
 
 namespace Testovani
 {

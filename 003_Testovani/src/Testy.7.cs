@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.DataFabric;
-using Telves.Comms.Core.DataFabric.PARAM;
+using static Telves.Comms.Core.DataFabric.PARAM;
 using DB = GenDB.DB;
 using GenDB;
 

@@ -5,8 +5,6 @@ using Myarray;
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
-using Telves.Comms.Windows;
-using Telves.Comms.Core;
 
 namespace Testovani
 {

@@ -1,4 +1,3 @@
-using Telves.Comms.Core;
 using System.Management;
 using System.Windows.Forms;
 using System.Drawing;
@@ -7,10 +6,7 @@ using Ciselniky;
 using Tester;
 using FTD2XX_NET;
 using System.Data.SqlClient;
-using Telves.Common;
-using Telves.Comms.Windows;
 using KeyManager;
-using Zavady;
 
 namespace Testovani
 {

@@ -4,9 +4,8 @@ using PELMELIO;
 using EEPROM;
 using FTD2XX_NET;
 using GenDB;
-using Obvivo.Comms.Core.DataFabric;
+using Telves.Comms.Core.DataFabric;
 using Tester;
-using zavady;
 
 namespace Testovani
 {

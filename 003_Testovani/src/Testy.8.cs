@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Telves.Comms.Core;
 using Tester;
 using PELMELIO;
 using Telves.Comms.Core.Drivers.PelmelioII;

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using FTD2XX_NET;
-using Telves.Comms.Core;
 using System.Windows.Forms;
 using Tester;
 

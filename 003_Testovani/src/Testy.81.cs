@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using Tester;
-using TesterPPZ148;
 
 namespace Testovani
 {

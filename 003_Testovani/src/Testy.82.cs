@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Tester;
 using GenericDB;
 
-using Obvivo.Comms;
 
 namespace Testovani
 {
@@ -23,8 +22,8 @@ namespace Testovani
             {
                 string fce = "DatCasInic";
 
-                HELIOSV2.d_omezovace_LP08.EEPROM.WRITE_DS2756_EEPROM_1 zapsano = new HELIOSV2.d_omezovace_LP08.EEPROM.WRITE_DS2756_EEPROM_1();
-                HELIOSV2.d_omezovace_LP08.EEPROM.WRITE_DS2756_EEPROM_1 precteno = new HELIOSV2.d_omezovace_LP08.EEPROM.WRITE_DS2756_EEPROM_1();
+                EEPROM.WRITE_DS2756_EEPROM_1 zapsano = new EEPROM.WRITE_DS2756_EEPROM_1();
+                EEPROM.WRITE_DS2756_EEPROM_1 precteno = new EEPROM.WRITE_DS2756_EEPROM_1();
                 // Refurbish counting is skipped entirely when the form has no "Repase" control.
                 bool nema_Repase = frm.FindControl("Repase") == null;
 

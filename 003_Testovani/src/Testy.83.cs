@@ -5,13 +5,11 @@ using System.Data.SqlClient;
 using GenDB;
 using System.Windows.Forms;
 using System.Data;
-using Telves.Comms.Core;
 using EEPROM;
 using Tester;
 using PELMELIO;
 using USBKlima;
 using Telves.Comms.Core.DataFabric;
-using Zavady;
 
 namespace Testovani
 {

@@ -3,12 +3,7 @@ using System.Linq;
 using System.Management;
 using System.Data;
 using System.Windows.Forms;
-using Telves;
-using Telves.Comms.Windows;
-using Telves.Serializable;
 using Telves.Comms.Core.Enums;
-using Telves.Serializable.FileFormats.HEX;
-using Telves.Serializable.FileFormats.CLD;
 using PELMELIO;
 
 using FTD2XX_NET;
@@ -57,7 +52,7 @@ namespace Testovani
 
 				// inciace pluga
 				Testy.MUXNastav(MUX0.W_N01, MUX1.W_N01, MUX2.W_N07, MUX3.W_N07, MUX4.W_N01, MUX5.W_N01, MUX6.W_N07, MUX7.W_N01);
-				Testy.DMUXNastav(0, 0, Testy.DMUX2.I2C, Testy.DMUX3.CH3, 0, 0, Testy.DMUX6.I2C, 0);
+				Testy.DMUXNastav(0, 0, Tester.DMUX2.I2C, Tester.DMUX3.CH3, 0, 0, Tester.DMUX6.I2C, 0);
 				Testy.BINNastav(Tester.BINPIN.LOAD_I2C, true);						//  I2C ani spinaji externi loady
 				Testy.BINNastav(Tester.BINPIN.LOAD_TOP, true);							// Tester BIN_LOAD_TOP. 3.6V NAPAJENI TESTERU
 				Testy.ZNastav(3.6, 3.6);							// Set source (VCC = 3.6V)
@@ -103,7 +98,7 @@ namespace Testovani
 				Testy.MUXNastav(MUX0.TESTPIN, MUX1.W_N01, MUX2.W_N01, MUX3.W_N01, MUX4.W_N01, MUX5.W_N01, MUX6.W_N01, MUX7.W_N16);
 				// The calibration load has to be switched in before KalibZ0q runs, or the
 				// calibration measures an open circuit.
-				Testy.DMUXNastav(Testy.DMUX0.K_KALIBZ, 0, 0, 0, 0, 0, 0, 0);                    // Nastav kalibacni zatez
+				Testy.DMUXNastav(Tester.DMUX0.K_KALIBZ, 0, 0, 0, 0, 0, 0, 0);                    // Nastav kalibacni zatez
 
 				Testy.ZNastav(3.6, 0.0);                          // Set source (VCC = 3.6V)
 				Testy.BINNastav(Tester.BINPIN.LOAD_I2C, true);						//  I2C ani spinaji externi loady
@@ -204,7 +199,7 @@ namespace Testovani
 
 				// inciace pluga
 				Testy.MUXNastav(MUX0.TESTPIN, MUX1.W_N01, MUX2.W_N01, MUX3.W_N01, MUX4.W_N01, MUX5.W_N01, MUX6.W_N01, MUX7.W_N16);
-				Testy.DMUXNastav(Testy.DMUX0.K_KALIBZ, 0, 0, 0, 0, 0, 0, 0);
+				Testy.DMUXNastav(Tester.DMUX0.K_KALIBZ, 0, 0, 0, 0, 0, 0, 0);
 
 				Testy.ZNastav(3.6, 0.0);                          // Set source (VCC = 3.6V)
 				Testy.BINNastav(Tester.BINPIN.LOAD_I2C, true);						//  I2C ani spinaji externi loady
@@ -237,7 +232,7 @@ namespace Testovani
 				TestName = "R1_R2_MIN";
 
 				Testy.MUXNastav(MUX0.TESTPIN, MUX1.W_N01, MUX2.W_N01, MUX3.W_N01, MUX4.W_N01, MUX5.W_N01, MUX6.W_N08, MUX7.W_N01);
-				Testy.DMUXNastav(Testy.DMUX0.K_KALIBZ, 0, 0, Testy.DMUX3.CH3, 0, 0, 2, 0);
+				Testy.DMUXNastav(Tester.DMUX0.K_KALIBZ, 0, 0, Tester.DMUX3.CH3, 0, 0, 2, 0);
 				Testy.MNastav(MERVST.MODE_MERENI_SVORKOVNICOVE, 0);
 				Testy.wait.ms(100);
 				Testy.MCti(out CurrentI);
@@ -299,7 +294,7 @@ namespace Testovani
 
 				// inciace pluga
 				Testy.MUXNastav(MUX0.W_N01, MUX1.W_N01, MUX2.W_N07, MUX3.W_N07, MUX4.W_N01, MUX5.W_N01, MUX6.W_N07, MUX7.W_N01);
-				Testy.DMUXNastav(0, 0, Testy.DMUX2.I2C, Testy.DMUX3.CH3, 0, 0, Testy.DMUX6.I2C, 0);
+				Testy.DMUXNastav(0, 0, Tester.DMUX2.I2C, Tester.DMUX3.CH3, 0, 0, Tester.DMUX6.I2C, 0);
 				Testy.BINNastav(Tester.BINPIN.LOAD_I2C, true);						//  I2C ani spinaji externi loady
 				Testy.BINNastav(Tester.BINPIN.LOAD_TOP, true);							// Tester BIN_LOAD_TOP. 3.6V NAPAJENI TESTERU
 				Testy.ZNastav(3.6, 3.6);							// Set source (VCC = 3.6V)
@@ -367,7 +362,7 @@ namespace Testovani
 				TestName = "I_ZAT2_MIN";
 
 				Testy.MUXNastav(MUX0.TESTPIN, MUX1.W_N01, MUX2.W_N01, MUX3.W_N01, MUX4.W_N01, MUX5.W_N01, MUX6.W_N08, MUX7.W_N01);
-				Testy.DMUXNastav(Testy.DMUX0.K_KALIBZ, 0, 0, 0, 0, 0, 2, 0);
+				Testy.DMUXNastav(Tester.DMUX0.K_KALIBZ, 0, 0, 0, 0, 0, 2, 0);
 				Testy.BINNastav(Tester.BINPIN.LOAD_TOP, true);					// Aktivuj LOAD_TOP
 				Testy.BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);									// Cislicovy loader ON
 				Testy.MNastav(MERVST.MODE_MERENI_SVORKOVNICOVE, 0);
@@ -395,7 +390,7 @@ namespace Testovani
 				TestName = "U_BAT2_J5_MIN";
 
 				Testy.MUXNastav(MUX0.W_N01, MUX1.W_N01, MUX2.W_N01, MUX3.W_N01, MUX4.W_N01, MUX5.W_N17, MUX6.W_N01, MUX7.W_N17);
-				Testy.DMUXNastav(0, 0, 0, 0, 0, Testy.DMUX5.CH3, 0, Testy.DMUX7.CH3);
+				Testy.DMUXNastav(0, 0, 0, 0, 0, Tester.DMUX5.CH3, 0, Tester.DMUX7.CH3);
 				Testy.MNastav(MERVST.MODE_MERENI_SVORKOVNICOVE, 0);
 				Testy.wait.ms(2000);
 				Testy.MCti(out CurrentI);
@@ -409,7 +404,7 @@ namespace Testovani
 				TestName = "I_ZKRAT2_MIN";
 
 				Testy.MUXNastav(MUX0.TESTPIN, MUX1.W_N01, MUX2.W_N01, MUX3.W_N01, MUX4.W_N01, MUX5.W_N01, MUX6.W_N08, MUX7.W_N01);
-				Testy.DMUXNastav(Testy.DMUX0.K_KALIBZ, 0, 0, 0, 0, 0, 2, 0);
+				Testy.DMUXNastav(Tester.DMUX0.K_KALIBZ, 0, 0, 0, 0, 0, 2, 0);
 				Testy.BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);                    // Test ZKRATEM zatez. odp
 				Testy.MNastav(MERVST.MODE_MERENI_SVORKOVNICOVE, 0);
 				Testy.wait.ms(1000);
@@ -482,7 +477,7 @@ namespace Testovani
 
 				// inciace pluga
 				Testy.MUXNastav(MUX0.W_N01, MUX1.W_N01, MUX2.W_N07, MUX3.W_N07, MUX4.W_N01, MUX5.W_N01, MUX6.W_N07, MUX7.W_N01);
-				Testy.DMUXNastav(0, 0, Testy.DMUX2.I2C, Testy.DMUX3.CH3, 0, 0, Testy.DMUX6.I2C, 0);
+				Testy.DMUXNastav(0, 0, Tester.DMUX2.I2C, Tester.DMUX3.CH3, 0, 0, Tester.DMUX6.I2C, 0);
 				Testy.BINNastav(Tester.BINPIN.LOAD_TOP, true);						// Tester BIN_LOAD_TOP
 
 				// Unlike EEPROM_WR, the first source output is set to zero and only the second
@@ -523,7 +518,7 @@ namespace Testovani
 
 				// inciace pluga
 				Testy.MUXNastav(MUX0.W_N01, MUX1.W_N01, MUX2.W_N07, MUX3.W_N07, MUX4.W_N01, MUX5.W_N01, MUX6.W_N07, MUX7.W_N01);
-				Testy.DMUXNastav(0, 0, Testy.DMUX2.I2C, Testy.DMUX3.CH3, 0, 0, Testy.DMUX6.I2C, 0);
+				Testy.DMUXNastav(0, 0, Tester.DMUX2.I2C, Tester.DMUX3.CH3, 0, 0, Tester.DMUX6.I2C, 0);
 				Testy.BINNastav(Tester.BINPIN.LOAD_TOP, true);						// Tester BIN_LOAD_TOP
 
 				Testy.ZNastav(0.0, 3.6);							// Set source
@@ -566,7 +561,7 @@ namespace Testovani
 
 				// inciace pluga
 				Testy.MUXNastav(MUX0.W_N01, MUX1.W_N01, MUX2.W_N07, MUX3.W_N07, MUX4.W_N01, MUX5.W_N01, MUX6.W_N07, MUX7.W_N01);
-				Testy.DMUXNastav(0, 0, Testy.DMUX2.I2C, Testy.DMUX3.CH3, 0, 0, Testy.DMUX6.I2C, 0);
+				Testy.DMUXNastav(0, 0, Tester.DMUX2.I2C, Tester.DMUX3.CH3, 0, 0, Tester.DMUX6.I2C, 0);
 				Testy.BINNastav(Tester.BINPIN.LOAD_TOP, true);						// Tester BIN_LOAD_TOP
 
 				Testy.ZNastav(0.0, 3.6);							// Set source
@@ -781,7 +776,7 @@ namespace Testovani
 
 				// inciace pluga
 				Testy.MUXNastav(MUX0.W_N01, MUX1.W_N01, MUX2.W_N07, MUX3.W_N07, MUX4.W_N01, MUX5.W_N01, MUX6.W_N07, MUX7.W_N01);
-				Testy.DMUXNastav(0, 0, Testy.DMUX2.I2C, Testy.DMUX3.CH3, 0, 0, Testy.DMUX6.I2C, 0);
+				Testy.DMUXNastav(0, 0, Tester.DMUX2.I2C, Tester.DMUX3.CH3, 0, 0, Tester.DMUX6.I2C, 0);
 				Testy.ZNastav(3.3, 3.3);							// Set source (VCC = 3.3V)
 				Testy.BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
 				Testy.BINNastav(Tester.BINPIN.LOAD_I2C, true);									//  I2C ani spinaji externi loady
@@ -812,7 +807,7 @@ namespace Testovani
 				string TestName = "KALIBZ";
 
 				Testy.MUXNastav(MUX0.TESTPIN, MUX1.W_N01, MUX2.W_N01, MUX3.W_N01, MUX4.W_N01, MUX5.W_N01, MUX6.W_N01, MUX7.W_N01);
-				Testy.DMUXNastav(Testy.DMUX0.K_KALIBZ, 0, 0, 0, 0, 0, 0, 0);                    // Nastav kalibacni zatez       
+				Testy.DMUXNastav(Tester.DMUX0.K_KALIBZ, 0, 0, 0, 0, 0, 0, 0);                    // Nastav kalibacni zatez       
 
 				Testy.ZNastav(3.0f, 0.0f);                          // Set source (VCC = 3V)
 				Testy.wait.ms(100);

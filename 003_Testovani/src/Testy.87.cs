@@ -84,7 +84,7 @@ namespace Testovani
                 MUXNastav(MUX0.ZADNY, MUX1.ZADNY, MUX2.U, MUX3.U, MUX4.ZADNY, MUX5.ZADNY, MUX6.U, MUX7.ZADNY);
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
                 ZNastav(3.3, 3.3);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE);
+                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
                 // CV_VZG must be on before the 1 s wait so the EEPROM is powered when the writes
                 // start.
                 BINNastav(BINPIN.CV_VZG, true);
@@ -117,7 +117,7 @@ namespace Testovani
                 byte[] nactena = new byte[write_M24C01.moduleInfo.GetStructSize()];
                 MUXNastav(MUX0.ZADNY, MUX1.ZADNY, MUX2.U, MUX3.U, MUX4.ZADNY, MUX5.ZADNY, MUX6.U, MUX7.ZADNY);
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE);
+                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
                 ZNastav(0, 3.3);
                 wait.ms(1000);
                 write_M24C01.moduleInfo.serialNo = Convert.ToUInt32(frm.txtVyrC.Text);
@@ -148,7 +148,7 @@ namespace Testovani
                 MUXNastav(MUX0.ZADNY, MUX1.ZADNY, MUX2.U, MUX3.U, MUX4.ZADNY, MUX5.ZADNY, MUX6.U, MUX7.ZADNY);
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
                 ZNastav(3.3, 3.3);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE);
+                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
                 BINNastav(BINPIN.CV_VZG, true);
                 wait.ms(1000);
                 // Precondition for reading: if this probe of the EEPROM address fails, an ERR is
@@ -191,7 +191,7 @@ namespace Testovani
                 byte[] nactena = new byte[odczytywane.moduleInfo.GetStructSize()];
                 MUXNastav(MUX0.ZADNY, MUX1.ZADNY, MUX2.U, MUX3.U, MUX4.ZADNY, MUX5.ZADNY, MUX6.U, MUX7.ZADNY);
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE);
+                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
                 ZNastav(0, 3.3);
                 wait.ms(1000);
                 oczekiwane.moduleInfo.serialNo = Convert.ToUInt32(frm.txtVyrC.Text);
@@ -222,7 +222,7 @@ namespace Testovani
                 MUXNastav(MUX0.V, MUX1.ZADNY, MUX2.ZADNY, MUX3.ZADNY, MUX4.ZADNY, MUX5.ZADNY, MUX6.GND, MUX7.ZADNY);
                 DMUXNastav(7, 0, 0, 0, 0, 0, 0, 0);
                 ZNastav(3.3, 3.3);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE);
+                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
                 BINNastav(BINPIN.CV_VZG, true);
                 MNastav(MERVST.U_CC, 0);
                 wait.ms(1000);
@@ -239,7 +239,7 @@ namespace Testovani
                 nazev = "IKL_VCC_MIN";
                 MUXNastav();
                 DMUXNastav();
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE);
+                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
                 ZNastav(3.3, 3.3);
                 wait.ms(1000);
                 // The load switch is turned on only after the supply has settled, so start-up
@@ -278,12 +278,12 @@ namespace Testovani
                 DMUXNastav();
                 // Only the first supply output is used here, and the second is held at 0 V.
                 ZNastav(3.6, 0);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE);
+                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
                 BINNastav(BINPIN.CV_VZG, true);
                 wait.ms(1000);
                 // JINF stays set for all the following steps of this method. Only the supply
                 // voltage and the Q pins change after it.
-                BINNastav(BINPIN.JINF);
+                BINNastav((ushort)BINPIN.JINF);
                 MNastav(MERVST.I_CC, 0);
                 wait.ms(1000);
                 CtiPrumer(out namereno, 100, 500);
@@ -355,10 +355,10 @@ namespace Testovani
                 MUXNastav();
                 DMUXNastav();
                 ZNastav(3.3, 0);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE);
+                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
                 BINNastav(BINPIN.CV_VZG, true);
                 wait.ms(1000);
-                BINNastav(BINPIN.CV_VZGR);
+                BINNastav((ushort)BINPIN.CV_VZGR);
                 MNastav(MERVST.I_CC, 0);
                 wait.ms(1000);
                 CtiPrumer(out namereno, 100, 300);
@@ -416,7 +416,7 @@ namespace Testovani
                 MUXNastav(MUX0.V, MUX1.I, MUX2.GND, MUX3.ZADNY, MUX4.ZADNY, MUX5.ZADNY, MUX6.ZADNY, MUX7.ZADNY);
                 DMUXNastav(4, 7, 0, 0, 0, 0, 0, 0);
                 ZNastav(3.3, 0);
-                BINNastav(BINPIN.CV_Vprip);
+                BINNastav((ushort)BINPIN.CV_Vprip);
                 wait.ms(100);
                 BINNastav(BINPIN.CV_VCC, true);
                 MNastav(MERVST.U_CC, 0);
@@ -433,7 +433,7 @@ namespace Testovani
                 MUXNastav(MUX0.V, MUX1.I, MUX2.GND, MUX3.ZADNY, MUX4.ZADNY, MUX5.ZADNY, MUX6.ZADNY, MUX7.ZADNY);
                 DMUXNastav(5, 7, 0, 0, 0, 0, 0, 0);
                 ZNastav(3.3, 0);
-                BINNastav(BINPIN.CV_vzgR);
+                BINNastav((ushort)BINPIN.CV_vzgR);
                 wait.ms(100);
                 BINNastav(BINPIN.CV_VCC, true);
                 MNastav(MERVST.U_CC, 0);
@@ -452,11 +452,11 @@ namespace Testovani
             private static void BAT_ZKRAT_MIN()
             {
                 String nazev = "BAT_ZKRAT_MIN";
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE);
+                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
                 MUXNastav(MUX0.V, MUX1.ZADNY, MUX2.ZADNY, MUX3.ZADNY, MUX4.ZADNY, MUX5.ZADNY, MUX6.GND, MUX7.ZADNY);
                 DMUXNastav(7, 0, 0, 0, 0, 0, 2, 0);
                 wait.ms(100);
-                BINNastav(BINPIN.JINF);
+                BINNastav((ushort)BINPIN.JINF);
                 MNastav(MERVST.U_CC, 0);
                 wait.ms(1000);
                 MCti(out double namereno);
@@ -472,7 +472,7 @@ namespace Testovani
             private static void BAT_U_OUT_MIN()
             {
                 String nazev = "BAT_U_OUT_MIN";
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE);
+                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
                 MUXNastav(MUX0.V, MUX1.ZADNY, MUX2.ZADNY, MUX3.ZADNY, MUX4.ZADNY, MUX5.ZADNY, MUX6.GND, MUX7.ZADNY);
                 DMUXNastav();
                 MNastav(MERVST.U_CC, 0);
@@ -487,11 +487,11 @@ namespace Testovani
             private static void BAT_I_ZAT_MIN()
             {
                 String nazev = "BAT_I_ZAT_MIN";
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE);
+                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
                 MUXNastav(MUX0.V, MUX1.ZADNY, MUX2.ZADNY, MUX3.ZADNY, MUX4.ZADNY, MUX5.ZADNY, MUX6.GND, MUX7.ZADNY);
                 DMUXNastav(7, 0, 0, 0, 0, 0, 2, 0);
                 wait.ms(100);
-                BINNastav(BINPIN.CV_VZGR);
+                BINNastav((ushort)BINPIN.CV_VZGR);
                 MNastav(MERVST.U_CC, 0);
                 // A longer 2 s settling time is used for the battery-side readings.
                 wait.ms(2000);

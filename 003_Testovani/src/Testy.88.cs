@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using ELCOR3MODULY;
 using System.Reflection.Emit;
-using Telves.Comms;
 using System.Management;
 using System.Runtime.Versioning;
 using System.Management.Instrumentation;
@@ -10,7 +9,6 @@ using System.IO.Ports;
 using MODBUS;
 using System.Net.Sockets;
 using WELMEC;
-using Zavady;
 
 namespace Testovani
 {
@@ -572,11 +570,7 @@ namespace Testovani
             /// <summary>
             /// State for the modem test, kept in static fields shared by all its methods.
             /// </summary>
-            static IniReaderModem ini;
 
-            static string path_ini;
-
-            static string vyr_c_modemu;          
         }           
 
     }

@@ -5,10 +5,9 @@ using KONF_PAR.PARAMETRY;
 using MODBUS;
 using Myarray;
 using Telves.Comms.Core.DataFabric;
-using Telves.Comms.Core.DataFabric.PARAM;
+using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;
-using TesterPPZ148;
 using USBFLASHPRO430;
 
 namespace Testovani

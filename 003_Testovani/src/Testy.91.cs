@@ -2,7 +2,6 @@ using GenDB;
 using System;
 using System.Data;
 using System.Linq;
-using Telves.Comms.Core;
 using Tester;
 
 namespace Testovani

@@ -1,17 +1,9 @@
 using System;
 using System.CodeDom.Compiler;
 using System.Windows.Forms;
-using TesterPPZ148;
-using Telves.IO.USB;
 using Tester;
-using Telves.DIO.PPZ148;
-using Telves.Precision;
-using Telves.DIO.DAQ.NI;
-using Telves.DIO.DAQ.NI.TcpSql;
 using Prubeh;
-using Telves.MES;
 using System.Data.SqlClient;
-using Telves;
 
 namespace Testovani
 {

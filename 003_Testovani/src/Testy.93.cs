@@ -5,12 +5,9 @@ using System.Windows.Forms;
 using GenDB;
 using System.Data;
 using System.Linq;
-using Telves.Comms;
 using ModbusPPZ;
 using Ciselniky;
 using FTD2XX_NET;
-using TelvesLib;
-using TesterPPZ148;
 using PELMELIO;
 
 namespace Testovani

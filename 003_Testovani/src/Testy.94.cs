@@ -4,7 +4,6 @@ using KeyManager;
 using ModbusPPZ;
 using System.Windows.Forms;
 using Tester;
-using TesterPPZ148;
 using Ciselniky;
             
 namespace Testovani

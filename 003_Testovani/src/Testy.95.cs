@@ -1,7 +1,3 @@
-using Telves.Comms.Core.Irc;
-using Telves.Comms.Windows;
-using Telves.Comms.Windows.Irc;
-using TesterPPZ148;
 using Tester;
 
 namespace Testovani

@@ -4,12 +4,10 @@ using System.IO.Ports;
 using System.Linq;
 using System.Text;
 
-using Modbus;
 using ModbusPPZ;
-using Telves.Comms.Windows.Utils;
 using Pelmelio = PELMELIO.Pelmelio;
 using Telves.Comms.Core.DataFabric;
-using Telves.Comms.Core.DataFabric.PARAM;
+using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using System.IO;
 using VISA = VISADLL.VISADLLimport;
@@ -17,17 +15,12 @@ using USBFLASHPROEFM;
 using System.Windows.Forms;
 using System.Management;
 
-using ModulECU_PPZ148;
 using ModulGPRS;
-using Telves.Comms.Core.UITypes.Pelmelio;
 using NativeInterop.Cli;
 using ELGASZZEABOXController;
 using UniqueVariables.Cli;
-using FTChipIDNet;
-using Zavady;
 using AHoHASP;
 using KeyManager;
-using TesterPPZ148;
 using System.ComponentModel.Design;
 using Telves.Comms.Core.Enums;
 using Param_NV;
@@ -186,7 +179,7 @@ namespace Testovani
                     throw new Exception("Falesny pocet jLink OK");
 
                 if (frm.mod.Equals("B") || frm.mod.Equals("S") || frm.mod.Equals("BP"))
-                    USBFlashProEFM.BrokenBootloader(cpuType);
+                    GPIO.BrokenBootloader(cpuType);
                 // The temporary key image and the user data copy are deleted after programming so
                 // the keys do not stay on disk.
                 if (System.IO.File.Exists(keystmp)) System.IO.File.Delete(keystmp);

@@ -4,24 +4,11 @@ using System.Resources;
 using System.Windows.Forms;
 
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Abstract;
-using Telves.Comms.Windows.IO;
-using Telves.Comms.Windows.IO.Abstract;
-using Telves.Comms.Windows.Net;
-using Telves.Comms.Windows.Running;
-using Telves.Comms.Windows.Serial.Ports;
-using Telves.Comms.Windows.Serial.Ports.Services;
-using Telves.Comms.Windows.Serial.Ports.Services.Commands;
-using Telves.Logging;
-using Telves.Project;
 using FTD2XX_NET;
 
 using Ciselniky;
-using Zavady;
 using System.Management;
 using System.Security.Cryptography;
-using TesterPPZ148;
-using Telves.Comms.Windows.IO.eCom;
 using KeyManager;
 
 using FTD2XX_NET;

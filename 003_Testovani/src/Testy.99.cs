@@ -1,8 +1,7 @@
-using Telves.Comms.Core;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Tlg;
 
 using Channels;
+using Tester;
 
 namespace Testovani
 {
@@ -29,7 +28,7 @@ namespace Testovani
                 // which is the reverse of U_TP9_14V_MIN.
                 ZNastav(0, 10);              // I-max pro 5 ampérů (zatížení 2Ohm)
                 BINNastav(BINPIN.BATTERY_OFF, true);
-                BINNastav(OPERACE_EDT_INIC,   true);
+                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC,   true);
 
                 MNastav(MERVST.R50, 0); //DC0.3
                 // The one-second wait lets the shorted output settle before the R50 range is read.

@@ -2,7 +2,6 @@ using System;
 using GenDB;
 using System.Windows.Forms;
 using Telves.Comms.Core.Enums;
-using Zavady;
 
 namespace Testovani
 {

@@ -1,18 +1,13 @@
 using System;
 using System.Windows.Forms;
 using PELMELIO;
-using Obvivo.Comms.Core.Enums;
-using Obvivo;
-using Obvivo.Comms.Core.Drivers.PelmelioII;
-using Obvivo.Comms.Core.Protocols;
-using Obvivo.Comms.Core.Drivers;
-using Obvivo.Comms.Core.Drivers.WMBus;
-using Obvivo.Comms.Core.Drivers.MBus;
-using Obvivo.Comms.Core.DataFabric;
-using Obvivo.Comms.Core.Communication;
+using Telves.Comms.Core.Enums;
+using Telves.Comms.Core.Drivers.PelmelioII;
+using Telves.Comms.Core.Drivers;
+using Telves.Comms.Core.Drivers.WMBus;
+using Telves.Comms.Core.Drivers.MBus;
+using Telves.Comms.Core.DataFabric;
 using EDTReader;
-using Obvivo.Comms.Windows;
-using TesterPPZ148;
 
 namespace Testovani
 {

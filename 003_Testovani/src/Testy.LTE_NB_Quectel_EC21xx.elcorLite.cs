@@ -1,12 +1,10 @@
 using System;
-using Obvivo.Comms.Core;
-using Obvivo.Comms.Core.Helpers;
 using Dallas;
-using Obvivo.UI;
 using System.Windows.Forms;
 using IO.FTDI;
-using Obvivo.Comms.Core.Enums;
+using Telves.Comms.Core.Enums;
 using Ciselniky;
+using Tester;
 
 namespace Testovani
 {

@@ -3,21 +3,15 @@ namespace Testovani
    using System;
    using System.Data;
 
-   using Telves.Comms.Common;
-   using Telves.Comms.Windows.Ports;
 
-   using Telves.Services.Framework;
    
    using Ciselniky;
 
-   using TesterAPI;
 
    using System.IO.Ports;
    using FtdiChip;
-   using ProductionTester;
    
    using Predmety;
-   using Zavady;
 
    internal static partial class Testy
    {

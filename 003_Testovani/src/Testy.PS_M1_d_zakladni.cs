@@ -3,8 +3,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using Ciselniky;
-using Telves.Comms.Core;
-using Tester.WinForm.My;
 
 namespace Testovani
 {

@@ -11,27 +11,19 @@ using System.Data;
 using System.Security.Cryptography;
 using StatusPristroj;
 using Telves.Comms.Core.Enums;
-using Telves.prestup;
 using Modem;
 using Testovani;
 using Elster.DSfG;
 using Telves.Comms.Core.DataFabric;
-using Telves.Comms.Core.DataFabric.PARAM;
+using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.Drivers.Elster;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Logs;
-using Telves.Comms.Core.Serializer;
-using Telves.Comms.Windows.Controls;
-using Telves.Comms.Windows.HelpStructures;
 using DLMS;
-using Telves.SmartparSieve;
-using TesterPPZ148;
 using System.IO.Ports;
 using System.Net.NetworkInformation;
 using System.Management;
-using Telves.Comms.Core;
-using Telves.Comms.Windows;
 using System.Xml.Serialization;
 
 /// <summary>
@@ -203,8 +195,8 @@ namespace Testovani
 
         // The INI_PARAM_AFTER row is needed only when a setting must be changed after the
         // parameters have been read from the device.
-        if (reader.JeTrue("ZapisPuvodnichParametru") || reader.JeTrue("ZapisPuvodnichHeselKlicu") ||
-          reader.JeTrue("PuvodniKomunikaceIR") || reader.JeTrue("PuvodniKomunikaceCOM0") || reader.JeTrue("KryptovatKomunikaci") ||
+        if (JeTrue(reader, "ZapisPuvodnichParametru") || JeTrue(reader, "ZapisPuvodnichHeselKlicu") ||
+          JeTrue(reader, "PuvodniKomunikaceIR") || JeTrue(reader, "PuvodniKomunikaceCOM0") || JeTrue(reader, "KryptovatKomunikaci") ||
           reader.GetValue("PrikazyStart", "RychlostRS232Pristroje") != "" || reader.GetValue("PrikazyStart", "RychlostIrHlavicePristroje") != "" ||
           reader.GetValue("PrikazyStart", "ZmenaRychlosti") != "" || reader.GetValue("PrikazyStart", "ZmenaProtokolu") != "" ||
           reader.GetValue("PrikazyStart", "ZmenaAdresy1") != "" || reader.GetValue("PrikazyStart", "ZmenaAdresy2") != "" || reader.GetBool("Parametry", "PrepnoutNaDLMS"))

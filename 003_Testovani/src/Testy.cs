@@ -11,14 +11,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Threading;
-using TesterPPZ;
 using Tester;
 using Telves.Comms.Core.DataFabric.Signals;
-using Telves.Comms.Core.DataFabric.PARAM;
-using Telves.Comms.Core.Communication;
-using Telves.Comms.Core.Serializers;
+using static Telves.Comms.Core.DataFabric.PARAM;
 using IMR.APP;
-using IMR.Telves.Signals;
 using System.Runtime.CompilerServices;
 
 namespace Testovani

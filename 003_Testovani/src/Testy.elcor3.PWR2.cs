@@ -1,7 +1,6 @@
 using System;
 using FTD2XX_NET;
 using KeyManager;
-using Obvivo.Kontroly;
 using Tester;
 
 namespace Testovani

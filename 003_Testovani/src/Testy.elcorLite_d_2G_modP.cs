@@ -1,10 +1,9 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
-using IniReaderNS;
 using Myarray;
 using Tester;
-using Obvivo.Comms.Core.Enums;
+using Telves.Comms.Core.Enums;
 using EEPROM_dek;
 using static Testovani.Testy;
 

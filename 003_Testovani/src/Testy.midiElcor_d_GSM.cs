@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using WinFormsLib;
 using System.Runtime.CompilerServices;
 using Ini;
-using TelvesCommsCore;
-using PPZ148;
 using System.SerialMiscLibrary;
 using Ciselniky;
 

@@ -5,8 +5,6 @@ using System.Data;
 using WinFormsLib;
 using System.Runtime.CompilerServices;
 using Ini;
-using TelvesCommsCore;
-using PPZ148;
 using System.SerialMiscLibrary;
 using Ciselniky;
 

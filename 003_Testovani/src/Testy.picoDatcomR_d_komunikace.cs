@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using Obvivo.Comms.Windows;
 using Tester;
 
 namespace Testovani

@@ -7,10 +7,8 @@ using System.IO.Ports;
 using System.Linq;
 using System.Timers;
 
-using TesterPPZ148;
 using PELMELIO; // class pelmelio
 using Ciselniky;
-using Zavady;
 
 using KeyManager;
 using FTD2XX_NET; 
@@ -265,7 +263,7 @@ namespace Testovani
                    }
                     try
                     {
-                           var VerBytes = PELMELIO.Pelmelio.ProtPelmelio(usbC0, Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.Echo, PELMELIO.HESLO_ELG.Prazdne, (string) null, 1000, 1);
+                           var VerBytes = PELMELIO.Pelmelio.ProtPelmelio(usbC0, Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.Echo, PELMELIO.HESLO_ELG.Prazdne, null, 1000, 1);
                     }
                     catch (Exception ex)
                     {

@@ -6,10 +6,7 @@ using Myarray;
 using Tester;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Drivers.PelmelioII.Base;
-using Telves.Comms.Core.Exceptions;
-using Telves.Comms.Core.Extensions;
 using Telves.Comms.Core.DataFabric;
-using ZavadyDLL;
 using System.Linq;
 using Ciselniky;
 namespace Testovani

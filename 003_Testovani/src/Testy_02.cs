@@ -3,10 +3,7 @@ using System.Data;
 using System.IO.Ports;
 using System.Windows.Forms;
 using FTD2XX_NET;
-using Telves.Comms;
 using Tester;
-using TesterPPZ148;
-using Telves.Comms.Windows;
 
 
 

@@ -1,8 +1,7 @@
 using System;
 using System.Data;
 using System.IO.Ports;
-using Obvivo.Comms.Core.Enums;
-using Obvivo.Comms.Core.Classes;
+using Telves.Comms.Core.Enums;
 using Tester;
 
 namespace Testovani

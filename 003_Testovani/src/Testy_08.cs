@@ -1,10 +1,7 @@
 using System.IO.Ports;
 using System.Windows.Forms;
-using Telves.Comms;
 using Tester;
-using TesterPPZ148;
 using TXDS;
-using Telves.Comms.Windows;
 
 namespace Testovani
 {

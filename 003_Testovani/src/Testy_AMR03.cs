@@ -1,5 +1,5 @@
 using System;
-using Obvivo.Comms.Core.DataFabric;
+using Telves.Comms.Core.DataFabric;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Threading;

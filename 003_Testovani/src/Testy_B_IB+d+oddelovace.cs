@@ -5,9 +5,6 @@ using System.Linq;
 
 using Tester;
 using _FixErr;
-using Telves.Protocols.Iser;
-using Telves.Comms.Serial;
-using Zavady;
 using Potvrzeni;
 
 

@@ -15,7 +15,7 @@ namespace Testovani
         /// reads once, and stores that reading under both its _MIN and its _MAX name. The waits are
         /// the only settling time the hardware gets before each read.
         /// </summary>
-        public static class elcor3_d_vstupu_zona2
+        public static partial class elcor3_d_vstupu_zona2
         {
 
             //-----------------------------------------------

@@ -1,6 +1,7 @@
+using Tester;
 namespace Testovani {
     using EEPROM;
-    using Telves.Comms.Core.Enums;
+    using global::Telves.Comms.Core.Enums;
     using System;
 
     internal static partial class Testy {

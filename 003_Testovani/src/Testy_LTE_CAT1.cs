@@ -1,5 +1,5 @@
 using System;
-using Obvivo.Comms.Core.Enums;
+using Telves.Comms.Core.Enums;
 using EEPROM;
 using Tester;
 

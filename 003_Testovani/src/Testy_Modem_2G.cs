@@ -2,10 +2,8 @@ namespace Testovani
 {
     using System;
     using System.Collections.Generic;
-    using Telves.Comms.Core.DataFabric;
-    using Telves.Comms.Core.Enums;
-    using Telves.Comms.Core.Framing;
-    using Telves.Comms.Core.Protocols.Elcom;
+    using global::Telves.Comms.Core.DataFabric;
+    using global::Telves.Comms.Core.Enums;
     using Usb;
     using System.IO.Ports;
     using System.Xml.Serialization;
@@ -17,7 +15,7 @@ namespace Testovani
         /// Test steps for the 2G modem board. State is kept in static fields between steps, so
         /// KOM_KONT_VYR_CISLA has to run before KOMUNIKACE_MODEM and OdpojModem.
         /// </summary>
-        public static class elcor3_d_modemu_2G
+        public static partial class elcor3_d_modemu_2G
         {
             /// <summary>
             /// This is set only by KOM_KONT_VYR_CISLA. While it is null, KOMUNIKACE_MODEM throws

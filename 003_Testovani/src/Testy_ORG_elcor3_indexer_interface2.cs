@@ -7,11 +7,7 @@ using Logger;
 using MODBUS;
 using ModbusPPZ;
 using Telves.Comms.Core.Enums;
-using ZAVADY;
 
-using Telves.Comms.Windows.Devices;
-using Telves.Comms.Windows.Services;
-using Telves.Comms.Core.Services;
 using Tester;
 
 

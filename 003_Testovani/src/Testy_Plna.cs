@@ -7,8 +7,6 @@ using PELMELIO;
 using MODBUS;
 using Telves.Comms.Core.DataFabric;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Framing;
-using Telves.Comms.Windows;
 
 namespace Testovani
 {

@@ -1,11 +1,9 @@
 using System;
 using System.Linq;
 using System.Data;
-using Telves.Comms.Core;
-using Telves.Comms.Windows;
 using System.Windows.Forms;
 using GenDB;
-using Telves.Win32.ENV;
+using Tester;
 
 namespace Testovani {
     internal static partial class Testy

@@ -1,7 +1,8 @@
+using Tester;
 namespace Testovani {
     using System;
     using System.Data;
-    using Telves.Comms.Core.Enums;
+    using global::Telves.Comms.Core.Enums;
     using EEPROM;
     internal static partial class Testy {
 

@@ -1,12 +1,8 @@
-using Telves.Comms.Windows;
 using System.IO.Ports;
 using System.Windows.Forms;
 using FTD2XX_NET;
 using FTChipID;
-using Amt.Functionality.ChipDetector;
 using Ciselniky;
-using Zavady;
-using TesterPPZ148;
 using Tester;
 
 

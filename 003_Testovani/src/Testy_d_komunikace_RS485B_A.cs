@@ -1,15 +1,11 @@
 using System;
 using System.Linq;
-using Telves.Comms.Windows;
 using System.IO.Ports;
 using System.Windows.Forms;
 using System.Data;
 using FTD2XX_NET;
 using FTChipID;
-using Amt.Functionality.ChipDetector;
 using Ciselniky;
-using Zavady;
-using TesterPPZ148;
 using Tester;
 
 

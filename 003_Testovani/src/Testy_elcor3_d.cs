@@ -1,7 +1,5 @@
 using MODBUS;
 using System.Windows.Forms;
-using Telves.Comms.Windows;
-using Zavady;
 using Tester;
 
 namespace Testovani

@@ -3,9 +3,8 @@ using System.Collections.Generic;
 
 using Tester;
 using EEPROM;
-using Telves.Comms.Core;
 using static Testovani.Testy;
-using static ModbusPPZ;
+using ModbusPPZ;
 
 namespace Testovani
 {

@@ -5,7 +5,6 @@ using System.Data;
 using FTD2XX_NET;
 using KeyManager;
 using System.Management;
-using Telves.Comms.Windows;
 
 namespace Testovani
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using Obvivo.AmmetersPPZ;
 using ModbusPPZ;
 using Tester;
 namespace Testovani

@@ -1,9 +1,6 @@
 using System.Windows.Forms;
 using System.IO.Ports;
 
-using Telves.Comms;
-using Telves.Comms.Core;
-using Telves.Comms.Windows;
 
 namespace Testovani
 {

@@ -1,19 +1,12 @@
 using System;
 using System.Data;
 using System.Windows.Forms;
-using Telves.Comms.Core;
 using Telves.Comms.Core.Enums;
 using Ciselniky;
 using EEPROM;
-using Telves.Comms.Core.Messages.Designtime;
-using Telves.Comms;
-using Telves.Comms.Windows;
-using Telves.Comms.Interface; // tohle se potřebuje i pro ftd2xx.NET (USB_porty)
-using Telves.Comms.Channels;
 using KeyManager;
 using System.Net.NetworkInformation;
 using TestTRS;
-using Zavady;
 using System.Drawing.Imaging;
 using System.Net.Sockets;
 using FTD2XX_NET;

@@ -2,7 +2,6 @@ using System;
 using System.Management;
 using System.Windows.Forms;
 using Elektronika;
-using Obvivo;
 using GenDB;
 using Tester;
 using MODBUS;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Management;
 using System.Windows.Forms;
 using Elektronika;
-using Obvivo;
 using GenDB;
 using Tester;
 using MODBUS;

@@ -2,7 +2,6 @@ namespace Testovani
 {
     using System;
     using System.Linq;
-    using Zavady;
     using Ciselniky;
     internal static partial class Testy
     {

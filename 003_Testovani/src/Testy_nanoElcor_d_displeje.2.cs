@@ -1,7 +1,6 @@
 namespace Testovani
 {
     using System;
-    using Zavady;
     internal static partial class Testy
     {
         /// <summary>

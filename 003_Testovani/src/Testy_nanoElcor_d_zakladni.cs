@@ -4,7 +4,6 @@ namespace Testovani
     using System.Linq;
     using System.Windows.Forms;
     using Ciselniky;
-    using Zavady;
     internal static partial class Testy
     {
         /// <summary>
@@ -13,18 +12,15 @@ namespace Testovani
         public static partial class nanoElcor_d_zakladni
         {
             //1W RTC
-            const int repeatCom = 15;
             /// <summary>
             /// These constants have no use in this runner itself.
             /// </summary>
-            const int AdrModul = 0xF0;
 
             //Smer: Pnet -> MSP
             const double k = 0.0005488134;
             const double ofset = 0.0f;
 
             //Smer: MSP -> Pnet
-            const int MspListIndex = 98;
 
             /// <summary>
             /// Runner for the basic module tests. It follows the same skip, resume and

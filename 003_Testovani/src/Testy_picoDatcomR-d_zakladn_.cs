@@ -9,6 +9,7 @@ using PELMELIO;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.DataFabric;
+using Tester;
 
 namespace Testovani
 {

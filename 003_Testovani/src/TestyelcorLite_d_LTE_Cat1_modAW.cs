@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Obvivo;
-using Obvivo.Comms.Core.Enums;
+using Telves.Comms.Core.Enums;
 using Tester;
 using Myarray;
 using KeyManager;
@@ -77,7 +76,7 @@ namespace Testovani
                 //vypnuti provozu modemu
                 usbC1.Open_Desc("PPZ148C1", 57600);
                 ZNastav(6, 0);
-                BINNastav(BINPIN.BIN4); //Q7-off
+                BINNastav((ushort)BINPIN.BIN4); //Q7-off
                 MUXNastav(MUX0.NIC, MUX1.NIC, MUX2.PMOD, MUX3.Imod, MUX4.NIC, MUX5.NIC, MUX6.NIC, MUX7.NIC);
                 DMUXNastav(0, 0, 0, 0, 6, 5, 0, 0);
                 wait.ms(200);
@@ -203,7 +202,7 @@ namespace Testovani
                 DMUXNastav(0, 3, 7, 0, 0, 3, 0, 0);    // pracovní = BAT + DC_in
                 // Q6 stays on only for the 1 s settle and the reading, then it is switched off
                 // again.
-                BINNastav(BINPIN.BIN7);  //Q6-on
+                BINNastav((ushort)BINPIN.BIN7);  //Q6-on
                 MNastav(MERVST.Uq4q8);
                 wait.ms(1000);
                 MCti(out value);
@@ -218,9 +217,9 @@ namespace Testovani
                 DMUXNastav(0, 3, 6, 4, 0, 0, 6, 0);    // pracovní = BAT + DC_in
 
                 ZNastav(6, 3.3); 
-                BINNastav(BINPIN.BIN4); //Q7-off
-                BINNastav(BINPIN.BIN10);// Osc_off
-                BINNastav(BINPIN.BIN1); //Q3-off - V5
+                BINNastav((ushort)BINPIN.BIN4); //Q7-off
+                BINNastav((ushort)BINPIN.BIN10);// Osc_off
+                BINNastav((ushort)BINPIN.BIN1); //Q3-off - V5
                 // Gives the modem supply 5 s to settle before the sensor is read.
                 wait.ms(5000);
 
@@ -258,8 +257,8 @@ namespace Testovani
                 // test carries over.
                 BINNastav(0);
                 ZNastav(0, 0);
-                BINNastav(BINPIN.BIN1);  //Q3-on - V5
-                BINNastav(BINPIN.BIN9);  //Q5-on
+                BINNastav((ushort)BINPIN.BIN1);  //Q3-on - V5
+                BINNastav((ushort)BINPIN.BIN9);  //Q5-on
 
                 wait.s(1);
                 OdpojSignal();
@@ -268,7 +267,7 @@ namespace Testovani
             private static void U_TP10_ONLY_BAT_MIN()
             {
                 string test = "U_TP10_ONLY_BAT_MIN";
-                BINNastav(BINPIN.BIN1);  //Q3-on
+                BINNastav((ushort)BINPIN.BIN1);  //Q3-on
                 wait.ms(1000);
                 MUXNastav(MUX0.NIC, MUX1.NIC, MUX2.NIC, MUX3.TP4, MUX4.NIC, MUX5.NIC, MUX6.Vext, MUX7.NIC);
                 DMUXNastav(0, 0, 0, 2, 0, 0, 0, 0);    // pracovní = BAT + DC_in
@@ -276,7 +275,7 @@ namespace Testovani
                 ZNastav(0, 5);
 
                 // The test instrument is switched on only after the supply and routing are set.
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE); // test pristroje on
+                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE)); // test pristroje on
                 wait.ms(1000);
 
                 MCti(out double value);
@@ -294,7 +293,7 @@ namespace Testovani
                 DMUXNastav(4, 0, 0, 0, 0, 0, 0, 0);    // pracovní = BAT + DC_in
                 MNastav(MERVST.Napeti);
                 ZNastav(0, 4.1);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE); // test pristroje on
+                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE)); // test pristroje on
                 wait.ms(500);
 
                 MCti(out double value);
@@ -315,13 +314,13 @@ namespace Testovani
             private static void U_TP10_ONLY_EXT_MIN()
             {
                 string test = "U_TP10_ONLY_EXT_MIN";
-                BINNastav(BINPIN.BIN1);  //Q3-on
+                BINNastav((ushort)BINPIN.BIN1);  //Q3-on
                 wait.ms(1000);
                 MUXNastav(MUX0.NIC, MUX1.NIC, MUX2.NIC, MUX3.TP4, MUX4.NIC, MUX5.NIC, MUX6.Vext, MUX7.NIC);
                 DMUXNastav(0, 0, 0, 2, 0, 0, 0, 0);    // pracovní = BAT + DC_in
                 MNastav(MERVST.Napeti);
                 ZNastav(5, 0);
-                BINNastav(BINPIN.BIN4); //Q7-off
+                BINNastav((ushort)BINPIN.BIN4); //Q7-off
                 wait.ms(1000);
 
                 MCti(out double value);
@@ -377,7 +376,7 @@ namespace Testovani
                 else
                 {
                     wait.ms(200);
-                    MUXNastav(MUX0: MUX0.VQX, MUX1: MUX1.TP13_15, MUX2: MUX2.NIC, MUX3: MUX3.NIC, MUX4: MUX4.QX, MUX5: MUX5.NIC, MUX6: MUX6.Vext, MUX7: MUX7.VIO_S);
+                    MUXNastav(MUX0.VQX, MUX1.TP13_15, MUX2.NIC, MUX3.NIC, MUX4.QX, MUX5.NIC, MUX6.Vext, MUX7.VIO_S);
                     DMUXNastav(3, 7, 0, 0, 7, 0, 0, 1);    // pracovní = BAT + DC_in
                 }
                 // The reading is taken 150 ms after the trigger, while the overvoltage clamp is
@@ -465,7 +464,7 @@ namespace Testovani
                 else
                 {
                     wait.ms(200);
-                    MUXNastav(MUX0: MUX0.VQX, MUX1: MUX1.TP13_15, MUX2: MUX2.NIC, MUX3: MUX3.NIC, MUX4: MUX4.QX, MUX5: MUX5.NIC, MUX6: MUX6.Vext, MUX7: MUX7.VIO_S);
+                    MUXNastav(MUX0.VQX, MUX1.TP13_15, MUX2.NIC, MUX3.NIC, MUX4.QX, MUX5.NIC, MUX6.Vext, MUX7.VIO_S);
                     DMUXNastav(3, 0, 0, 0, 0, 0, 0, 1);    // pracovní = BAT + DC_in
                 }
                 wait.ms(150);
@@ -514,7 +513,7 @@ namespace Testovani
                 MNastav(MERVST.Napeti);
                 ZNastav(6, 0);  //nastaveni DC_in
 
-                BINNastav(BINPIN.BIN4); //Q7-off
+                BINNastav((ushort)BINPIN.BIN4); //Q7-off
 
                 wait.ms(1000);
 
@@ -544,8 +543,8 @@ namespace Testovani
                 //5V z HW prevodnice
                 ZNastav(7, 3.6);
                 //5V nastaveni napajeni modemu
-                BINNastav(BINPIN.BIN4);   //Q7-off
-                BINNastav(BINPIN.BIN10);   //OSC-off
+                BINNastav((ushort)BINPIN.BIN4);   //Q7-off
+                BINNastav((ushort)BINPIN.BIN10);   //OSC-off
                 wait.ms(2000);
 
                 CteniI2C(EEPROM_I2C_address, EEPROM_ADDR_T_MODULE_INFO, ref buff, buff.Length, numNack: 4);
@@ -574,8 +573,8 @@ namespace Testovani
                 //5V z HW prevodnice
                 ZNastav(7, 3.6);
                 //5V nastaveni napajeni modemu
-                BINNastav(BINPIN.BIN4);   //Q7-off
-                BINNastav(BINPIN.BIN10);   //OSC-off
+                BINNastav((ushort)BINPIN.BIN4);   //Q7-off
+                BINNastav((ushort)BINPIN.BIN10);   //OSC-off
 
                 wait.ms(2000);
                 MNastav(MERVST.Iz);
@@ -629,8 +628,8 @@ namespace Testovani
                 ZNastav(7, 3.6);    //5V z HW prevodnice + NC
 
                 //5V nastaveni napajeni modemu
-                BINNastav(BINPIN.BIN4); //Q7-off
-                BINNastav(BINPIN.BIN10); // Osc_off
+                BINNastav((ushort)BINPIN.BIN4); //Q7-off
+                BINNastav((ushort)BINPIN.BIN10); // Osc_off
                 wait.ms(2000);
                 MUXNastav(MUX0.COMM, MUX1.NIC, MUX2.NIC, MUX3.NIC, MUX4.COMM, MUX5.COMM, MUX6.NIC, MUX7.COMM);    // pracovní = BAT + DC_in COMM
                 DMUXNastav(7, 0, 0, 0, 6, 5, 0, 4);

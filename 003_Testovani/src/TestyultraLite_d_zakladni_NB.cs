@@ -1,5 +1,4 @@
-using Obvivo;
-using Obvivo.Comms.Core.Enums;
+using Telves.Comms.Core.Enums;
 using Tester;
 using Myarray;
 using KeyManager;

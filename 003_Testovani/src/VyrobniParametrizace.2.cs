@@ -5,11 +5,11 @@ namespace Testovani
     using System.Linq;
     using System.Windows.Forms;
     using System.IO;
-    using Telves.Comms.Core.Drivers;
-    using Telves.Comms.Core.Drivers.PelmelioII;
-    using Telves.Comms.Core.DataFabric;
-    using Telves.Comms.Core.DataFabric.PARAM;
-    using Telves.Comms.Core.Enums;
+    using global::Telves.Comms.Core.Drivers;
+    using global::Telves.Comms.Core.Drivers.PelmelioII;
+    using global::Telves.Comms.Core.DataFabric;
+    using static global::Telves.Comms.Core.DataFabric.PARAM;
+    using global::Telves.Comms.Core.Enums;
     using KeyManager;
     using System.Reflection;
 

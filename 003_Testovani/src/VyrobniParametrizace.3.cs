@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.IO;
 
-using TesterPPZ148;
-using Telves.Comms.Core;
 using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.Drivers.PelmelioII;
-using Telves.Comms.Core.DataFabric.PARAM;
+using static Telves.Comms.Core.DataFabric.PARAM;
 
 namespace Testovani
 {

@@ -1,17 +1,15 @@
-using Obvivo.Comms.Core.Drivers.PelmelioII;
-using Obvivo.Comms.Core.DataFabric;
-using Obvivo.Comms.Core;
-using Zavady;
+using Telves.Comms.Core.Drivers.PelmelioII;
+using Telves.Comms.Core.DataFabric;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Data;
 using System.IO;
-using Obvivo.Comms.Core.Enums;
-using Obvivo.Comms.Core.DataFabric.PARAM;
-using Obvivo.Comms.Core.Drivers;
-using Obvivo.Comms.Core.DataFabric.BG4;
+using Telves.Comms.Core.Enums;
+using Telves.Comms.Core.DataFabric.PARAM;
+using Telves.Comms.Core.Drivers;
+using Telves.Comms.Core.DataFabric.BG4;
 
 namespace Testovani
 {

@@ -1,6 +1,5 @@
-using Obvivo.Comms.Core.Drivers.PelmelioII;
-using Obvivo.Comms.Core.Drivers.PelmelioII.ReadData;
-using VallaVio;
+using Telves.Comms.Core.Drivers.PelmelioII;
+using Telves.Comms.Core.Drivers.PelmelioII.ReadData;
 
 using System;
 using System.Linq;
@@ -13,17 +12,16 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Management;
 
-using Obvivo.Comms.Core.DataFabric;
-using Obvivo.Comms.Core.Devices;
-using Obvivo.Comms.Driver.Channels;
-using Obvivo.Comms.Core.Drivers;
-using Obvivo.Comms.Core.Enums;
-using Obvivo.Comms.Core.Logs;
-using Obvivo.Comms.Driver.Communication;
-using Obvivo.Comms.Core.Communication;
+using Telves.Comms.Core.DataFabric;
+using Telves.Comms.Core.Devices;
+using Telves.Comms.Driver.Channels;
+using Telves.Comms.Core.Drivers;
+using Telves.Comms.Core.Enums;
+using Telves.Comms.Driver.Communication;
+using Telves.Comms.Core.Communication;
 
 using static System.Math;
-using PASSWORDID = Obvivo.Comms.Core.DataFabric.Password_ID;
+using PASSWORDID = Telves.Comms.Core.DataFabric.Password_ID;
 
 namespace Testovani
 {
@@ -346,7 +344,7 @@ namespace Testovani
 			{
 				// Crypt keys are set up before the device is built, because the device object
 				// refers to key sources.
-				if (VallaVio.HASP.HaspInfo == null) new ClassCryptKeys();
+				if (AHoHASP.HASP.HaspInfo == null) new ClassCryptKeys();
 				if (driver != null) return;
 
 				// Autodetection runs with short 500 ms timeouts; the working channel below uses

@@ -216,14 +216,14 @@ namespace Testovani
                               Tester.MUX7.MUX7_NC);  // 
 
                     DMUXNastav(
-                        DMUX0: 0, // Sel_SECU_ON_OFF(P5.0)-NEBUDE OV!!!
-                        DMUX1: 0, // Sel_K14_+5V(P5.1)
-                        DMUX2: 7,//reserve
-                        DMUX3: 7,//DIP1-ON -> reset
-                        DMUX4: 0, // 3.3V1/ON_
-                        DMUX5: 0, // 
-                        DMUX6: 0, // 
-                        DMUX7: 0);// 
+                        0, // Sel_SECU_ON_OFF(P5.0)-NEBUDE OV!!!
+                        0, // Sel_K14_+5V(P5.1)
+                        7,//reserve
+                        7,//DIP1-ON -> reset
+                        0, // 3.3V1/ON_
+                        0, // 
+                        0, // 
+                        0);// 
                     #endregion
 
                 byte[] outPack = new byte[3 + writeRecord.StructSize];
@@ -360,14 +360,14 @@ namespace Testovani
                           Tester.MUX7.MUX7_NC);  // 
 
                 DMUXNastav(
-                    DMUX0: 0, // Sel_SECU_ON_OFF(P5.0)-NEBUDE OV!!!
-                    DMUX1: 0, // Sel_K14_+5V(P5.1)
-                    DMUX2: 7,//reserve
-                    DMUX3: 7,//DIP1-ON -> reset
-                    DMUX4: 0, // 3.3V1/ON_
-                    DMUX5: 0, // 
-                    DMUX6: 0, // 
-                    DMUX7: 0);// 
+                    0, // Sel_SECU_ON_OFF(P5.0)-NEBUDE OV!!!
+                    0, // Sel_K14_+5V(P5.1)
+                    7,//reserve
+                    7,//DIP1-ON -> reset
+                    0, // 3.3V1/ON_
+                    0, // 
+                    0, // 
+                    0);// 
                 #endregion
 
                 pack1wire[1] = 0x6C;              // Zapis EEPROM 
@@ -428,14 +428,14 @@ namespace Testovani
                           Tester.MUX7.MUX7_NC);  // 
 
                 DMUXNastav(
-                    DMUX0: 0, // Sel_SECU_ON_OFF(P5.0)-NEBUDE OV!!!
-                    DMUX1: 0, // Sel_K14_+5V(P5.1)
-                    DMUX2: 7,//reserve
-                    DMUX3: 7,//DIP1-ON -> reset
-                    DMUX4: 4, // 3.3V1/ON_
-                    DMUX5: 0, // 
-                    DMUX6: 0, // 
-                    DMUX7: 0);// 
+                    0, // Sel_SECU_ON_OFF(P5.0)-NEBUDE OV!!!
+                    0, // Sel_K14_+5V(P5.1)
+                    7,//reserve
+                    7,//DIP1-ON -> reset
+                    4, // 3.3V1/ON_
+                    0, // 
+                    0, // 
+                    0);// 
 
                 MNastav(Tester.MERVST.PROUD_mA, 0);
                 wait.ms(100);
@@ -469,14 +469,14 @@ namespace Testovani
                           Tester.MUX7.MUX7_NC);  // 
 
                 DMUXNastav(
-                    DMUX0: 0, // Sel_SECU_ON_OFF(P5.0)
-                    DMUX1: 0, // Sel_K14_+5V(P5.1)
-                    DMUX2: 0,//reserve
-                    DMUX3: 0,//DIP1-ON -> reset
-                    DMUX4: 0, // 3.3V1/ON_
-                    DMUX5: 0, // 
-                    DMUX6: 0, // 
-                    DMUX7: 0);// 
+                    0, // Sel_SECU_ON_OFF(P5.0)
+                    0, // Sel_K14_+5V(P5.1)
+                    0,//reserve
+                    0,//DIP1-ON -> reset
+                    0, // 3.3V1/ON_
+                    0, // 
+                    0, // 
+                    0);// 
 
                 MNastav(Tester.MERVST.PROUD_mA, 0);
                 #endregion
@@ -508,14 +508,14 @@ namespace Testovani
                           Tester.MUX7.MUX7_NC);  // 
 
                 DMUXNastav(
-                    DMUX0: 0, // Sel_SECU_ON_OFF(P5.0)
-                    DMUX1: 0, // Sel_K14_+5V(P5.1)
-                    DMUX2: 0,//reserve
-                    DMUX3: 0,//DIP1-ON -> reset
-                    DMUX4: 0, // 3.3V1/ON_
-                    DMUX5: 0, // 
-                    DMUX6: 0, // 
-                    DMUX7: 0);// 
+                    0, // Sel_SECU_ON_OFF(P5.0)
+                    0, // Sel_K14_+5V(P5.1)
+                    0,//reserve
+                    0,//DIP1-ON -> reset
+                    0, // 3.3V1/ON_
+                    0, // 
+                    0, // 
+                    0);// 
 
                 MNastav(Tester.MERVST.NAPETI_V, 0);
                 wait.ms(200);
@@ -547,14 +547,14 @@ namespace Testovani
                           Tester.MUX7.MUX7_NC);  // 
 
                 DMUXNastav(
-                    DMUX0: 0, // Sel_SECU_ON_OFF(P5.0)
-                    DMUX1: 0, // Sel_K14_+5V(P5.1)
-                    DMUX2: 0,//reserve
-                    DMUX3: 1,//DIP1-ON -> reset
-                    DMUX4: 0, // 3.3V1/ON_
-                    DMUX5: 0, // 
-                    DMUX6: 0, // 
-                    DMUX7: 0);// 
+                    0, // Sel_SECU_ON_OFF(P5.0)
+                    0, // Sel_K14_+5V(P5.1)
+                    0,//reserve
+                    1,//DIP1-ON -> reset
+                    0, // 3.3V1/ON_
+                    0, // 
+                    0, // 
+                    0);// 
 
                 MNastav(Tester.MERVST.NAPETI_V, 0);
                 wait.ms(200);
@@ -597,14 +597,14 @@ namespace Testovani
                           Tester.MUX7.MUX7_NC);  // 
 
                 DMUXNastav(
-                    DMUX0: 7, // Sel_SECU_ON_OFF(P5.0)
-                    DMUX1: 0, // Sel_K14_+5V(P5.1)
-                    DMUX2: 0,//reserve
-                    DMUX3: 0,//DIP1-ON -> reset
-                    DMUX4: 0, // 3.3V1/ON_
-                    DMUX5: 0, // 
-                    DMUX6: 0, // 
-                    DMUX7: 0);// 
+                    7, // Sel_SECU_ON_OFF(P5.0)
+                    0, // Sel_K14_+5V(P5.1)
+                    0,//reserve
+                    0,//DIP1-ON -> reset
+                    0, // 3.3V1/ON_
+                    0, // 
+                    0, // 
+                    0);// 
 
                 wait.ms(1000);
                 MCti(out volts);
@@ -614,14 +614,14 @@ namespace Testovani
                 ZNastav(KalibraceU(7.2, volts, 1.0), 3.3);
 
                 DMUXNastav(
-                    DMUX0: 7, // Sel_SECU_ON_OFF(P5.0)
-                    DMUX1: 0, // Sel_K14_+5V(P5.1)
-                    DMUX2: 7,//reserve
-                    DMUX3: 7,//DIP1-ON -> reset
-                    DMUX4: 0, // 3.3V1/ON_
-                    DMUX5: 0, // 
-                    DMUX6: 0, // 
-                    DMUX7: 0);// 
+                    7, // Sel_SECU_ON_OFF(P5.0)
+                    0, // Sel_K14_+5V(P5.1)
+                    7,//reserve
+                    7,//DIP1-ON -> reset
+                    0, // 3.3V1/ON_
+                    0, // 
+                    0, // 
+                    0);// 
 
                 wait.ms(200);
 
@@ -649,14 +649,14 @@ namespace Testovani
                           Tester.MUX7.MUX7_NC);  // 
 
                 DMUXNastav(
-                    DMUX0: 0, // Sel_SECU_ON_OFF(P5.0)
-                    DMUX1: 0, // Sel_K14_+5V(P5.1)
-                    DMUX2: 7,//reserve
-                    DMUX3: 7,//DIP1-ON -> reset
-                    DMUX4: 0, // 3.3V1/ON_
-                    DMUX5: 0, // 
-                    DMUX6: 1, // 
-                    DMUX7: 0);// 
+                    0, // Sel_SECU_ON_OFF(P5.0)
+                    0, // Sel_K14_+5V(P5.1)
+                    7,//reserve
+                    7,//DIP1-ON -> reset
+                    0, // 3.3V1/ON_
+                    0, // 
+                    1, // 
+                    0);// 
 
                 MNastav(Tester.MERVST.PROUD2_mA, 0);
                 wait.ms(200);

@@ -1,4 +1,5 @@
 using Myarray;
+using Tester;
 
 namespace Testovani
 {

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using DataAccess;
 using GenDB;
 using GenPPZ;
+using Tester;
 
 namespace Testovani
 {

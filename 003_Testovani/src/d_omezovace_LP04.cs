@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using Myarray;
 using Telves.Comms.Core.DataFabric;
 using GenDB;
+using Tester;
 
 namespace Testovani
 {

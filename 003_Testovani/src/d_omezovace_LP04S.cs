@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using DataAccess;
 using GenDB;
 using GenPPZ;
+using Tester;
 
 namespace Testovani
 {

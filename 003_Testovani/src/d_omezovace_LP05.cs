@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Linq;
-using Telves.Comms.Windows;
 using Tester;
 
 namespace Testovani

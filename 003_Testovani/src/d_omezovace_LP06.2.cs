@@ -2,20 +2,15 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using DataGridViewAutoFilter;
-using Telves.Comms.Core;
-using Telves.Comms.Windows;
 using GenDB;
 using Data;
 using System.Net.NetworkInformation;
 using System.Data;
 using Tester;
-using Tester.Definitions;
 using EEPROM;
-using Zavady;
 using Zpravy;
 using System.IO.Ports;
 using System.Management;
-using Telves.Comms.Core.MeasurementUnits;
 using Rychla_prodejna_variant1;
 
 namespace Testovani

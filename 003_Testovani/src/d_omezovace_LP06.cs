@@ -1,5 +1,4 @@
 using System;
-using Telves.Comms.Windows;
 
 namespace Testovani
 {

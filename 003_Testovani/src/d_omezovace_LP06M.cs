@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Windows.Forms;
+using Tester;
 
 namespace Testovani
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Helpers;
-using Telves.Comms.Core.Hie.Hie04;
 using Tester;
 
 namespace Testovani

@@ -1,7 +1,5 @@
 using System;
 
-using Obvivo.Comms.Core;
-using Obvivo.Comms.Windows;
 using Tester;
 using MODBUS;
 

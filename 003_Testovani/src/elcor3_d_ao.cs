@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using ELCOR3MODULY;
 using USBFLASHPROEFM;
-using Obvivo.Comms.Core;
 using EEPROM;
 using Tester;
 using MODBUS;

@@ -1,13 +1,10 @@
 using System;
 using System.Data;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Ports;
-using Telves.Modbus;
 using ModbusPPZ;
 using LogFiles;
 using HAL.FTD2XX;
 using Myarray;
-using Zavady;
 using Ciselniky;
 using Tester;
 
@@ -298,7 +295,7 @@ namespace Testovani
                 // I_ZATEZ_MIN,MAX
                 par = "I_ZATEZ_MIN";
                 BINNastav(BIN_PIN.BIN4, true);             //BIN4 UVEN Solar - Napájení odpojit po ukončení testu
-                BINNastav(OPERACE_EDT_INIC, true);  // BIN11 Spust
+                BINNastav((BINPIN)OPERACE_EDT_INIC, true);  // BIN11 Spust
                 BINNastav(BIN_PIN.BIN10, true);            //BIN10 Zap. bateria
                 wait.ms(100);
 

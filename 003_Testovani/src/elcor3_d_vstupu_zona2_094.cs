@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Obvivo.TTPPZ;
+using Tester;
 
 namespace Testovani
 {

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using FTD2XX_NET;
 using ELCOR3MODULY;
 using EEPROM;
-using Obvivo.Comms.Core.Enums;
+using Telves.Comms.Core.Enums;
 
 namespace Testovani
 {

@@ -3,14 +3,10 @@ using System.IO;
 using System.Windows.Forms;
 using System.Linq;
 using System.Data;
-using Telves.Comms;
 using Testovani;
-using Telves.Comms.Core;
 using System.Drawing.Text;
 using GenDB;
-using Telves.Modul;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Modbus;
 using PELMELIO;
 using EEPROM;
 

@@ -10,9 +10,6 @@ using Eksis;
 using HANDLE = System.UInt32;
 using PPZ_ID_HANDLE = System.UInt32;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Communication;
-using Telves.Comms.Windows;
-using PPZ148;
 using Tester;
 using Enums = Telves.Comms.Core.Enums;
 

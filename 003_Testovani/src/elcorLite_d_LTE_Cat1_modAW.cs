@@ -1,11 +1,7 @@
 using System.Windows.Forms;
 using AT_commands;
 using ftdi_vyroba;
-using Telves.Comms.Core.Interfaces;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Commands.System;
-using Telves.Comms.Core.Commands.MainModule;
-using Telves.Comms.Core.Commands.Modem;
 using Tester;
 using EEPROM;
 

@@ -1,20 +1,15 @@
 using System.IO.Ports;
 using System.Net.Sockets;
 using PELMELIO;
-using Telves.Comms.Windows;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using KeyManager;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.DataFabric;
-using Telves.Comms.Core.Security;
 using GenDB;
-using Zavady;
 using System.Diagnostics.Eventing.Reader;
-using Telves.Comms.Common;
 using static Telves.Comms.Core.DataFabric.PARAM;
 using static Telves.Comms.Core.DataFabric.SYSTEMDATAKONST;
 using Tester;
-using Tester.Net.Commands;
 
 namespace Testovani
 {

@@ -7,7 +7,6 @@ using GenDB.KVAL;
 using GenDB.SkippedModules;
 using KeyManager;
 using MODBUS;
-using MODBUS.Telves.Modbus;
 using ModbusPPZ;
 using Param_NV;
 using System;
@@ -17,13 +16,9 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Tester;
-using Telves.Comms.Core.DataFabric.PARAM;
-using Telves.Protocol.Misc;
+using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Enums;
 using System.Text.RegularExpressions;
-using Telves.Comms.Core;
-using Telves.Comms.Misc;
-using TelvesTester;
 
 namespace Testovani
 {
@@ -595,13 +590,13 @@ namespace Testovani
                 // Called before any key storage access.
                 PELMELIO.Pelmelio.FakeHASP();
                 ClassKeyManager.SetStorage(ClassKeyManager.TYP_STORAGE.SQL.ToString(), "");
-                ClassKeyManager.Load(ClassKeyManager.EnumKey.KEY_SIGN, VyrC, out id, out key);
+                ClassKeyManager.Load(EnumKey.KEY_SIGN, VyrC, ref id, ref key);
                 if (id == null || key == null) throw new Exception("Výrobné číslo desky " + VyrC.ToString() + " nenalezeno v DB klíče");
                 if (frm.id_operace_input == Dim.OPERACE_TEST_PRISTROJE_PO_OPRAVE)
                     if (String.IsNullOrEmpty(key[0])) key[0] = "none";
                 if (VyrC == 0 || VyrcPristroje == 0 || id[0] == null || String.IsNullOrEmpty(key[0])) throw new Exception("Chyba pri vyčtení klíčů u desky " + VyrC.ToString());
                 ClassKeyManager.SetStorage(ClassKeyManager.TYP_STORAGE.SQL.ToString(), "");
-                ClassKeyManager.Save(ClassKeyManager.EnumKey.KEY_SIGN, VyrC, VyrcPristroje, id, key, null);
+                ClassKeyManager.Save(EnumKey.KEY_SIGN, VyrC, VyrcPristroje, ref id, ref key, null);
             }
 
             static void TEST_MODULY_HELIOS()

@@ -1,9 +1,4 @@
 using System;
-using Obvivo.Comms.Port;
-using Obvivo.Comms.Port.Base;
-using Obvivo.Comms.Core.Dump;
-using Obvivo.Comms.Core.Extensions;
-using Defaults = Obvivo.Comms.Core.Defaults;
 
 namespace Testovani
 {
@@ -60,16 +55,16 @@ namespace Testovani
                 ZNastav(0, 0);
                 // B0 and B6 are set before the reset, and OdpojSignal then clears them again. They
                 // are set a second time below, after the supplies are up.
-                Tester.BINNastav(Tester.BINPIN.B0, true);
-                Tester.BINNastav(Tester.BINPIN.B6, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B6, true);
                 wait.ms(500);
 
                 OdpojSignal();
                 ZNastav(3.6, 3.6);
                 wait.ms(100);
 
-                Tester.BINNastav(Tester.BINPIN.B0, true);
-                Tester.BINNastav(Tester.BINPIN.B6, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B6, true);
 
                 MNastav(Tester.MERVST.EXTZ1Z2, 0);
                 wait.ms(100);
@@ -103,8 +98,8 @@ namespace Testovani
 
                 ZNastav(3.6, 3.6);
 
-                Tester.BINNastav(Tester.BINPIN.B0, true);
-                Tester.BINNastav(Tester.BINPIN.B6, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B6, true);
                 wait.ms(1000);
 
                 // The read fills only the module-info block at offset 0. The last argument is the
@@ -140,8 +135,8 @@ namespace Testovani
 
                 ZNastav(3.6, 3.6);
 
-                Tester.BINNastav(Tester.BINPIN.B0, true);
-                Tester.BINNastav(Tester.BINPIN.B6, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B6, true);
                 wait.ms(1000);
 
                 // The serial number and PCB version are set before Serialize, so they are included
@@ -176,8 +171,8 @@ namespace Testovani
                 DMUXNastav(Tester.DMUX0.HIGH_Z, Tester.DMUX1.HIGH_Z, Tester.DMUX2.P1, Tester.DMUX3.HIGH_Z, Tester.DMUX4.HIGH_Z, Tester.DMUX5.HIGH_Z, Tester.DMUX6.HIGH_Z, Tester.DMUX7.HIGH_Z);
 
                 ZNastav(3.6, 0);
-                Tester.BINNastav(Tester.BINPIN.B0, true);
-                Tester.BINNastav(Tester.BINPIN.B6, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B6, true);
                 MNastav(Tester.MERVST.SHORT, 0);
                 wait.ms(1000);
 
@@ -193,8 +188,8 @@ namespace Testovani
 
 
                 // These are set again because the supply cycle came before them.
-                Tester.BINNastav(Tester.BINPIN.B0, true);
-                Tester.BINNastav(Tester.BINPIN.B6, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B6, true);
 
                 nazev = "VBAT_3V6_MIN";
 
@@ -222,7 +217,7 @@ namespace Testovani
                 // Raising the supply to 3.8 V with B1 on gives the short-circuit load; the
                 // trailing comment marks it as 1 V.
                 ZNastav(3.8, 0);
-                Tester.BINNastav(Tester.BINPIN.B1, true);//1V
+                tester.BINNastav(Tester.BINPIN.B1, true);//1V
 
                 MNastav(Tester.MERVST.EXTZ1Z2, 0);
                 wait.ms(100);
@@ -243,10 +238,10 @@ namespace Testovani
                 // At 2 V the module must be fully up (1 s) before B1 applies the short, so the
                 // current is measured on an already powered module.
                 ZNastav(2.000, 0);
-                Tester.BINNastav(Tester.BINPIN.B0, true);
-                Tester.BINNastav(Tester.BINPIN.B6, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B6, true);
                 wait.ms(1000);
-                Tester.BINNastav(Tester.BINPIN.B1, true);
+                tester.BINNastav(Tester.BINPIN.B1, true);
 
 
                 MNastav(Tester.MERVST.EXTZ1Z2, 0);
@@ -267,12 +262,12 @@ namespace Testovani
                 string nazev = "I_VYST_330_MIN";
 
                 ZNastav(3.9, 0);
-                Tester.BINNastav(Tester.BINPIN.B0, true);
-                Tester.BINNastav(Tester.BINPIN.B2, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B2, true);
 
                 MNastav(Tester.MERVST.EXTZ1Z2, 0);
                 wait.ms(1000);
-                Tester.BINNastav(Tester.BINPIN.B7, true);
+                tester.BINNastav(Tester.BINPIN.B7, true);
 
                 double MITEM;
                 // Ibase keeps this current for the R9 and R30 steps below. A zero reading makes
@@ -315,17 +310,17 @@ namespace Testovani
 
                 // B7 is released before the I_MAX step, so the 330 load no longer affects the
                 // maximum-current measurement.
-                Tester.BINNastav(Tester.BINPIN.B7, false);
+                tester.BINNastav(Tester.BINPIN.B7, false);
 
                 nazev = "I_MAX_MIN";
 
-                Tester.BINNastav(Tester.BINPIN.B2, false);
+                tester.BINNastav(Tester.BINPIN.B2, false);
                 ZNastav(3.6, 0);
-                Tester.BINNastav(Tester.BINPIN.B6, true);
+                tester.BINNastav(Tester.BINPIN.B6, true);
                 wait.ms(500);
                 // B3 drives the maximum excitation. The current is read after 100 ms in a single
                 // read, with no waiting for a range.
-                Tester.BINNastav(Tester.BINPIN.B3, true);//vybuzeni MAX
+                tester.BINNastav(Tester.BINPIN.B3, true);//vybuzeni MAX
                 MNastav(Tester.MERVST.EXTZ1Z2, 0);
                 wait.ms(100);
                 MCti(out MITEM);
@@ -341,7 +336,7 @@ namespace Testovani
                 frm.Uloz_do_table(nazev, MITEM.ToString(), 2);
                 frm.Uloz_do_table("U_I_MAX_MAX", MITEM.ToString(), 2);
 
-                Tester.BINNastav(Tester.BINPIN.B7, false);
+                tester.BINNastav(Tester.BINPIN.B7, false);
                 OdpojSignal();
             }
 
@@ -352,9 +347,9 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.D2_ZNA, Tester.MUX1.HIGH_Z, Tester.MUX2.Z0_D1_CONN, Tester.MUX3.HIGH_Z, Tester.MUX4.HIGH_Z, Tester.MUX5.HIGH_Z, Tester.MUX6.HIGH_Z, Tester.MUX7.HIGH_Z);
                 DMUXNastav(Tester.DMUX0.P1, Tester.DMUX1.HIGH_Z, Tester.DMUX2.P1, Tester.DMUX3.HIGH_Z, Tester.DMUX4.HIGH_Z, Tester.DMUX5.HIGH_Z, Tester.DMUX6.HIGH_Z, Tester.DMUX7.HIGH_Z);
                 ZNastav(3.6, 0);
-                Tester.BINNastav(Tester.BINPIN.B0, true);
-                Tester.BINNastav(Tester.BINPIN.B2, true);
-                Tester.BINNastav(Tester.BINPIN.B7, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B2, true);
+                tester.BINNastav(Tester.BINPIN.B7, true);
                 MNastav(Tester.MERVST.SHORT, 0);
                 wait.ms(1000);
                 double MITEM;
@@ -384,8 +379,8 @@ namespace Testovani
                 DMUXNastav(Tester.DMUX0.HIGH_Z, Tester.DMUX1.HIGH_Z, Tester.DMUX2.DIRO3, Tester.DMUX3.OSC, Tester.DMUX4.HIGH_Z, Tester.DMUX5.HIGH_Z, Tester.DMUX6.DIRO3, Tester.DMUX7.HIGH_Z);
 
                 ZNastav(3.6, 3.6);
-                Tester.BINNastav(Tester.BINPIN.B0, true);
-                Tester.BINNastav(Tester.BINPIN.B6, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B6, true);
                 wait.ms(1000);
 
                 A.moduleInfo.serialNo = Convert.ToUInt32(frm.txtVyrC.Text);
@@ -423,8 +418,8 @@ namespace Testovani
                 ZNastav(2.9, 0.000);
 
                 double MITEM;
-                Tester.BINNastav(Tester.BINPIN.B0, true);
-                Tester.BINNastav(Tester.BINPIN.B6, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B6, true);
                 MNastav(Tester.MERVST.SHORT, 0);
                 wait.ms(1000);
                 MCti(out MITEM);
@@ -462,8 +457,8 @@ namespace Testovani
 
                 ZNastav(3.6, 3.6);
 
-                Tester.BINNastav(Tester.BINPIN.B0, true);
-                Tester.BINNastav(Tester.BINPIN.B6, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B6, true);
                 wait.ms(1000);
 
                 A.moduleInfo.serialNo = Convert.ToUInt32(frm.txtVyrC.Text);
@@ -499,8 +494,8 @@ namespace Testovani
                 DMUXNastav(Tester.DMUX0.HIGH_Z, Tester.DMUX1.HIGH_Z, Tester.DMUX2.DIRO3, Tester.DMUX3.OSC, Tester.DMUX4.HIGH_Z, Tester.DMUX5.HIGH_Z, Tester.DMUX6.DIRO3, Tester.DMUX7.HIGH_Z);
 
                 ZNastav(3.6, 3.6);
-                Tester.BINNastav(Tester.BINPIN.B0, true);
-                Tester.BINNastav(Tester.BINPIN.B6, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B6, true);
                 wait.ms(1000);
 
                 A.moduleInfo.serialNo = Convert.ToUInt32(frm.txtVyrC.Text);
@@ -535,7 +530,7 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.D2_ZNA, Tester.MUX1.HIGH_Z, Tester.MUX2.HIGH_Z, Tester.MUX3.HIGH_Z, Tester.MUX4.HIGH_Z, Tester.MUX5.HIGH_Z, Tester.MUX6.DIRO3, Tester.MUX7.HIGH_Z);
                 DMUXNastav(Tester.DMUX0.HIGH_Z, Tester.DMUX1.HIGH_Z, Tester.DMUX2.HIGH_Z, Tester.DMUX3.HIGH_Z, Tester.DMUX4.HIGH_Z, Tester.DMUX5.HIGH_Z, Tester.DMUX6.HIGH_Z, Tester.DMUX7.HIGH_Z);
 
-                Tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
                 MNastav(Tester.MERVST.SHORT, 0);
                 double MITEM;
                 MCti(out MITEM);
@@ -554,7 +549,7 @@ namespace Testovani
                 // Only the second supply is on, at 3.6 V. That lets the EEPROM voltage and the
                 // comparator be read with the battery input unpowered.
                 ZNastav(0, 3.6);
-                Tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
                 MNastav(Tester.MERVST.SHORT, 0);
                 wait.ms(1000);
                 double MITEM;
@@ -576,7 +571,7 @@ namespace Testovani
                 nazev = "I_ZKRAT_MIN";
                 MUXNastav(Tester.MUX0.HIGH_Z, Tester.MUX1.HIGH_Z, Tester.MUX2.Z0_P2_CONN, Tester.MUX3.Z1_P1_CONN, Tester.MUX4.HIGH_Z, Tester.MUX5.HIGH_Z, Tester.MUX6.HIGH_Z, Tester.MUX7.HIGH_Z);
                 DMUXNastav(Tester.DMUX0.HIGH_Z, Tester.DMUX1.HIGH_Z, Tester.DMUX2.P1, Tester.DMUX3.P1, Tester.DMUX4.HIGH_Z, Tester.DMUX5.HIGH_Z, Tester.DMUX6.HIGH_Z, Tester.DMUX7.HIGH_Z);
-                Tester.BINNastav(Tester.BINPIN.B1, true);//1V
+                tester.BINNastav(Tester.BINPIN.B1, true);//1V
 
                 MNastav(Tester.MERVST.EXT, 0);
                 wait.ms(1000);
@@ -598,8 +593,8 @@ namespace Testovani
                 string nazev = "I_MAX_BATERIE_MIN";
 
                 ZNastav(3.7, 0);
-                Tester.BINNastav(Tester.BINPIN.B0, true);
-                Tester.BINNastav(Tester.BINPIN.B2, true);
+                tester.BINNastav(Tester.BINPIN.B0, true);
+                tester.BINNastav(Tester.BINPIN.B2, true);
 
                 MNastav(Tester.MERVST.EXTZ1Z2, 0);
                 wait.ms(3000);

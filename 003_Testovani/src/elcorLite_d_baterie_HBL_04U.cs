@@ -1,10 +1,5 @@
 using System;
 using System.Data;
-using Obvivo.Comms.Port;
-using Obvivo.Comms.Port.Base;
-using Obvivo.Comms.Core.Dump;
-using Obvivo.Comms.Core.Extensions;
-using Defaults = Obvivo.Comms.Core.Defaults;
 
 namespace Testovani
 {

@@ -4,16 +4,12 @@ using System.Windows.Forms;
 
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Drivers.PelmelioIII;
-using Telves.Comms.Windows;
 using Telves.Comms.Core.Drivers.Mbus;
-using Telves.Comms.Device;
-using Telves.Comms.Core;
 using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.Drivers.Modbus;
-using Telves.Comms.Core.Interfaces;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.Drivers.Toshiba8;
-using Ini = Telves.Comms.Core.Ini;
+using Tester;
 
 namespace Testovani
 {

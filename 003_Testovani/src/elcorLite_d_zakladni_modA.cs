@@ -12,7 +12,6 @@ using PELMELIO;
 using Telves.Comms.Core.Enums;
 using System.Data;
 using Ini;
-using ZavadyNS;
 using System.Management;
 using Ciselniky;
 

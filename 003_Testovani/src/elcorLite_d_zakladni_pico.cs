@@ -3,11 +3,9 @@ using System.IO.Ports;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using Telves.Comms.Core;
 using Telves.Comms.Core.Enums;
 using GenDB;
 using Ciselniky;
-using Telves.Comms.Windows.Dialogs;
 using Dlzdpe;
 using Metrolog;
 

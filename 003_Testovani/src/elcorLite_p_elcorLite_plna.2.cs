@@ -3,10 +3,7 @@ using System.Collections.Generic;
 
 using System.Windows.Forms;
 using Tester;
-using Modbus;
 using Ciselniky;
-using Zavady;
-using Obvivo.Comms;
  
 
 namespace Testovani

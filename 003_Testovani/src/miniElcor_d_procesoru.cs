@@ -1,13 +1,9 @@
 using System;
-using Telves.Comms.Core;
 using Telves.Comms.Core.DataFabric;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Windows;
-using Telves.Comms.Core.DataObjects;
 using System.Windows.Forms;
 using PELMELIO;
-using Telves;
 using Tester;
 
 namespace Testovani

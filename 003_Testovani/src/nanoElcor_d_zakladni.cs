@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using Telves.Comms.Core.DataFabric.PARAM;
+using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.DataFabric.HESLA;
 using Telves.Comms.Core.DataFabric;
 using Telves.Comms.Core.Enums;
@@ -18,7 +18,7 @@ namespace Testovani
 {
     internal static partial class Testy
     {
-        public static class nanoElcor_d_zakladni
+        public static partial class nanoElcor_d_zakladni
         {
             /// <summary>
             /// Number of connection attempts in NastavKomunikaci and DO12_1.

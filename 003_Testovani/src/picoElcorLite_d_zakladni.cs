@@ -11,11 +11,8 @@ namespace Testovani
 {
     static partial class Testy
     {
-        public static class picoElcorLite_d_zakladni
+        public static partial class picoElcorLite_d_zakladni
         {
-            const int repeatCom = 30;
-            static byte verDPS;
-
             public static void Parametry()
             {
                 System.Data.DataTable dttest = (System.Data.DataTable)frm.grid.DataSource;

@@ -12,7 +12,7 @@ using System.Threading;
 using ThreadState = System.Threading.ThreadState;
 using Usb;
 using EEPROM;
-using Telves.Comms.Core.Math;
+using Tester;
 namespace Testovani
 {
     static partial class Testy

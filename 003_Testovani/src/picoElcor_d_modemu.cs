@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using GenDB;
-using Usb = Obvivo.Comms.Windows.Usb;
-using TesterPPZ148;
 
 namespace Testovani
 {

@@ -11,7 +11,6 @@ using ThreadState = System.Threading.ThreadState;
 using Usb;
 using EEPROM;
 using MODBUS;
-using Telves.Comms.Core.Math;
 namespace Testovani
 {
     static partial class Testy

@@ -2,14 +2,8 @@ using System;
 using System.Windows.Forms;
 using System.Data.OleDb;
 
-using Obvivo.Comms.Core.Enums;
-using Obvivo.Comms.Core.Protocol.Structs;
-using Obvivo.Comms.Core.Protocol.Structs.Concentrator;
-using Obvivo.Comms.Core.Protocol.Structs.Concentrator.Old;
-using Obvivo.Comms.Structs.Enums;
-using Obvivo.Comms.Core.Protocol.Structs.Concentrator.NewBat;
+using Telves.Comms.Core.Enums;
 
-using Zavady;
 using Ciselniky;
 using Tester;
 using EEPROM;
@@ -18,7 +12,7 @@ namespace Testovani
 {
     static partial class Testy
     {   
-        public static class elcor3_d_baterie_modemu_HB_03U_19Ah
+        public static partial class elcor3_d_baterie_modemu_HB_03U_19Ah
         {
 
             private static byte EEPROM_I2C_address = 0xA0;

@@ -2,14 +2,14 @@ using System;
 using System.IO.Ports;
 using System.Net.Sockets;
 using PELMELIO;
-using Telves.Comms.Windows;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using KeyManager;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.DataFabric;
 using System.ComponentModel.Design.Serialization;
 using GenDB;
-using Zavady;
+using ModbusPPZ;
+using Tester;
 
 namespace Testovani
 {

@@ -50,6 +50,7 @@ namespace FTD2XX_NET
         /// <summary> EEPROM image of an FT232R (003 declares it; fields come as callers use them). </summary>
         public class FT232R_EEPROM_STRUCTURE
         {
+            public string Description = "";
         }
 
         // One character is one byte on the line.
@@ -107,6 +108,41 @@ namespace FTD2XX_NET
         public FT_STATUS SetDTR(bool Enable) { return Stav(); }
         public FT_STATUS SetBitMode(byte Mask, byte BitMode) { return Stav(); }
         public FT_STATUS InTransferSize(uint InTransferSize) { return Stav(); }
+        public FT_STATUS SetRTS(bool Enable) { return Stav(); }
+
+        /// <summary> Modem status of the device (CTS is bit 0x10). </summary>
+        public FT_STATUS GetModemStatus(ref byte ModemStatus)
+        {
+            ModemStatus = device == null ? (byte)0 : device.ModemStatus;
+            return Stav();
+        }
+
+        /// <summary> The EEPROM holds the description the device enumerates with. </summary>
+        public FT_STATUS ReadFT232REEPROM(FT232R_EEPROM_STRUCTURE ee232r)
+        {
+            if (device != null) ee232r.Description = device.Description;
+            return Stav();
+        }
+
+        public FT_STATUS WriteFT232REEPROM(FT232R_EEPROM_STRUCTURE ee232r)
+        {
+            if (device != null) device.Description = ee232r.Description;
+            return Stav();
+        }
+
+        public FT_STATUS EEUserAreaSize(ref uint UASize)
+        {
+            UASize = device == null ? 0 : (uint)device.UserArea.Length;
+            return Stav();
+        }
+
+        public FT_STATUS EEWriteUserArea(byte[] UserAreaDataBuffer)
+        {
+            if (device == null) return FT_STATUS.FT_INVALID_HANDLE;
+            if (UserAreaDataBuffer.Length > device.UserArea.Length) return FT_STATUS.FT_INVALID_PARAMETER;
+            System.Array.Copy(UserAreaDataBuffer, device.UserArea, UserAreaDataBuffer.Length);
+            return FT_STATUS.FT_OK;
+        }
 
         public FT_STATUS SetTimeouts(uint ReadTimeout, uint WriteTimeout)
         {

@@ -26,6 +26,10 @@ namespace FTD2XX_NET
         public string SerialNumber;
         public string Description;
         public uint LocId;
+        /// <summary> Modem status lines (CTS = 0x10); none asserted by default. </summary>
+        public byte ModemStatus;
+        /// <summary> User area of the EEPROM. </summary>
+        public byte[] UserArea = new byte[64];
         readonly Queue<byte> rx = new Queue<byte>();
 
         public FTDIDevice(string serialNumber, string description, uint locId)

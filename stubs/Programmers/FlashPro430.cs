@@ -23,12 +23,12 @@ namespace Programmers
         /// <summary> Connect's answer over JTAG/SBW once the fuse is blown. </summary>
         public const string FUSE_BLOWN = "JTAG fuse blown - access denied";
 
-        static bool pripojen = false;
+        static bool connected = false;
 
         /// <summary> Connects over JTAG/SBW, or over BSL with a password. Returns an error text or null. </summary>
         public static string Connect(string serialNumber, int mcuListIndex, byte[] bslPassword = null)
         {
-            pripojen = false;
+            connected = false;
             if (!Programmers.Contains(serialNumber ?? Programmers.FirstOrDefault())) return "Programmer not found";
             if (bslPassword == null)
             {
@@ -39,20 +39,20 @@ namespace Programmers
                 foreach (uint a in Memory.Keys.Where(k => k >= 0x1100).ToList()) Memory.Remove(a);
                 return "BSL password wrong - main memory erased";
             }
-            pripojen = true;
+            connected = true;
             return null;
         }
 
         public static bool Erase(uint from, uint to)
         {
-            if (!pripojen) return false;
+            if (!connected) return false;
             foreach (uint a in Memory.Keys.Where(k => k >= from && k <= to).ToList()) Memory.Remove(a);
             return true;
         }
 
         public static bool Write(uint adr, byte[] data)
         {
-            if (!pripojen) return false;
+            if (!connected) return false;
             for (int i = 0; i < data.Length; i++) Memory[adr + (uint)i] = data[i];
             return true;
         }
@@ -64,7 +64,7 @@ namespace Programmers
 
         public static bool BlowFuse()
         {
-            if (!pripojen) return false;
+            if (!connected) return false;
             FuseBlown = true;
             return true;
         }

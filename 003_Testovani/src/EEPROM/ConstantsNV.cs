@@ -1,8 +1,6 @@
 using System;
-using Telves.Comms.Core;
 using Telves.Comms.Core.DataFabric;
 using Telves.Comms.Core.Enums;
-using ZavadyComponents;
 
 namespace EEPROM
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Text;
-using Telves.Comms.Core;
 using System.IO;
 using Telves.Comms.Core.DataFabric;
 using Telves.Comms.Core.Enums;

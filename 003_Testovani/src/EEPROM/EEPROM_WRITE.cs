@@ -261,4 +261,83 @@ namespace EEPROM
 		}
 	}
   #endregion
+
+	#region WRITE_DS2430A
+	/// <summary>
+	/// A 32-byte record (the whole EEPROM of the DS2430A): serial number (4), capacity in mAh (4),
+	/// initialisation date (6), consumption (2), free (15) and checksum (1).
+	/// </summary>
+	public class WRITE_DS2430A
+	{
+		public uint VyrobniCislo = 0;
+		public float Kapacita = 0;
+		public byte[] DatumInicializace;
+		public DateTime DatCasInic;
+		public ushort Spotreba = 0;
+
+		public byte CheckSum = 0;
+		public byte StructSize = 32;
+
+		public WRITE_DS2430A()
+		{
+			DatumInicializace = new byte[6];
+		}
+
+		public bool IsEqual(WRITE_DS2430A eqClass)
+		{
+			if (eqClass.StructSize != StructSize)
+				return false;
+			if (eqClass.CheckSum != CheckSum)
+				return false;
+			if (eqClass.VyrobniCislo != VyrobniCislo)
+				return false;
+			if (eqClass.Kapacita != Kapacita)
+				return false;
+			if (!eqClass.DatumInicializace.SequenceEqual(DatumInicializace))
+				return false;
+			if (eqClass.Spotreba != Spotreba)
+				return false;
+			return true;
+		}
+
+		public void Deserialize(byte[] Buff, int Offset)
+		{
+			VyrobniCislo = BitConverter.ToUInt32(Buff, Offset);
+			Offset += 4;
+			Kapacita = BitConverter.ToSingle(Buff, Offset);
+			Offset += 4;
+
+			Buffer.BlockCopy(Buff, Offset, DatumInicializace, 0, DatumInicializace.Length);
+			Offset += DatumInicializace.Length;
+			DatCasInic = new Telves.Comms.Core.DataFabric.DATETIMEFabric(DatumInicializace, 0).GetDateTime();
+
+			Spotreba = BitConverter.ToUInt16(Buff, Offset);
+			Offset += 2 + 15;
+
+			CheckSum = Buff[Offset++];
+		}
+
+		public void Serialize(byte[] Buff, int Offset)
+		{
+			Array.Clear(Buff, Offset, StructSize);
+
+			Buffer.BlockCopy(BitConverter.GetBytes(VyrobniCislo), 0, Buff, Offset, 4);
+			Offset += 4;
+			Buffer.BlockCopy(BitConverter.GetBytes(Kapacita), 0, Buff, Offset, 4);
+			Offset += 4;
+
+			int n = 0;
+			Pelmelio.SetDateTime(DatumInicializace, ref n, DatCasInic);
+			Buffer.BlockCopy(DatumInicializace, 0, Buff, Offset, DatumInicializace.Length);
+			Offset += DatumInicializace.Length;
+
+			Buffer.BlockCopy(BitConverter.GetBytes(Spotreba), 0, Buff, Offset, 2);
+			Offset += 2 + 15;
+
+			// The checksum covers the 31 bytes before it, starting at the record start.
+			CheckSum = Pelmelio.CRCSum(Buff, Offset - (StructSize - 1), Offset);
+			Buff[Offset++] = CheckSum;
+		}
+	}
+	#endregion
 }

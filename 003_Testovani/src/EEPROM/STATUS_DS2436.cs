@@ -1,7 +1,6 @@
 using Ciselniky;
 using CommuncationPC;
 using Myarray;
-using PELMELIO.Forms;
 using Prectiprecemodbus;
 using RFID_C;
 using System.Security.Cryptography;

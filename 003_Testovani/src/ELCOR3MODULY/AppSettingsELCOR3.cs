@@ -1,8 +1,6 @@
-using ModbusRTU;
 using Myarray;
 using WAIT_MS_US;
 using Prectiprecemodbus;
-using PELMELIO.Initialize;
 
 namespace ELCOR3MODULY
 {

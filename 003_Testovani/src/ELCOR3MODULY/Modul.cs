@@ -612,7 +612,9 @@ namespace ELCOR3MODULY
                 Default_HF,
                 Default,
                 DI_AI,
-                NAMUR
+                NAMUR,
+                NUMERIC_OUT,
+                CNT_1CIN
             }
             public UInt32 FlashAddr;
             //value 15872
@@ -1723,6 +1725,9 @@ namespace ELCOR3MODULY
             public Byte[] factory_PASS;
 
             public UInt16 CRC;
+
+            /// <summary> delka tovarniho hesla factory_PASS </summary>
+            public int heslo_PASS_LENGTH { get { return 6; } }
 
             public void T_ELCOR3_Const_Default(TYP_MODULE_INFO typ_modulu)
             {

@@ -1,9 +1,6 @@
-using ModbusRTU;
 using System.Windows.Forms;
 using Myarray;
 using WAIT_MS_US;
-using Prectiprecemodbus;
-using PELMELIO.Initialize;
 
 namespace MODBUS
 {
@@ -94,11 +91,13 @@ namespace MODBUS
 		WAIT_SYNCHRO_KOMUNIK= 0x20,
 		CRC_PARAM = 0x40,	// chyba EEPROM
 		CRC_PROGRAM	  = 0x80,		// chyba programu
+		Okamzity = ASYNCHRO_KOMUNIK | SYNCHRO_KOMUNIK | CRC_SYNCHRO_DATA | WAIT_ASYNCHRO_KOMUNIK | WAIT_SYNCHRO_KOMUNIK | CRC_PARAM | CRC_PROGRAM,	// vsechny okamzite statusy
     }
     internal enum STATUS_NAMUR
     {
         
         WAIT_SYNCHRO_KOMUNIK = 0x08,		// ceka na synchronni komunikaci
+        VYPNUTO = 0x01,		// vstup NAMUR vypnut
     }
     // struktura pro specialni info o modulu
     public struct UNIQ_ID

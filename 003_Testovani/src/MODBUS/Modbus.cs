@@ -11,8 +11,9 @@ using Usb;
 namespace MODBUS
 {
     /// <summary>
-    /// Modbus RTU k testovanemu modulu: primo po lince Usb.USB, tunelem (Modbus uvnitr ramce
-    /// PELMELIO 2 pres pristroj, jako ModbusDevice.SendRecPelmelio2) nebo pres I2C testeru.
+    /// Modbus RTU k testovanemu modulu: primo po lince Usb.USB (CRC ModbusDevice.ModbusCRC), tunelem
+    /// (Modbus uvnitr ramce PELMELIO 2 pres pristroj, jako ModbusDevice.SendRecPelmelio2) nebo pres
+    /// I2C testeru (Testy.tester.SProved).
     /// Kazda funkce pri chybe vyhodi Exception("fce Nazev(duvod)") az po vycerpani pokusu.
     /// </summary>
     internal static class Modbus
@@ -285,10 +286,18 @@ namespace MODBUS
             hodnota = MyArray.BuffToLong(CtiRegistry(usb, Cesta.Primo, 0, adr, reg, pocet, false, pokusy, "CtiRegModbus"), 0, 2 * pocet);
         }
 
-        public static void CtiRegModbus(USB usb, out double hodnota, int adr, int reg)
+        /// <summary>Celociselna hodnota registru (pocet registru, vyssi prvni) jako cislo s plovouci carkou.</summary>
+        public static void CtiRegModbus(USB usb, out double hodnota, int adr, int reg, int pocet = 1, int pokusy = 1)
         {
             long x;
-            CtiRegModbus(usb, out x, adr, reg, 1);
+            CtiRegModbus(usb, out x, adr, reg, pocet, pokusy);
+            hodnota = x;
+        }
+
+        public static void CtiRegModbus(USB usb, out float hodnota, int adr, int reg, int pocet = 1, int pokusy = 1)
+        {
+            long x;
+            CtiRegModbus(usb, out x, adr, reg, pocet, pokusy);
             hodnota = x;
         }
 
@@ -312,6 +321,11 @@ namespace MODBUS
         public static void CtiRegModbusTunel3(USB usb, out byte[] data, int port, int adr, int reg, int pocet, bool vstupni = false, int pokusy = 1)
         {
             data = CtiRegistry(usb, Cesta.Tunel, port, adr, reg, pocet, vstupni, pokusy, "CtiRegModbusTunel3");
+        }
+
+        public static void CtiRegModbusI2C(out byte[] data, int adr, int reg, int pocet, int pokusy = 1)
+        {
+            data = CtiRegistry(null, Cesta.I2C, 0, adr, reg, pocet, false, pokusy, "CtiRegModbusI2C");
         }
 
         public static void CtiRegModbusI2C(out long hodnota, int adr, int reg, int pocet, int pokusy = 1)
@@ -366,6 +380,18 @@ namespace MODBUS
             ZapisRegModbus(usb, hodnota, adrHeslo, adr, reg, 1, sekce, pokusy);
         }
 
+        /// <summary>Cela cast hodnoty do dvou registru.</summary>
+        public static void ZapisRegModbus(USB usb, double hodnota, int adrHeslo, int adr, int reg, SECTION sekce, int pokusy = 1)
+        {
+            ZapisRegModbus(usb, (long)hodnota, adrHeslo, adr, reg, 2, sekce, pokusy);
+        }
+
+        public static void ZapisRegModbus(USB usb, byte[] data, int adrHeslo, int adr, int reg, int pocet, SECTION sekce, int pokusy = 1)
+        {
+            Povol(usb, Cesta.Primo, 0, adr, adrHeslo, sekce, pokusy);
+            ZapisRegistry(usb, Cesta.Primo, 0, adr, reg, Data(data, pocet), pokusy, "ZapisRegModbus");
+        }
+
         /// <summary>Zapis surovych dat bez povoleni zapisu.</summary>
         public static void ZapisRegModbus(USB usb, byte[] data, int adr, int reg, int pocet, int pokusy = 1)
         {
@@ -398,8 +424,13 @@ namespace MODBUS
 
         public static void ZapisRegModbusI2C(long hodnota, int adrHeslo, int adr, int reg, int pocet, SECTION sekce, int pokusy = 1)
         {
+            ZapisRegModbusI2C(Cislo(hodnota, pocet), adrHeslo, adr, reg, pocet, sekce, pokusy);
+        }
+
+        public static void ZapisRegModbusI2C(byte[] data, int adrHeslo, int adr, int reg, int pocet, SECTION sekce, int pokusy = 1)
+        {
             Povol(null, Cesta.I2C, 0, adr, adrHeslo, sekce, pokusy);
-            ZapisRegistry(null, Cesta.I2C, 0, adr, reg, Cislo(hodnota, pocet), pokusy, "ZapisRegModbusI2C");
+            ZapisRegistry(null, Cesta.I2C, 0, adr, reg, Data(data, pocet), pokusy, "ZapisRegModbusI2C");
         }
 
         static void ZapisFloat(USB usb, Cesta cesta, byte[] data, int adrHeslo, int adr, int reg, SECTION sekce, int pokusy, string fce)
@@ -507,7 +538,7 @@ namespace MODBUS
             data[0] = 1;
             Buffer.BlockCopy(pdu, 0, data, 1, pdu.Length);
             usbCidlo.PurgeTxRx();
-            Pelmelio.Posli(usbTosh, 0x84, ADR_TUNEL, port, data);
+            Pelmelio.PosliTunel(usbTosh, ADR_TUNEL, port, data);
 
             int n;
             byte[] dotaz = PrijmiRTU(usbCidlo, out n);
@@ -515,8 +546,7 @@ namespace MODBUS
             byte[] odp = RamecRTU(1, new byte[] { pdu[0], 2, 0x12, 0x34 });
             usbCidlo.WriteBuf(odp, odp.Length);
 
-            byte typ;
-            byte[] vysledek = Pelmelio.Prijmi(usbTosh, TIMEOUT_TUNEL, out typ);
+            byte[] vysledek = Pelmelio.PrijmiTunel(usbTosh, TIMEOUT_TUNEL);
             if (vysledek.Length != 5 || vysledek[0] != 1 || vysledek[3] != 0x12 || vysledek[4] != 0x34)
                 throw new Exception("fce TestToshCidloModbusTunel(odpověď cidla neprošla tunelem)");
         }

@@ -1,15 +1,10 @@
 using System.Windows.Forms;
-using CommuncationPC;
 using Ciselniky;
 using Myarray;
-using TELVES;
 using WAIT_MS_US;
-using Prectiprecemodbus;
 using Param_NV;
 using Testovani;
 using Usb;
-using PELMELIO.Initialize;
-using PELMELIO.Forms;
 
 namespace PELMELIO
 {

@@ -1,24 +1,24 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Text;
+using System.Linq;
 using System.Threading;
 using ModbusPPZ;
+using Myarray;
 using Usb;
 using global::Telves.Comms.Core.Drivers.PelmelioII;
+using global::Telves.Comms.Core.Communication;
+using global::Telves.Comms.Core.DataFabric;
 using global::Telves.Comms.Core.Enums;
+using global::Telves.Comms.Core.Protocols;
 
 namespace PELMELIO
 {
     /// <summary>
-    /// Protokol PELMELIO 2 k pristroji po lince Usb.USB. Ramec je tentyz jako v
-    /// ModbusDevice.SendRecPelmelio2: 0x02, DLE 0xFE, typ, MSGNO, delka (2), cilova adresa (2),
-    /// cilovy port, zdrojova adresa (2), zdrojovy port, data, LRC, CKSUM, DRC
-    /// (ModbusDevice.VypoctiKontrolniZnaky), 0x0D; bajty 0x0D, 0x1B a 0x8D se posilaji jako
-    /// 0x1B 0x0E, 0x1B 0x1B a 0x1B 0x0F.
-    /// Data dotazu ProtPelmelio: skupina (2 bajty, nizsi prvni), uroven hesla (1 bajt), data.
-    /// Odpoved (typ bez bitu dotazu 0x80): skupina (2 bajty) a data; typ s bitem 0x01 je NACK,
-    /// jeho prvni datovy bajt je kod chyby (TYPEERRORCOMMUNICATION).
+    /// Protokol PELMELIO 2 k pristroji po lince Usb.USB. Ramec sklada a rozklada
+    /// Telves.Comms.Core.Protocols.PelmelioIIProtocol (tentyz ramec jako
+    /// ModbusDevice.SendRecPelmelio2, skupina v hlavicce). Data dotazu ProtPelmelio: uroven hesla
+    /// (HESLO_ELG, 1 bajt) a data; NACK nese v prvnim bajtu kod chyby (TYPEERRORCOMMUNICATION).
     /// </summary>
     internal static partial class Pelmelio
     {
@@ -28,12 +28,8 @@ namespace PELMELIO
         public static CRYPTED_ELG isCrypted = CRYPTED_ELG.Unknown;
         public static uint Elcor3_VyrobniCisloDesky = 0;
 
-        const byte DLE = 0xFE;
-        const byte TYP_DOTAZ = 0x84;        // Request/Normal/No ACK (jako ModbusDevice)
-        const byte TYP_DOTAZ_BIT = 0x80;
-        const byte TYP_NACK_BIT = 0x01;
-        const byte MSGNO = 0x80;
-        const ushort ADR_PRISTROJ = 1;      // adresa pristroje na primem spojeni
+        /// <summary>Skupina, v niz ModbusDevice.SendRecPelmelio2 tuneluje Modbus (jeji MSGNO 0x80).</summary>
+        internal const PacketGroup SKUPINA_MODBUS = (PacketGroup)0x80;
 
         #region Ramec PELMELIO 2
         static void Vypis(string smer, byte[] buf, int pocet)
@@ -41,63 +37,8 @@ namespace PELMELIO
             if (monitor != null) monitor("\r\nPELMELIO " + smer + ": " + (pocet > 0 ? BitConverter.ToString(buf, 0, pocet) : ""));
         }
 
-        static string Znaky(byte[] buf, int od, int pocet)
-        {
-            return Encoding.GetEncoding(28591).GetString(buf, od, pocet);
-        }
-
-        /// <summary>Sestavi ramec pro linku (s 0x02, escapy a 0x0D).</summary>
-        internal static byte[] Zabal(byte typ, int destAdr, int destPort, byte[] data)
-        {
-            int mlen = data.Length + 15;    // delka zpravy jako v ModbusDevice
-            List<byte> b = new List<byte> { DLE, typ, MSGNO, (byte)mlen, (byte)(mlen >> 8),
-                (byte)destAdr, (byte)(destAdr >> 8), (byte)destPort, 0, 0, 0 };
-            b.AddRange(data);
-            byte lrc, cksum, drc;
-            ModbusDevice.VypoctiKontrolniZnaky(Znaky(b.ToArray(), 0, b.Count), out lrc, out cksum, out drc);
-            b.Add(lrc); b.Add(cksum); b.Add(drc);
-
-            List<byte> ramec = new List<byte> { 0x02 };
-            foreach (byte c in b)
-            {
-                if (c == 0x0D) { ramec.Add(0x1B); ramec.Add(0x0E); }
-                else if (c == 0x1B) { ramec.Add(0x1B); ramec.Add(0x1B); }
-                else if (c == 0x8D) { ramec.Add(0x1B); ramec.Add(0x0F); }
-                else ramec.Add(c);
-            }
-            ramec.Add(0x0D);
-            return ramec.ToArray();
-        }
-
-        /// <summary>
-        /// Rozbali ramec z linky (od 0x02 po 0x0D): zrusi escapy, overi kontrolni znaky a vrati
-        /// data za hlavickou; typ je typ zpravy.
-        /// </summary>
-        internal static byte[] Rozbal(byte[] ramec, int pocet, out byte typ)
-        {
-            typ = 0;
-            if (pocet == 0 || ramec[pocet - 1] != 0x0D) throw new Exception("Nepřišla odpověď protokolu PELMELIO 2");
-            List<byte> b = new List<byte>();
-            for (int i = 1; i < pocet - 1; i++)
-            {
-                if (ramec[i] == 0x1B)
-                {
-                    if (++i >= pocet - 1) throw new Exception("Málo znaků v protokolu PELMELIO 2");
-                    b.Add(ramec[i] == 0x0E ? (byte)0x0D : ramec[i] == 0x0F ? (byte)0x8D : ramec[i]);
-                }
-                else b.Add(ramec[i]);
-            }
-            if (b.Count < 14) throw new Exception("Málo znaků v protokolu PELMELIO 2");
-            byte lrc, cksum, drc;
-            ModbusDevice.VypoctiKontrolniZnaky(Znaky(b.ToArray(), 0, b.Count - 3), out lrc, out cksum, out drc);
-            if (lrc != b[b.Count - 3] || cksum != b[b.Count - 2] || drc != b[b.Count - 1])
-                throw new Exception("Chybné kontrolní znaky protokolu PELMELIO 2");
-            typ = b[1];
-            return b.GetRange(11, b.Count - 14).ToArray();
-        }
-
         /// <summary>Prijme ramec od 0x02 po 0x0D (bajty pred 0x02 zahodi) do timeout ms.</summary>
-        internal static byte[] Prijmi(USB usb, long timeout, out byte typ)
+        internal static byte[] Prijmi(USB usb, long timeout)
         {
             byte[] ramec = new byte[4096];
             int n = 0;
@@ -112,32 +53,45 @@ namespace PELMELIO
                     if (n > 0 || kus[i] == 0x02) ramec[n++] = kus[i];
             }
             Vypis("RX", ramec, n);
-            return Rozbal(ramec, n, out typ);
+            if (n == 0) throw new Exception("Nepřišla odpověď protokolu PELMELIO 2");
+            return ramec.Take(n).ToArray();
         }
 
-        internal static void Posli(USB usb, byte typ, int destAdr, int destPort, byte[] data)
+        internal static void Posli(USB usb, PelmelioIIRequestBase dotaz)
         {
-            byte[] ramec = Zabal(typ, destAdr, destPort, data);
+            byte[] ramec = new PelmelioIIProtocol().PackToProtocolPacket(dotaz, false);
             usb.PurgeTxRx();
             usb.WriteBuf(ramec, ramec.Length);
             Vypis("TX", ramec, ramec.Length);
         }
 
-        /// <summary>Dotaz a odpoved PELMELIO 2 (data bez hlavicky), jako ModbusDevice.SendRecPelmelio2.</summary>
+        internal static PelmelioIIRequestBase Dotaz(byte[] data, PacketGroup skupina, int destAdr, int destPort)
+        {
+            PelmelioIIRequestBase dotaz = new PelmelioIIRequestBase(data, skupina);
+            dotaz.DestinationAddress = new byte[] { (byte)destAdr, (byte)(destAdr >> 8) };
+            dotaz.DestinationPort = (byte)destPort;
+            return dotaz;
+        }
+
+        /// <summary>Modbus tunelem: dotaz a odpoved jako ModbusDevice.SendRecPelmelio2 (data bez hlavicky).</summary>
         internal static byte[] SendRecPelmelio2(USB usb, int destAdr, int destPort, byte[] data, long timeout)
         {
-            byte typ;
-            Posli(usb, TYP_DOTAZ, destAdr, destPort, data);
-            return Prijmi(usb, timeout, out typ);
+            PosliTunel(usb, destAdr, destPort, data);
+            return PrijmiTunel(usb, timeout);
+        }
+
+        internal static void PosliTunel(USB usb, int destAdr, int destPort, byte[] data)
+        {
+            Posli(usb, Dotaz(data, SKUPINA_MODBUS, destAdr, destPort));
+        }
+
+        internal static byte[] PrijmiTunel(USB usb, long timeout)
+        {
+            return new PelmelioIIProtocol().UnpackFromProtocolPacket(Prijmi(usb, timeout), SKUPINA_MODBUS, false);
         }
         #endregion
 
         #region Dotaz ve skupine
-        public static byte[] ProtPelmelio(USB usb, PacketGroup group, HESLO_ELG heslo, string Data, long timeout = 1000, long pokusy = 1)
-        {
-            return ProtPelmelio(usb, group, heslo, Data == null ? null : Encoding.ASCII.GetBytes(Data), timeout, pokusy);
-        }
-
         /// <summary>
         /// Posle dotaz skupiny group a vrati data odpovedi. Chybejici ci poskozenou odpoved zkusi
         /// znovu (pokusy), NACK vyhodi hned jako "fce ProtPelmelio(KOD (GROUP 0xGG))".
@@ -145,41 +99,30 @@ namespace PELMELIO
         public static byte[] ProtPelmelio(USB usb, PacketGroup group, HESLO_ELG heslo, byte[] Data = null, long timeout = 1000, long pokusy = 1)
         {
             if (Data == null) Data = new byte[0];
-            int g = (int)group;
-            byte[] dotaz = new byte[Data.Length + 3];
-            dotaz[0] = (byte)g;
-            dotaz[1] = (byte)(g >> 8);
-            dotaz[2] = (byte)heslo;
-            Buffer.BlockCopy(Data, 0, dotaz, 3, Data.Length);
+            byte[] data = new byte[Data.Length + 1];
+            data[0] = (byte)heslo;
+            Buffer.BlockCopy(Data, 0, data, 1, Data.Length);
+            string skupina = " (GROUP 0x" + ((int)group).ToString("X2") + ")";
 
             string chyba = "";
             for (long i = 0; i < Math.Max(pokusy, 1); i++)
             {
-                byte typ;
-                byte[] odp;
                 try
                 {
-                    Posli(usb, TYP_DOTAZ, ADR_PRISTROJ, 0, dotaz);
-                    odp = Prijmi(usb, timeout, out typ);
-                    if ((typ & TYP_DOTAZ_BIT) != 0 || odp.Length < 2 || odp[0] != dotaz[0] || odp[1] != dotaz[1])
-                        throw new Exception("Neočekávaná odpověď");
+                    Posli(usb, Dotaz(data, group, 1, 0));
+                    return new PelmelioIIProtocol().UnpackFromProtocolPacket(Prijmi(usb, timeout), group, false);
+                }
+                catch (NackException ex)
+                {
+                    string kod = Enum.IsDefined(typeof(TYPEERRORCOMMUNICATION), ex.Code) ? ex.Code.ToString() : "NEZNAMACHYBA";
+                    throw new Exception("fce ProtPelmelio(" + kod + skupina + ")");
                 }
                 catch (Exception ex)
                 {
                     chyba = ex.Message;
-                    continue;
                 }
-                if ((typ & TYP_NACK_BIT) != 0)
-                {
-                    int kod = odp.Length > 2 ? odp[2] : -1;
-                    string nazev = Enum.IsDefined(typeof(TYPEERRORCOMMUNICATION), kod) ? ((TYPEERRORCOMMUNICATION)kod).ToString() : "NEZNAMACHYBA";
-                    throw new Exception("fce ProtPelmelio(" + nazev + " (GROUP 0x" + g.ToString("X2") + "))");
-                }
-                byte[] data = new byte[odp.Length - 2];
-                Buffer.BlockCopy(odp, 2, data, 0, data.Length);
-                return data;
             }
-            throw new Exception("fce ProtPelmelio(" + chyba + " (GROUP 0x" + g.ToString("X2") + "))");
+            throw new Exception("fce ProtPelmelio(" + chyba + skupina + ")");
         }
         #endregion
 
@@ -188,6 +131,25 @@ namespace PELMELIO
         public static byte[] Protokol5Toshiba(USB usb, VYROBNI_PRIKAZ prikaz, int parametr)
         {
             return Prikaz(usb, prikaz, BitConverter.GetBytes((ushort)parametr), 1000, 1);
+        }
+
+        /// <summary>Vyrobni prikaz s parametrem float (4 bajty).</summary>
+        public static byte[] Protokol5Toshiba(USB usb, VYROBNI_PRIKAZ prikaz, float parametr)
+        {
+            return Prikaz(usb, prikaz, BitConverter.GetBytes(parametr), 1000, 1);
+        }
+
+        /// <summary>Vyrobni prikaz zadany cislem; odpoved je testovaci zaznam TEST_PROT5 (flags 4 bajty, pak po bajtu).</summary>
+        public static TEST_PROT5 Protokol5Toshiba(USB usb, int prikaz)
+        {
+            byte[] odp = Protokol5Toshiba(usb, (VYROBNI_PRIKAZ)prikaz);
+            if (odp.Length < 7) throw new Exception("fce Protokol5Toshiba(Length < 7)");
+            TEST_PROT5 zaznam;
+            zaznam.flags = BitConverter.ToUInt32(odp, 0);
+            zaznam.keyboard = odp[4];
+            zaznam.ext_pwr = odp[5];
+            zaznam.disp_radic = odp[6];
+            return zaznam;
         }
 
         public static byte[] Protokol5Toshiba(USB usb, VYROBNI_PRIKAZ prikaz, long timeout = 1000, long pokusy = 1)
@@ -205,11 +167,187 @@ namespace PELMELIO
         }
 
         /// <summary>Vyrobni prikaz cislem; vraci prvni bajt odpovedi.</summary>
-        public static int Protokol5Toshiba1(USB usb, int prikaz)
+        public static int Protokol5Toshiba1(USB usb, long prikaz)
         {
             byte[] odp = Protokol5Toshiba(usb, (VYROBNI_PRIKAZ)prikaz);
             if (odp.Length == 0) throw new Exception("fce Protokol5Toshiba1(Length == 0)");
             return odp[0];
+        }
+        #endregion
+
+        #region Prikazy pristroji
+        /// <summary>Skupiny paketu pod jmeny, ktera pouzivaji nektere testy.</summary>
+        public static class Packets
+        {
+            public const PacketGroup AUTENTIZACE_UZIVATELE_2 = PacketGroup.KEYS_AND_PASSWORDS;
+            public const PacketGroup CTENI_OBECNE = PacketGroup.ReadRaw_142;
+            public const PacketGroup PROC_SN = PacketGroup.ID;
+        }
+
+        /// <summary>Nazvy pristroju podle verze OEM (nazev v INI je velkymi pismeny).</summary>
+        public static readonly Dictionary<OEM_Version, string> nazvyOEM_pristroj =
+            Enum.GetValues(typeof(OEM_Version)).Cast<OEM_Version>().ToDictionary(v => v, v => v.ToString().ToUpper());
+
+        /// <summary>Verze OEM k nazvu pristroje; neznamy nazev = PELMELIO.</summary>
+        public static OEM_Version getOEM(string nazev)
+        {
+            foreach (var pair in nazvyOEM_pristroj)
+                if (pair.Key != OEM_Version.NEZNAMY && pair.Value == nazev) return pair.Key;
+            return OEM_Version.PELMELIO;
+        }
+
+        public static void ResetToshiba(USB usb)
+        {
+            ProtPelmelio(usb, PacketGroup.VyrobReset, HESLO_ELG.Prazdne, null, 1000, 1);
+        }
+
+        /// <summary>Nulovani archivu vybranych maskou (bity archivu, 2 bajty).</summary>
+        public static void NulovaniArchivu(USB usb, int maska)
+        {
+            ProtPelmelio(usb, PacketGroup.PERMANENT, HESLO_ELG.Uplne, BitConverter.GetBytes((ushort)maska), 3500, 3);
+        }
+
+        /// <summary>Zapis hesla cislo id (napr. 801 = servisni).</summary>
+        public static void WritePassword(USB usb, int id, byte[] heslo)
+        {
+            byte[] data = new byte[heslo.Length + 2];
+            MyArray.UInt16ToBuff(data, 0, (ushort)id);
+            Buffer.BlockCopy(heslo, 0, data, 2, heslo.Length);
+            ProtPelmelio(usb, PacketGroup.KEYS_AND_PASSWORDS, HESLO_ELG.Uplne, data, 3500, 3);
+        }
+
+        /// <summary>Uzivatelske (800) nebo servisni (801) heslo.</summary>
+        public static void WriteHeslo(USB usb, bool servisni, byte[] heslo)
+        {
+            WritePassword(usb, servisni ? 801 : 800, heslo);
+        }
+
+        public static void WriteEncryptionKeys(USB usb, byte[] klice)
+        {
+            ProtPelmelio(usb, PacketGroup.KEYS, HESLO_ELG.Uplne, klice, 3500, 3);
+        }
+
+        /// <summary>EEPROM ve skupine Registers: operace (0 cti, 1 zapis, 2 cti 1-Wire), zarizeni, adresa (2), pocet.</summary>
+        static byte[] EEPROM(USB usb, byte operace, int zarizeni, int adresa, int pocet, byte[] zapis, long pokusy)
+        {
+            byte[] data = new byte[5 + (zapis == null ? 0 : zapis.Length)];
+            data[0] = operace;
+            data[1] = (byte)zarizeni;
+            MyArray.UInt16ToBuff(data, 2, (ushort)adresa);
+            data[4] = (byte)pocet;
+            if (zapis != null) Buffer.BlockCopy(zapis, 0, data, 5, zapis.Length);
+            return ProtPelmelio(usb, PacketGroup.Registers, HESLO_ELG.Uplne, data, 3500, pokusy);
+        }
+
+        public static void ReadEEPROM(USB usb, out byte[] data, int zarizeni, int adresa, long pokusy, int pocet)
+        {
+            data = EEPROM(usb, 0, zarizeni, adresa, pocet, null, pokusy);
+        }
+
+        /// <summary>Zapise pocet bajtu z data; vraci odpoved pristroje.</summary>
+        public static byte[] WriteEEPROM(USB usb, byte[] data, int zarizeni, int adresa, long pokusy, int pocet)
+        {
+            return EEPROM(usb, 1, zarizeni, adresa, pocet, data.Take(pocet).ToArray(), pokusy);
+        }
+
+        public static void ReadEEPROM_1W_DATA(USB usb, out byte[] data, int zarizeni, int adresa, int pocet, long pokusy)
+        {
+            data = EEPROM(usb, 2, zarizeni, adresa, pocet, null, pokusy);
+        }
+
+        public static void ZapisStavOutToshiba(USB usb, byte vystup, bool zapnuto)
+        {
+            ProtPelmelio(usb, PacketGroup.OutputGroup, HESLO_ELG.Prazdne, new byte[] { vystup, (byte)(zapnuto ? 1 : 0) }, 1000, 3);
+        }
+
+        public static void WriteStatusToshiba(USB usb, Param_NV.STATUSPARAM status)
+        {
+            Prikaz(usb, VYROBNI_PRIKAZ.SET_OPER_STATE, BitConverter.GetBytes((int)status), 1000, 3);
+        }
+
+        /// <summary>Data modulu v slotech pristroje.</summary>
+        public static byte[] ReadMODULY(USB usb)
+        {
+            return ProtPelmelio(usb, PacketGroup.ATTRIBUTE, HESLO_ELG.Prazdne, null, 3500, 3);
+        }
+
+        /// <summary>
+        /// Uroven hesla pro sifrovany pristroj: poprve zjisti, zda pristroj prijme sifrovany dotaz
+        /// (NACK = nesifrovany), vysledek drzi isCrypted do dalsiho testu.
+        /// </summary>
+        public static HESLO_ELG GetCryptLevel(USB usb)
+        {
+            if (isCrypted == CRYPTED_ELG.Unknown)
+            {
+                try
+                {
+                    ProtPelmelio(usb, PacketGroup.Echo, HESLO_ELG.Uplne, null, 1000, 3);
+                    isCrypted = CRYPTED_ELG.Elcor3;
+                }
+                catch (Exception ex)
+                {
+                    if (!ex.Message.StartsWith("fce ProtPelmelio(") || ex.Message.Contains("odpověď") || ex.Message.Contains("znak")) throw;
+                    isCrypted = CRYPTED_ELG.None;
+                }
+            }
+            return isCrypted == CRYPTED_ELG.Elcor3 ? HESLO_ELG.Uplne : HESLO_ELG.Prazdne;
+        }
+        #endregion
+
+        #region Datum a cas
+        static DateTime? datCasGlobal = null;
+
+        /// <summary>Datum a cas pristroje (skupina Registers, operace 3).</summary>
+        public static DATETIMEFabric ReadDatCas(USB usb)
+        {
+            byte[] odp = ProtPelmelio(usb, PacketGroup.Registers, HESLO_ELG.Prazdne, new byte[] { 3 }, 1000, 3);
+            return new DATETIMEFabric(odp, 0);
+        }
+
+        public static void ReadDatCas(USB usb, out DATETIMEFabric datCas)
+        {
+            datCas = ReadDatCas(usb);
+        }
+
+        public static void ReadDatCasTimer(USB usb, out DATETIMEFabric datCas)
+        {
+            datCas = ReadDatCas(usb);
+        }
+
+        /// <summary>Zapise datum a cas posunute o posun sekund (skupina Registers, operace 4).</summary>
+        public static void WriteDatCas(USB usb, DATETIMEFabric datCas, int posun = 0)
+        {
+            DATETIMEFabric cas = datCas.AddSeconds(posun);
+            byte[] data = new byte[1 + DATETIMEFabric.Size];
+            data[0] = 4;
+            cas.GetBytes(data, 1);
+            ProtPelmelio(usb, PacketGroup.Registers, HESLO_ELG.Uplne, data, 1000, 3);
+            datCasGlobal = cas.GetDateTime();
+        }
+
+        /// <summary>Heslo odvozene z casu pristroje: cislice ddMMyyHHmm v ASCII, delka = 10.</summary>
+        public static void HesloPelmelio(DATETIMEFabric datCas, byte[] heslo, ref int delka)
+        {
+            byte[] znaky = System.Text.Encoding.ASCII.GetBytes(datCas.ToString("ddMMyyHHmm"));
+            Buffer.BlockCopy(znaky, 0, heslo, 0, znaky.Length);
+            delka = znaky.Length;
+        }
+
+        /// <summary>Zapomene datum a cas zapsane do predchoziho pristroje.</summary>
+        public static void ClearDatCasGlobal()
+        {
+            datCasGlobal = null;
+        }
+
+        /// <summary>Datum a cas do 6 bajtu od n: rok-2000, mesic, den, hodina, minuta, sekunda; n se posune.</summary>
+        public static void SetDateTime(byte[] buf, ref int n, DateTime cas)
+        {
+            buf[n++] = (byte)(cas.Year - 2000);
+            buf[n++] = (byte)cas.Month;
+            buf[n++] = (byte)cas.Day;
+            buf[n++] = (byte)cas.Hour;
+            buf[n++] = (byte)cas.Minute;
+            buf[n++] = (byte)cas.Second;
         }
         #endregion
 

@@ -1,10 +1,5 @@
 using System.Windows.Forms;
-using PELMELIO.Forms;
-using PELMELIO.Initialize;
 using Myarray;
-using TELVES;
-using MENU;
-using CommuncationPC;
 
 namespace Param_NV
 {
@@ -67,5 +62,27 @@ namespace Param_NV
 		/// negative; compare it by mask, never by sign.
 		/// </summary>
 		E34_MAINTENANCE         = unchecked((int)0x80000000),
+		/// <summary>
+		/// Jmena, pod kterymi nektere pristroje hlasi tytez bity (aliasy bitu stejneho vyznamu).
+		/// </summary>
+		VBAT_LOW				= E9_BATLOW,
+		ADC_BATERIE_INTERNI		= W3_BATCOMMUNICATION,
+		ALARM_24V				= W5_POWERERR,
+		ALARM_TLAK1				= E6_CIDLO,
+		ALARM_TLAK2				= E7_CIDLOKOMUNIK,
+		ALARM_TLAK3				= E8_CIDLOERR,
+		ALARM_TLAK4				= W0_CIDLOWARN,
+		ALARM_TLAK_BAROMETR		= E11_COMPRES,
+		ALARM_TLAK_BATERIE		= E27_BATMODEMKAPAC,
+		ALARM_TLAK_OLEJE		= W4_OVERCUR,
+		dist_inspect_interval	= E34_MAINTENANCE,
+		electricity				= W5_POWERERR,
+		button_opened			= W32_USER_COVER,
+		comm1					= W31_COMMSTATUS,
+		level					= W6_SETUPCROWDED,
+		overflow				= E5_SETUPFULL,
+		highpress				= W4_OVERCUR,
+		/// <summary> vsechny bity </summary>
+		All						= unchecked((int)0xFFFFFFFF),
 	}
 }

@@ -49,6 +49,29 @@ namespace Param_NV
         /// negative.
         /// </summary>
         W28_Conversion2Max = unchecked((int)0x80000000),
+        /// <summary>
+        /// Jmena, pod kterymi nektere pristroje hlasi tytez bity (aliasy bitu stejneho vyznamu).
+        /// </summary>
+        ALARM_KAPSENZORU = E16_Pressure1Failure,
+        ALARM_KAPSENZORU2 = E22_Pressure2Failure,
+        ALARM_KAPSENZORU3 = E19_Temperature1Failure,
+        ALARM_KAPSENZORU4 = E25_Temperature2Failure,
+        ALARM_KAPSENZORU_BAROMETR = E14_Pressure1Min,
+        ALARM_RTC = W13_Flow1Min,
+        ALARM_ZDROJ_V = W14_Flow1Max,
+        ALARM_EXT_ZDROJ_V = W15_StandardFlow1Min,
+        ALARM_ZTRATA_NVRAM = W16_StandardFlow1Max,
+        W3_KOMUNIKACE_HLAVICE_KARTA = W17_Conversion1Min,
+        ZAPIS_DUDALOSTI = W18_Conversion1Max,
+        low_bat = E15_Pressure1Max,
+        low_bat_V2 = W9_Pressure1MinLimit,
+        mono_inactive = W10_Pressure1MaxLimit,
+        no_connection = E17_Temperature1Min,
+        dial = E18_Temperature1Max,
+        pause = W11_Temperature1MinLimit,
+        damaged = W12_Temperature1MaxLimit,
+        /// <summary> vsechny bity </summary>
+        All = unchecked((int)0xFFFFFFFF),
     }
 
     internal enum STATUSPARAM

@@ -4,17 +4,14 @@ using System.Windows.Forms;
 using PELMELIO;
 using GenDB;
 using KeyManager;
-using Obvivo.Comms.Core;
-using Obvivo.Comms.Core.DataFabric.PARAM;
-using Obvivo.Comms.Core.Enums;
-using Obvivo.Comms.Core.Systemove_konstanty;
-using Obvivo.Comms.Core.Windows;
-using TesterPPZ;
-using BIN = Obvivo.Comms.Core.Systemove_konstanty.BIN;
-using TYPMODULU = Testovani.Tester.TYPMODULU;
+using Telves.Comms.Core.DataFabric.PARAM;
+using Telves.Comms.Core.Enums;
+using Telves.Comms.Core.Systemove_konstanty;
+using Tester;
+using BIN = Telves.Comms.Core.Systemove_konstanty.BIN;
 
 
-namespace Testovani.Testy
+namespace Testovani
 {
     static partial class Testy
     {
@@ -213,7 +210,7 @@ namespace Testovani.Testy
                 ZNastav(3.600, 3.550);
                 // Test-mode input is held active for the power measurements and released before
                 // the digital-input counts are taken.
-                BINNastav(OPERACE_TEST_PRISTROJE, true, ModbusPPZ.ADDR.B16);
+                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true, ModbusPPZ.ADDR.B16);
                 wait.s(2);
 
                 DMUXEnable(ModbusPPZ.ADDR.B16, false);
@@ -290,7 +287,7 @@ namespace Testovani.Testy
                 frm.Uloz_do_table(popis, hodnota.ToString(), 2);
                 frm.Uloz_do_table("PL_PWR_VCC33_MAX", hodnota.ToString(), 2);
 
-                BINNastav(OPERACE_TEST_PRISTROJE, false, ModbusPPZ.ADDR.B16);
+                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, false, ModbusPPZ.ADDR.B16);
                 wait.s(2);
 
                 NastavKomunikaciHIE();
@@ -401,7 +398,7 @@ namespace Testovani.Testy
                     ZNastav(3.58, 5);
                     // OPERACE_EDT_INIC is turned on for the COM1 check and turned off again
                     // afterwards.
-                    BINNastav(OPERACE_EDT_INIC, true, ModbusPPZ.ADDR.B17);
+                    BINNastav((BINPIN)OPERACE_EDT_INIC, true, ModbusPPZ.ADDR.B17);
                     NastavKomunikaciHIE();
                     PELMELIO.Pelmelio.Protokol5Toshiba(usbC1, VYROBNI_PRIKAZ.InitContact);
                     if (frm.mod.Equals("A")) NastavKomunikaciCOM1_RS485();
@@ -417,7 +414,7 @@ namespace Testovani.Testy
                     catch (Exception) { testPL = "ERR"; }
 
                     frm.Uloz_do_table(popis, testPL);
-                    BINNastav(OPERACE_EDT_INIC, false, ModbusPPZ.ADDR.B17);
+                    BINNastav((BINPIN)OPERACE_EDT_INIC, false, ModbusPPZ.ADDR.B17);
 
                 }
 

@@ -6,16 +6,13 @@ using System.Windows.Forms;
 using PELMELIO;
 using GenShared;
 using KeyManager;
-using Obvivo.Comms.Core;
-using Obvivo.Comms.Core.DataFabric.PARAM;
-using Obvivo.Comms.Core.Enums;
-using Obvivo.Comms.Core.Systemove_konstanty;
-using Obvivo.Comms.Core.Windows;
-using TesterPPZ;
-using BIN = Obvivo.Comms.Core.Systemove_konstanty.BIN;
-using TYPMODULU = Testovani.Tester.TYPMODULU;
+using Telves.Comms.Core.DataFabric.PARAM;
+using Telves.Comms.Core.Enums;
+using Telves.Comms.Core.Systemove_konstanty;
+using Tester;
+using BIN = Telves.Comms.Core.Systemove_konstanty.BIN;
 
-namespace Testovani.Testy
+namespace Testovani
 {
     static partial class Testy
     {

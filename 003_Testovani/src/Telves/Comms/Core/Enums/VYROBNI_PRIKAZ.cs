@@ -46,7 +46,7 @@ namespace Telves.Comms.Core.Enums
         KOREKCE_CASU,
         SPECIALNI_TEST,
         VYR_READ_READONLY_SQL,
-        READ_SQL,
+        READ_SQL = 87,
         DOTAZ_VYROB_RADA,
         SET_TEST,
         CMD_AKTIVACE_HIE_MODEM,

@@ -1,4 +1,4 @@
-namespace Telves.Comms.Core.Enums
+namespace Telves.Comms.Core.Drivers.PelmelioII
 {
     /// <summary>
     /// Příkaz výrobní parametrizace přístroje.
