@@ -108,5 +108,20 @@ namespace Tests
                 Assert.Equal("", load.Invoke(null, new object[] { "1000000001", 0 }));
             }
         }
+
+        [Fact]
+        public void Checkpoint_ResumeFromTheLastFailedResultFile()
+        {
+            string vyr_c = "1" + DateTime.Now.ToString("HHmmssfff");
+            File.WriteAllLines(Path.Combine(dir, "data", vyr_c + " " + DateTime.Now.ToString("yyyy.MM.dd HH_mm_ss") + " ERR.txt"), new[] {
+                "1|OK|FW|PROG_LOADER|x|=|OK||\\FW\\loader.hex|Loader", "2|OK||CHECKPOINT|0|||||", "3|ERR|FW|PROG_SW||=|OK||\\FW\\sw.hex|Application" });
+            using (FormTest f = new FormTest())
+            {
+                f.TAB_PARAMETR_POR_CISLO(0);
+                MethodInfo load = typeof(FormTest).Assembly.GetType("Testovani.Testy").GetMethod("LoadCheckpoint", BindingFlags.Public | BindingFlags.Static);
+                Assert.Equal("POR_CISLO >= 2", load.Invoke(null, new object[] { vyr_c, 0 }));
+                Assert.Equal("x", ((DataTable)f.grid.DataSource).Rows[0]["NAMERENO"]);
+            }
+        }
     }
 }

@@ -54,17 +54,18 @@ namespace Tests
             program.GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new[] { ini } });
         }
 
-        /// <summary> Runs the job; each message box it shows is closed and given back as "caption: text". </summary>
+        /// <summary> Runs the job; each dialog or message box it shows is closed and given back as "caption: text". </summary>
         static List<string> Hlasky(Action job)
         {
             List<string> hlasky = new List<string>();
+            List<Form> pred = Application.OpenForms.Cast<Form>().ToList();
             using (Timer t = new Timer { Interval = 100 })
             {
                 t.Tick += (s, e) =>
                 {
-                    foreach (Form d in Application.OpenForms.Cast<Form>().Where(o => o.GetType().Name == "MessageBoxForm").ToList())
+                    foreach (Form d in Application.OpenForms.Cast<Form>().Except(pred).ToList())
                     {
-                        hlasky.Add(d.Text + ": " + d.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(d));
+                        hlasky.Add(d.Text + ": " + d.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(d));
                         d.Close();
                     }
                 };
@@ -193,6 +194,15 @@ namespace Tests
                 FormRucniOvladani r = Application.OpenForms.OfType<FormRucniOvladani>().Single();
                 r.Close();
             }
+        }
+
+        [Fact]
+        public void LabelPrinter_OpensPrintDialog_CancelKeepsSavedPrinter()
+        {
+            RWReg.WriteRegCurrUser("Stitek", "Tiskarna stitku");
+            using (FormNetVyrobaXML f = new FormNetVyrobaXML())
+                Assert.Equal(new[] { "Print: " }, Hlasky(() => Nastaveni(f, 1).PerformClick()));
+            Assert.Equal("Tiskarna stitku", RWReg.ReadRegCurrUser("Stitek", ""));
         }
 
         [Fact]

@@ -3,9 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using FTD2XX_NET;
 using ModbusPPZ;
-using MODBUS;
 using PELMELIO;
+using Telves.Comms.Core.DataFabric;
 using Telves.Comms.Core.Drivers.PelmelioII;
+using Telves.Comms.Core.Enums;
 using Usb;
 using Xunit;
 
@@ -16,7 +17,7 @@ namespace Tests
     /// stand-in ("DUT") that records each request and answers from a script.
     /// </summary>
     [Collection("FTDI")]
-    public class ProtocolTests : IDisposable
+    public partial class ProtocolTests : IDisposable
     {
         class Pristroj : FTDIDevice
         {
@@ -55,56 +56,6 @@ namespace Tests
             return r.ToArray();
         }
 
-        static byte[] RTU(params byte[] b)
-        {
-            ushort crc = Modbus.CRCModbus(b, b.Length);
-            return b.Concat(new[] { (byte)crc, (byte)(crc >> 8) }).ToArray();
-        }
-
-        [Fact]
-        public void Modbus_ReadsRegistersWithCrc()
-        {
-            dut.Odpoved = d => RTU(1, 3, 4, 0x00, 0x01, 0x00, 0x02);
-            Modbus.CtiRegModbus(usb, out long hodnota, 1, 0, 2);
-            Assert.Equal(new byte[] { 1, 3, 0, 0, 0, 2, 0xC4, 0x0B }, dut.Prijato.Single());
-            Assert.Equal(0x00010002L, hodnota);
-        }
-
-        [Theory]
-        [InlineData(new byte[] { 1, 0x83, 2, 0xC0, 0xF1 }, "Exception response 02")]
-        [InlineData(new byte[] { 1, 3, 2, 0x12, 0x34, 0x00, 0x00 }, "Chybný CRC")]
-        [InlineData(new byte[] { 1, 3 }, "kratší")]
-        [InlineData(new byte[0], "Nepřišla odpověď")]
-        public void Modbus_BadReplyThrowsAfterEveryTry(byte[] odpoved, string chyba)
-        {
-            dut.Odpoved = d => odpoved;
-            Exception ex = Assert.Throws<Exception>(() => Modbus.CtiRegModbus(usb, out long h, 1, 0, 1, 2));
-            Assert.StartsWith("fce CtiRegModbus(", ex.Message);
-            Assert.Contains(chyba, ex.Message);
-            Assert.Equal(2, dut.Prijato.Count);
-        }
-
-        [Fact]
-        public void Modbus_WriteEnablesSectionThenWritesVerisFloat()
-        {
-            dut.Odpoved = d => RTU(d.Take(6).ToArray());
-            Modbus.ZapisRegModbusVeris(usb, 1.5, 119, 4, 7, SECTION.Tovarni);
-            Assert.Equal(RTU(4, 16, 0, 119, 0, 1, 2, 0, 0x12), dut.Prijato[0]);
-            Assert.Equal(RTU(4, 16, 0, 7, 0, 2, 4, 129, 0x40, 0, 0), dut.Prijato[1]);
-        }
-
-        [Fact]
-        public void ModbusTunnel_EscapesFrameAndUnpacksReply()
-        {
-            // register 0x0D goes out escaped as 1B 0E; the reply value 0x8D1B comes back escaped
-            dut.Odpoved = d => Ramec(0x04, 0x80, 5, 3, 2, 0x8D, 0x1B);
-            Modbus.CtiRegModbusTunel(usb, out long hodnota, 5, 0x0D, 1);
-            byte[] dotaz = dut.Prijato.Single();
-            Assert.Equal(new byte[] { 0x02, 0xFE, 0x84, 0x80, 21, 0, 1, 0, 0, 0, 0, 0, 5, 3, 0, 0x1B, 0x0E, 0, 1 }, dotaz.Take(19).ToArray());
-            Assert.Equal(0x0D, dotaz.Last());
-            Assert.Equal(0x8D1BL, hodnota);
-        }
-
         [Fact]
         public void Pelmelio_ReturnsReplyDataOfItsGroup()
         {
@@ -118,7 +69,7 @@ namespace Tests
         public void Pelmelio_NackThrowsAtOnceWithGroup()
         {
             dut.Odpoved = d => Ramec(0x05, (byte)PacketGroup.ProcedureCommandsGroup, 0xEE);
-            Exception ex = Assert.Throws<Exception>(() => Pelmelio.Protokol5Toshiba(usb, default(Telves.Comms.Core.Enums.VYROBNI_PRIKAZ), 1000, 3));
+            Exception ex = Assert.Throws<Exception>(() => Pelmelio.Protokol5Toshiba(usb, default(VYROBNI_PRIKAZ), 1000, 3));
             Assert.Equal("fce ProtPelmelio(NEZNAMACHYBA (GROUP 0x" + ((int)PacketGroup.ProcedureCommandsGroup).ToString("X2") + "))", ex.Message);
             Assert.Single(dut.Prijato);
         }
@@ -137,6 +88,52 @@ namespace Tests
             Exception ex = Assert.Throws<Exception>(() => Pelmelio.ProtPelmelio(usb, PacketGroup.Echo, HESLO_ELG.Prazdne, null, 300, 2));
             Assert.Equal(2, dut.Prijato.Count);
             Assert.StartsWith("fce ProtPelmelio(", ex.Message);
+        }
+
+        [Fact]
+        public void Pelmelio_StatusyOkamzityNameSetBitsWithinMasks()
+        {
+            // OkamzityStatus at byte 45 of CONST: W7_TAMPER1 and E9_BATLOW (alias VBAT_LOW) low, bit 0 high
+            byte[] konst = new byte[PARAM.SYSTEMDATAKONST.Size];
+            BitConverter.GetBytes(0x0000000101000200UL).CopyTo(konst, 45);
+            dut.Odpoved = d => Ramec(0x04, (byte)PacketGroup.CONST, konst);
+            string text = Pelmelio.ReadStatusyOkamzity(usb, Param_NV.STATUSOKAMZITY.All & ~Param_NV.STATUSOKAMZITY.VBAT_LOW, Param_NV.STATUSOKAMZITY2.All);
+            Assert.Equal("W7_TAMPER1, E14_Pressure1Min", text);
+            Assert.Equal((byte)PacketGroup.CONST, dut.Prijato.Single()[3]);
+        }
+
+        /// <summary> PARAM block: root, one device and the quantities "p1" (ANALOG 1, input 1) and "t1" (ANALOG 2, input 2). </summary>
+        static byte[] Strom()
+        {
+            var ms = new System.IO.MemoryStream();
+            var bw = new System.IO.BinaryWriter(ms);
+            bw.Write((ushort)0); bw.Write((byte)0); bw.Write((byte)1); bw.Write((ushort)19); bw.Write(new byte[19]);
+            bw.Write((ushort)TYP.HLAVICE); bw.Write((byte)0); bw.Write((byte)2); bw.Write((ushort)3); bw.Write(new byte[3]);
+            foreach (byte c in new byte[] { 1, 2 })
+            {
+                bw.Write((ushort)TYP.ANALOG); bw.Write(c); bw.Write((byte)0); bw.Write((ushort)12);
+                bw.Write(c == 1 ? "p1" : "t1"); bw.Write(c); bw.Write(1f); bw.Write(0f);
+            }
+            return ms.ToArray();
+        }
+
+        [Fact]
+        public void Pelmelio_ActualValuesAndWritesFindQuantityInParamTree()
+        {
+            var konst = new PARAM.SYSTEMDATAKONST(new byte[PARAM.SYSTEMDATAKONST.Size]);
+            byte[] hodnoty = BitConverter.GetBytes(2.5f).Concat(BitConverter.GetBytes(-7f)).ToArray();
+            dut.Odpoved = d => Ramec(0x04, d[3], d[3] == (byte)PacketGroup.PARAM ? Strom() : hodnoty);
+            PARAM.TreeStructure param = Pelmelio.ReadParam(usb, DevField.ALL_DEV_FLDS, konst);
+            PARAM.ActualStructure okam = Pelmelio.ReadOkamHodnoty(usb, param, 3);
+            Assert.Equal(-7, Pelmelio.ActualValueByOznaceni(okam, "t1"));
+            Assert.Equal(2.5, Pelmelio.ActualValueByVstup(okam, TYP.ANALOG, 1));
+            Assert.Null(Pelmelio.NajdiOznaceni(param, "p2"));
+            Assert.Throws<Exception>(() => Pelmelio.ActualValueByOznaceni(okam, "p2"));
+
+            Pelmelio.WriteValueByOznaceni(usb, param, "t1", 1.5);
+            byte[] zapis = new byte[] { (byte)HESLO_ELG.Uplne, (byte)COMMAND.PACKET_OPERATION_SET_ACTUAL_VALUE, (byte)SUB_COMMAND.NONE, (byte)TYP.ANALOG, 0, 2 }
+                .Concat(BitConverter.GetBytes(1.5)).ToArray();
+            Assert.Equal(zapis, dut.Prijato.Last().Skip(12).Take(zapis.Length).ToArray());
         }
     }
 }

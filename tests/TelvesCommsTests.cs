@@ -6,13 +6,15 @@ using System.Text;
 using FTD2XX_NET;
 using Telves.Comms.Core.Communication;
 using Telves.Comms.Core.Drivers.PelmelioII;
+using Telves.Comms.Core.Devices;
+using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.Protocols;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>
-    /// The communication layer of Telves.Comms: INI readers, Usb.USB over the FTDI stand-in and the Pelmelio II frame.
+    /// The communication layer of Telves.Comms: INI readers, Usb.USB over the FTDI stand-in, the Pelmelio II frame and driver.
     /// </summary>
     public class TelvesCommsTests
     {
@@ -136,6 +138,66 @@ namespace Tests
             Assert.Throws<Exception>(() => p.UnpackFromProtocolPacket(Odpoved(0x04, PacketGroup.PARAM, new byte[] { 5 }), PacketGroup.CONST, false));
             byte[] neuplny = Odpoved(0x04, PacketGroup.CONST, new byte[] { 5 });
             Assert.Throws<Exception>(() => p.UnpackFromProtocolPacket(neuplny.Take(neuplny.Length - 1).ToArray(), PacketGroup.CONST, false));
+        }
+
+        /// <summary> A device on an in-memory line: answers each request frame through Odpovez (null = silent). </summary>
+        class Linka : ICommunicationInterface, ICommunicationChannel
+        {
+            public Func<byte[], byte[]> Odpovez;
+            public readonly List<byte[]> Zadosti = new List<byte[]>();
+            readonly Queue<byte> rx = new Queue<byte>();
+            public bool IsOpen { get; private set; }
+            public int ReadTimeout { get { return 30; } }
+            public int BytesToRead { get { return rx.Count; } }
+            public ICommunicationInterface CommunicationInterface { get { return this; } }
+            public void Open() { IsOpen = true; }
+            public void Close() { IsOpen = false; }
+            public void Connect() { Open(); }
+            public void Disconnect() { Close(); }
+            public void DiscardInBuffer() { rx.Clear(); }
+            public void Write(byte[] data)
+            {
+                byte[] zadost = new PelmelioIIProtocol().UnpackFromProtocolPacket(data, PacketGroup.PrikazyDoFabriky, false);
+                Zadosti.Add(zadost);
+                byte[] odp = Odpovez(zadost);
+                if (odp != null) foreach (byte b in odp) rx.Enqueue(b);
+            }
+            public int Read(byte[] buf)
+            {
+                int n = 0;
+                while (n < buf.Length && rx.Count > 0) buf[n++] = rx.Dequeue();
+                return n;
+            }
+        }
+
+        [Fact]
+        public void PelmelioIIDriver_RequestReplyRetriesAndNack()
+        {
+            Linka linka = new Linka { Odpovez = z => Odpoved(0x04, PacketGroup.PrikazyDoFabriky, new byte[] { 9, z[2] }) };
+            var zpravy = new List<MyProgressChangedEventArgs>();
+            var device = new PelmelioIIDevice { AutoConnect = true, MaxReadingErrorsCountInLine = 2 };
+            var driver = (PelmelioIIDriver)new DeviceDriverFactory().Create(device, linka, null, (s, e) => { zpravy.Add(e); return EventReturn.Retry; });
+
+            var rd = driver.VanillaExecute(COMMAND.READ, SUB_COMMAND.READ, new byte[] { 7 });
+            Assert.Null(rd.error);
+            Assert.Equal(new byte[] { 9, 7 }, (byte[])rd.dataObject);
+            Assert.Equal(new byte[] { (byte)COMMAND.READ, (byte)SUB_COMMAND.READ, 7 }, linka.Zadosti[0]);
+            Assert.True(linka.IsOpen);
+
+            linka.Odpovez = z => null;            // silent: reported and retried MaxReadingErrorsCountInLine times
+            rd = driver.VanillaExecute(COMMAND.READ, SUB_COMMAND.READ, new byte[] { 7 });
+            Assert.IsType<TimeoutException>(rd.error);
+            Assert.Equal(4, linka.Zadosti.Count);
+            Assert.Equal(3, zpravy.Count(z => z.TypeMessage == TYPEMESSAGE.ErrorMessage && z.TypeCommError == CommErrorEvent.Timeout));
+
+            linka.Odpovez = z => Odpoved(0x05, PacketGroup.PrikazyDoFabriky, new byte[] { 1 });   // NACK: not retried
+            rd = driver.VanillaExecute(COMMAND.DIAGNOSTIC, SUB_COMMAND.WRITE, 0x0D8715U);
+            Assert.Equal(TYPEERRORCOMMUNICATION.ErrorReading, Assert.IsType<NackException>(rd.error).Code);
+            Assert.Equal(new byte[] { (byte)COMMAND.DIAGNOSTIC, (byte)SUB_COMMAND.WRITE, 0x15, 0x87, 0x0D, 0 }, linka.Zadosti.Last());
+            Assert.Equal(5, linka.Zadosti.Count);
+
+            driver.Break_Operation(null);
+            Assert.IsType<OperationCanceledException>(driver.VanillaExecute(COMMAND.READ, SUB_COMMAND.READ, null).error);
         }
     }
 }

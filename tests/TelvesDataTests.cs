@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Telves.Comms.Core.DataFabric;
+using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;
 using Xunit;
 
@@ -57,6 +58,95 @@ namespace Tests
             byte[] obraz = KonstantyObraz();
             Array.Resize(ref obraz, PARAM.SYSTEMDATAKONST.Size - 1);
             Assert.Throws<ArgumentException>(() => new PARAM.SYSTEMDATAKONST(obraz));
+        }
+
+        /// <summary> Záznam stromu parametrů: Typ u16, Cislo u8, PocetPotomku u8, DelkaDat u16, data. </summary>
+        static void Zaznam(BinaryWriter bw, TYP typ, byte cislo, byte potomku, Action<BinaryWriter> data)
+        {
+            MemoryStream d = new MemoryStream();
+            data(new BinaryWriter(d));
+            bw.Write((ushort)typ); bw.Write(cislo); bw.Write(potomku); bw.Write((ushort)d.Length); bw.Write(d.ToArray());
+        }
+
+        static byte[] ParametryObraz()
+        {
+            MemoryStream ms = new MemoryStream();
+            BinaryWriter bw = new BinaryWriter(ms);
+            Zaznam(bw, TYP.ELCOR_3, 0, 2, d =>
+            {
+                d.Write((byte)PROTOCOLS.DLMS); d.Write((byte)0); d.Write((byte)PROTOCOLS.SERIAL); d.Write((byte)5); d.Write((byte)7);
+                d.Write((ushort)300); d.Write((byte)2); d.Write((byte)1); d.Write((byte)0);
+                foreach (string t in new[] { "ELCOR", "1234", "", "", "", "", "", "", "" }) d.Write(t);
+            });
+            Zaznam(bw, TYP.HLAVICE, 0, 2, d => { d.Write((byte)1); d.Write((byte)0); d.Write("HW"); });
+            Zaznam(bw, TYP.CITAC_PULZU, 0, 0, d =>
+            {
+                d.Write("V1"); d.Write((byte)0); d.Write(0.01); d.Write("G-42"); d.Write((byte)1); d.Write((sbyte)8); d.Write((byte)3);
+                d.Write(25f); d.Write((byte)0x01); d.Write((byte)TYPENKODERU.NEDEFINOVANO);
+            });
+            Zaznam(bw, TYP.CITAC_KOREKCE, 1, 0, d => { d.Write("Vn"); d.Write((byte)0); d.Write((ushort)TYP.CITAC_PULZU); d.Write((byte)0); });
+            Zaznam(bw, TYP.ZARIZENI_TLAKELGAS, 0, 1, d => { d.Write((byte)3); d.Write((byte)ZARIZENIPORT.PORT_1); d.Write("Tlak"); d.Write(777u); });
+            Zaznam(bw, TYP.ANALOG, 1, 0, d => { d.Write("P_BAR"); d.Write((byte)0); d.Write(0.1f); d.Write(800f); });
+            return ms.ToArray();
+        }
+
+        [Fact]
+        public void TreeStructure_ParsesParamBlockIntoDevicesAndQuantitiesAndWritesItBack()
+        {
+            byte[] obraz = ParametryObraz();
+            var konst = new PARAM.SYSTEMDATAKONST(KonstantyObraz());
+            var tree = new PARAM.TreeStructure(obraz, konst);
+
+            Assert.Same(konst, tree.ConstParam);
+            Assert.Equal("ELCOR", tree.SystemData.Nazev);
+            Assert.True(tree.SystemData.Umi_ELCOR3);                       // z konstant
+            Assert.Equal(38400, tree.SystemData.Rychlost_IRHlaviceBaud);
+            Assert.Equal(TYP.HLAVICE, tree.ZarizeniHW.Typ);
+            Assert.Equal(2, tree.ListOfZarizeni().Count);
+
+            var tlak = (PARAM.TLAKELGASDATA)tree.FindZarizeni(TYP.ZARIZENI_TLAKELGAS, 3, ZARIZENIPORT.PORT_1);
+            Assert.Equal(777u, tlak.VyrobniCislo);
+            Assert.Null(tree.FindZarizeni(TYP.ZARIZENI_TLAKELGAS, 3, ZARIZENIPORT.PORT_0));
+            Assert.Single(tlak.OwnerTreeNodeStructure.Nodes);
+            var baro = (PARAM.ANALOGDATA)tree.ListOfVeliciny(v => v.Oznaceni == "P_BAR")[0];
+            Assert.Same(tlak, baro.Parent);
+            Assert.Same(baro, tlak.OwnerTreeNodeStructure.FindObjectCislo(TYP.ANALOG, 1));
+            Assert.Equal(0.1f, baro.Digit);
+
+            var citac = (PARAM.CITACDATA)tree.FindObjectTypCislo(TYP.CITAC_PULZU, 0);
+            Assert.Equal("G-42", citac.VyrobniCisloPlynomeru);
+            Assert.True(citac.Bit_VFVstup);
+            var kor = (PARAM.CITACKORDATA)tree.ListOfVeliciny(v => v.Typ == TYP.CITAC_KOREKCE)[0];
+            Assert.Same(citac, kor.AdresaDatCitace.TypCisloObjekt);
+
+            Assert.Equal(obraz, tree.Serialize());
+        }
+
+        [Fact]
+        public void TreeStructure_ShortOrTruncatedBlockIsRefused()
+        {
+            byte[] obraz = ParametryObraz();
+            Assert.Throws<ArgumentException>(() => new PARAM.TreeStructure(new byte[3], null));
+            Array.Resize(ref obraz, obraz.Length - 1);                     // poslední záznam bez bajtu dat
+            Assert.Throws<ArgumentException>(() => new PARAM.TreeStructure(obraz, null));
+        }
+
+        [Fact]
+        public void ContentDT_StreamReloadsBlocksAndParsesKeysAndPasswords()
+        {
+            byte[][] klice = { new byte[16], new byte[] { 0xAB, 0x01 } };
+            string[] hesla = { "hlavni", "h801" };
+            var dt = new ContentDT();
+            dt.zapisBlok(PacketGroup.PARAM, ParametryObraz());
+            dt.zapisBlok(PacketGroup.ATTRIBUTE, new KeyManager.ContentDTExchange().Serialize(ref klice, ref hesla));
+
+            var nacteny = ContentDT.Load(new MemoryStream(dt.GetLastStream().ToArray()));
+            nacteny.Parse(DT_Type.EXTERNAL_DT);
+            Assert.Equal("ELCOR", nacteny.treeStructure.SystemData.Nazev);
+            Assert.Equal("AB01", nacteny.keys[0]);
+            Assert.Equal("hlavni", nacteny.passwords.PasswordMain);
+            Assert.Equal(801, nacteny.passwords.Password[0].ID);
+            Assert.Equal("h801", nacteny.passwords[0]);
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;
+using static Testovani.Testy.TEST;
 
 namespace Testovani
 {
@@ -156,7 +157,7 @@ namespace Testovani
                 // This waits until three consecutive readings fall inside the interval, or 6000 ms
                 // pass, before the 100-sample average is taken.
                 CekejNaInterval(par, out v, 3, 100, 6000, 3000);
-                CtiPrumer(out v, n: 100, dt_mereni: 500);
+                CtiPrumer(out v, 100, 500);
                 frm.Uloz_do_table(par, v.ToString());
                 frm.Uloz_do_table("IKL_BAT_MAX", v.ToString());
 
@@ -173,7 +174,7 @@ namespace Testovani
                 string par = "TEST_DISPLEJ_G";
                 if (verDPS < 5) return;
                 OdpojSignal();
-                VybijKondyVcc();
+                VybijKondy();
                 Zapni_zdroje(3.6, 0.0);
 
                 BINNastav(Tester.BINPIN.ELCOR3_KLAV_S4, false, ModbusPPZ.ADDR.PPZ309_0x4);
@@ -222,7 +223,7 @@ namespace Testovani
             {
                 string par = "U_ZALB30_MIN";
                 OdpojSignal();
-                VybijKondyVcc();
+                VybijKondy();
                 Zapni_zdroje(3.6, 0.0);
                 // ZNastav lowers the supply from 3.6 V to 3.3 V only after the board has run for 3
                 // s, so start-up happens at the higher voltage.
@@ -238,7 +239,7 @@ namespace Testovani
                 wait.ms(100);
                 double v;
                 CekejNaInterval(par, out v, 3, 100, 5000);
-                CtiPrumer(out v, n: 100, dt_mereni: 300);
+                CtiPrumer(out v, 100, 300);
                 frm.Uloz_do_table(par, v.ToString(), 2);
                 frm.Uloz_do_table("U_ZALB30_MAX", v.ToString(), 2);
 
@@ -255,7 +256,7 @@ namespace Testovani
                 MNastav(Tester.MERVST.MERVST_0Ohm, 0);
                 wait.ms(100);
                 CekejNaInterval(par, out v, 3, 100, 4000);
-                CtiPrumer(out v, n: 100, dt_mereni: 300);
+                CtiPrumer(out v, 100, 300);
                 frm.Uloz_do_table(par, v.ToString(), 2);
                 frm.Uloz_do_table("I_ZALB30_MAX", v.ToString(), 2);
                 
@@ -266,7 +267,7 @@ namespace Testovani
                 // for the slow decay before the average is taken.
                 wait.ms(2000);
                 CekejNaInterval(par, out v, 3, 100, 7000, 1000);
-                CtiPrumer(out v, n: 100, dt_mereni: 1000);
+                CtiPrumer(out v, 100, 1000);
                 frm.Uloz_do_table(par, v.ToString(), 1);
                 frm.Uloz_do_table("IZ_ZALB30_MAX", v.ToString(), 1);
 
@@ -282,7 +283,7 @@ namespace Testovani
                 MNastav(Tester.MERVST.MERVST_11mA, 0);
                 wait.ms(500);
                 CekejNaInterval(par, out v, 3, 100, 3000, 100);
-                CtiPrumer(out v, n: 100, dt_mereni: 300);
+                CtiPrumer(out v, 100, 300);
                 frm.Uloz_do_table(par, v.ToString(), 2);
                 frm.Uloz_do_table("U_VCC_ZB30_MAX", v.ToString(), 2);
 
@@ -293,7 +294,7 @@ namespace Testovani
                 BINNastav(Tester.BINPIN.ELCOR3_D_ZAKL_ZALB30_EN, false, ModbusPPZ.ADDR.PPZ309_0x2);
                 // The capacitors are discharged while the enable line is off, and the fixture is
                 // then switched to TRANS_DCDC_PROPOJKA, ready for the next test.
-                VybijKondyVcc();
+                VybijKondy();
 
                 MUXNastav(Tester.MUX0.NIC, Tester.MUX1.NIC, Tester.MUX2.NIC, Tester.MUX3.NIC, Tester.MUX4.NIC, Tester.MUX5.NIC, Tester.MUX6.ELCOR3_KLAV_ZOUT_PIEZO, Tester.MUX7.TRANS_DCDC_PROPOJKA);
                 OdpojSignal();
@@ -310,7 +311,7 @@ namespace Testovani
                 string par = "TEST_DISPLEJ_S";
                 if (verDPS < 5) return;
                 OdpojSignal();
-                VybijKondyVcc();
+                VybijKondy();
                 Zapni_zdroje(3.6, 0.0);
 
                 BINNastav(Tester.BINPIN.ELCOR3_KLAV_S4, false, ModbusPPZ.ADDR.PPZ309_0x4);
@@ -352,7 +353,7 @@ namespace Testovani
             {
                 string par = "U_ZALB36_MIN";
                 OdpojSignal();
-                VybijKondyVcc();
+                VybijKondy();
                 Zapni_zdroje(3.6, 0.0);
                 wait.ms(3000);
                 ZNastav(3.3, 0.0);
@@ -366,7 +367,7 @@ namespace Testovani
                 wait.ms(100);
                 double v;
                 CekejNaInterval(par, out v, 3, 100, 5000);
-                CtiPrumer(out v, n: 100, dt_mereni: 300);
+                CtiPrumer(out v, 100, 300);
                 frm.Uloz_do_table(par, v.ToString(), 2);
                 frm.Uloz_do_table("U_ZALB36_MAX", v.ToString(), 2);
 
@@ -381,7 +382,7 @@ namespace Testovani
                 MNastav(Tester.MERVST.MERVST_0Ohm, 0);
                 wait.ms(100);
                 CekejNaInterval(par, out v, 3, 100, 4000);
-                CtiPrumer(out v, n: 100, dt_mereni: 300);
+                CtiPrumer(out v, 100, 300);
                 frm.Uloz_do_table(par, v.ToString(), 2);
                 frm.Uloz_do_table("I_ZALB36_MAX", v.ToString(), 2);
 
@@ -390,7 +391,7 @@ namespace Testovani
                 BINNastav(Tester.BINPIN.ELCOR3_D_ZAKL_ZALB36_EN, false, ModbusPPZ.ADDR.PPZ309_0x2);
                 wait.ms(2000);
                 CekejNaInterval(par, out v, 3, 100, 7000, 1000);
-                CtiPrumer(out v, n: 100, dt_mereni: 1000);
+                CtiPrumer(out v, 100, 1000);
                 frm.Uloz_do_table(par, v.ToString(), 1);
                 frm.Uloz_do_table("IZ_ZALB36_MAX", v.ToString(), 1);
 
@@ -406,7 +407,7 @@ namespace Testovani
                 MNastav(Tester.MERVST.MERVST_11mA, 0);
                 wait.ms(500);
                 CekejNaInterval(par, out v, 3, 100, 3000, 100);
-                CtiPrumer(out v, n: 100, dt_mereni: 300);
+                CtiPrumer(out v, 100, 300);
                 frm.Uloz_do_table(par, v.ToString(), 2);
                 frm.Uloz_do_table("U_VCC_ZB36_MAX", v.ToString(), 2);
 
@@ -415,7 +416,7 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.NIC, Tester.MUX1.NIC, Tester.MUX2.NIC, Tester.MUX3.NIC, Tester.MUX4.NIC, Tester.MUX5.NIC, Tester.MUX6.NIC, Tester.MUX7.ELCOR3_D_ZAKL_THET_MON);
                 DMUXNastav(Tester.DMUX0_0.NIC, Tester.DMUX0_1.NIC, Tester.DMUX1_0.NIC, Tester.DMUX1_1.NIC, Tester.DMUX2_0.NIC, Tester.DMUX2_1.NIC, Tester.DMUX3_0.NIC, Tester.DMUX3_1.NIC, ModbusPPZ.ADDR.PPZ309_0x4);
                 BINNastav(Tester.BINPIN.ELCOR3_D_ZAKL_ZALB36_EN, false, ModbusPPZ.ADDR.PPZ309_0x2);
-                VybijKondyVcc();
+                VybijKondy();
 
                 MUXNastav(Tester.MUX0.NIC, Tester.MUX1.NIC, Tester.MUX2.NIC, Tester.MUX3.NIC, Tester.MUX4.NIC, Tester.MUX5.NIC, Tester.MUX6.ELCOR3_KLAV_ZOUT_PIEZO, Tester.MUX7.TRANS_DCDC_PROPOJKA);
                 OdpojSignal();

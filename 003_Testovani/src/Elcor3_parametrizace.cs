@@ -388,8 +388,8 @@ namespace Testovani
 
                 // uint.Parse throws if EDT96 or EDT101 has no measured value yet, so READ_MODULES
                 // has to have filled them first.
-                Pelmelio.ParamSetModuly(cestaPar, Telves.Comms.Core.Enums.TYP.TYP_EDT96, uint.Parse(Namereno("EDT96")));
-                Pelmelio.ParamSetModuly(cestaPar, Telves.Comms.Core.Enums.TYP.TYP_EDT101, uint.Parse(Namereno("EDT101")));
+                Pelmelio.ParamSetModuly(cestaPar, global::Telves.Comms.Core.Enums.TYP.TYP_EDT96, uint.Parse(Namereno("EDT96")));
+                Pelmelio.ParamSetModuly(cestaPar, global::Telves.Comms.Core.Enums.TYP.TYP_EDT101, uint.Parse(Namereno("EDT101")));
 
                 Pelmelio.WriteParam(usbC0, cestaPar);
 
@@ -443,7 +443,7 @@ namespace Testovani
             {
                 PrepON_E3(usbC0);
                 // The current PC time is written with an offset of 2 * 3600 = 7200 seconds.
-                Pelmelio.WriteDatCas(usbC0, Telves.Comms.Core.DataFabric.DATETIMEFabric.Now, 2 * 3600);
+                Pelmelio.WriteDatCas(usbC0, global::Telves.Comms.Core.DataFabric.DATETIMEFabric.Now, 2 * 3600);
                 frm.Uloz_do_table("TIME_SYNC", "OK");
             }
         }

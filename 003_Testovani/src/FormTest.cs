@@ -206,6 +206,7 @@ namespace Testovani
         /// </summary>
         public void TAB_PARAMETR_POR_CISLO(int id_operace_por_cislo)
         {
+            this.id_operace_por_cislo = id_operace_por_cislo;
             DataTable tab = DB.GetParametrTable(id_operace_por_cislo);
             if (tab == null || tab.Rows.Count == 0)
                 throw new Exception(Properties.Resources.EmptyTestDataTable);

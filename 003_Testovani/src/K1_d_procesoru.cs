@@ -4,8 +4,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Telves.Comms.Core.Drivers.PelmelioII;
 
-using chmer.SYSTEM;
-using DPSI;
 using Tester;
 using PELMELIO;
 
@@ -452,7 +450,7 @@ namespace Testovani
                 // fall outside the allowed deviation of 300.
                 wait.ms(500); // ceka se na ustaleni voltmetru a zmeni
 
-                Testy.CekejNaIntervalPrumerMin(parametr, out result, retrys: 3, min: 100, max: 3000, PovolenaOdchylka: 300);
+                Testy.CekejNaIntervalPrumerMin(parametr, out result, 3, 100, 3000, 300);
 
                 Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
                 Testy.frm.Uloz_do_table("IKL_MAX", result.ToString(), 3);
@@ -478,7 +476,7 @@ namespace Testovani
                 // elsewhere.
                 Testy.ZNastav(12, 10);
 
-                Testy.CekejNaIntervalPrumerMin(parametr, out result, retrys: 3, min: 100, max: 3000, PovolenaOdchylka: 300);
+                Testy.CekejNaIntervalPrumerMin(parametr, out result, 3, 100, 3000, 300);
 
                 Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
                 Testy.frm.Uloz_do_table("UZAL_230V_MAX", result.ToString(), 3);
@@ -511,8 +509,8 @@ namespace Testovani
                 Testy.MNastav(MERVST.TLAK);
 
                 Testy.ZNastav(12, 0);
-                Testy.CekejNaIntervalPrumerMin(paramerametr, out result, retrys: 3,
-                     min : 100, max : 3000, PovolenaOdchylka : 300);
+                Testy.CekejNaIntervalPrumerMin(paramerametr, out result, 3,
+                     100, 3000, 300);
 
                 Testy.frm.Uloz_do_table(paramerametr, result.ToString(), 3);
                 Testy.frm.Uloz_do_table("U_Z1_MAX", result.ToString(), 3);
@@ -555,7 +553,7 @@ namespace Testovani
                 // backup bit is active at a time, and it is paired with the matching DMUX channel
                 // (2, 3, 4).
                 Testy.BINNastav((1 << 8) + (1 << 5));
-                Testy.CekejNaIntervalPrumerMin(paramerametr, out result, retrys: 3, min: 100, max: 3000, PovolenaOdchylka: 300);
+                Testy.CekejNaIntervalPrumerMin(paramerametr, out result, 3, 100, 3000, 300);
 
                 Testy.frm.Uloz_do_table(paramerametr, result.ToString(), 3);
                 Testy.frm.Uloz_do_table("UZ_Z1_MAX", result.ToString(), 3);
@@ -577,7 +575,7 @@ namespace Testovani
                 Testy.DMUXNastav(0, 0, 4, 0, 0, 0, 4, 0);
 
                 Testy.BINNastav((1 << 8) + (1 << 7));
-                Testy.CekejNaHodnotu(paramerametr, out result, 3, 100, 3000, PovolenaOdchylka: 300);
+                Testy.CekejNaHodnotu(paramerametr, out result, 3, 100, 3000, 300);
 
                 // Output bits are cleared once the last backup reading is taken. The stored value
                 // comes from the reading, not from the state after reset.
@@ -602,8 +600,8 @@ namespace Testovani
                 Testy.MNastav(MERVST.TLAK);
                 Testy.ZNastav(12, 0);
 
-                Testy.CekejNaIntervalPrumerMin(paramerametr, out result, retrys : 3,
-                    min : 100, max : 3000, PovolenaOdchylka : 300);
+                Testy.CekejNaIntervalPrumerMin(paramerametr, out result, 3,
+                    100, 3000, 300);
 
                 Testy.frm.Uloz_do_table(paramerametr, result.ToString(), 3);
                 Testy.frm.Uloz_do_table("U+_MAX", result.ToString(), 3);
@@ -627,8 +625,8 @@ namespace Testovani
                 Testy.MNastav(MERVST.TLAK);
                 Testy.ZNastav(12, 0);
 
-                Testy.CekejNaIntervalPrumerMin(paramerametr, out result, retrys: 3,
-                    min: 100, max: 3000, PovolenaOdchylka: 300);
+                Testy.CekejNaIntervalPrumerMin(paramerametr, out result, 3,
+                    100, 3000, 300);
 
                 // Reset before storing so bit 4 does not stay active for the next test in the row
                 // order.
@@ -654,8 +652,8 @@ namespace Testovani
                 Testy.MNastav(MERVST.TLAK);
                 Testy.ZNastav(0.00, 10);
 
-                Testy.CekejNaIntervalPrumerMin(paramerametr, out result, retrys: 3,
-                    min: 100, max: 3000, PovolenaOdchylka: 300);
+                Testy.CekejNaIntervalPrumerMin(paramerametr, out result, 3,
+                    100, 3000, 300);
 
                 Testy.frm.Uloz_do_table(paramerametr, result.ToString(), 3);
                 Testy.frm.Uloz_do_table("VCC_MAX", result.ToString(), 3);

@@ -3,9 +3,7 @@
 using System;
 using System.Data;
 using System.Windows.Forms;
-using Enums;
 using Tester;
-using _PVT;
 using EEPROM;
 using Telves.Comms.Core.Enums;
 

@@ -4,11 +4,9 @@ using System;
 using System.Data;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
-using Enums;
 using EEPROM;
-using HelpersLocal;
 using Tester;
-using _PVT;
+using static Tester.BINPIN;
 using Telves.Comms.Core.Enums;
 
 

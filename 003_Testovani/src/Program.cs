@@ -4,10 +4,9 @@ using System.Collections.Generic;
 using System.IO.Ports;
 using System.Windows.Forms;
 using PELMELIO;
-using Enums;
 using EEPROM;
 using Tester;
-using _PVT;
+using static Tester.BINPIN;
 using Telves.Comms.Core.Enums;
 
 #endregion

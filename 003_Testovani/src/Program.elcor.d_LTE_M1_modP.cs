@@ -225,11 +225,11 @@ namespace Testovani
                 EEPROM.WRITE_M24C01 m24c01 = null;
                 if (frm.mod.ToUpper() == "P")
                 {
-                    m24c01 = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODP);
+                    m24c01 = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODP);
                 }
                 if (frm.mod.ToUpper() == "A")
                 {
-                    m24c01 = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODA);
+                    m24c01 = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODA);
                 }
                 Byte[] data = new Byte[m24c01.moduleInfo.GetStructSize()];
 
@@ -259,7 +259,7 @@ namespace Testovani
             static void EEPROM_LTE_M1_Lite_ModP_WR()
             {
                 var nazev = "EEPROM_LTE_M1_Lite_ModP_WR";
-                EEPROM.WRITE_M24C01 m24c01 = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODP);
+                EEPROM.WRITE_M24C01 m24c01 = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODP);
                 Byte[] data = new Byte[m24c01.moduleInfo.GetStructSize()];
                 //===================INA Open=============
                 MUXNastav(Tester.MUX0._Deakt, Tester.MUX1._Deakt, Tester.MUX2._120, Tester.MUX3._120, Tester.MUX4._Deakt, Tester.MUX5._Deakt, Tester.MUX6._120, Tester.MUX7._Deakt);
@@ -284,8 +284,8 @@ namespace Testovani
             static void EEPROM_LTE_M1_Lite_ModP_RD()
             {
                 var nazev = "EEPROM_LTE_M1_Lite_ModP_RD";
-                EEPROM.WRITE_M24C01 m24c01Write = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODP);
-                EEPROM.WRITE_M24C01 m24c01Read = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODP);
+                EEPROM.WRITE_M24C01 m24c01Write = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODP);
+                EEPROM.WRITE_M24C01 m24c01Read = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODP);
                 Byte[] data = new Byte[m24c01Read.moduleInfo.GetStructSize()];
                 //===================INA Open=============
                 MUXNastav(Tester.MUX0._Deakt, Tester.MUX1._Deakt, Tester.MUX2._120, Tester.MUX3._120, Tester.MUX4._140, Tester.MUX5._Deakt, Tester.MUX6._120, Tester.MUX7._Deakt);
@@ -308,7 +308,7 @@ namespace Testovani
             static void EEPROM_LTE_M1_Lite_ModA_WR()
             {
                 var nazev = "EEPROM_LTE_M1_Lite_ModA_WR";
-                EEPROM.WRITE_M24C01 m24c01 = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODA);
+                EEPROM.WRITE_M24C01 m24c01 = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODA);
                 Byte[] data = new Byte[m24c01.moduleInfo.GetStructSize()];
                 //===================INA Open=============
                 MUXNastav(Tester.MUX0._Deakt, Tester.MUX1._Deakt, Tester.MUX2._120, Tester.MUX3._120, Tester.MUX4._Deakt, Tester.MUX5._Deakt, Tester.MUX6._120, Tester.MUX7._Deakt);
@@ -332,8 +332,8 @@ namespace Testovani
             static void EEPROM_LTE_M1_Lite_ModA_RD()
             {
                 var nazev = "EEPROM_LTE_M1_Lite_ModA_RD";
-                EEPROM.WRITE_M24C01 m24c01Write = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODA);
-                EEPROM.WRITE_M24C01 m24c01Read = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODA);
+                EEPROM.WRITE_M24C01 m24c01Write = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODA);
+                EEPROM.WRITE_M24C01 m24c01Read = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.TYP_MODULE_INFO_ELCOR_LITE_LTE_M1_MODA);
                 Byte[] data = new Byte[m24c01Read.moduleInfo.GetStructSize()];
                 //===================INA Open=============
                 MUXNastav(Tester.MUX0._Deakt, Tester.MUX1._Deakt, Tester.MUX2._120, Tester.MUX3._120, Tester.MUX4._140, Tester.MUX5._Deakt, Tester.MUX6._120, Tester.MUX7._Deakt);

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
-using Testovani.Obsluha;
 using System.Data.SqlClient;
-using Testovani.Pripojeni;
 
 namespace Testovani
 {

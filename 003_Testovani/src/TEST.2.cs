@@ -457,7 +457,7 @@ namespace Testovani
           return parametr;
         }
 
-        private static void OdpojSignal()
+        internal static void OdpojSignal()
         {
           // Sources are set to zero and every binary output is cleared before the multiplexers are
           // emptied, so the board is unpowered while its signals are released.
@@ -473,7 +473,7 @@ namespace Testovani
           wait.ms(100);
         }
 
-        private static void VybijKondy()
+        internal static void VybijKondy()
         {
           // Both banks drive PIN_VYBIJ for one second, then both are released; the pins stay low
           // after the call.
@@ -484,7 +484,7 @@ namespace Testovani
           BINNastav(BINPIN.PIN_VYBIJ, false, ModbusPPZ.ADDR.BIN1_16);
         }
 
-        private static void KALIBZ0()
+        internal static void KALIBZ0()
         {
           string par = "KALIBZ0";
           // Calibration needs the 3.6 V supplies on and ENBATZ3V held for 500 ms before the first
@@ -569,7 +569,7 @@ namespace Testovani
         /// Sequence: CPU supply off, then sources set, then EN3V6P, then CPU supply back on, with
         /// 50 ms between each, so the CPU always starts on the new voltages.
         /// </summary>
-        private static void Zapni_zdroje(double U0, double U1)
+        internal static void Zapni_zdroje(double U0, double U1)
         {
           BINNastav(BINPIN.PIN_ENVCPU, false, ModbusPPZ.ADDR.BIN17_32);
           wait.ms(50);
@@ -582,7 +582,7 @@ namespace Testovani
           BINNastav(BINPIN.PIN_ENVCPU, true, ModbusPPZ.ADDR.BIN17_32);     //  ENVCPU=1
         }
 
-        private static void ZapniJtag()
+        internal static void ZapniJtag()
         {
           // The two-second wait comes before the capacitors are discharged, and TP76 is held high
           // before power returns, so the board restarts in the state JTAG needs.
@@ -604,7 +604,7 @@ namespace Testovani
           wait.ms(500);
         }
 
-        private static void ZapniCpu()
+        internal static void ZapniCpu()
         {
           DMUXEnable(ModbusPPZ.ADDR.DMUX_PIN, false);
           DMUXEnable(ModbusPPZ.ADDR.DMUX_STATUS, false);
@@ -619,7 +619,7 @@ namespace Testovani
           wait.ms(500);
         }
 
-        private static void NastavKomunikaciHIE()
+        internal static void NastavKomunikaciHIE()
         {
           usbC0.SetBaud(115200);
           usbC0.SetDtr(false);
@@ -632,7 +632,7 @@ namespace Testovani
           wait.ms(100);
         }
 
-        private static void NastavKomunikaciCOM1()
+        internal static void NastavKomunikaciCOM1()
         {
           usbC1.SetBaud(115200);
           usbC1.SetDtr(false);
@@ -645,7 +645,7 @@ namespace Testovani
           wait.ms(100);
         }
 
-        private static void NastavKomunikaciCOM2()
+        internal static void NastavKomunikaciCOM2()
         {
           usbC1.SetBaud(115200);
           usbC1.SetDtr(false);
@@ -661,7 +661,7 @@ namespace Testovani
           wait.ms(100);
         }
 
-        private static void Restart_device()
+        internal static void Restart_device()
         {
           MUX0 MUX0; MUX1 MUX1; MUX2 MUX2; MUX3 MUX3; MUX4 MUX4; MUX5 MUX5; MUX6 MUX6; MUX7 MUX7;
           // The current routing is saved first so it can be restored after the reset pulse.
@@ -687,7 +687,7 @@ namespace Testovani
           PELMELIO.Pelmelio.ClearDatCasGlobal();
         }
 
-        private static void UspiProcesor(Usb.USB usbC)
+        internal static void UspiProcesor(Usb.USB usbC)
         {
           // Sends the command up to three times and returns at the first exception, treating a
           // timeout as a sign the processor has stopped answering; three replies without an
@@ -697,7 +697,7 @@ namespace Testovani
             frm.DotazStopTest();
             try
             {
-              PELMELIO.Pelmelio.Protokol5Toshiba(usbC, (Telves.Comms.Core.Enums.VYROBNI_PRIKAZ)OPERACE_READ_SQL, 1000, 1);
+              PELMELIO.Pelmelio.Protokol5Toshiba(usbC, (global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ)OPERACE_READ_SQL, 1000, 1);
             }
             catch (Exception)
             {

@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
-using Testy;
+using static Testovani.Testy;
 
 
 namespace Testovani

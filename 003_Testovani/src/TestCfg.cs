@@ -3,10 +3,7 @@ using Myarray;
 using WAIT_MS_US;
 using Ciselniky;
 using Microsoft.CSharp;
-using RFID_ID20LA.RFID_C;
 using System.Media;
-using Prectiprecemodbus;
-using TELVES;
 using EEPROM;
 
 namespace Testovani

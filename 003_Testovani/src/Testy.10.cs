@@ -1,14 +1,10 @@
 #define Diag
 using System;
 using System.Threading;
-using Utility;
 using MODBUS;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.Drivers;
 using PARAMETRIZACE;
-using NumModules;
-using AlgoritmusLinearizace;
-using VykonovaSpecifikace;
 
 #pragma warning disable 659
 namespace Testovani {
@@ -150,7 +146,7 @@ namespace Testovani {
                     MonitorPrint("Test SKM (" + (y + 1).ToString() + ") pokus");
                     err = 0;
                     try {
-                        byte[] data_rx = PELMELIO.Pelmelio.ProtPelmelio(usbC0, Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.Servisni, PELMELIO.HESLO_ELG.Neni, null, 500, 2);
+                        byte[] data_rx = PELMELIO.Pelmelio.ProtPelmelio(usbC0, global::Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.Servisni, PELMELIO.HESLO_ELG.Neni, null, 500, 2);
                     } catch (Exception) {
                         err++;
                         continue;
@@ -214,7 +210,7 @@ namespace Testovani {
                     MonitorPrint("Test SKHIE (" + (y + 1).ToString() + ") pokus");
                     err = 0;
                     try {
-                        byte[] data_rx = PELMELIO.Pelmelio.ProtPelmelio(usbC0, Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.Servisni, PELMELIO.HESLO_ELG.Neni, null, 500, 2);
+                        byte[] data_rx = PELMELIO.Pelmelio.ProtPelmelio(usbC0, global::Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.Servisni, PELMELIO.HESLO_ELG.Neni, null, 500, 2);
                     } catch (Exception) {
                         err++;
                         continue;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Windows;
 using System.Windows.Forms;
 using System.IO.Ports;
 using System.Media;
@@ -9,7 +8,6 @@ using System.Data;
 using Ciselniky;
 using GenDB;
 using System.Management;
-using KeyMan;
 using Microsoft.VisualBasic.Devices;
 using FTD2XX_NET;
 

@@ -11,8 +11,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Telves.Comms.Core.DataFabric;
 using static Telves.Comms.Core.DataFabric.PARAM;
-using Telves.Comms.Core.DataFabric.PARAM.AKTUALNIDATA;
-using Telves.Comms.Core.DataFabric.PARAM.ClePelmelio;
 using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;

@@ -44,7 +44,7 @@ namespace Testovani
                         frm.DotazStopTest();
                         try
                         {
-                            PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.STAV_PRECALIB);
+                            PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.STAV_PRECALIB);
                             // Gives the board 3 s in pre-calibration before counting starts.
                             wait.ms(3000);
                         }
@@ -80,7 +80,7 @@ namespace Testovani
 
                 // Returns the board to normal mode before any of the checks below can throw, so a
                 // failed calibration does not leave it in pre-calibration.
-                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.POST_CALIB);//dam do normalu
+                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.POST_CALIB);//dam do normalu
 
                 // A zero second-lowest reading means at least two of the seven readings were zero,
                 // so fewer than five usable ones remain.
@@ -121,7 +121,7 @@ namespace Testovani
                 // -32768..32767 us.
                 korekceRTC = Convert.ToInt16(gainCorr);
                 // The signed correction is sent as its 16-bit two's-complement pattern.
-                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.KALIBRACE_RTC_LSB, (ushort)korekceRTC);
+                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.KALIBRACE_RTC_LSB, (ushort)korekceRTC);
                 MonitorPrint("\r\nZapsáná korekce " + korekceRTC + " us");
             }
 
@@ -239,7 +239,7 @@ namespace Testovani
 
                 NastavKomunikaci(true);
 
-                byte[] bufferControlCheck = PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.SELF_CHECK);
+                byte[] bufferControlCheck = PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SELF_CHECK);
 
                 if (!bufferControlCheck[0].Equals(0)) flashErr = "FRAM";
 
@@ -290,11 +290,11 @@ namespace Testovani
 
                 Vyp_nap();
                 NastavKomunikaci(true);
-                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.STAV_10S_CAL);
+                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.STAV_10S_CAL);
                 // Waits 6 s in STAV_10S_CAL before counting starts.
                 wait.ms(6000);
                 data = Math.Round(Citac(repeatCom, false), 5);
-                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.POST_CALIB);
+                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.POST_CALIB);
 
                 MonitorPrint("\r\nHodnota 10s=" + data + "s");
 
@@ -307,10 +307,10 @@ namespace Testovani
                     MonitorPrint("\r\nHodnota ERR, měřím znovu");
                     Vyp_nap();
                     NastavKomunikaci(true);
-                    PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.STAV_10S_CAL);
+                    PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.STAV_10S_CAL);
                     wait.ms(6000);
                     data = Math.Round(Citac(repeatCom, false), 5);
-                    PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.POST_CALIB);
+                    PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.POST_CALIB);
 
                     MonitorPrint("\r\nHodnota 10s=" + data + "s");
                 }
@@ -327,7 +327,7 @@ namespace Testovani
             static void VyrInfoToshiba()
             {
 
-                Obvivo.Comms.Core.DataFabric.VyrobniInformaceFabric vyrInfo = new Obvivo.Comms.Core.DataFabric.VyrobniInformaceFabric(Obvivo.Comms.Core.Enums.TYP.P12CP_ELCOR_D);
+                global::Telves.Comms.Core.DataFabric.VyrobniInformaceFabric vyrInfo = new global::Telves.Comms.Core.DataFabric.VyrobniInformaceFabric(global::Telves.Comms.Core.Enums.TYP.P12CP_ELCOR_D);
 
                 string testName = "VER_DPS";
 
@@ -335,7 +335,7 @@ namespace Testovani
 
                 vyrInfo.VyrobniCisloPristroje = 0;
                 vyrInfo.Display = 0;
-                vyrInfo.oem = Obvivo.Comms.Core.Enums.OEM_Version.POBOOT;
+                vyrInfo.oem = global::Telves.Comms.Core.Enums.OEM_Version.POBOOT;
                 // Throws if the serial text box is empty, not numeric or out of UInt32 range.
                 vyrInfo.VyrobniCisloDesky = Convert.ToUInt32(frm.txtVyrC.Text);
                 vyrInfo.VerzeHW = verDPS;
@@ -345,7 +345,7 @@ namespace Testovani
                     frm.DotazStopTest();
                     try
                     {
-                        PELMELIO.Pelmelio.WriteVyrInfo(usbC0, vyrInfo, Obvivo.Comms.Core.Drivers.PelmelioII.PacketGroup.Group6A);
+                        PELMELIO.Pelmelio.WriteVyrInfo(usbC0, vyrInfo, global::Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.Group6A);
                         break;
                     }
                     catch (Exception exx)
@@ -398,7 +398,7 @@ namespace Testovani
                     frm.DotazStopTest();
                     try
                     {
-                        PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, (Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ)OPERACE_READ_SQL);
+                        PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, (global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ)OPERACE_READ_SQL);
                     }
                     catch (Exception)
                     {
@@ -435,7 +435,7 @@ namespace Testovani
                     frm.DotazStopTest();
                     try
                     {
-                        PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, (Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ)OPERACE_READ_SQL);
+                        PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, (global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ)OPERACE_READ_SQL);
                     }
                     catch (Exception)
                     {
@@ -551,7 +551,7 @@ namespace Testovani
                 frm.Blikej_gridem(testName2);
                 // The first two bytes of the reply are a signed 16-bit value in microvolts;
                 // dividing by 1e6 gives volts, e.g. 15000 -> 0.015.
-                Napeti15V = BitConverter.ToInt16(PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_CAOM_MODE, 4000u, 1u), 0) / 1000000.0;
+                Napeti15V = BitConverter.ToInt16(PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_CAOM_MODE, 4000u, 1u), 0) / 1000000.0;
 
                 frm.Uloz_do_table(testName2, testName, Napeti15V.ToString(), 3);
             }
@@ -662,7 +662,7 @@ namespace Testovani
 
                 NastavKomunikaci(true);
                 // Writes bits 13 and 11 to port D0.
-                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_PORTD0, (ushort)((1 << 13) + (1 << 11)));//PD0 = 1
+                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_PORTD0, (ushort)((1 << 13) + (1 << 11)));//PD0 = 1
 
                 DMUXNastav(0, 6, 0, 0, 0, 0, 0, 0);
                 MUXNastav(MUX0.FLOAT, MUX1.KOMUNIKACE_TO_LCD, MUX2.FLOAT, MUX3.FLOAT, MUX4.FLOAT, MUX5.FLOAT, MUX6.KOMUNIKACE_RX1, MUX7.FLOAT);
@@ -689,7 +689,7 @@ namespace Testovani
                 //testy zobraz jde pouze pozitivni PWM
                 NastavKomunikaci(true);
                 // The SET_DISPLEJ_BN mode is set once and applies to all five lines.
-                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_DISPLEJ_BN);
+                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_DISPLEJ_BN);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 2);
 
                 for (int i = 0; i < 2; i++)
@@ -697,7 +697,7 @@ namespace Testovani
                     // The timer must be started before the blink command so it can catch the first
                     // pulse.
                     tester.TStart(false);
-                    PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_DISPLEJ_ZOBRAZ_BLIK, (byte)0);
+                    PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_DISPLEJ_ZOBRAZ_BLIK, (byte)0);
                     wait.ms(100);
                     Ns = tester.TCti();
                     OK = "ERR";
@@ -715,7 +715,7 @@ namespace Testovani
                 for (int i = 0; i < 2; i++)
                 {
                     tester.TStart(false);
-                    PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_DISPLEJ_ZOBRAZ_BLIK, (byte)0);
+                    PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_DISPLEJ_ZOBRAZ_BLIK, (byte)0);
                     wait.ms(100);
                     Ns = tester.TCti();
                     OK = "ERR";
@@ -733,7 +733,7 @@ namespace Testovani
                 for (int i = 0; i < 2; i++)
                 {
                     tester.TStart(false);
-                    PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_DISPLEJ_ZOBRAZ_BLIK, (byte)0);
+                    PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_DISPLEJ_ZOBRAZ_BLIK, (byte)0);
                     wait.ms(100);
                     Ns = tester.TCti();
                     OK = "ERR";
@@ -751,7 +751,7 @@ namespace Testovani
                 for (int i = 0; i < 2; i++)
                 {
                     tester.TStart(false);
-                    PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_DISPLEJ_ZOBRAZ_BLIK, (byte)0);
+                    PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_DISPLEJ_ZOBRAZ_BLIK, (byte)0);
                     wait.ms(100);
                     Ns = tester.TCti();
                     OK = "ERR";
@@ -769,7 +769,7 @@ namespace Testovani
                 for (int i = 0; i < 2; i++)
                 {
                     tester.TStart(false);
-                    PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_DISPLEJ_ZOBRAZ_BLIK, (byte)0);
+                    PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_DISPLEJ_ZOBRAZ_BLIK, (byte)0);
                     wait.ms(100);
                     Ns = tester.TCti();
                     OK = "ERR";
@@ -788,7 +788,7 @@ namespace Testovani
                 double Napeti = 0;
 
                 NastavKomunikaci(true);
-                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_PORTD0, (ushort)(1 << 11));//PD0 = 1
+                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_PORTD0, (ushort)(1 << 11));//PD0 = 1
 
                 ZNastav(2.9);
                 MUXNastav(MUX0.KOMUNIKACE_TO_DISPLEJ, MUX1.KOMUNIKACE_RX, MUX2.KOMUNIKACE_TA, MUX3.FLOAT, MUX4.FLOAT, MUX5.FLOAT, MUX6.KOMUNIKACE_RX1, MUX7.FLOAT);
@@ -819,7 +819,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 5, 0, 0, 0, 0, 0);
                 // The port is switched after the supply and meter routing are set, so the ON
                 // reading is taken under the final conditions.
-                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_PORTD0, (ushort)((1 << 11) + (1 << 8)));//PD0 = 1
+                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_PORTD0, (ushort)((1 << 11) + (1 << 8)));//PD0 = 1
 
                 CekejNaInterval(testName, out Napeti, 3, 100, 2000, 300);
 
@@ -832,7 +832,7 @@ namespace Testovani
 
                 // Sends all bits except bit 8 as set; bit 11 stays set, as it was for the ON
                 // reading.
-                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_PORTD0, (short)~(1 << 8));//PD0 = 0
+                PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SET_PORTD0, (short)~(1 << 8));//PD0 = 0
 
                 CekejNaInterval(testName, out Napeti, 3, 100, 2000, 300);
 

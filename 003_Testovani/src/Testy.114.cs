@@ -25,7 +25,7 @@ namespace Testovani
 
                 Testy.MUXNastav(MUX0.SP32, MUX1.AwOS, MUX2.Odpojit, MUX3.Odpojit, MUX4.Odpojit, MUX5.Odpojit, MUX6.MERVST, MUX7.DMUX);
 
-                PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SAP_TAMPER_A, 0x0000);
+                PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SAP_TAMPER_A, 0x0000);
                 Testy.CekejNaInterval(param, out power, 3, 100, 2000, 300);
                 // The single reading is stored under both the MIN and the MAX row, so the grid
                 // checks it against both limits.
@@ -53,7 +53,7 @@ namespace Testovani
                 Testy.frm.Blikej_gridem(param);
                 // Same command as for the OFF state, with the value 0x2800 to switch the outputs
                 // on.
-                PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SAP_TAMPER_A, 0x2800);
+                PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SAP_TAMPER_A, 0x2800);
                 Testy.CekejNaInterval(param, out power, 3, 100, 2000, 300);
                 Testy.frm.Uloz_do_table(param, power.ToString(), 3);
                 Testy.frm.Uloz_do_table("U_J56_ON_MAX", power.ToString(), 3);
@@ -124,7 +124,7 @@ namespace Testovani
                 Testy.ZNastav(3.3, 2.8);
 
 
-                PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SAP_TAMPER_A, 0x0000);
+                PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SAP_TAMPER_A, 0x0000);
                 Testy.CekejNaInterval(param, out power, 3, 100, 2000, 300);
                 Testy.frm.Uloz_do_table(param, power.ToString(), 3);
                 Testy.frm.Uloz_do_table("U_J67_OFF_MAX", power.ToString(), 3);
@@ -153,7 +153,7 @@ namespace Testovani
                 Testy.DMUXNastav(0, 0, 0, 0, 0, 3, 0, 0);
                 // The 0x4000 value turns the J67 to J70 outputs on. The readings below are taken
                 // in this state.
-                PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SAP_TAMPER_A, 0x4000);   //Cleareni DTE Flagu
+                PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SAP_TAMPER_A, 0x4000);   //Cleareni DTE Flagu
                 Testy.CekejNaInterval(param, out power, 3, 100, 2000, 300);
                 Testy.frm.Uloz_do_table(param, power.ToString(), 3);
                 Testy.frm.Uloz_do_table("U_J67_ON_MAX", power.ToString(), 3);
@@ -170,7 +170,7 @@ namespace Testovani
                 Testy.DMUXNastav(0, 0, 0, 0, 0, 7, 0, 0);
                 Testy.CekejNaInterval(param, out power, 3, 100, 2000, 300);
                 //AWOS neumi asi udelat odpor, dala zase SW reset
-                PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SAP_TAMPER_A, 0x0000);
+                PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SAP_TAMPER_A, 0x0000);
                 Testy.frm.Uloz_do_table(param, power.ToString(), 3);
                 Testy.frm.Uloz_do_table("U_J70_ON_MAX", power.ToString(), 3);
             }
@@ -232,7 +232,7 @@ namespace Testovani
                     Testy.MUXNastav(MUX0.SP32, MUX1.AwOS, MUX2.Odpojit, MUX3.BAT_MODEM, MUX4.Odpojit, MUX5.Odpojit, MUX6.MERVST, MUX7.PREV_CUR_COMM);
                     Testy.DMUXNastav(0, 0, 0, 4, 0, 0, 0, 0);
 
-                    byte[] iLevel = PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.GET_BAT_MODEM_STATUS);
+                    byte[] iLevel = PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.GET_BAT_MODEM_STATUS);
 
                     // A first reply byte of 0x01 means the status is OK. Any other value powers
                     // the board off and tries again, up to three times.
@@ -264,7 +264,7 @@ namespace Testovani
                     NastavKomunikaci(true);
 
 
-                    byte[] iLevel = PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.GET_KOMB_PREV_STATUS);
+                    byte[] iLevel = PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.GET_KOMB_PREV_STATUS);
                     // Same rule as for the modem status: 0x01 passes, and three attempts are made,
                     // each after a power cycle.
                     if (iLevel[0].Equals(0x01))
@@ -436,7 +436,7 @@ namespace Testovani
 
                     Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 7, 7);
 
-                    PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SAP_TAMPER_B);
+                    PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.SAP_TAMPER_B);
 
                     Testy.wait.ms(100);
 
@@ -638,7 +638,7 @@ namespace Testovani
 
                 param = "IKL_MIN";
                 Testy.frm.Blikej_gridem(param);
-                PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.RUN_AK);
+                PELMELIO.Pelmelio.Protokol5Toshiba(Testy.usbC0, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.RUN_AK);
 
                 // The current after RUN_AK is accepted only once a minimum number of averaged
                 // readings fall within limits.

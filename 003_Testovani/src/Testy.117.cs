@@ -3,12 +3,8 @@ using System.Threading;
 
 using GenDB;
 using PELMELIO;
-using Vyrobek;
-using GenFunc;
-using JLinkARMDotNet;
 using FTD2XX_NET;
 using KeyManager;
-using Project.Core;
 using System.Windows.Forms;
 using Telves.Comms.Core.Enums;
 using System.ServiceProcess;
@@ -27,7 +23,7 @@ namespace Testovani
         /// or spread by more than 1 us; korekceRTC stays Int16.MinValue unless a correction was
         /// computed.
         /// </summary>
-        private static void KorekceRTC(out Int16 korekceRTC)
+        internal static void KorekceRTC(out Int16 korekceRTC)
         {
             // minCasOdm and maxCasOdm start at the extreme double values. They are always
             // overwritten in the first pass, because the measurement loop runs at least once.

@@ -6,7 +6,6 @@ using System.IO.Ports;
 
 using ModbusPPZ;
 using Tester;
-using MxLibDotNet;
 using FTD2XX_NET;
 using System.Xml.Serialization;
 

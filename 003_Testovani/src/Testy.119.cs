@@ -13,10 +13,6 @@ namespace Testovani
 {
     static partial class Testy
     {
-        /// <summary>
-        /// Zpětná volá, které zobrazuje průběh nastavování v rámci vlákna
-        /// </summary>
-        public delegate void Monitor(string txt);
         public static partial class TEST
         {
             private static byte verDPS = 0;

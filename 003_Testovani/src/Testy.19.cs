@@ -7,6 +7,7 @@ using System.Linq;
 using System.Resources;
 using System.Windows.Forms;
 using Tester;
+using static Testovani.Testy.d_prevodniku_EDT124;
 
 namespace Testovani
 {

@@ -1,15 +1,19 @@
-using ftdi;
 using System;
 using System.Data;
 using System.Linq;
 using Tester;
+using MERICPRUD = Tester.MERVST;
+using Telves.Comms.Core.Enums;
 
 namespace Testovani
 {
     static partial class Testy
     {
-        public static partial class syrerex3_PWR4
+        public static partial class elcor3_PWR4
         {
+            // BIN outputs of the fixture (BINx_TPy: output BINx switches test point TPy)
+            const BINPIN BIN10_TP10_NAPAJ = BINPIN.BIN10, BIN11_TP11_KLID_30V = BINPIN.BIN11;
+
             public static void Parametry()
             {
                 // Runs every selected grid row that has no measured value yet. When the TESTUJ

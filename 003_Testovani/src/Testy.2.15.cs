@@ -7,9 +7,7 @@ using EEPROM;
 using GenDB;
 
 using KeyManager;
-using MESUR;
 using MODBUS;
-using Terminal;
 using PELMELIO;
 
 using Telves.Comms.Core.Enums;

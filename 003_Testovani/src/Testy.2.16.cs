@@ -3,7 +3,6 @@ using Telves.Comms.Core.Enums;
 using System;
 using System.Data;
 
-using Channels;
 using Tester;
 
 namespace Testovani

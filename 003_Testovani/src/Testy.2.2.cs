@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using PELMELIO;
-using EVENTS.Events;
 using Myarray;
 using System.Data;
 using Ciselniky;

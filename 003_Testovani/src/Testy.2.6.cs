@@ -74,7 +74,7 @@ namespace Testovani
                 OdpojSignal();
             }
 
-            static void SIGN_CHECK()
+            internal static void SIGN_CHECK()
             {
                 string par = "SIGN_CHECK";
 
@@ -117,7 +117,7 @@ namespace Testovani
             /// CRC-8 with polynomial 0x131, with init zero. The cast to byte after the shift keeps
             /// the value within 8 bits.
             /// </summary>
-            static bool CRC(byte[] data, byte targetCRC)
+            internal static bool CRC(byte[] data, byte targetCRC)
             {
 
 
@@ -135,7 +135,7 @@ namespace Testovani
                 
             }
 
-            private static double CalcTemp(int MeasValue)
+            internal static double CalcTemp(int MeasValue)
             {
              
                 // Converts the raw reading to degrees Celsius. For example, 32768 gives 175.72
@@ -144,7 +144,7 @@ namespace Testovani
 
             }
 
-            private static void IZOL_STINENI_MIN()
+            internal static void IZOL_STINENI_MIN()
             {
                 string par = "IZOL_STINENI_MIN";
 

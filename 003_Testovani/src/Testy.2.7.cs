@@ -47,8 +47,8 @@ namespace Testovani
                     //inicializační funkce
                     switch (frm.id_operace_input)
                     {
-                        case (byte)OPERACE.MODEM_ELCOR3_D_LTE_M1_ELS62:
-                        case (byte)OPERACE.MODEM_ELCOR3_D_LTE_Cat1_ELS62:
+                        case OPERACE_TEST_KOMUNIKACE_PRISTROJE:
+                        case OPERACE_KONFIGURACE_MODEMU:
                             Tester_Open("PPZ394");
                             // Clears the state left by the previous board so that an old ini file
                             // or serial number is not used again.

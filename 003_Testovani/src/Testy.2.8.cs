@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.Text.RegularExpressions;
 using Usb;
 using PELMELIO;
+using static Tester.BINPIN;
 
 namespace Testovani
 {
@@ -405,8 +406,8 @@ namespace Testovani
 			/// </summary>
 			static void UspiModuly(USB usbC, List<EEPROM.WRITE_M24C01.T_moduleInfo_ID0> moduly)
 			{
-				EEPROM.WRITE_M24C01.T_moduleInfo_ID0 modul_ext1 = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.EXT1).moduleInfo;
-				EEPROM.WRITE_M24C01.T_moduleInfo_ID0 modul_scr = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.SCR_128x64).moduleInfo;
+				EEPROM.WRITE_M24C01.T_moduleInfo_ID0 modul_ext1 = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.EXT1).moduleInfo;
+				EEPROM.WRITE_M24C01.T_moduleInfo_ID0 modul_scr = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.SCR_128x64).moduleInfo;
 
 				if (moduly.Any(x => x.moduleID == modul_ext1.moduleID))
 				{

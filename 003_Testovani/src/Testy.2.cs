@@ -111,7 +111,7 @@ namespace Testovani
             {
                 // The same variable is passed as both the min and max ref argument, so only the
                 // average reading is used here.
-                tester.MCti(ref n_namereno, ref pruchod, ref pruchod, adresa);
+                tester.MCti(out n_namereno, out pruchod, out pruchod, adresa);
                 // ChybaTester is called after every tester call in this file so a device error
                 // surfaces right away.
                 ChybaTester();
@@ -696,7 +696,7 @@ namespace Testovani
             ChybaTester();
         }
 
-        private static void MUXNastav(int M0, int M1, int M2, int M3, int M4, int M5, int M6, int M7)
+        private static void MUXNastav(int M0 = 0, int M1 = 0, int M2 = 0, int M3 = 0, int M4 = 0, int M5 = 0, int M6 = 0, int M7 = 0)
         {
             MUXNastav((Tester.MUX0)M0, (Tester.MUX1)M1, (Tester.MUX2)M2, (Tester.MUX3)M3, (Tester.MUX4)M4, (Tester.MUX5)M5, (Tester.MUX6)M6, (Tester.MUX7)M7);
         }
@@ -734,7 +734,7 @@ namespace Testovani
         /// <summary>
         /// zavolat tester.BINNastav(), defaul udresa je ADDR_DMUT_1 = 2, tj. první DMUX
         /// </summary>
-        private static void BINNastav(ushort Data)
+        private static void BINNastav(ushort Data = 0)
         {
             tester.BINNastav(Data, ModbusPPZ.ADDR.DATA);
             ChybaTester();

@@ -6,15 +6,11 @@ using System.Windows.Forms;
 
 using USBFLASHPRO430;
 using Tester;
-using Fusion32;
-using IniParser;
 using Ciselniky;
 using MODBUS;
 using Testovani;
-using FCHIP;
-using Packages;
 
-using UART_USB;
+using static Testovani.Testy.d_prevodniku;
 namespace Testovani
 {
     static partial class Testy
@@ -39,7 +35,7 @@ namespace Testovani
                 };//CisZar
                 Dictionary<int, string> UNIT = new Dictionary<int, string>() 
                 {
-                    {0,"nezname"},{3,"kPa"},{(int)OPERACE.TEST_PRISTROJE,"°C"},
+                    {0,"nezname"},{3,"kPa"},{(int)OPERACE_TEST_PRISTROJE,"°C"},
                 };//CisZar
 
                 // Relative pressure error in percent of the reference. A reference of 0 makes this
@@ -82,7 +78,7 @@ namespace Testovani
                 };
                 Dictionary<int, string> UNIT = new Dictionary<int, string>()
                 {
-                    {0,"nezname"},{3,"kPa"},{(int)OPERACE.TEST_PRISTROJE,"°C"},
+                    {0,"nezname"},{3,"kPa"},{(int)OPERACE_TEST_PRISTROJE,"°C"},
                 };
 
                 double PER_TLAK = 100 * (Convert.ToDouble(Namereno("MEAS_TLAK")) - Convert.ToDouble(Namereno("ETALON_HW"))) / Convert.ToDouble(Namereno("ETALON_HW"));
@@ -590,8 +586,8 @@ namespace Testovani
 
         public static partial class d_prevodniku
         {
-            private const int AdrModul = 248;
-            static int MspListIndex = 0;   // ze souboru UsbFlashPro430.ini: 88=MSP430F2272; 296=MSP430G2513
+            internal const int AdrModul = 248;
+            internal static int MspListIndex = 0;   // ze souboru UsbFlashPro430.ini: 88=MSP430F2272; 296=MSP430G2513
             private static bool uart;
         }
 

@@ -7,7 +7,6 @@ using System.Data;
 using System.IO;
 using Myarray;
 using MODBUS;
-using Globals;
 
 namespace Testovani
 {
@@ -203,7 +202,7 @@ namespace Testovani
             /// Puts every output into its idle state and waits, so the next step starts from an
             /// unpowered module. Each step ends with this call.
             /// </summary>
-            static void OdpojSignal()
+            internal static void OdpojSignal()
             {
                 BINNastav(0);
 
@@ -220,7 +219,7 @@ namespace Testovani
             /// the module is up before Modbus traffic. UART and I2C builds use different mux and
             /// demux positions.
             /// </summary>
-            static void NastavKomunikaci()
+            internal static void NastavKomunikaci()
             {
                 if (uart)
                 {
@@ -237,7 +236,7 @@ namespace Testovani
                 wait.ms(100);
             }
 
-            static void ZapisZeSouboru(string parametr)
+            internal static void ZapisZeSouboru(string parametr)
             {
                 ci ci;
                 int radek = 1;

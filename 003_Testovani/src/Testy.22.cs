@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Tester;
 using GenDB;
-using CRCBez;
 using MODBUS;
 
 namespace Testovani
@@ -500,7 +499,7 @@ namespace Testovani
             /// Records the last register written and its size, and appends the data to the pending
             /// block.
             /// </summary>
-            internal static void ix(int aktualniAdresaRegistru, int aktualniVelikost, byte[] data, ref ci b)
+            internal static void CtiBufferDoSeznamu(int aktualniAdresaRegistru, int aktualniVelikost, byte[] data, ref ci b)
             {
                 b.predchoziAdresaRegistru = aktualniAdresaRegistru;
                 b.predchoziPocetBytu = aktualniVelikost;
@@ -513,7 +512,7 @@ namespace Testovani
             /// empty or the start address is 0. The register count is the byte count halved, so the
             /// buffer should hold an even number of bytes.
             /// </summary>
-            internal static void iy(ref ci b)
+            internal static void ZapisBuffer(ref ci b)
             {
                 if ((b.buffer.Count > 0) && (b.pocatecniAdresaRegistru > 0))
                 {

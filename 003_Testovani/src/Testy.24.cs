@@ -37,6 +37,27 @@ namespace Testovani
 			/// </summary>
 			static byte EEPROM_ADDR_T_BATT_CONST = 80;    //0x50
 
+			// Routes of the DMUX channels (PORTx_y: route y on fixture port x, _DEF: disconnected)
+			const ushort PORT2_0 = 0, PORT3_0 = 0, PORT3_1 = 1, PORT3_6 = 6, PORT3_7 = 7, PORT3_DEF = 0;
+			const ushort PORT4_0 = 0, PORT4_2_3V = 2, PORT4_3_3V3 = 3, PORT4_4_6V = 4, PORT4_7 = 7, PORT4_DEF = 0;
+			const ushort PORT5_2 = 2, PORT5_DEF = 0, PORT7_0 = 0, PORT7_DEF = 0, PORT8_3 = 3, PORT8_DEF = 0;
+			const ushort PORT9_0 = 0, PORT9_6V = 6, PORT9_DEF = 0, PORT10_0 = 0, PORT10_3 = 3, PORT10_DEF = 0;
+
+			// Napětí zdroje
+			static class Face
+			{
+				public const double NAP_3_6V = 3.6;
+			}
+
+			static private void OdpojSignal()
+			{
+				BINNastav(0x0000);
+				ZNastav(0, 0);
+				MUXNastav(MUX0.M7, MUX1.M7, MUX2.M7, MUX3.M7, MUX4.M7, MUX5.M7, MUX6.M7, MUX7.M7);
+				DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+				wait.ms(200);
+			}
+
 			static private void B_03U_KALIBZ0P_3V6()
 			{
 				string PARAMETR = "B_03U_KALIBZ0P_3V6";

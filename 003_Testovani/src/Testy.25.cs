@@ -5,8 +5,6 @@ using System.Data;
 using FTD2XX_NET;
 using EEPROM;
 using Ciselniky;
-using KeyMan;
-using tester_V208.Objekty;
 using Tester;
 using Telves.Comms.Core.Enums;
 

@@ -5,7 +5,6 @@ using System.IO.Ports;
 using System.Data;
 
 using Telves.Comms.Core.Enums;
-using PPZ_DLL;
 using Tester;
 using Microsoft.Win32;
 using System.Net.NetworkInformation;
@@ -40,14 +39,14 @@ namespace Testovani
                 // The reading is taken inside CekejNaInterval with a 30 s timeout on top of the 10
                 // s settle time, so this step can take up to about 40 s.
                 Testy.CekejNaInterval(test, out value,
-                                        precision: 2,
-                                        cekejKrok: 100,
-                                        cekejTimeout: 30000,
-                                        cekejZmena: 0);
-                Testy.frm.Uloz_do_table(test, value.ToString(), precision: 2);
+                                        pocetMist: 2,
+                                        takt_ms: 100,
+                                        timeOut_ms: 30000,
+                                        jesteMer_ms: 0);
+                Testy.frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
                 // The same measured value goes into the MAX row, so the grid checks both bounds
                 // against one reading.
-                Testy.frm.Uloz_do_table("BAT_SUP_MAX", value.ToString(), precision: 2);
+                Testy.frm.Uloz_do_table("BAT_SUP_MAX", value.ToString(), pocetMist: 2);
 
                 OdpojSignal();
             }
@@ -64,8 +63,8 @@ namespace Testovani
 
                 double value;
                 Testy.MCti(out value);
-                Testy.frm.Uloz_do_table(test, value.ToString(), precision: 2);
-                Testy.frm.Uloz_do_table("BAT_U_BAT_MAX", value.ToString(), precision: 2);
+                Testy.frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
+                Testy.frm.Uloz_do_table("BAT_U_BAT_MAX", value.ToString(), pocetMist: 2);
 
                 OdpojSignal();
             }
@@ -83,8 +82,8 @@ namespace Testovani
 
                 double value;
                 Testy.MCti(out value);
-                Testy.frm.Uloz_do_table(test, value.ToString(), precision: 2);
-                Testy.frm.Uloz_do_table("BAT_U_ZAT_MAX", value.ToString(), precision: 2);
+                Testy.frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
+                Testy.frm.Uloz_do_table("BAT_U_ZAT_MAX", value.ToString(), pocetMist: 2);
 
                 // The second reading reuses IN10 and IN8 as set above, so it must stay in this
                 // order and before IN8 is released.
@@ -95,8 +94,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                Testy.frm.Uloz_do_table(test, value.ToString(), precision: 2);
-                Testy.frm.Uloz_do_table("BAT_Ubat_MAX", value.ToString(), precision: 2);
+                Testy.frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
+                Testy.frm.Uloz_do_table("BAT_Ubat_MAX", value.ToString(), pocetMist: 2);
 
                 // IN8 is cleared here explicitly, although OdpojSignal clears all BIN outputs
                 // anyway.
@@ -254,7 +253,7 @@ namespace Testovani
 
                 // Reads exactly one record size from offset 0x00, the same place EEPROM_COM0_WR
                 // writes.
-                Testy.CteniI2C(EEPROM_I2C_address, EEPROM_ADDR_T_MODULE_INFO, ref data, readModuleInfo.moduleInfo.GetStructSize(), precision: 4);
+                Testy.CteniI2C(EEPROM_I2C_address, EEPROM_ADDR_T_MODULE_INFO, ref data, readModuleInfo.moduleInfo.GetStructSize(), krok: 4);
                 readModuleInfo.moduleInfo.Deserialize(data);
 
                 // Writes only OK or ERR, not the read bytes.
@@ -281,7 +280,7 @@ namespace Testovani
                 // record itself.
                 data = writeModuleInfo.moduleInfo.Serialize();
 
-                Testy.ZapisI2C(EEPROM_I2C_address, EEPROM_ADDR_T_MODULE_INFO, data, precision: 4);
+                Testy.ZapisI2C(EEPROM_I2C_address, EEPROM_ADDR_T_MODULE_INFO, data, krok: 4);
 
                 // OK is stored without reading the EEPROM back; EEPROM_COM0_RD does the
                 // verification.
@@ -307,12 +306,12 @@ namespace Testovani
                 // Polls every 100 ms for up to 3000 ms, using the parameter's limits in the grid
                 // for this name.
                 Testy.CekejNaInterval(test, out value,
-                                        precision: 1,
-                                        cekejKrok: 100,
-                                        cekejTimeout: 3000,
-                                        cekejZmena: 500);
-                frm.Uloz_do_table(test, value.ToString(), precision: 1);
-                frm.Uloz_do_table("I_JBZ_MAX", value.ToString(), precision: 1);
+                                        pocetMist: 1,
+                                        takt_ms: 100,
+                                        timeOut_ms: 3000,
+                                        jesteMer_ms: 500);
+                frm.Uloz_do_table(test, value.ToString(), pocetMist: 1);
+                frm.Uloz_do_table("I_JBZ_MAX", value.ToString(), pocetMist: 1);
 
 
                 OdpojSignal();
@@ -391,7 +390,7 @@ namespace Testovani
                 // nominal value, so the rows measured below use 4 V.
                 double value = Testy.KalibZ1q(4, 0.2);
                 Testy.ZNastav(0, 4);
-                frm.Uloz_do_table(test, value.ToString(), precision: 2);
+                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
 
 
                 test = "I_NJZ_3V6_MIN";
@@ -404,12 +403,12 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.CekejNaInterval(test, out value,
-                                        precision: 0,
-                                        cekejKrok: 100,
-                                        cekejTimeout: 3000,
-                                        cekejZmena: 500);
-                frm.Uloz_do_table(test, value.ToString(), precision: 0);
-                frm.Uloz_do_table("I_NJZ_3V6_MAX", value.ToString(), precision: 0);
+                                        pocetMist: 0,
+                                        takt_ms: 100,
+                                        timeOut_ms: 3000,
+                                        jesteMer_ms: 500);
+                frm.Uloz_do_table(test, value.ToString(), pocetMist: 0);
+                frm.Uloz_do_table("I_NJZ_3V6_MAX", value.ToString(), pocetMist: 0);
 
 
 
@@ -424,8 +423,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                frm.Uloz_do_table(test, value.ToString(), precision: 2);
-                frm.Uloz_do_table("U_TP2_ZAT_3V6_MAX", value.ToString(), precision: 2);
+                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table("U_TP2_ZAT_3V6_MAX", value.ToString(), pocetMist: 2);
 
 
                 test = "U_TP1_ZAT_3V6_MIN";
@@ -436,8 +435,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                frm.Uloz_do_table(test, value.ToString(), precision: 2);
-                frm.Uloz_do_table("U_TP1_ZAT_3V6_MAX", value.ToString(), precision: 2);
+                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table("U_TP1_ZAT_3V6_MAX", value.ToString(), pocetMist: 2);
 
                 OdpojSignal();
             }
@@ -455,7 +454,7 @@ namespace Testovani
                 // The same calibration as the 3V6 routine, but at 15 V.
                 double value = Testy.KalibZ1q(15, 0.2);
                 Testy.ZNastav(0, 15);
-                frm.Uloz_do_table(test, value.ToString(), precision: 2);
+                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
 
 
 
@@ -467,12 +466,12 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.CekejNaInterval(test, out value,
-                                        precision: 1,
-                                        cekejKrok: 100,
-                                        cekejTimeout: 3000,
-                                        cekejZmena: 500);
-                frm.Uloz_do_table(test, value.ToString(), precision: 2);
-                frm.Uloz_do_table("I_NJZ_15V_MAX", value.ToString(), precision: 2);
+                                        pocetMist: 1,
+                                        takt_ms: 100,
+                                        timeOut_ms: 3000,
+                                        jesteMer_ms: 500);
+                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table("I_NJZ_15V_MAX", value.ToString(), pocetMist: 2);
 
 
 
@@ -485,8 +484,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                frm.Uloz_do_table(test, value.ToString(), precision: 2);
-                frm.Uloz_do_table("U_TP2_ZAT_15V_MAX", value.ToString(), precision: 2);
+                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table("U_TP2_ZAT_15V_MAX", value.ToString(), pocetMist: 2);
 
 
 
@@ -498,8 +497,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                frm.Uloz_do_table(test, value.ToString(), precision: 2);
-                frm.Uloz_do_table("U_TP1_ZAT_15V_MAX", value.ToString(), precision: 2);
+                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table("U_TP1_ZAT_15V_MAX", value.ToString(), pocetMist: 2);
                 // IN0 is released before U_TP5 and U_TP7 are measured, so those two readings are
                 // taken without it.
                 Testy.BINNastav(BINPIN.IN0, false);
@@ -512,8 +511,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                frm.Uloz_do_table(test, value.ToString(), precision: 2);
-                frm.Uloz_do_table("U_TP5_MAX", value.ToString(), precision: 2);
+                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table("U_TP5_MAX", value.ToString(), pocetMist: 2);
 
 
 
@@ -525,8 +524,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                frm.Uloz_do_table(test, value.ToString(), precision: 2);
-                frm.Uloz_do_table("U_TP7_OFF_MAX", value.ToString(), precision: 2);
+                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table("U_TP7_OFF_MAX", value.ToString(), pocetMist: 2);
                 // This clears every output and switches both supplies off, so the U_Z10_Z11 step
                 // below must power the board again from supply 10 V on its own.
                 OdpojSignal();
@@ -544,8 +543,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                frm.Uloz_do_table(test, value.ToString(), precision: 2);
-                frm.Uloz_do_table("U_Z10_Z11_MAX", value.ToString(), precision: 2);
+                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table("U_Z10_Z11_MAX", value.ToString(), pocetMist: 2);
 
                 OdpojSignal();
 
@@ -678,13 +677,13 @@ namespace Testovani
                 double value;
                 // Polls every 100 ms for up to 5 s after a 1 s settle.
                 Testy.CekejNaInterval(test, out value,
-                                        precision: 1,
-                                        cekejKrok: 100,
-                                        cekejTimeout: 5000,
-                                        cekejZmena: 1000);
-                frm.Uloz_do_table(test, value.ToString(), precision: 1);
+                                        pocetMist: 1,
+                                        takt_ms: 100,
+                                        timeOut_ms: 5000,
+                                        jesteMer_ms: 1000);
+                frm.Uloz_do_table(test, value.ToString(), pocetMist: 1);
                 // The same reading fills both limit rows.
-                frm.Uloz_do_table("I_KLID_MAX", value.ToString(), precision: 1);
+                frm.Uloz_do_table("I_KLID_MAX", value.ToString(), pocetMist: 1);
                 OdpojSignal();
             }
 

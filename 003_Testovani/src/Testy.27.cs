@@ -19,7 +19,7 @@ namespace Testovani
     /// </summary>
     internal static partial class Testy
     {
-        public static partial class syrerex3_d_EDT
+        public static partial class elcor3_d_EDT
         {
             /// <summary>
             /// Calibrates the supply at 3.6 V and then measures TP4, TP5 and TP7, each with the
@@ -343,8 +343,8 @@ namespace Testovani
             {
                 string id_param = "EEPROM_EDT_RD";
 
-                EEPROM.WRITE_M24C01 RespModuleInfo = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP005_029_syrerex3_d_panel);
-                EEPROM.WRITE_M24C01 ModuleInfo = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP005_029_syrerex3_d_panel);
+                EEPROM.WRITE_M24C01 RespModuleInfo = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP005_029_syrerex3_d_panel);
+                EEPROM.WRITE_M24C01 ModuleInfo = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP005_029_syrerex3_d_panel);
                 Byte[] m_info = new Byte[ModuleInfo.moduleInfo.GetStructSize()];
 
                 // PP1, PP2, PP4, PP5
@@ -471,7 +471,7 @@ namespace Testovani
             #endregion CONSTANTS
         }
 
-        public static partial class syrerex3_d_modemu_2G_SIM800C
+        public static partial class elcor3_d_modemu_2G_SIM800C
         {
             private static IniReaderModem ini;
             private static string path_ini;
@@ -497,8 +497,8 @@ namespace Testovani
                     // over from the previous board.
                     switch (frm.id_operace_input)
                     {
-                        case (int)OPERACE.PPZ394_2G_SYREREX_EDIT:
-                        case (int)OPERACE.PPZ394_2G_SYREREX_EDIT_REV:
+                        case OPERACE_TEST_KOMUNIKACE_PRISTROJE:
+                        case OPERACE_KONFIGURACE_MODEMU:
                             // This must come before the USB converters are opened, because every
                             // routine after this point switches the multiplexers through the
                             // tester.
@@ -705,7 +705,7 @@ namespace Testovani
                 string id_param = "KONT_VYR_CISLA";
 
                 // načítám do instance moduleInfo třídy EEPROM.WRITE_M24C6 z 0080. adresy
-                EEPROM.WRITE_M24C01 RespModuleInfo = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP100_040_SYREREX_2G_SIM800C);
+                EEPROM.WRITE_M24C01 RespModuleInfo = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP100_040_SYREREX_2G_SIM800C);
                 Byte[] m_info = new Byte[RespModuleInfo.moduleInfo.GetStructSize()];
 
                 MUXNastav(
@@ -754,7 +754,7 @@ namespace Testovani
             {
                 string id_param = "EEPROM_2G_SIM800C_SYREREX_WR";
                 // v instanci RespModuleInfo se nachází zdrojová data, která se postupně zapisují do m_info
-                EEPROM.WRITE_M24C01 RespModuleInfo = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP100_040_SYREREX_2G_SIM800C);
+                EEPROM.WRITE_M24C01 RespModuleInfo = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP100_040_SYREREX_2G_SIM800C);
                 Byte[] m_info = new Byte[RespModuleInfo.moduleInfo.GetStructSize()];
 
                 // PP2, PP3, PP4, PP5
@@ -931,8 +931,8 @@ namespace Testovani
             private static void EEPROM_2G_SIM800C_SYREREX_RD()
             {
                 string id_param = "EEPROM_2G_SIM800C_SYREREX_RD";
-                EEPROM.WRITE_M24C01 RespModuleInfo = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP100_040_SYREREX_2G_SIM800C); // vyrobní číslo se načítá do této instance
-                EEPROM.WRITE_M24C01 ModuleInfo = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP100_040_SYREREX_2G_SIM800C);
+                EEPROM.WRITE_M24C01 RespModuleInfo = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP100_040_SYREREX_2G_SIM800C); // vyrobní číslo se načítá do této instance
+                EEPROM.WRITE_M24C01 ModuleInfo = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP100_040_SYREREX_2G_SIM800C);
                 Byte[] m_info = new Byte[ModuleInfo.moduleInfo.GetStructSize()];
 
                 MUXNastav(
@@ -976,8 +976,8 @@ namespace Testovani
             private static void EEPROM_KP100_049_RD()
             {
                 string id_param = "EEPROM_KP100_049_RD";
-                EEPROM.WRITE_M24C01 RespModuleInfo = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP100_049_SYREREX_2G_SW1_1);
-                EEPROM.WRITE_M24C01 ModuleInfo = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP100_049_SYREREX_2G_SW1_1);
+                EEPROM.WRITE_M24C01 RespModuleInfo = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP100_049_SYREREX_2G_SW1_1);
+                EEPROM.WRITE_M24C01 ModuleInfo = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.KP100_049_SYREREX_2G_SW1_1);
                 Byte[] m_info = new Byte[ModuleInfo.moduleInfo.GetStructSize()];
 
                 MUXNastav(

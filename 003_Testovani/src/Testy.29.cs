@@ -106,7 +106,7 @@ namespace Testovani
                             break;
                     }
                     //otevře port
-                    usbC1.Open_Desc("PPZ148C1", Baudrate: 115200);
+                    usbC1.Open_Desc("PPZ148C1", baud: 115200);
                     //prochází sada testů
                     foreach (DataRow row in data_rows)
                     {
@@ -281,11 +281,11 @@ namespace Testovani
                 wait.ms(500);
                 // The module info block is read from the EEPROM's start address, and its size is
                 // taken from the structure, so the buffer always matches what Deserialize expects.
-                CteniI2C(i2c_address: EEPROM_I2C_address, Addr: EEPROM_ADDR_T_MODULE_INFO, data: ref buffer, dataSize: buffer.Length, AddrSize: 4);
+                CteniI2C(EEPROM_I2C_address: EEPROM_I2C_address, address: EEPROM_ADDR_T_MODULE_INFO, buffIn: ref buffer, cistBytu: buffer.Length, krok: 4);
                 module.moduleInfo.Deserialize(buffer);
                 // The serial number read from the EEPROM must equal the one in the form. A
                 // non-numeric entry in the form throws an exception here instead of giving ERR.
-                frm.Uloz_do_table(parametr: param_name, hodnota: (module.moduleInfo.serialNo == Convert.ToUInt32(frm.txtVyrC.Text)) ? OK : "ERR");
+                frm.Uloz_do_table(parametr: param_name, namereno: (module.moduleInfo.serialNo == Convert.ToUInt32(frm.txtVyrC.Text)) ? OK : "ERR");
                 // A wrong serial number stops the whole test run, not only this parameter, and the
                 // routing is left as it is.
                 if (!Stav(param_name))
@@ -315,7 +315,7 @@ namespace Testovani
 
                 // OK is stored once the write call returns; the data is checked later by
                 // EEPROM_LTE_M1_EXS62_ELCOR_RD.
-                frm.Uloz_do_table(parametr: param_name, hodnota: OK);
+                frm.Uloz_do_table(parametr: param_name, namereno: OK);
                 OdpojSignal();
             }
 
@@ -333,14 +333,14 @@ namespace Testovani
                 BINNastav(Tester.BINPIN.EDT_MODUL, true);
                 wait.ms(500);
 
-                CteniI2C(i2c_address: EEPROM_I2C_address, Addr: EEPROM_ADDR_T_MODULE_INFO, data: ref buffer, dataSize: buffer.Length, AddrSize: 4);
+                CteniI2C(EEPROM_I2C_address: EEPROM_I2C_address, address: EEPROM_ADDR_T_MODULE_INFO, buffIn: ref buffer, cistBytu: buffer.Length, krok: 4);
                 moduleB.moduleInfo.Deserialize(buffer);
 
                 // The expected block is built the same way as in the write routine, so a board
                 // passes only if the EEPROM holds exactly what that routine would write.
                 moduleA.moduleInfo.serialNo = Convert.ToUInt32(frm.txtVyrC.Text);
                 moduleA.moduleInfo.PCBver = HeliosVER_DPS();
-                frm.Uloz_do_table(parametr: param_name, hodnota: moduleA.IsEqual(moduleB) ? OK : "ERR");
+                frm.Uloz_do_table(parametr: param_name, namereno: moduleA.IsEqual(moduleB) ? OK : "ERR");
                 OdpojSignal();
             }
 
@@ -503,7 +503,7 @@ namespace Testovani
                 wait.ms(200);
 
                 // Calibration of source Z0 at 4 V; the result is stored with three decimals.
-                temp = KalibZ0(U1: 4, RoundM: 0.2);
+                temp = KalibZ0(U: 4, dU: 0.2);
                 frm.Uloz_do_table(param_name, temp.ToString(), 3);
 
                 // The source is left at 4 V while all routing is released, and 1 s passes before
@@ -523,7 +523,7 @@ namespace Testovani
 
                 // The routine waits until the reading settles within the limits, checking every
                 // 100 ms for up to 5 s, and the value must stay stable for 500 ms.
-                CekejNaInterval(param_name, out temp, 2, cekej: 100, limit: 5000, kratkodobaStab: 500);
+                CekejNaInterval(param_name, out temp, 2, takt_ms: 100, timeOut_ms: 5000, jesteMer_ms: 500);
                 frm.Uloz_do_table(param_name, temp.ToString(), 2);
                 frm.Uloz_do_table("I_KLID_MAX", temp.ToString(), 2);
                 OdpojSignal();
@@ -540,7 +540,7 @@ namespace Testovani
                 ZNastav(5, 0);
                 wait.ms(200);
 
-                double temp = KalibZ0(U1: 5, RoundM: 0.2);
+                double temp = KalibZ0(U: 5, dU: 0.2);
                 frm.Uloz_do_table(param_name, temp.ToString(), 3);
 
                 // After calibration, the supply is raised to 5.5 V for the load measurements at
@@ -595,7 +595,7 @@ namespace Testovani
                 wait.ms(200);
 
                 //test žárovkou
-                CekejNaInterval(param_name, out temp, 1, cekej: 100, limit: 1000, kratkodobaStab: 0);
+                CekejNaInterval(param_name, out temp, 1, takt_ms: 100, timeOut_ms: 1000, jesteMer_ms: 0);
 
                 frm.Uloz_do_table(param_name, temp.ToString(), 1);
                 frm.Uloz_do_table("I_OMEZ_MAX", temp.ToString(), 1);
@@ -613,7 +613,7 @@ namespace Testovani
                 wait.ms(200);
 
                 // Calibration of source Z1 at 4.5 V, with the source routed through DMUX 2.
-                double temp = KalibZ1q(UQ1: 4.5, RoundM: 0.2);
+                double temp = KalibZ1q(U: 4.5, dU: 0.2);
                 frm.Uloz_do_table(param_name, temp.ToString(), 2);
                 OdpojSignal();
             }

@@ -6,23 +6,15 @@ using System.Data;
 using Testovani.Properties;
 using Tester;
 using GenDB;
+using Telves.Comms.Core.Enums;
 
-using SkupinaModbus = Telves.Comms.Core.Drivers.Modbus.Skupina;
-using TunelovaciBit = Telves.Comms.Core.Drivers.Modbus.TunelovaciBit;
-using TunelovaciBajt = Telves.Comms.Core.Drivers.Modbus.TunelovaciBajt;
-using PacketPelmelio = Telves.Comms.Core.Drivers.PelmelioII.Packet;
 using PacketGroupPelmelio = Telves.Comms.Core.Drivers.PelmelioII.PacketGroup;
-using Prikaz = Telves.Comms.Core.Drivers.PelmelioII.Prikaz;
-using OD_Data = Telves.Comms.Core.DataFabric.ODECITANI.DATA;
-using GenDB.Data;
 using PELMELIO;
 using static GenDB.DB;
 using static FTD2XX_NET.FTDI;
 using static WAIT_MS_US.Wait;
 using static PELMELIO.Pelmelio;
-using static Testovani.Konstanty;
 using static Testovani.Properties.Resources;
-using PTstructures;
 using static GenDB.DB.TypHlasky;
 using static Testovani.Testy;
 
@@ -269,7 +261,7 @@ namespace Testovani
         private static byte GetVER_DPS_Sestavy()
         {
 
-            string[] comp = DB.SeznamModuluHelios(frm.txtVyrC.Text);
+            string[] comp = DB.SeznamModuluHelios(frm.txtVyrC.Text).ToArray();
             foreach (string item in comp)
             {
                 // This assumes every module serial number has at least 5 characters; a shorter one
@@ -291,7 +283,7 @@ namespace Testovani
             bool techBatt = false;
             bool napevno = true;
             short verze = 0;
-            if (DB.TechBaterky(frm.txtVyrC.Text, out techBatt, out napevno, out verze))
+            if (DB.TechBaterky(frm.txtVyrC.Text, ref techBatt, ref napevno, ref verze))
             {
                 // Only a record with verze 1 counts. The techBatt and napevno outputs are ignored,
                 // and a failed lookup returns false.
@@ -312,6 +304,16 @@ namespace Testovani
             {
                 return ppz_default;
             }
+        }
+        /// <summary>
+        /// První řádek tabulky, jehož sloupec column odpovídá regulárnímu výrazu token; jinak null.
+        /// </summary>
+        static DataRow IdentifikaceFW(ref DataTable table, string column, string token)
+        {
+            foreach (DataRow dr in table.Rows)
+                if (System.Text.RegularExpressions.Regex.IsMatch(dr[column].ToString(), token))
+                    return dr;
+            return null;
         }
         static void ReplaceFW(ref DataTable table)
         {

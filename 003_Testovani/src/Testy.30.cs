@@ -2,7 +2,6 @@ using System;
 using System.IO.Ports;
 using System.Windows.Forms;
 using FTD2XX_NET;
-using RALLERO.LANRILIO.Testovani;
 using Tester;
 using Telves.Comms.Core.Enums;
 
@@ -244,9 +243,9 @@ namespace Testovani
 
                 MNastav(MERVST.I_AIN3, 0);
                 double value;
-                // The current is sampled until it settles, for at most 5 s: three samples 100 ms
-                // apart, starting after a 200 ms delay.
-                CekejNaInterval(TEST_NAME, out value, sampleCount: 3, sampleRepeatInMs: 100, maxTimeMs: 5 * 1000, delayBeforeMeasureMs: 200);
+                // The current is read every 100 ms until it settles, for at most 5 s, to 3 places,
+                // and measured for another 200 ms once inside the limits.
+                CekejNaInterval(TEST_NAME, out value, pocetMist: 3, takt_ms: 100, timeOut_ms: 5 * 1000, jesteMer_ms: 200);
                 frm.Uloz_do_table(TEST_NAME, value.ToString(), 1);
                 frm.Uloz_do_table($"KOM_I_KLID_MAX", value.ToString(), 1);
                 OdpojSignal();

@@ -5,10 +5,7 @@ using System.Data;
 using System.Xml.XPath;
 using System.IO;
 using Telves.Comms.Core.DataFabric;
-using Telves.Comms.Core.DataFabric.BASE;
-using Telves.Comms.Core.DataFabric.DATA;
-using Telves.Comms.Core.DataFabric.MODBUSDATA;
-using Telves.Comms.Core.DataFabric.PARAM;
+using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Enums;
 using Tester;
 using Testovani;
@@ -588,9 +585,9 @@ namespace Testovani
 
                 // The scaling factors are taken from the three counter objects in order 0, 1 and
                 // 2, and these match Vm1, Vm2 and Vm3.
-                CITACDATA dat1 = (CITACDATA)param.FindObjectTypCislo(OPERACE_TEST_MODULU, 0);
-                CITACDATA dat2 = (CITACDATA)param.FindObjectTypCislo(OPERACE_TEST_MODULU, 1);
-                CITACDATA dat3 = (CITACDATA)param.FindObjectTypCislo(OPERACE_TEST_MODULU, 2);
+                CITACDATA dat1 = (CITACDATA)param.FindObjectTypCislo((TYP)OPERACE_TEST_MODULU, 0);
+                CITACDATA dat2 = (CITACDATA)param.FindObjectTypCislo((TYP)OPERACE_TEST_MODULU, 1);
+                CITACDATA dat3 = (CITACDATA)param.FindObjectTypCislo((TYP)OPERACE_TEST_MODULU, 2);
 
                 okam = Pelmelio.ReadOkamHodnoty(usbC0, param);
 

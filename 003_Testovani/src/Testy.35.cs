@@ -3,9 +3,6 @@ using System.Data;
 using System.Windows.Forms;
 
 using ModbusPPZ; //KOMUNIKACE S PPZ
-using Ini; //INI FILE MANIPULATION
-using KeyGen; //ZAMCENI part 1
-using ArtixFTDevice; //ZAMCENI part 2
 
 namespace Testovani
 {

@@ -364,7 +364,7 @@ namespace Testovani
             {
                 string nazev_testu = "EEPROM_PWR4_MOD_94_WR";  // nazev testu, ktery se uklada do protokolu
 
-                var moduleInfo = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.PWR4Digi_Module);
+                var moduleInfo = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.PWR4Digi_Module);
                 byte[] moduleInfoArr = new byte[moduleInfo.moduleInfo.GetStructSize()];
 
                 OdpojSignal();
@@ -398,8 +398,8 @@ namespace Testovani
             {
                 string nazev_testu = "EEPROM_PWR4_MOD_94_RD";  // nazev testu, ktery se uklada do protokolu
 
-                var moduleInfo = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.PWR4Digi_Module);
-                var moduleInfo_OLD = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.PWR4Digi_Module); // Promena pouze pro porovnani co je v Eepromce
+                var moduleInfo = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.PWR4Digi_Module);
+                var moduleInfo_OLD = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.PWR4Digi_Module); // Promena pouze pro porovnani co je v Eepromce
                 byte[] moduleInfoArr = new byte[moduleInfo_OLD.moduleInfo.GetStructSize()];
 
                 OdpojSignal();

@@ -7,6 +7,23 @@ namespace Testovani
     public static partial class elcor3_d_vstupu_zona2_094
     {
       /// <summary>
+      /// Wiring of this fixture: MUXn_route is the route number that MUXNastav(int, ...) sets on
+      /// multiplexer n (NC = 7, the other routes are numbered below it), BINn_name is output BINn.
+      /// </summary>
+      static class HW
+      {
+        public const int MUX0_IN0 = 0, MUX0_IN1 = 1, MUX0_UREF2 = 2, MUX0_NC = 7;
+        public const int MUX1_I_AOUT0 = 0, MUX1_IN3 = 3, MUX1_NC = 7;
+        public const int MUX2_U_BAT = 0, MUX2_NC = 7;
+        public const int MUX3_TP166_CAS = 0, MUX3_NC = 7;
+        public const int MUX4_NCURCENI_PPZ154 = 0, MUX4_NC = 7;
+        public const int MUX5_U_IST28V = 0, MUX5_IST5V = 1, MUX5_OP4_OUT = 2, MUX5_NC = 7;
+        public const int MUX6_I_MOD = 0, MUX6_NCURCENI_PPZ153 = 1, MUX6_NC = 7;
+        public const int MUX7_TP136_OP4 = 0, MUX7_IN_DIG_IN = 1, MUX7_NC = 7;
+        public const BINPIN BIN0_KLID_RS485_OE = BINPIN.BIN0, BIN2_MW_24V_ZAP_OFF = BINPIN.BIN2;
+      }
+
+      /// <summary>
       /// Measures the CPU supply, the power-down signal and the supply current first in normal
       /// mode, then in backup mode, then in normal mode again. The last step takes the quiescent
       /// current.

@@ -4,6 +4,7 @@ using ModbusPPZ;
 using ParametryPPZi;
 using System.Dynamic;
 using Tester;
+using static Tester.BINPIN;
 
 namespace Testovani
 {

@@ -1,4 +1,3 @@
-using ELTEST;
 using ModbusPPZ;
 using Myarray;
 using System;
@@ -17,7 +16,6 @@ using Telves.Comms.Core.Enums;
 using KeyManager;
 using System.Management;
 using System.IO;
-using console_pce;
 using System.Text.RegularExpressions;
 using System.Linq;
 

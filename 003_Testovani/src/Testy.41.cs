@@ -319,7 +319,7 @@ namespace Testovani
                 string file = System.Windows.Forms.Application.StartupPath + frm.grid.Rows[frm.idRowGrid].Cells["PATH"].Value.ToString();
                 string fileModified = file;
                 // Hex file modified and saved into temporary folder
-                EEPROM.WRITE_M24C01 writeInfoEEPROM = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.KLAV);
+                EEPROM.WRITE_M24C01 writeInfoEEPROM = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.KLAV);
                 // Convert.ToUInt32 throws when the serial-number box is empty, non-numeric or
                 // above 4294967295. In that case the test stops before anything is flashed.
                 writeInfoEEPROM.moduleInfo.serialNo = Convert.ToUInt32(frm.txtVyrC.Text);

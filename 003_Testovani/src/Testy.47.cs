@@ -231,9 +231,9 @@ namespace Testovani
                     i += 2;
                     int LastIndex = i;
 
-                    foreach (var item in Enum.GetValues(typeof(Telves.Comms.Core.Enums.TYP_MODULE_INFO)))
+                    foreach (var item in Enum.GetValues(typeof(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO)))
                     {
-                        wm24c01 = new EEPROM.WRITE_M24C01((Telves.Comms.Core.Enums.TYP_MODULE_INFO)item);
+                        wm24c01 = new EEPROM.WRITE_M24C01((global::Telves.Comms.Core.Enums.TYP_MODULE_INFO)item);
 
                         // Only module types that have a row in the grid are parsed. Matches are
                         // found by comparing module IDs.
@@ -249,7 +249,7 @@ namespace Testovani
                     // so that i still moves on.
                     if (i == LastIndex)
                     {
-                        wm24c01 = new EEPROM.WRITE_M24C01((Telves.Comms.Core.Enums.TYP_MODULE_INFO)Testovani.Testy.OPERACE_TEST_MODULU);
+                        wm24c01 = new EEPROM.WRITE_M24C01((global::Telves.Comms.Core.Enums.TYP_MODULE_INFO)Testovani.Testy.OPERACE_TEST_MODULU);
                         wm24c01.moduleInfo.Deserialize(bRetData, ref i);
 
                         switch (modID)

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using Ciselniky;
 
 using System.Data;
-using ConfigForm;
-using ConfigXML;
 using Tester;
 
 namespace Testovani

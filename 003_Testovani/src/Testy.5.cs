@@ -6,14 +6,11 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Data;
 using System.Linq;
-using TributaryProtokol;
 
-using MyEncoding;
 
 using Myarray;
 using Usb;
 using GenDB;
-using Generator;
 
 using PELMELIO;
 using Telves.Comms.Core.DataFabric;
@@ -189,7 +186,7 @@ namespace Testovani
             }
         }
 
-        static bool TestKomunikace(Usb.USB send_usb, Usb.USB recv_usb, long cekacka)
+        static bool TestKomunikace(Usb.USB send_usb, Usb.USB recv_usb, long cekacka = 50)
         {
             byte[] testDataOk = new byte[5] {0xAA, 0x00, 0xFF, 0x55, 0xAA};
             byte[] DataIn = new byte[OPERACE_EDT_INIC];
@@ -620,7 +617,7 @@ namespace Testovani
                 {
                     case TYP.HWMEL_COR:
                     case TYP.HWMEL_COR2:
-                        MODBUS.Modbus.CtiRegModbusTunel(usb, out long_helios, Telves.Comms.Core.Constants.AdresyZarizeni[modul.Typ], 2, 2);
+                        MODBUS.Modbus.CtiRegModbusTunel(usb, out long_helios, global::Telves.Comms.Core.Constants.AdresyZarizeni[modul.Typ], 2, 2);
                         if (long_helios > 0)
                         {
                             listVyrC.Add(long_helios.ToString("0000000000"));
@@ -641,7 +638,7 @@ namespace Testovani
                         break;
 
                     case TYP.HWM_EVC04:
-                        MODBUS.Modbus.CtiRegModbusTunel(usb, out long_helios, Telves.Comms.Core.Constants.AdresyZarizeni[modul.Typ], 2, 2);
+                        MODBUS.Modbus.CtiRegModbusTunel(usb, out long_helios, global::Telves.Comms.Core.Constants.AdresyZarizeni[modul.Typ], 2, 2);
                         if (long_helios > 0)
                         {
                             listVyrC.Add(long_helios.ToString("0000000000"));

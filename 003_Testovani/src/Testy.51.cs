@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using Telves.Comms.Core.Enums;
 using Tester;
-using ftdi;
+using MERICPRUD = Tester.MERVST;
 using System.Data.OleDb;
 using KeyManager;
 
@@ -11,7 +11,7 @@ namespace Testovani
     static partial class Testy
     {        
         #region pwr3
-        public static partial class syrerex3_PWR3
+        public static partial class elcor3_PWR3
         {
             /// <summary>
             /// Seven-bit I2C address 0x51 shifted left with the write bit clear (0xA2); every
@@ -23,6 +23,9 @@ namespace Testovani
             /// covers the record from its first byte.
             /// </summary>
             static byte EEPROM_ADDR_T_MODULE_INFO = 0;
+            // BIN outputs of the fixture (BINx_TPy: output BINx switches test point TPy)
+            const BINPIN BIN5_TP5_ZKRAT = BINPIN.BIN5, BIN7_TP7_ZATEZ_2 = BINPIN.BIN7, BIN8_TP8_ZATEZ = BINPIN.BIN8,
+                BIN9_TP9_NAPAJ = BINPIN.BIN9, BIN10_TP10_NAPAJ = BINPIN.BIN10;
 
             #region EEPROM
             /// <summary>

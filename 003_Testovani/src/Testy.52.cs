@@ -1,8 +1,6 @@
 using System;
 using Tester;
 using Telves.Comms.Core.Enums;
-using KmLib;
-using ModuleErrors;
 using Ciselniky;
 
 namespace Testovani
@@ -198,7 +196,7 @@ namespace Testovani
                 // range. It runs after the fixture is powered, and the exception skips
                 // OdpojSignal.
                 uint serialNumber = System.Convert.ToUInt32(frm.txtVyrC.Text);
-                uint PCBverReal = HeliosVER_DPS();
+                ushort PCBverReal = HeliosVER_DPS();
                 eepromVar.moduleInfo.serialNo = serialNumber;
                 eepromVar.moduleInfo.PCBver = PCBverReal;
 
@@ -269,7 +267,7 @@ namespace Testovani
                 BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true); wait.ms(1000);
 
                 uint serialNumber = System.Convert.ToUInt32(frm.txtVyrC.Text);
-                uint PCBverReal = HeliosVER_DPS();
+                ushort PCBverReal = HeliosVER_DPS();
                 eepromVar.moduleInfo.serialNo = serialNumber;
                 eepromVar.moduleInfo.PCBver = PCBverReal;
 
@@ -429,7 +427,7 @@ namespace Testovani
                 BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true); wait.ms(1000);
 
                 uint serialNumber = System.Convert.ToUInt32(frm.txtVyrC.Text);
-                uint PCBverReal = HeliosVER_DPS();
+                ushort PCBverReal = HeliosVER_DPS();
                 eepromVar.moduleInfo.serialNo = serialNumber;
                 eepromVar.moduleInfo.PCBver = PCBverReal;
 

@@ -347,7 +347,7 @@ namespace Testovani
             private static void EEPROM()
             {
                 string ID = "EEPROM";
-                WRITE_M24C01 eeprom = new WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.SCR_Module);
+                WRITE_M24C01 eeprom = new WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.SCR_Module);
                 byte[] buffModBin = new byte[eeprom.moduleInfo.GetStructSize()];
                 MUXNastav(MUX0.Konst7, MUX1.Konst7, MUX2.MultMod_On, MUX3.MultMod_Off, MUX4.Konst7, MUX5.Konst7, MUX6.MultMod_Off, MUX7.Konst7);
                 DMUXNastav(0, 0, 7, 7, 0, 0, 7, 0);
@@ -370,8 +370,8 @@ namespace Testovani
             private static void EEPROM_TEST()
             {
                 string ID = "EEPROM_TEST";
-                WRITE_M24C01 eeprom = new WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.SCR_Module);
-                WRITE_M24C01 cteniM24 = new WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.SCR_Module);
+                WRITE_M24C01 eeprom = new WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.SCR_Module);
+                WRITE_M24C01 cteniM24 = new WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.SCR_Module);
                 byte[] buffModBin = new byte[cteniM24.moduleInfo.GetStructSize()];
 
                 MUXNastav(MUX0.Konst7, MUX1.Konst7, MUX2.MultMod_On, MUX3.MultMod_Off, MUX4.Konst7, MUX5.Konst7, MUX6.MultMod_Off, MUX7.Konst7);

@@ -453,7 +453,7 @@ namespace Testovani
                 // Memory status bytes sit every 5 bytes. A nonzero value at 0, 5, 10 or 15 flags
                 // FRAM, SPI flash, internal flash or RAM. The FRAM case assigns instead of
                 // appending, because it is always checked first.
-                resp = PELMELIO.Pelmelio.Protokol5Toshiba(usbC1, Obvivo.Comms.Core.Enums.VYROBNI_PRIKAZ.COM_TOSH);
+                resp = PELMELIO.Pelmelio.Protokol5Toshiba(usbC1, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.COM_TOSH);
                 if (!resp[0].Equals(0x00)) stav = "FRAM";
                 if (!resp[5].Equals(0x00)) stav = stav + (!string.IsNullOrEmpty(stav) ? "," : string.Empty) + "SPI FLASH";
                 if (!resp[10].Equals(0x00)) stav = stav + (!string.IsNullOrEmpty(stav) ? "," : string.Empty) + "INTERNAL FLASH";
@@ -466,7 +466,7 @@ namespace Testovani
             private static void VyrInfoElcorLite()
             {
                 string nameTest = "VER_DPS";
-                VyrobniInformaceFabric mi = new VyrobniInformaceFabric(Obvivo.Comms.Core.Enums.TYP.DPS);
+                VyrobniInformaceFabric mi = new VyrobniInformaceFabric(global::Telves.Comms.Core.Enums.TYP.DPS);
                 PELMELIO.Pelmelio.WriteDatCas(usbC1, DATETIMEFabric.Now);
                 mi.VyrobniCisloDesky = Convert.ToUInt32(frm.txtVyrC.Text);
                 mi.VerzeHW = verDPS;
@@ -520,7 +520,7 @@ namespace Testovani
                 }
 
                 //zápis konstant do baterie
-                EEPROM.WRITE_M24C01 data2 = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.LiTIO_RSCOM_SENSUS);
+                EEPROM.WRITE_M24C01 data2 = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.LiTIO_RSCOM_SENSUS);
                 data2.moduleInfo.serialNo = 1;
                 // The buffer holds one leading command byte, followed by the module info and then
                 // the battery constants. Each block is placed directly after the one before it.

@@ -97,7 +97,7 @@ namespace Testovani
 				s = "VCC_P_MIN"; 
 				// The communication setup is repeated before each device read.
 				NastavKomunikaciHIE();
-				dataHIE = PELMELIO.Pelmelio.Protokol5Toshiba(usbC1, Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.HODNOTY_RTC);
+				dataHIE = PELMELIO.Pelmelio.Protokol5Toshiba(usbC1, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.HODNOTY_RTC);
 				// The RTC values reply is read as a 4-byte float starting at byte offset 6; a
 				// shorter reply makes BitConverter throw.
 				temp = BitConverter.ToSingle(dataHIE, 6);
@@ -110,7 +110,7 @@ namespace Testovani
 				// depends on paramKonst, so the order is fixed.
 				param = PELMELIO.Pelmelio.ReadParam(usbC1, 1024, paramKonst);
 				okam = PELMELIO.Pelmelio.ReadOkamHodnoty(usbC1, param, 3);
-				temp = PELMELIO.Pelmelio.ActualValueByVstup(okam, Telves.Comms.Core.Enums.TYP.VSTUP, 2);
+				temp = PELMELIO.Pelmelio.ActualValueByVstup(okam, global::Telves.Comms.Core.Enums.TYP.VSTUP, 2);
 				frm.Uloz_do_table(s, temp.ToString(), 2);
 				frm.Uloz_do_table("VBAT_P_MAX", temp.ToString(), 2);
 
@@ -166,7 +166,7 @@ namespace Testovani
 
 				s = "ZALB_P_MIN";
 				NastavKomunikaciHIE();
-				dataHIE = PELMELIO.Pelmelio.Protokol5Toshiba(usbC1, Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.HODNOTY_RTC);
+				dataHIE = PELMELIO.Pelmelio.Protokol5Toshiba(usbC1, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.HODNOTY_RTC);
 				// Same RTC reply as for VCC_P, but the float starts at byte offset 10.
 				temp = BitConverter.ToSingle(dataHIE, 10);
 				

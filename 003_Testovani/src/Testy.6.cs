@@ -34,7 +34,7 @@ namespace Testovani
             if (frm.checkBoxOpravar.Checked) //v rezimu opravar musi rozpoznavat kde ma zacit
                 return "";
 
-            DataTable Table = DB.GetDataTable(DB.T_TestList(vyr_c, id_operace_por_cislo), DB.Con);
+            DataTable Table = DB.IsXML() ? DB.T_TestListXML(vyr_c) : DB.GetDataTable(DB.T_TestList(vyr_c, id_operace_por_cislo), DB.Con);
             // No resume when there is no previous run, when the latest run passed (STAV true), or
             // when it is older than pocet_minut. DATCAS must parse as a date, or DateTime.Parse
             // throws.
@@ -47,7 +47,7 @@ namespace Testovani
             // Walks the saved results of that run in stored order and stops at the first failed
             // step. The last CHECKPOINT seen before that failure becomes the resume point; if none
             // was passed, por_cislo stays 0.
-            DataTable Table1 = DB.GetDataTable(DB.T_TestValues(_id_test.ToString()), DB.Con);
+            DataTable Table1 = DB.IsXML() ? DB.T_TestValuesXML(_id_test.ToString()) : DB.GetDataTable(DB.T_TestValues(_id_test.ToString()), DB.Con);
             for (int i = 0; i < Table1.Rows.Count; i++)
             {
                 // Field<bool> throws if STAV is DBNull, so every stored result row is expected to

@@ -229,6 +229,14 @@ namespace Testovani
             }
 
             /// <summary>
+            /// Krok nelze dokončit: uloží do tabulky chybu právě testovaného parametru.
+            /// </summary>
+            private static void ulozAZapisVysledek()
+            {
+                frm.Uloz_do_table(parametr, "Chyba");
+            }
+
+            /// <summary>
             /// Vnitř konfigurace
             /// </summary>
             public static void ZapisDoSQL_Valdabex()

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Data;
 using System.Windows.Forms;
 
-using GenCom;
 using GenDB;
 using Tester;
 

@@ -527,6 +527,9 @@ namespace Testovani
             /// UBAT_IZ1W10.
             /// </summary>
             private const double R_1Wire = 0.1; //0.1 ohmu - 1Wire + rezerva pro kabely a kontakt na desce LP06Q a T507
+            // Source voltages (battery / off) and meter ranges
+            private const double Zdroj_Norm = 3.7, Zdroj_Off = 0;
+            private const ushort Rozsah_0 = 0, Rozsah_1 = 1;
             #endregion private const
 
             public static void Parametry()

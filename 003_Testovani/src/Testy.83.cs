@@ -8,7 +8,6 @@ using System.Data;
 using EEPROM;
 using Tester;
 using PELMELIO;
-using USBKlima;
 using Telves.Comms.Core.DataFabric;
 
 namespace Testovani

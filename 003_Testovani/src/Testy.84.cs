@@ -4,9 +4,7 @@ using System.Management;
 using GenDB;
 
 using KeyManager;
-using MESUR;
 using MODBUS;
-using Terminal;
 using PELMELIO;
 
 using Telves.Comms.Core.Enums;

@@ -86,7 +86,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 3, 0, 0, 0, 0);
                 BINNastav(0x0000);
 
-                MNastav(MERVST.R, losice: 0);
+                MNastav(MERVST.R, Zesileni: 0);
 
                 wait.ms(100);
 
@@ -546,7 +546,7 @@ namespace Testovani
                     if (rows == null || rows.Length.Equals(0)) return;
 
                     // otevři tester, pokud náhodou nebyl otevřen
-                    Tester_Open("PPZ307", timeout: 10);
+                    Tester_Open("PPZ307", pokusy: 10);
 
                     foreach (DataRow row in rows)
                     {
@@ -711,7 +711,7 @@ namespace Testovani
                 MUXNastav(MUX0.rix1, MUX1.vyp, MUX2.vyp, MUX3.vyp, MUX4.vyp, MUX5.vyp, MUX6.DG2B, MUX7.vyp);//Kontrola proudu
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
 
-                MNastav(MERVST.IBAT, losice: 0);
+                MNastav(MERVST.IBAT, Zesileni: 0);
 
                 ZNastav(3.6, 3.6);
 

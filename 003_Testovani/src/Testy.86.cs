@@ -9,8 +9,6 @@ using PELMELIO;
 using FTD2XX_NET;
 using Tester;
 using EEPROM;
-using FTADC;
-using znzd;
 
 namespace Testovani
 {

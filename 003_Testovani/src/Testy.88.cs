@@ -8,7 +8,6 @@ using System.Management.Instrumentation;
 using System.IO.Ports;
 using MODBUS;
 using System.Net.Sockets;
-using WELMEC;
 
 namespace Testovani
 {

@@ -1,7 +1,5 @@
 using System;
 using PELMELIO;
-using EVENTS.Events;
-using KONF_PAR.PARAMETRY;
 using MODBUS;
 using Myarray;
 using Telves.Comms.Core.DataFabric;

@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using Comms;
 using System.Windows.Forms;
 using System.Data;
-using FTDI_USB;
 using System.Management;
 
 namespace Testovani

@@ -2,7 +2,6 @@ using System;
 using System.CodeDom.Compiler;
 using System.Windows.Forms;
 using Tester;
-using Prubeh;
 using System.Data.SqlClient;
 
 namespace Testovani

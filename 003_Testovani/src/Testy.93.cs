@@ -9,6 +9,7 @@ using ModbusPPZ;
 using Ciselniky;
 using FTD2XX_NET;
 using PELMELIO;
+using static Testovani.Testy.TEST;
 
 namespace Testovani
 {

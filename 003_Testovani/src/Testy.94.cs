@@ -1,10 +1,10 @@
-using CisKonst;
 using GenDB;
 using KeyManager;
 using ModbusPPZ;
 using System.Windows.Forms;
 using Tester;
 using Ciselniky;
+using static Testovani.Testy.TEST;
             
 namespace Testovani
 {

@@ -1,4 +1,5 @@
 using Tester;
+using static Testovani.Testy.TEST;
 
 namespace Testovani
 {

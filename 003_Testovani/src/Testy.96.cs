@@ -6,19 +6,15 @@ using System.Text;
 
 using ModbusPPZ;
 using Pelmelio = PELMELIO.Pelmelio;
+using PELMELIO;
 using Telves.Comms.Core.DataFabric;
 using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using System.IO;
-using VISA = VISADLL.VISADLLimport;
 using USBFLASHPROEFM;
 using System.Windows.Forms;
 using System.Management;
 
-using ModulGPRS;
-using NativeInterop.Cli;
-using ELGASZZEABOXController;
-using UniqueVariables.Cli;
 using AHoHASP;
 using KeyManager;
 using System.ComponentModel.Design;
@@ -26,6 +22,7 @@ using Telves.Comms.Core.Enums;
 using Param_NV;
 using FTD2XX_NET;
 using ELCOR3MODULY;
+using static Testovani.Testy.TEST;
 namespace Testovani
 {
     static partial class Testy

@@ -14,6 +14,7 @@ using KeyManager;
 using FTD2XX_NET;
 using Myarray;
 using PELMELIO;
+using static Testovani.Testy.TEST;
 
 namespace Testovani
 {

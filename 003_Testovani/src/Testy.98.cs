@@ -196,7 +196,7 @@ namespace Testovani
             {
                 string par = "EEPROM_Ikld_MIN";
                 double hodnota;
-                EEPROM.WRITE_M24C01 EP = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.TELVES_INFO_TYPE_MODUL_ELCOR3);
+                EEPROM.WRITE_M24C01 EP = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.TELVES_INFO_TYPE_MODUL_ELCOR3);
                 byte[] EPDATA = new byte[EP.moduleInfo.GetStructSize()];
 
                 MUXNastav(Tester.MUX0.MUX0T0, Tester.MUX1.MUX0T0, Tester.MUX2.MUX0T0, Tester.MUX3.MUX0T0, Tester.MUX4.MUX0T0, Tester.MUX5.MUX0T0, Tester.MUX6.MUX0T0, Tester.MUX7.MUX0T0);
@@ -411,8 +411,8 @@ namespace Testovani
             private static void EEPROM_TEST()
             {
                 string par = "EEPROM_TEST";
-                EEPROM.WRITE_M24C01 EP = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.TELVES_INFO_TYPE_MODUL_ELCOR3);
-                EEPROM.WRITE_M24C01 EP_READ = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.TELVES_INFO_TYPE_MODUL_ELCOR3);
+                EEPROM.WRITE_M24C01 EP = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.TELVES_INFO_TYPE_MODUL_ELCOR3);
+                EEPROM.WRITE_M24C01 EP_READ = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.TELVES_INFO_TYPE_MODUL_ELCOR3);
                 byte[] EPDATA = new byte[EP_READ.moduleInfo.GetStructSize()];
 
                 MUXNastav(Tester.MUX0.MUX0T0, Tester.MUX1.MUX0T0, Tester.MUX2.MUX0I0, Tester.MUX3.MUX0I0, Tester.MUX4.MUX0T0, Tester.MUX5.MUX0T0, Tester.MUX6.MUX0I1, Tester.MUX7.MUX0T0);

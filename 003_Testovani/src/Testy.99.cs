@@ -1,6 +1,5 @@
 using Telves.Comms.Core.Enums;
 
-using Channels;
 using Tester;
 
 namespace Testovani

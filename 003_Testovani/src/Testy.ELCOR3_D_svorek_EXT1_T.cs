@@ -401,7 +401,7 @@ namespace Testovani
                 wait.ms(500);
 
                 double casjedne;
-                CtiPrumer(out casjedne, casCyklu: 100, interval: 200);
+                CtiPrumer(out casjedne, 100, 200);
 
                 frm.Uloz_do_table(paramMIN, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 
@@ -410,7 +410,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 0, 0, 0, 1, 0);
                 wait.ms(500);
 
-                CtiPrumer(out casjedne, casCyklu: 100, interval: 200);
+                CtiPrumer(out casjedne, 100, 200);
                 frm.Uloz_do_table(paramMIN4, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 
                 // mereni rezistor RDI5
@@ -418,7 +418,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 0, 0, 0, 2, 0);
                 wait.ms(500);
 
-                CtiPrumer(out casjedne, casCyklu: 100, interval: 200);
+                CtiPrumer(out casjedne, 100, 200);
 
                 frm.Uloz_do_table(paramMIN5, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 
@@ -427,7 +427,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 0, 0, 0, 3, 0);
                 wait.ms(500);
 
-                CtiPrumer(out casjedne, casCyklu: 100, interval: 200);
+                CtiPrumer(out casjedne, 100, 200);
 
                 frm.Uloz_do_table(paramMIN6, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 
@@ -437,7 +437,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 0, 0, 0, 4, 0);
                 wait.ms(500);
 
-                CtiPrumer(out casjedne, casCyklu: 100, interval: 200);
+                CtiPrumer(out casjedne, 100, 200);
 
                 frm.Uloz_do_table(paramMIN7, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 
@@ -447,7 +447,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 0, 0, 0, 5, 0);
                 wait.ms(500);
 
-                CtiPrumer(out casjedne, casCyklu: 100, interval: 200);
+                CtiPrumer(out casjedne, 100, 200);
 
                 frm.Uloz_do_table(paramMIN8, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 
@@ -461,7 +461,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 6, 0, 0, 0, 0, 0);
                 wait.ms(500);
 
-                CtiPrumer(out casjedne, casCyklu: 100, interval: 200);
+                CtiPrumer(out casjedne, 100, 200);
 
                 frm.Uloz_do_table(paramMINM, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 
@@ -470,7 +470,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 5, 0, 0, 0, 0, 0);
                 wait.ms(500);
 
-                CtiPrumer(out casjedne, casCyklu: 100, interval: 200);
+                CtiPrumer(out casjedne, 100, 200);
 
                 frm.Uloz_do_table(paramMINP, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 

@@ -4,10 +4,7 @@ using PELMELIO;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Drivers;
-using Telves.Comms.Core.Drivers.WMBus;
-using Telves.Comms.Core.Drivers.MBus;
 using Telves.Comms.Core.DataFabric;
-using EDTReader;
 
 namespace Testovani
 {

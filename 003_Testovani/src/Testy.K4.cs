@@ -7,8 +7,6 @@ using System.Data;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Protocols;
 using Telves.Comms.Core.Drivers;
-using Telves.Comms.Core.Drivers.WMBus;
-using Telves.Comms.Core.Drivers.MBus;
 using Telves.Comms.Core.DataFabric;
 using EDTReader;
 using GenDB;
@@ -617,7 +615,7 @@ namespace Testovani
             private static void KOM2_0()
             {
                 string misto = "KOM2_0";
-                PelmelioIIRequestBase elg = new PelmelioIIRequestBase(null, Obvivo.Comms.Core.Drivers.PelmelioII.PacketGroup.OutputGroup);
+                PelmelioIIRequestBase elg = new PelmelioIIRequestBase(null, global::Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.OutputGroup);
                 // Tests the link in both directions with a PelmelioII packet echoed through the
                 // board. It makes up to 5 rounds and stops at the first round where both
                 // directions match.
@@ -721,7 +719,7 @@ namespace Testovani
                 // This has the same structure as KOM2_0 but uses port 3 and its own MUX and DMUX
                 // routing. The first direction here sends on usbC1 and checks usbC0, which is the
                 // reverse of the order in KOM2_0.
-                PelmelioIIRequestBase elg = new PelmelioIIRequestBase(null, Obvivo.Comms.Core.Drivers.PelmelioII.PacketGroup.OutputGroup);
+                PelmelioIIRequestBase elg = new PelmelioIIRequestBase(null, global::Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.OutputGroup);
                 byte[] s = new byte[0];
                 byte[] edt = new byte[OPERACE_EDT_INIC];
                 int pocet = 0;

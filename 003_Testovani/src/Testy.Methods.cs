@@ -9,9 +9,7 @@ namespace Testovani
 
 
    using System.IO.Ports;
-   using FtdiChip;
    
-   using Predmety;
 
    internal static partial class Testy
    {

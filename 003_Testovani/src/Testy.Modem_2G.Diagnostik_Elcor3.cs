@@ -214,7 +214,7 @@ namespace Testovani
             {
 
                 string name = "KONT_VYR_CISLA";
-                var eeprom = new global::EEPROM.WRITE_M24C01(global::Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.Helios);
+                var eeprom = new global::EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.Helios);
                 // The read buffer is sized from the module info structure so Deserialize gets
                 // exactly one record.
                 byte[] dataRd = new byte[eeprom.moduleInfo.GetStructSize()];
@@ -268,7 +268,7 @@ namespace Testovani
             private static void EEPROM_WR()
             {
                 string name = "EEPROM_WR";
-                var eeprom = new global::EEPROM.WRITE_M24C01(global::Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.Helios);
+                var eeprom = new global::EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.Helios);
                 byte[] dataWr = new byte[eeprom.moduleInfo.GetStructSize()];
 
                 MUXNastav(Tester.MUX0.MUX0_Nezapojen,
@@ -881,8 +881,8 @@ namespace Testovani
             private static void EEPROM_RD()
             {
                 string name = "EEPROM_RD";
-                var eepromModemWr = new global::EEPROM.WRITE_M24C01(global::Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.Helios);
-                var eepromModemRd = new global::EEPROM.WRITE_M24C01(global::Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.Helios);
+                var eepromModemWr = new global::EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.Helios);
+                var eepromModemRd = new global::EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.Helios);
                 byte[] dataRd = new byte[eepromModemRd.moduleInfo.GetStructSize()];
 
                 MUXNastav(Tester.MUX0.MUX0_Nezapojen,

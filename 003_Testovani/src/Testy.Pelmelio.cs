@@ -9,18 +9,13 @@ using System.IO;
 using System.IO.Compression;
 using System.Data;
 using System.Security.Cryptography;
-using StatusPristroj;
 using Telves.Comms.Core.Enums;
-using Modem;
 using Testovani;
-using Elster.DSfG;
 using Telves.Comms.Core.DataFabric;
 using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Drivers;
-using Telves.Comms.Core.Drivers.Elster;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Logs;
-using DLMS;
 using System.IO.Ports;
 using System.Net.NetworkInformation;
 using System.Management;
@@ -178,7 +173,7 @@ namespace Testovani
         {
           // Only filled check keys add rows, and Status is skipped because the Status row is
           // always added at the end of the table.
-          if (reader.GetValue("Kontrola", k).Vyplnene() && k != "Status")
+          if (Vyplnene(reader.GetValue("Kontrola", k)) && k != "Status")
           {
             // One shared Kontrola header row is added before the first check, and later checks do
             // not repeat it.
@@ -240,7 +235,7 @@ namespace Testovani
         if (reader.GetInt("PrikazyStart", "ZmenaAdresy2") > 0) param.SystemData.Adresa2 = (byte)reader.GetInt("PrikazyStart", "ZmenaAdresy2");
         // Switching to DLMS is done last among the overrides, so it wins over a protocol copied
         // back from the old IR settings.
-        if (reader.GetBool("Parametry", "PrepnoutNaDLMS")) param.SystemData.Protokol_IRHlavice = Telves.Comms.Core.Enums.PROTOCOLS.DLMS;
+        if (reader.GetBool("Parametry", "PrepnoutNaDLMS")) param.SystemData.Protokol_IRHlavice = global::Telves.Comms.Core.Enums.PROTOCOLS.DLMS;
         #region//Nastav hesla a kluce
         //Zapis puvodnich hesiel a klucov (Pouzit puvodni heslá a kluče)
         if (reader.GetBool("PrikazyStart", "ZapisPuvodnichHeselKlicu"))

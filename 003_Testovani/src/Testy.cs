@@ -1,20 +1,14 @@
-using DataGridViewAutoFilter;
-using PELMELIO;
+﻿using PELMELIO;
 using FTD2XX_NET;
 using GenDB;
-using KG;
-using KlimaDebug;
 using Myarray;
-using Pev;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Threading;
 using Tester;
-using Telves.Comms.Core.DataFabric.Signals;
 using static Telves.Comms.Core.DataFabric.PARAM;
-using IMR.APP;
 using System.Runtime.CompilerServices;
 
 namespace Testovani
@@ -22,6 +16,7 @@ namespace Testovani
     static partial class Testy
     {
         public static Monitor monitor;
+        public delegate void Monitor(string txt);
         #region CisloOPERACE
         public const int
             OPERACE_PARAMETRIZACE1 = 82,

@@ -4,12 +4,8 @@ using PELMELIO;
 using EmbeddedLoaderProEFM;
 using Ciselniky;
 using USBFLASHPROEFM;
-using Telves.Comms.Core.Drivers.IEC61107.ToshibaAlpha50.Device.Alpha50.Datagram.Variables;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Drivers.CharmTP;
-using Telves.Comms.Core.Drivers.CharmTP.Enums;
-using Telves.Comms.Core.Drivers.IEC61107.ToshibaAlpha50;
 using Testovani.micro.pico_JLink.MCU;
 
 
@@ -425,7 +421,7 @@ namespace Testovani
             // to another attempt.
             for (int i = 0; i < 10; i++)
             {
-                data1 = Pelmelio.ProtPelmelio(usbC1, Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.Testovani_ModulueIrII, HESLO_ELG.Uplne, data, 3500u, 3);
+                data1 = Pelmelio.ProtPelmelio(usbC1, global::Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.Testovani_ModulueIrII, HESLO_ELG.Uplne, data, 3500u, 3);
                 if (data1.Length > 0) break;
                 Testy.wait.ms(500);
             }
@@ -450,7 +446,7 @@ namespace Testovani
                 {
                     // The reply is not checked. Any return without an exception is recorded as OK,
                     // and any exception of any kind is recorded as ERR.
-                    data = Pelmelio.ProtPelmelio(usbC1, Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.GenerATest, HESLO_ELG.Uplne, null, 3000, 09);
+                    data = Pelmelio.ProtPelmelio(usbC1, global::Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.GenerATest, HESLO_ELG.Uplne, null, 3000, 09);
                     frm.Uloz_do_table(idLog, "OK");
                 }
                 catch (Exception)

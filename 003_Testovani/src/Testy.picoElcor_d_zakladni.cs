@@ -263,7 +263,7 @@ namespace Testovani
                    }
                     try
                     {
-                           var VerBytes = PELMELIO.Pelmelio.ProtPelmelio(usbC0, Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.Echo, PELMELIO.HESLO_ELG.Prazdne, null, 1000, 1);
+                           var VerBytes = PELMELIO.Pelmelio.ProtPelmelio(usbC0, global::Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.Echo, PELMELIO.HESLO_ELG.Prazdne, null, 1000, 1);
                     }
                     catch (Exception ex)
                     {

@@ -5,7 +5,6 @@ using GenDB;
 using Myarray;
 using Tester;
 using Telves.Comms.Core.Drivers.PelmelioII;
-using Telves.Comms.Core.Drivers.PelmelioII.Base;
 using Telves.Comms.Core.DataFabric;
 using System.Linq;
 using Ciselniky;
@@ -927,7 +926,7 @@ namespace Testovani
                 }
             }
 
-            static void SejmiHlavici()
+            internal static void SejmiHlavici()
             {
                 int cekej = 0;
                 for (cekej = 1; cekej <= 70; cekej++)

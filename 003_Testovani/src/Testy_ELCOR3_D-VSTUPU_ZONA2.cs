@@ -1,4 +1,3 @@
-using Automation;
 using ModbusPPZ;
 using System;
 using System.Collections.Concurrent;

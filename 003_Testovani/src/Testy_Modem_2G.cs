@@ -249,7 +249,7 @@ namespace Testovani
             static void KOM_KONT_VYR_CISLA()
             {
                 string keyMin = "KOM_KONT_VYR_CISLA";
-                EEPROM.WRITE_M24C01 localInfo = new EEPROM.WRITE_M24C01(Telves.Comms.Core.Enums.TYP_MODULE_INFO.ID0_M24C01);
+                EEPROM.WRITE_M24C01 localInfo = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.ID0_M24C01);
                 // The buffer is sized from the structure, so the I2C read and Deserialize always
                 // use the same length.
                 byte[] dataRead = new byte[localInfo.moduleInfo.GetStructSize()];

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using Ciselniky;
 using EEPROM;
-using HROM;
-using Logger;
 using MODBUS;
 using ModbusPPZ;
 using Telves.Comms.Core.Enums;

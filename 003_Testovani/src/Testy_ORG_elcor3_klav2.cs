@@ -4,8 +4,6 @@ using System.IO;
 using System.Windows.Forms;
 using Ciselniky;
 using EEPROM;
-using HROM;
-using Logger;
 using MODBUS;
 using ModbusPPZ;
 using Telves.Comms.Core.Enums;

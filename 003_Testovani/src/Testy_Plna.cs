@@ -7,6 +7,7 @@ using PELMELIO;
 using MODBUS;
 using Telves.Comms.Core.DataFabric;
 using Telves.Comms.Core.Enums;
+using static Testovani.Testy.miniElcor_OTK_plna;
 
 namespace Testovani
 {
@@ -237,6 +238,42 @@ namespace Testovani
                 CtiMinPocetOkIntervalPrumer(testKey, out valMin, 3, 200, 40000, 10);
                 frm.Uloz_do_table(testKey, valMin.ToString(), 3);
                 frm.Uloz_do_table("IKL_BAT1_MAX", valMin.ToString(), 3);
+            }
+
+            /// <summary>
+            /// Napětí baterie, jak ho přístroj čte (parametr 165 po 0.00488 V), průměr z deseti
+            /// čtení uložený do řádků _MIN a _MAX. Záložní baterie (vlozBaterii = false): přístroj
+            /// se vypne a nastartuje znovu s kalibrací; hlavní baterie (true): po navázání
+            /// komunikace se odpojí napájení a obsluha vloží baterii.
+            /// </summary>
+            static void NapetiBaterie(string param, bool vlozBaterii)
+            {
+                double Average = 0;
+                if (!vlozBaterii)
+                {
+                    ZNastav(0, 0);
+                    zkalibrovaneNapajeni = false;
+                }
+                Komunikace();
+                PrilozHlavici();
+                PrepON_E3(usbC1);
+                if (vlozBaterii)
+                {
+                    ZNastav(0, 0);
+                    zkalibrovaneNapajeni = false;
+                    VlozBat(param, 3, "BezBat.jpg", "SBat.jpg");
+                }
+                for (int i = 0; i < 10; i++)
+                {
+                    byte[] bufcombus = new byte[0];
+                    Pelmelio.ReadEEPROM(usbC1, out bufcombus, (ushort)165, 0, 3, 11);
+                    Average = Average + (Myarray.MyArray.BuffToUInt16(bufcombus, 7) * 0.00488);
+                    frm.UlozNamereno(param, Convert.ToString(Average / (i + 1)), 3);
+                    wait.ms(200);
+                    frm.DotazStopTest();
+                }
+                frm.Uloz_do_table(param, Convert.ToString(Average / 10), 3);
+                frm.Uloz_do_table(param.Replace("_MIN", "_MAX"), Convert.ToString(Average / 10), 3);
             }
 
             static void IKL_EXT()

@@ -7,7 +7,7 @@ using System.Management;
 using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.DataFabric;
-using Telves.Comms.Core.DataFabric.PARAM;
+using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Enums;
 using static AHoHASP.HASP;
 using KeyManager;
@@ -401,7 +401,7 @@ namespace Testovani
                     {
                         param.FlashForWrite = new PARAMTEPLOTA_4W(path, block, _pt1R);
                         pt1000.VyrobniCisloPT1 = ((PARAMTEPLOTA_4W)param.FlashForWrite).VyrobniCisloCidla1;
-                        rd = ExecuteOperationAsync(COMMAND.PACKET_OPERATION_ELCOR_WRITE, SUB_COMMAND.PACKET_OPERATION_WRITE_4W_PT1000_PARAM, pt1000, block);
+                        rd = ExecuteOperationAsync(COMMAND.PACKET_OPERATION_ELCOR_WRITE, SUB_COMMAND.PACKET_OPERATION_WRITE_4W_PT1000_PARAM, new object[] { pt1000, block });
                         frm.Uloz_do_table(parametr, rd.error == null ? "OK" : rd.error.Message);
                     }
                 }
@@ -418,7 +418,7 @@ namespace Testovani
                         var pt1000 = pt1.Objekt as TEPLOTA_4WDATA;
                         param.FlashForWrite = new PARAMTEPLOTA_4W(path + pt1.VyrobniCislo.ToString() + ".txt", block, _pt1R);
                         pt1000.VyrobniCisloPT1 = ((PARAMTEPLOTA_4W)param.FlashForWrite).VyrobniCisloCidla1;
-                        rd = ExecuteOperationAsync(COMMAND.PACKET_OPERATION_ELCOR_WRITE, SUB_COMMAND.PACKET_OPERATION_WRITE_4W_PT1000_PARAM, pt1000, block);
+                        rd = ExecuteOperationAsync(COMMAND.PACKET_OPERATION_ELCOR_WRITE, SUB_COMMAND.PACKET_OPERATION_WRITE_4W_PT1000_PARAM, new object[] { pt1000, block });
                         frm.Uloz_do_table(parametr, rd.error == null ? "OK" : rd.error.Message);
                     }
                 }

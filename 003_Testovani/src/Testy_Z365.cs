@@ -12,6 +12,8 @@ namespace Testovani {
         /// omezovace z T024
         /// </summary>
         public static partial class d_omezovace_B02 {
+            // Data words of the BIN outputs (BIN_16: 0x10 ...)
+            const ushort BIN_00 = 0x00, BIN_01 = 0x01, BIN_16 = 0x10, BIN_17 = 0x11;
             // U_MP2 - v 52 jiz není BMAX!
 
             // - U_MP2 - OK 24.11.2014
@@ -183,6 +185,9 @@ namespace Testovani {
             private static bool test_s_baterkou;
 
             private const double R_1Wire  = 0.1;
+            const ushort BIN_00 = 0x00, BIN_18 = 0x12;
+            // Settling times [ms]
+            const int WAIT_STAB_100 = 100, WAIT_STAB_200 = 200, WAIT_STAB_300 = 300, WAIT_STAB_1S = 1000;
 
             
 
@@ -204,7 +209,7 @@ namespace Testovani {
                     // this one value, so the units must not change during a run.
                     test_s_baterkou = JeBaterka();
 
-                    Testy.NulujTester();
+                    Testy.NulujTester(0);
                     foreach (DataRow row in tests) {
                         string param = row["PARAMETR"].ToString();
                         // Rows without a parameter name or with a result already measured are

@@ -3,6 +3,7 @@ using GenDB;
 using Ciselniky;
 using EEPROM;
 using Tester;
+using MERRAN = Tester.MERROZSAH;
 
 namespace Testovani
 {

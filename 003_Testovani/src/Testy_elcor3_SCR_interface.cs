@@ -1,6 +1,5 @@
 using Tester;
 using System.IO.Ports;
-using Comunication;
 using Ciselniky;
 
 

@@ -269,7 +269,7 @@ namespace Testovani
                 string varName = "KOM_KONT_VYR_CISLA";
                 // The module info layout is chosen by OPERACE_PARAMETRIZACE3 cast to
                 // TYP_MODULE_INFO, so the buffer size follows that type.
-                EEPROM.WRITE_M24C01 eep = new EEPROM.WRITE_M24C01((Telves.Comms.Core.Enums.TYP_MODULE_INFO)OPERACE_PARAMETRIZACE3);
+                EEPROM.WRITE_M24C01 eep = new EEPROM.WRITE_M24C01((global::Telves.Comms.Core.Enums.TYP_MODULE_INFO)OPERACE_PARAMETRIZACE3);
                 byte[] pole = new byte[eep.moduleInfo.GetStructSize()];
                 MUXNastav(MUX0.Open, MUX1.Open, MUX2.TP7, MUX3.TP9, MUX4.Open, MUX5.Open, MUX6.TP7, MUX7.Open);
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);

@@ -433,11 +433,11 @@ namespace Testovani
                     try
                     {
                         driver.NewAddressTransmitter(zz, z.VyrobniCislo, z.AdresaZarizeni);
-                        driver.ForceSingleCoil(zz, Telves.Comms.Core.Enums.MODBUS_CODE.DIGITAL_CELL_INIT);
+                        driver.ForceSingleCoil(zz, global::Telves.Comms.Core.Enums.MODBUS_CODE.DIGITAL_CELL_INIT);
                         // The 500 ms gap between the INIT and END coils gives the sensor time to
                         // take the new address.
                         wait.ms(500);
-                        driver.ForceSingleCoil(zz, Telves.Comms.Core.Enums.MODBUS_CODE.DIGITAL_CELL_END);
+                        driver.ForceSingleCoil(zz, global::Telves.Comms.Core.Enums.MODBUS_CODE.DIGITAL_CELL_END);
                     }
                     catch (Exception ex)
                     {

@@ -7,9 +7,8 @@ using System.Text;
 using System.Data;
 using System.IO;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.DataFabric.PARAM;
+using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Drivers;
-using Telves.Comms.Core.DataFabric.BG4;
 
 namespace Testovani
 {
@@ -140,7 +139,7 @@ namespace Testovani
 
                             if (((OBJEKTDATA)paramKonst).Umi_ELCOR3)
                             {
-                                tabulky = VanillaExecuteAsync(OPERACE_DEGRADACE, SUB_COMMAND.None).dataObject as TabulkyKompresibility;
+                                tabulky = VanillaExecuteAsync((COMMAND)OPERACE_DEGRADACE, SUB_COMMAND.None).dataObject as TabulkyKompresibility;
                                 // The table reports where the password configuration sits; that
                                 // address and length are passed on to the read.
                                 byte[] offsetLength = tabulky.GetAddressAndLength(TabulkyKompresibility.eTABULKY.PASSWORDCONFIG);
@@ -153,7 +152,7 @@ namespace Testovani
                             }
                             else
                             {
-                                Password_ID heslo = (Password_ID)VanillaExecuteAsync(OPERACE_PARAMETRIZACE2a, SUB_COMMAND.None).dataObject;
+                                Password_ID heslo = (Password_ID)VanillaExecuteAsync((COMMAND)OPERACE_PARAMETRIZACE2a, SUB_COMMAND.None).dataObject;
                                 stavHesla = heslo.Password == heslaOld[0].Password;
                                 frm.Uloz_do_table(parametr, stavHesla ? "1" : "0");
                                 // Devices without this capability compare only the first password,
@@ -184,7 +183,7 @@ namespace Testovani
                             bool stavKlice = true;
                             driver.Restart();
 
-                            TabulkyKompresibility tabulky3 = VanillaExecuteAsync(OPERACE_DEGRADACE, SUB_COMMAND.None).dataObject as TabulkyKompresibility;
+                            TabulkyKompresibility tabulky3 = VanillaExecuteAsync((COMMAND)OPERACE_DEGRADACE, SUB_COMMAND.None).dataObject as TabulkyKompresibility;
                             byte[] offsetLength2 = tabulky3.GetAddressAndLength(TabulkyKompresibility.eTABULKY.CRYPTKEY);
                             byte[] data2 = (byte[])VanillaExecuteAsync(COMMAND.READ_SHA1, SUB_COMMAND.None, offsetLength2).dataObject;
 

@@ -19,6 +19,7 @@ using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Driver.Communication;
 using Telves.Comms.Core.Communication;
+using KeyManager;
 
 using static System.Math;
 using PASSWORDID = Telves.Comms.Core.DataFabric.Password_ID;
@@ -47,7 +48,7 @@ namespace Testovani
 			{
 				// Hides only a NACK carrying the given code. Any other error, or a NACK with
 				// another code, stays in rd.error and is reported.
-				if (rd.error is Obvivo.Comms.Core.Communication.NackException ex && ex?.Code == hidenError)
+				if (rd.error is global::Telves.Comms.Core.Communication.NackException ex && ex?.Code == hidenError)
 					rd.error = null;
 			}
 

@@ -239,7 +239,7 @@ namespace Testovani
                     ushort[] wRecPack1W;
                     SProved(new ushort[] { 3, 794, 0xCCA9, 0 }, out wRecPack1W); 
                     #endregion
-                double proud1Wx = Curr_decodeDS2756(wRecPack1W[9]);
+                double proud1Wx = Curr_decodeDS2756(wRecPack1W[9], R_1Wire);
 
                 outPack[1] = 0x6C;              // Zapis EEPROM 
                 outPack[2] = 0x33;              // regZastaven(3Adr), 
@@ -319,7 +319,7 @@ namespace Testovani
                 #endregion
 
                 // decode acummulated current
-                double proud1W = Curr_decodeDS2756(wRecPack[9]);
+                double proud1W = Curr_decodeDS2756(wRecPack[9], R_1Wire);
                 string hlaska;
                 double wb;
                 wb = Math.Abs(proud1W);

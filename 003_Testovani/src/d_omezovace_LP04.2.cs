@@ -1,8 +1,6 @@
 using System.Windows.Forms;
 
-using DataAccess;
 using GenDB;
-using GenPPZ;
 using Tester;
 
 namespace Testovani

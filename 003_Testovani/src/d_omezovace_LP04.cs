@@ -41,7 +41,7 @@ namespace Testovani
                     if (chb_test_rep != null && !test_s_baterkou)
                         chb_test_rep.Checked = false;
 
-                    NulujTester();
+                    NulujTester(0);
 
                     foreach (DataRow t in dr)
                     {
@@ -211,7 +211,7 @@ namespace Testovani
                 ushort[] nactene;
 
                 SProved(new ushort[] { 3, 0x31A, 0xCC69, 0x00 }, out nactene); // cteni registru modu
-                double proudDS2756 = Curr_decodeDS2756(nactene[9]); // nacitane proudu DS2756 z registru proudu
+                double proudDS2756 = Curr_decodeDS2756(nactene[9], R_1Wire); // nacitane proudu DS2756 z registru proudu
                 zapis[1] = 0x6C; // cislo registru
                 zapis[2] = 0x33; // cislo registru
                 // Writes the negated measured current in steps of 0.015625 A to cancel the offset.
@@ -298,7 +298,7 @@ namespace Testovani
                     wait.ms(100);
                 }
                 SProved(new ushort[] { 3, 0x31A, 0xCC69, 0x1000 }, out nactene);
-                proudDS2756 = Curr_decodeDS2756(nactene[9]); // nacitane proudu DS2756 z registru proudu
+                proudDS2756 = Curr_decodeDS2756(nactene[9], R_1Wire); // nacitane proudu DS2756 z registru proudu
 
                 double test = Math.Abs(proudDS2756);
                 test = Convert.ToDouble(test.ToString("0.000"));

@@ -3,9 +3,7 @@ using System.Linq;
 using System.Data;
 using System.Windows.Forms;
 
-using DataAccess;
 using GenDB;
-using GenPPZ;
 using Tester;
 
 namespace Testovani

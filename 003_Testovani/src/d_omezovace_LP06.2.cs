@@ -1,17 +1,13 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using DataGridViewAutoFilter;
 using GenDB;
-using Data;
 using System.Net.NetworkInformation;
 using System.Data;
 using Tester;
 using EEPROM;
-using Zpravy;
 using System.IO.Ports;
 using System.Management;
-using Rychla_prodejna_variant1;
 
 namespace Testovani
 {

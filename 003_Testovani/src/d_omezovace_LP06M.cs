@@ -469,6 +469,11 @@ namespace Testovani
         {
             #region vstupy pro napájecí baterie
             private const double R_1Wire = 0.1;
+            // Battery voltage set on the source Z0 (U_BAT_RAW: the same voltage on Z1, not calibrated)
+            static class Jmereni
+            {
+                public const double U_BAT = 3.7, U_BAT_RAW = U_BAT;
+            }
             #endregion
 
             // 2.17. Testování parametrů přístroje
@@ -501,7 +506,7 @@ namespace Testovani
                     //<<<<<<<===== 06MS měří i s bat. napájením
                     test_s_baterkou = JeBaterka();
 
-                    NulujTester();
+                    NulujTester(0);
 
                     // vybrané parametry hodnot najdi podle jména v DataTable a zavolej odpovídající funkci
                     foreach (DataRow r in dr_t)

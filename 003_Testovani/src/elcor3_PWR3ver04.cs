@@ -1,8 +1,6 @@
 using System;
 using Tester;
 using EEPROM;
-using ftd2xx;
-using ftdi_vyroba;
 using Telves.Comms.Core.Enums;
 
 namespace Testovani

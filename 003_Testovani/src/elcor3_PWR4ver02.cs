@@ -1,7 +1,5 @@
 using System;
 using System.Data;
-using ftd2xx;
-using ftdi_vyroba;
 using EEPROM;
 using Tester;
 using Telves.Comms.Core.Enums;

@@ -7,6 +7,9 @@ namespace Testovani
 {
     static partial class Testy
     {
+        // DMUX_RLY_n: relay n of a DMUX channel, the number DMUXNastav takes (0 = no relay).
+        const ushort DMUX_RLY_0 = 0, DMUX_RLY_1 = 1, DMUX_RLY_2 = 2, DMUX_RLY_4 = 4, DMUX_RLY_5 = 5, DMUX_RLY_6 = 6, DMUX_RLY_7 = 7;
+
         public static partial class elcor3_RS232
         {
             /// <summary>

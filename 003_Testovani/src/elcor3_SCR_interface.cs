@@ -5,9 +5,6 @@ using HANDLE = System.UInt32;
 using PPZ_ID_HANDLE = System.UInt32;
 
 using Telves.Comms.Core.Enums;
-using Eksis;
-using RegistrPlus;
-using MereniFrequence;
 using Tester;
 
 namespace Testovani

@@ -292,7 +292,7 @@ namespace Testovani
 			private static void EEPROM_WR()
 			{
 				string cv = "EEPROM_WR";
-				EEPROM.WRITE_M24C01 m = new WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.AO_Module); // AO
+				EEPROM.WRITE_M24C01 m = new WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.AO_Module); // AO
 				ZNastav(0, 3.3);
 				BINNastav(Tester.BINPIN.V44OUTPUT_ZAP, true); // OE44 = 1
 

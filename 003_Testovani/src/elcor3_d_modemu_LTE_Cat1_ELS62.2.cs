@@ -2,9 +2,10 @@ using System;
 using System.Collections.Generic;
 using Telves.Comms.Core.Enums;
 using ModbusPPZ;
-using LogFiles;
 using Ciselniky;
 using Tester;
+using BIN_PIN = Tester.BINPIN;
+using Merst = Tester.MERVST;
 
 namespace Testovani
 {
@@ -75,7 +76,7 @@ namespace Testovani
                 // DMUXEnable is turned off before the multiplexers are rerouted, so the meter is
                 // not left on the previous channel while switching.
                 DMUXEnable(ADDR.DPS, false);
-                MUXNastav(MUX0.FREE, FREE, FREE, RM4, FREE, FREE, U_bat, FREE);
+                MUXNastav(MUX0.FREE, MUX1.FREE, MUX2.FREE, MUX3.RM4, MUX4.FREE, MUX5.FREE, MUX6.U_bat, MUX7.FREE);
                 DMUXNastav(0, 0, 0, 3, 0, 0, 0, 0);
                 MNastav(Merst.Udc, 0);                      // Nastaveni napeti
 
@@ -86,7 +87,7 @@ namespace Testovani
                 frm.Uloz_do_table("UNAP38_Q4_ON_MAX", hodnota.ToString(), 2); 
 
                 par = "U_TP26_MIN";
-                MUXNastav(MUX0.FREE, FREE, FREE, FREE, T26, FREE, U_bat, FREE);
+                MUXNastav(MUX0.FREE, MUX1.FREE, MUX2.FREE, MUX3.FREE, MUX4.T26, MUX5.FREE, MUX6.U_bat, MUX7.FREE);
                 DMUXNastav(0, 0, 0, 0, 1, 0, 0, 0);
                 MNastav(Merst.Udc, 0);
                 wait.ms(100);
@@ -95,7 +96,7 @@ namespace Testovani
                 frm.Uloz_do_table("U_TP26_MAX", hodnota.ToString(), 1);
                 
                 par = "U_TP26_OV_MIN";
-                MUXNastav(MUX0.FREE, OVb, FREE, FREE, T26, FREE, U_bat, FREE);
+                MUXNastav(MUX0.FREE, MUX1.OVb, MUX2.FREE, MUX3.FREE, MUX4.T26, MUX5.FREE, MUX6.U_bat, MUX7.FREE);
                 DMUXNastav(0, 0, 0, 0, 1, 0, 0, 0);
                 MNastav(Merst.Udc, 0);
 
@@ -111,7 +112,7 @@ namespace Testovani
                 else
                 {
                     wait.ms(200);
-                    MUXNastav(MUX0.FREE, OVb, FREE, FREE, T26, FREE, U_bat, OVb); // Odpojeni baterie (WAKEUP)
+                    MUXNastav(MUX0.FREE, MUX1.OVb, MUX2.FREE, MUX3.FREE, MUX4.T26, MUX5.FREE, MUX6.U_bat, MUX7.OVb); // Odpojeni baterie (WAKEUP)
                     DMUXNastav(0, 0, 0, 0, 1, 0, 0, 1);
                 }
                 // The 150 ms settle follows either disconnection path, so the TP26 overvoltage
@@ -125,7 +126,7 @@ namespace Testovani
                 par = "U_TP27_Q4_MIN";
                 // All DMUX selectors are zeroed here while the MUX routing stays, so TP27 is read
                 // through the default selector state.
-                MUXNastav(MUX0.FREE, OVb, FREE, FREE, T26, FREE, U_bat, FREE); // Odpojeni baterie
+                MUXNastav(MUX0.FREE, MUX1.OVb, MUX2.FREE, MUX3.FREE, MUX4.T26, MUX5.FREE, MUX6.U_bat, MUX7.FREE); // Odpojeni baterie
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
 
                 MNastav(Merst.Udc, 0);
@@ -151,7 +152,7 @@ namespace Testovani
 
                 par = "UNAP38_Q4_OFF_MIN";
                 DMUXEnable(ADDR.DPS, false);
-                MUXNastav(MUX0.FREE, FREE, FREE, RM4, FREE, FREE, U_bat, FREE);
+                MUXNastav(MUX0.FREE, MUX1.FREE, MUX2.FREE, MUX3.RM4, MUX4.FREE, MUX5.FREE, MUX6.U_bat, MUX7.FREE);
                 DMUXNastav(0, 0, 0, 3, 0, 0, 0, 0);
                 MNastav(Merst.Udc, 0);                      // Nastaveni napeti
 
@@ -173,7 +174,7 @@ namespace Testovani
             private static void KALIBZ0P_5V0()
             {
                 string par = "KALIBZ0P_5V0";
-                MUXNastav(MUX0.RM0, FREE, FREE, FREE, FREE, FREE, U_bat, FREE);
+                MUXNastav(MUX0.RM0, MUX1.FREE, MUX2.FREE, MUX3.FREE, MUX4.FREE, MUX5.FREE, MUX6.U_bat, MUX7.FREE);
                 DMUXNastav(5, 0, 0, 0, 0, 0, 0, 0);
                 MNastav(Merst.Udc, 0);
                 ZNastav(5.0, 0.0);
@@ -198,7 +199,7 @@ namespace Testovani
                 BINNastav(BIN_PIN.BIN7, true);                      // Zapni DPS      
                 wait.ms(500);
                 BINNastav(DPS_5V_ZAT, true);                    // Zapni zatez
-                MUXNastav(MUX0.FREE, FREE, FREE, RM4, FREE, FREE, U_bat, FREE);
+                MUXNastav(MUX0.FREE, MUX1.FREE, MUX2.FREE, MUX3.RM4, MUX4.FREE, MUX5.FREE, MUX6.U_bat, MUX7.FREE);
                 DMUXNastav(0, 0, 0, 3, 0, 0, 0, 0);
 
                 MNastav(Merst.Udc, 0);
@@ -236,7 +237,7 @@ namespace Testovani
                 byte[] buffT_module_info = new byte[wr.moduleInfo.GetStructSize()];
 
                 // nastavení na kontakty U14.5 (EN1) 
-                MUXNastav(MUX0.RM1, FREE, OVpl, OVpl, FREE, FREE, T195, FREE);
+                MUXNastav(MUX0.RM1, MUX1.FREE, MUX2.OVpl, MUX3.OVpl, MUX4.FREE, MUX5.FREE, MUX6.T195, MUX7.FREE);
                 DMUXNastav(6, 0, 6, 4, 0, 0, 6, 0);
                 // nastavení napájení modemu
                 ZNastav(0, 3.6);
@@ -305,13 +306,13 @@ namespace Testovani
                 // ![V_KONSTANTY;93] T24=PŘ33, T25=PŘ7
                 MUXNastav(
                     MUX0.RM7,                    // T24 - UART
-                    FREE,
-                    FREE,
-                    FREE,
-                    NET_UART,
-                    RM5,
-                    FREE,
-                    RM1);                        // T25 - U_bat
+                    MUX1.FREE,
+                    MUX2.FREE,
+                    MUX3.FREE,
+                    MUX4.NET_UART,
+                    MUX5.RM5,
+                    MUX6.FREE,
+                    MUX7.RM1);                        // T25 - U_bat
 
                 DMUXNastav(
                     7,

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Tester;
+using static Tester.BINPIN;
 
 namespace Testovani
 {
@@ -8,6 +9,12 @@ namespace Testovani
     {
         public static partial class elcor3_d_vstupu_zona2_094
 		{
+			// MUXn_r: route r of multiplexer n (7 = NC), the numbers that MUXNastav(int, ...) takes.
+			const int MUX0_0 = 0, MUX0_1 = 1, MUX0_3 = 3, MUX0_6 = 6, MUX0_7 = 7, MUX1_2 = 2, MUX1_5 = 5, MUX1_7 = 7;
+			const int MUX2_3 = 3, MUX2_7 = 7, MUX3_3 = 3, MUX3_7 = 7, MUX4_2 = 2, MUX4_3 = 3, MUX4_4 = 4, MUX4_7 = 7;
+			const int MUX5_1 = 1, MUX5_6 = 6, MUX5_7 = 7, MUX6_2 = 2, MUX6_3 = 3, MUX6_7 = 7, MUX7_2 = 2, MUX7_6 = 6, MUX7_7 = 7;
+			const ModbusPPZ.ADDR INDUL = ModbusPPZ.ADDR.INDUL;
+
 			private static void IB1_NAP()
 			{
 				String key;

@@ -81,6 +81,17 @@ namespace Testovani
             const int MspListIndex = 574;
             const int maxPokusu = 40;
             const ushort ADDR_MODULE_INFO = 6592;
+            /// <summary>
+            /// One key of the keypad test: row name, code the keypad reports while only that key is
+            /// down, and the picture shown to the operator.
+            /// </summary>
+            class F<T1, T2, T3>
+            {
+                public T1 parametr;
+                public T2 Keyboard;
+                public T3 img;
+                public F(T1 parametr, T2 Keyboard, T3 img) { this.parametr = parametr; this.Keyboard = Keyboard; this.img = img; }
+            }
             private static void U_START_MIN()
             {
                 string par = "U_START_MIN";
@@ -90,7 +101,7 @@ namespace Testovani
                 MNastav(Tester.MERVST.MERVST_11mA, 0);
                 ZNastav(3.6, 0.0);
                 wait.ms(100);
-                CtiPrumer(out double v, n: 100, dt_mereni: 300);
+                CtiPrumer(out double v, 100, 300);
                 frm.Uloz_do_table(par, v.ToString(),3);
                 frm.Uloz_do_table("U_START_MAX", v.ToString(), 3);
                 OdpojSignal();
@@ -140,7 +151,7 @@ namespace Testovani
                 MNastav(Tester.MERVST.MERVST_11mA, 0);
                 ZNastav(0, 0.0);
                 wait.ms(100);
-                CtiPrumer(out double v, n: 100, dt_mereni: 300);
+                CtiPrumer(out double v, 100, 300);
                 frm.Uloz_do_table(par, v.ToString(), 3);
                 frm.Uloz_do_table("UKL_MAX", v.ToString(), 3);
 
@@ -152,7 +163,7 @@ namespace Testovani
                 MNastav(Tester.MERVST.MERVST_0Ohm, 3);
                 ZNastav(0.0, 0.0);
                 wait.ms(100);
-                CtiPrumer(out v, n: 100, dt_mereni: 1000);
+                CtiPrumer(out v, 100, 1000);
                 // The measured voltage is divided by 2200 to give a current. For example, a
                 // reading of 2.2 becomes 0.001.
                 v /= 2200;
@@ -168,8 +179,8 @@ namespace Testovani
                 BINNastav(14);
                 wait.s(2);
                 BINNastav(12);
-                CekejNaInterval(par, out v, pocet: 3, dt_cekani: 200, timeout: 15000, dtmezi: 100);
-                CtiPrumer(out v, n: 100, dt_mereni: 1000);
+                CekejNaInterval(par, out v, 3, 200, 15000, 100);
+                CtiPrumer(out v, 100, 1000);
                 v /= 2200;
                 frm.Uloz_do_table(par, v.ToString(), 3);
                 frm.Uloz_do_table("IKL_MAX", v.ToString(), 3);

@@ -8,7 +8,6 @@ using Telves.Comms.Core.DataFabric;
 using GenDB;
 using System.Diagnostics.Eventing.Reader;
 using static Telves.Comms.Core.DataFabric.PARAM;
-using static Telves.Comms.Core.DataFabric.SYSTEMDATAKONST;
 using Tester;
 
 namespace Testovani

@@ -1,5 +1,4 @@
-using DataFabric.Tools;
-using DataFabric.VarObjects.MBVarObject.DataFlash;
+using Telves.Comms.Core.DataFabric;
 using Eventa;
 using FirmwareUpdater.Types;
 using GenDB;

@@ -89,7 +89,7 @@ namespace Testovani
                 string nazev = "KONT_VYR_CISLA";
 
                 // The HBL_03 layout sets the size of the module-info block that is read back.
-                EEPROM.WRITE_M24C01 A = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.HBL_03);
+                EEPROM.WRITE_M24C01 A = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.HBL_03);
                 byte[] data = new byte[A.moduleInfo.GetStructSize()];
 
                 //signál
@@ -126,7 +126,7 @@ namespace Testovani
             {
                 string nazev = "EEPROM_HBL_03U_WR";
 
-                EEPROM.WRITE_M24C01 A = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.elcor_lite);
+                EEPROM.WRITE_M24C01 A = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.elcor_lite);
                 byte[] data = new byte[A.moduleInfo.GetStructSize()];
 
                 //signál
@@ -368,8 +368,8 @@ namespace Testovani
             {
                 string nazev = "EEPROM_HBL_03U_RD";
 
-                EEPROM.WRITE_M24C01 A = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.elcor_lite);
-                EEPROM.WRITE_M24C01 B = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.elcor_lite);
+                EEPROM.WRITE_M24C01 A = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.elcor_lite);
+                EEPROM.WRITE_M24C01 B = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.elcor_lite);
                 // The buffer starts at the module-info size. Each CteniI2C call gets its block's
                 // own size, and the buffer is passed by ref so the call can resize it.
                 byte[] data = new byte[B.moduleInfo.GetStructSize()];
@@ -448,7 +448,7 @@ namespace Testovani
             {
                 string nazev = "EEPROM_HBL_03_WR";
 
-                EEPROM.WRITE_M24C01 A = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.HBL_03);
+                EEPROM.WRITE_M24C01 A = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.HBL_03);
                 byte[] data = new byte[A.moduleInfo.GetStructSize()];
 
                 //signál
@@ -485,8 +485,8 @@ namespace Testovani
             {
                 string nazev = "EEPROM_HBL_03_RD";
 
-                EEPROM.WRITE_M24C01 A = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.HBL_03);
-                EEPROM.WRITE_M24C01 B = new EEPROM.WRITE_M24C01(Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.HBL_03);
+                EEPROM.WRITE_M24C01 A = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.HBL_03);
+                EEPROM.WRITE_M24C01 B = new EEPROM.WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.HBL_03);
                 byte[] data = new byte[B.moduleInfo.GetStructSize()];
 
                 //signál

@@ -3,12 +3,8 @@ using System.Text;
 using System.Windows.Forms;
 
 using Telves.Comms.Core.Drivers.PelmelioII;
-using Telves.Comms.Core.Drivers.PelmelioIII;
-using Telves.Comms.Core.Drivers.Mbus;
 using Telves.Comms.Core.Drivers;
-using Telves.Comms.Core.Drivers.Modbus;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Drivers.Toshiba8;
 using Tester;
 
 namespace Testovani

@@ -810,7 +810,7 @@ namespace Testovani
                     frm.DotazStopTest();
                     try
                     {
-                        Pelmelio.Protokol5Toshiba(usbC, Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.VYR_READ_READONLY_SQL, 1000, 1);
+                        Pelmelio.Protokol5Toshiba(usbC, global::Telves.Comms.Core.Enums.VYROBNI_PRIKAZ.VYR_READ_READONLY_SQL, 1000, 1);
                     }
                     catch (Exception)
                     {

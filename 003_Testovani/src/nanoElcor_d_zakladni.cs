@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using static Telves.Comms.Core.DataFabric.PARAM;
-using Telves.Comms.Core.DataFabric.HESLA;
 using Telves.Comms.Core.DataFabric;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.Drivers;
@@ -263,7 +262,7 @@ namespace Testovani
             {
                 string nameKONST = "RTC_REG";
 
-                byte[] CONFIG = new byte[Telves.Comms.Core.CommsConsts.OPERACE_EDT_INIC];
+                byte[] CONFIG = new byte[global::Telves.Comms.Core.CommsConsts.OPERACE_EDT_INIC];
                 int iConfig = 0;
 
                 NastavKomunikaci();
@@ -565,7 +564,7 @@ namespace Testovani
             static private void DI13_1()
             {
                 string nameKONST = "DI13_1";
-                byte[] CONFIG = new byte[Telves.Comms.Core.CommsConsts.OPERACE_EDT_INIC];
+                byte[] CONFIG = new byte[global::Telves.Comms.Core.CommsConsts.OPERACE_EDT_INIC];
                 int iConfig = 0;
                 long DIvysledek = 0;
                 string result = string.Empty;

@@ -882,6 +882,17 @@ namespace GenDB
         /// </summary>
         public static string Get_LastFW(string vyr_c, string parametr, ref DateTime datum)
         {
+            if (IsXML())
+            {
+                foreach (DataRow test in T_TestListXML(vyr_c).Rows)
+                    foreach (DataRow r in T_TestValuesXML(test["ID_VYROBA_TEST"].ToString()).Rows)
+                        if ((string)r["PARAMETR"] == parametr && (bool)r["STAV"])
+                        {
+                            datum = (DateTime)test["DATCAS"];
+                            return (string)r["PATH"];
+                        }
+                return "";
+            }
             string sql =
                 "SELECT TOP(1) C_TEST.PATH, C_VYROBA_TEST.DATCAS " +
                 "FROM C_TEST INNER JOIN " +
@@ -893,6 +904,53 @@ namespace GenDB
             if (table.Rows.Count > 0)
                 datum = (DateTime)table.Rows[0]["DATCAS"];
             return table.Rows.Count > 0 ? (string)table.Rows[0]["PATH"] : "";
+        }
+        #endregion
+
+        #region Vysledky XML
+        /// <summary>
+        /// XML režim (jako T_TestList): testy výrobního čísla ze souborů UlozTest
+        /// data\&lt;vyr_c&gt; &lt;yyyy.MM.dd HH_mm_ss&gt; OK|ERR.txt, nejnovější první. ID_VYROBA_TEST je cesta souboru.
+        /// </summary>
+        public static DataTable T_TestListXML(string vyr_c)
+        {
+            DataTable tab = new DataTable();
+            tab.Columns.Add("ID_VYROBA_TEST", typeof(string));
+            tab.Columns.Add("STAV", typeof(bool));
+            tab.Columns.Add("DATCAS", typeof(DateTime));
+            string dir = Application.StartupPath + @"\data\";
+            if (Directory.Exists(dir))
+                foreach (string file in Directory.GetFiles(dir, vyr_c + " *.txt"))
+                {
+                    string[] s = Path.GetFileNameWithoutExtension(file).Split(' ');
+                    DateTime datcas;
+                    if (s.Length == 4 && DateTime.TryParseExact(s[1] + " " + s[2], "yyyy.MM.dd HH_mm_ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out datcas))
+                        tab.Rows.Add(file, s[3] == "OK", datcas);
+                }
+            tab.DefaultView.Sort = "DATCAS DESC";
+            return tab.DefaultView.ToTable();
+        }
+
+        /// <summary>
+        /// XML režim (jako T_TestValues): řádky souboru výsledku (POR_CISLO|OK|VELICINA|PARAMETR|NAMERENO|...|PATH|POPIS) podle POR_CISLO.
+        /// </summary>
+        public static DataTable T_TestValuesXML(string id_vyroba_test)
+        {
+            DataTable tab = new DataTable();
+            tab.Columns.Add("STAV", typeof(bool));
+            tab.Columns.Add("POR_CISLO", typeof(int));
+            tab.Columns.Add("PARAMETR", typeof(string));
+            tab.Columns.Add("NAMERENO", typeof(string));
+            tab.Columns.Add("PATH", typeof(string));
+            foreach (string line in File.ReadAllLines(id_vyroba_test, Encoding.Default))
+            {
+                string[] s = line.Split('|');
+                int por_cislo;
+                if (s.Length >= 9 && int.TryParse(s[0], out por_cislo))
+                    tab.Rows.Add(s[1] == "OK", por_cislo, s[3], s[4], s[8]);
+            }
+            tab.DefaultView.Sort = "POR_CISLO";
+            return tab.DefaultView.ToTable();
         }
         #endregion
 

@@ -323,7 +323,9 @@ namespace GenDB
             ZavestiHlavicku,
             ZmackniSpravne,
             zmackni_S1,
-            Zrus_Akci
+            Zrus_Akci,
+            VLOZ_BATERII,
+            Výstraha
         }
 
         //////////////////////////////////////////////////////////////////////////

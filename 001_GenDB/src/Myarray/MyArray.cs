@@ -16,7 +16,7 @@ namespace Myarray
     /// Static helpers for resizing and slicing arrays, packing numbers into byte buffers in several
     /// device formats, hex and decimal text conversion, files, images and culture.
     /// </summary>
-    public class MyArray
+    public static class MyArray
     {
         /// <summary>
         /// creates-reinitializes new array and preserves its content
@@ -179,11 +179,11 @@ namespace Myarray
             Buff[Offset] = (byte)(cislo >> 8);
             Buff[Offset + 1] = (byte)(cislo & 0xFF);
         }
-        public static ushort BuffToUInt16(byte[] Buff, int Offset)
+        public static ushort BuffToUInt16(this byte[] Buff, int Offset)
         {
             unchecked { return (ushort)(Buff[Offset + 1] * 256 + Buff[Offset]); }
         }
-        public static ushort BuffToUInt16Otoc(byte[] Buff, int Offset)
+        public static ushort BuffToUInt16Otoc(this byte[] Buff, int Offset)
         {
             unchecked { return (ushort)(Buff[Offset] * 256 + Buff[Offset + 1]); }
         }

@@ -1,12 +1,8 @@
 using Ciselniky;
-using CommuncationPC;
 using Myarray;
-using Prectiprecemodbus;
-using RFID_C;
 using System.Security.Cryptography;
 using System.Threading;
 using System.Windows.Forms;
-using TELVES;
 using Usb;
 using WAIT_MS_US;
 

@@ -1,6 +1,5 @@
 using Myarray;
 using WAIT_MS_US;
-using Prectiprecemodbus;
 
 namespace ELCOR3MODULY
 {

@@ -34,13 +34,13 @@ namespace GPRS
         private bool _fContinue = false;
         public DataTable _tabGPRS_KOMUNIK = null;
 
-        public Obvivo.Comms.Core.DataFabric.REGISTRACEGPRSDATA _registrace = null;
+        public Telves.Comms.Core.DataFabric.REGISTRACEGPRSDATA _registrace = null;
 
         /// <summary>
         /// Ring buffer of _maxException entries, paired by index with _komunikace; _pocetRegistraci
         /// wraps to 0 when it reaches the array length.
         /// </summary>
-        public Obvivo.Comms.Core.DataFabric.REGISTRACEGPRSDATA[] _poleRegistraci = new Obvivo.Comms.Core.DataFabric.REGISTRACEGPRSDATA[_maxException];
+        public Telves.Comms.Core.DataFabric.REGISTRACEGPRSDATA[] _poleRegistraci = new Telves.Comms.Core.DataFabric.REGISTRACEGPRSDATA[_maxException];
         public string[] _komunikace = new string[_maxException];
 
         public int _pocetRegistraci = 0;
@@ -145,11 +145,11 @@ namespace GPRS
                                 // per-connection handler.
                                 if ((inBuff[0] == 0x02) && (inBuff[1] == 0xFE))
                                 {
-                                    inBuff = new Obvivo.Comms.Core.Protocols.PelmelioIIProtocol().UnpackFromProtocolPacket(inBuff, Obvivo.Comms.Core.Drivers.PelmelioII.PacketGroup.PA_KOMUNIKACE, false);
+                                    inBuff = new Telves.Comms.Core.Protocols.PelmelioIIProtocol().UnpackFromProtocolPacket(inBuff, Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.PA_KOMUNIKACE, false);
                                 }
                             }
                             else
-                                inBuff = PELMELIO.Pelmelio.ProtPelmelio(stream, Obvivo.Comms.Core.Drivers.PelmelioII.PacketGroup.PA_KOMUNIKACE, PELMELIO.HESLO_ELG.Neni, null, 1000, 5);
+                                inBuff = PELMELIO.Pelmelio.ProtPelmelio(stream, Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.PA_KOMUNIKACE, PELMELIO.HESLO_ELG.Neni, null, 1000, 5);
                         }
                         // kontrola prijatych dat
                         if (inBuff.Length.Equals(0))
@@ -172,7 +172,7 @@ namespace GPRS
                             if (_pocetRegistraci.Equals(_poleRegistraci.Length))
                                 _pocetRegistraci = 0;
 
-                            _registrace = new Obvivo.Comms.Core.DataFabric.REGISTRACEGPRSDATA(new MemoryStream(inBuff), 0);
+                            _registrace = new Telves.Comms.Core.DataFabric.REGISTRACEGPRSDATA(new MemoryStream(inBuff), 0);
                             MonitorPrint("Rozpoznana GPRS registrace (" + _pocetRegistraci.ToString() +
                                          ") Vyr_c(" + _registrace.VyrobniCisloPristroje.ToString() +
                                          "), IMEI(" + _registrace.ID_Modem + ")");
@@ -216,7 +216,7 @@ namespace GPRS
                                         tmp = string.Empty;
                                         // The log-off command reuses the still-open stream, so it
                                         // must be sent before the connection is closed below.
-                                        byte[] DataIn = PELMELIO.Pelmelio.ProtPelmelio(stream, Obvivo.Comms.Core.Drivers.PelmelioII.PacketGroup.PA_ODHLAS, PELMELIO.HESLO_ELG.Prazdne, null, 1000, 5);
+                                        byte[] DataIn = PELMELIO.Pelmelio.ProtPelmelio(stream, Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.PA_ODHLAS, PELMELIO.HESLO_ELG.Prazdne, null, 1000, 5);
 
                                         if (DataIn.Length.Equals(0))
                                         {

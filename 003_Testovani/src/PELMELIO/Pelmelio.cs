@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using ModbusPPZ;
@@ -11,6 +12,7 @@ using global::Telves.Comms.Core.Communication;
 using global::Telves.Comms.Core.DataFabric;
 using global::Telves.Comms.Core.Enums;
 using global::Telves.Comms.Core.Protocols;
+using static global::Telves.Comms.Core.DataFabric.PARAM;
 
 namespace PELMELIO
 {
@@ -40,14 +42,24 @@ namespace PELMELIO
         /// <summary>Prijme ramec od 0x02 po 0x0D (bajty pred 0x02 zahodi) do timeout ms.</summary>
         internal static byte[] Prijmi(USB usb, long timeout)
         {
+            return Prijmi(kus => { int k = 0; usb.ReadBuf(kus, ref k); return k; }, timeout);
+        }
+
+        /// <summary>Ramec ze spojeni (GPRS); vyprseni ReadTimeout proudu = zatim nic neprislo.</summary>
+        static byte[] Prijmi(Stream proud, long timeout)
+        {
+            return Prijmi(kus => { try { return proud.Read(kus, 0, kus.Length); } catch (IOException) { return 0; } }, timeout);
+        }
+
+        static byte[] Prijmi(Func<byte[], int> cti, long timeout)
+        {
             byte[] ramec = new byte[4096];
             int n = 0;
             byte[] kus = new byte[4096];
             Stopwatch sw = Stopwatch.StartNew();
             while (sw.ElapsedMilliseconds < timeout && (n == 0 || ramec[n - 1] != 0x0D))
             {
-                int k = 0;
-                usb.ReadBuf(kus, ref k);
+                int k = cti(kus);
                 if (k == 0) { Thread.Sleep(2); continue; }
                 for (int i = 0; i < k && (n == 0 || ramec[n - 1] != 0x0D) && n < ramec.Length; i++)
                     if (n > 0 || kus[i] == 0x02) ramec[n++] = kus[i];
@@ -62,6 +74,13 @@ namespace PELMELIO
             byte[] ramec = new PelmelioIIProtocol().PackToProtocolPacket(dotaz, false);
             usb.PurgeTxRx();
             usb.WriteBuf(ramec, ramec.Length);
+            Vypis("TX", ramec, ramec.Length);
+        }
+
+        static void Posli(Stream proud, PelmelioIIRequestBase dotaz)
+        {
+            byte[] ramec = new PelmelioIIProtocol().PackToProtocolPacket(dotaz, false);
+            proud.Write(ramec, 0, ramec.Length);
             Vypis("TX", ramec, ramec.Length);
         }
 
@@ -98,6 +117,17 @@ namespace PELMELIO
         /// </summary>
         public static byte[] ProtPelmelio(USB usb, PacketGroup group, HESLO_ELG heslo, byte[] Data = null, long timeout = 1000, long pokusy = 1)
         {
+            return ProtPelmelio(dotaz => Posli(usb, dotaz), () => Prijmi(usb, timeout), group, heslo, Data, pokusy);
+        }
+
+        /// <summary>Tyz dotaz po spojeni s pristrojem (GPRS, NetworkStream).</summary>
+        public static byte[] ProtPelmelio(Stream proud, PacketGroup group, HESLO_ELG heslo, byte[] Data = null, long timeout = 1000, long pokusy = 1)
+        {
+            return ProtPelmelio(dotaz => Posli(proud, dotaz), () => Prijmi(proud, timeout), group, heslo, Data, pokusy);
+        }
+
+        static byte[] ProtPelmelio(Action<PelmelioIIRequestBase> posli, Func<byte[]> prijmi, PacketGroup group, HESLO_ELG heslo, byte[] Data, long pokusy)
+        {
             if (Data == null) Data = new byte[0];
             byte[] data = new byte[Data.Length + 1];
             data[0] = (byte)heslo;
@@ -109,8 +139,8 @@ namespace PELMELIO
             {
                 try
                 {
-                    Posli(usb, Dotaz(data, group, 1, 0));
-                    return new PelmelioIIProtocol().UnpackFromProtocolPacket(Prijmi(usb, timeout), group, false);
+                    posli(Dotaz(data, group, 1, 0));
+                    return new PelmelioIIProtocol().UnpackFromProtocolPacket(prijmi(), group, false);
                 }
                 catch (NackException ex)
                 {
@@ -202,7 +232,7 @@ namespace PELMELIO
         }
 
         /// <summary>Nulovani archivu vybranych maskou (bity archivu, 2 bajty).</summary>
-        public static void NulovaniArchivu(USB usb, int maska)
+        public static void NulovaniArchivu(USB usb, long maska)
         {
             ProtPelmelio(usb, PacketGroup.PERMANENT, HESLO_ELG.Uplne, BitConverter.GetBytes((ushort)maska), 3500, 3);
         }
@@ -294,6 +324,169 @@ namespace PELMELIO
         }
         #endregion
 
+        #region Konstanty, vyrobni informace a statusy
+        /// <summary>Systemove konstanty pristroje (blok CONST).</summary>
+        public static SYSTEMDATAKONST ReadSYSTEMDATAKONST(USB usb)
+        {
+            return new SYSTEMDATAKONST(ProtPelmelio(usb, PacketGroup.CONST, HESLO_ELG.Prazdne, null, 3500, 3));
+        }
+
+        /// <summary>Vyrobni informace ze skupiny group (VYR_INFO, ReadVyrInfo, PartnerReadVyrInfo ...).</summary>
+        public static VyrobniInformaceFabric ReadVyrInfo(USB usb, PacketGroup group = PacketGroup.VYR_INFO)
+        {
+            return new VyrobniInformaceFabric(ProtPelmelio(usb, group, HESLO_ELG.Prazdne, null, 3500, 3));
+        }
+
+        public static void WriteVyrInfo(USB usb, VyrobniInformaceFabric vyrInfo, PacketGroup group = PacketGroup.VYR_INFO)
+        {
+            ProtPelmelio(usb, group, HESLO_ELG.Uplne, vyrInfo.Serialize(), 3500, 3);
+        }
+
+        /// <summary>
+        /// Okamzite statusy pristroje (OkamzityStatus systemovych konstant: nizsich 32 bitu
+        /// STATUSOKAMZITY, vyssich 32 bitu STATUSOKAMZITY2). Vraci nazvy nastavenych bitu, ktere jsou
+        /// v maskach (oddelene carkou); prazdny text = zadny z nich neni nastaven.
+        /// </summary>
+        public static string ReadStatusyOkamzity(USB usb, Param_NV.STATUSOKAMZITY maska, Param_NV.STATUSOKAMZITY2 maska2)
+        {
+            UInt64 status = ReadSYSTEMDATAKONST(usb).OkamzityStatus.w64;
+            List<string> nazvy = NazvyBitu(typeof(Param_NV.STATUSOKAMZITY), (uint)status & (uint)maska);
+            nazvy.AddRange(NazvyBitu(typeof(Param_NV.STATUSOKAMZITY2), (uint)(status >> 32) & (uint)maska2));
+            return string.Join(", ", nazvy);
+        }
+
+        /// <summary>Nazev kazdeho nastaveneho bitu: prvni clen vyctu s touto hodnotou (jinak cislo bitu).</summary>
+        static List<string> NazvyBitu(Type vycet, uint bity)
+        {
+            List<string> nazvy = new List<string>();
+            for (int i = 0; i < 32; i++)
+            {
+                uint bit = 1u << i;
+                if ((bity & bit) == 0) continue;
+                var clen = vycet.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
+                    .FirstOrDefault(f => unchecked((uint)Convert.ToInt32(f.GetValue(null))) == bit);
+                nazvy.Add(clen != null ? clen.Name : "BIT" + i);
+            }
+            return nazvy;
+        }
+        #endregion
+
+        #region Parametry a okamzite hodnoty
+        /// <summary>Heslo pro pristroj ELCOR3 (sifrovany) uplne, jinak prazdne.</summary>
+        static HESLO_ELG Heslo(SYSTEMDATAKONST konst)
+        {
+            return konst.Umi_ELCOR3 ? HESLO_ELG.Uplne : HESLO_ELG.Prazdne;
+        }
+
+        /// <summary>Strom parametru pristroje: pocet bajtu bloku PARAM (DevField.ALL_DEV_FLDS = cely blok).</summary>
+        public static TreeStructure ReadParam(USB usb, int pocet, SYSTEMDATAKONST konst)
+        {
+            return new TreeStructure(ProtPelmelio(usb, PacketGroup.PARAM, Heslo(konst), BitConverter.GetBytes((ushort)pocet), 3500, 3), konst);
+        }
+
+        /// <summary>Zapise parametry ze souboru DT (.par) prikazem WRITE_PARAM (vsechny parametry).</summary>
+        public static void WriteParam(USB usb, string soubor)
+        {
+            byte[] strom = new TreeStructure(soubor).Serialize();
+            byte[] data = new byte[strom.Length + 2];
+            data[0] = (byte)COMMAND.WRITE_PARAM;
+            data[1] = (byte)SUB_COMMAND.ALL_PARAMS;
+            Buffer.BlockCopy(strom, 0, data, 2, strom.Length);
+            ProtPelmelio(usb, PacketGroup.PrikazyDoFabriky, HESLO_ELG.Uplne, data, 3500, 3);
+        }
+
+        /// <summary>Vyrobni cislo modulu (zarizeni typu typ) v souboru parametru; soubor se prepise.</summary>
+        public static void ParamSetModuly(string soubor, TYP typ, uint vyrobniCislo)
+        {
+            ContentDT dt = ContentDT.Load(soubor);
+            TreeStructure strom = new TreeStructure(dt.Get(PacketGroup.PARAM), null);
+            TLAKELGASDATA modul = strom.FindZarizeni(typ) as TLAKELGASDATA;
+            if (modul == null) throw new Exception("fce ParamSetModuly(v parametrech není modul " + typ + ")");
+            modul.VyrobniCislo = vyrobniCislo;
+            dt.zapisBlok(PacketGroup.PARAM, strom.Serialize());
+            File.WriteAllBytes(soubor, dt.GetLastStream().ToArray());
+        }
+
+        /// <summary>Velicina s oznacenim (napr. "p1", "DO1"); null, kdyz ji pristroj nema.</summary>
+        public static VELICINADATA NajdiOznaceni(TreeStructure param, string oznaceni)
+        {
+            return param.ListOfVeliciny(v => v.Oznaceni == oznaceni).FirstOrDefault();
+        }
+
+        /// <summary>Okamzite hodnoty vsech velicin stromu param (blok Cyklicka_data).</summary>
+        public static ActualStructure ReadOkamHodnoty(USB usb, TreeStructure param, int pokusy = 1)
+        {
+            return new ActualStructure(ProtPelmelio(usb, PacketGroup.Cyklicka_data, HESLO_ELG.Prazdne, null, 3500, pokusy), param);
+        }
+
+        static double Hodnota(ActualStructure okam, Func<VELICINADATA, bool> podminka, int poradi, string popis)
+        {
+            ActualNodeStructure uzel = okam.Nodes.Where(n => podminka(n.Velicina)).Skip(poradi - 1).FirstOrDefault();
+            if (uzel == null) throw new Exception("Přístroj nemá veličinu " + popis);
+            return uzel.Value;
+        }
+
+        public static double ActualValueByOznaceni(ActualStructure okam, string oznaceni)
+        {
+            return Hodnota(okam, v => v.Oznaceni == oznaceni, 1, oznaceni);
+        }
+
+        /// <summary>Hodnota veliciny typu typ s cislem cislo.</summary>
+        public static double ActualValue(ActualStructure okam, TYP typ, int cislo)
+        {
+            return Hodnota(okam, v => v.Typ == typ && v.Cislo == cislo, 1, typ + " " + cislo);
+        }
+
+        public static double ActualValue(ActualStructure okam, int typ, int cislo)
+        {
+            return ActualValue(okam, (TYP)typ, cislo);
+        }
+
+        /// <summary>Hodnota prvni veliciny typu typ meneni ze vstupu vstup.</summary>
+        public static double ActualValueByVstup(ActualStructure okam, TYP typ, int vstup)
+        {
+            return ActualValueByVstupPoradi(okam, typ, vstup, 1);
+        }
+
+        /// <summary>Hodnota poradi-te (od 1) veliciny typu typ meneni ze vstupu vstup.</summary>
+        public static double ActualValueByVstupPoradi(ActualStructure okam, TYP typ, int vstup, int poradi)
+        {
+            return Hodnota(okam, v => v.Typ == typ && v.Vstup == vstup, poradi, typ + " vstup " + vstup + " (" + poradi + ".)");
+        }
+
+        /// <summary>Nastavi hodnotu veliciny: prikaz PACKET_OPERATION_SET_ACTUAL_VALUE, Typ (2), Cislo, hodnota (double).</summary>
+        static void ZapisHodnotu(USB usb, VELICINADATA velicina, double hodnota, HESLO_ELG heslo)
+        {
+            byte[] data = new byte[2 + 3 + 8];
+            data[0] = (byte)COMMAND.PACKET_OPERATION_SET_ACTUAL_VALUE;
+            data[1] = (byte)SUB_COMMAND.NONE;
+            MyArray.UInt16ToBuff(data, 2, (ushort)velicina.Typ);
+            data[4] = velicina.Cislo;
+            Buffer.BlockCopy(BitConverter.GetBytes(hodnota), 0, data, 5, 8);
+            ProtPelmelio(usb, PacketGroup.PrikazyDoFabriky, heslo, data, 3500, 3);
+        }
+
+        public static void WriteValueByOznaceni(USB usb, TreeStructure param, string oznaceni, double hodnota)
+        {
+            VELICINADATA velicina = NajdiOznaceni(param, oznaceni);
+            if (velicina == null) throw new Exception("Přístroj nemá veličinu " + oznaceni);
+            ZapisHodnotu(usb, velicina, hodnota, HESLO_ELG.Uplne);
+        }
+
+        /// <summary>Vynuluje vsechny citace (CITACDATA, CITACKORDATA) stromu param.</summary>
+        public static void NulujCitace(USB usb, SYSTEMDATAKONST konst, TreeStructure param)
+        {
+            foreach (VELICINADATA citac in param.ListOfVeliciny(v => v is CITACDATA || v is CITACKORDATA))
+                ZapisHodnotu(usb, citac, 0, Heslo(konst));
+        }
+
+        /// <summary>Diagnostika z tovarniho archivu (skupina HW_IB_DIAG).</summary>
+        public static DiagnosticsStructure ReadArchiveTovarni(USB usb, SYSTEMDATAKONST konst)
+        {
+            return new DiagnosticsStructure(ProtPelmelio(usb, PacketGroup.HW_IB_DIAG, Heslo(konst), null, 3500, 3));
+        }
+        #endregion
+
         #region Datum a cas
         static DateTime? datCasGlobal = null;
 
@@ -315,7 +508,7 @@ namespace PELMELIO
         }
 
         /// <summary>Zapise datum a cas posunute o posun sekund (skupina Registers, operace 4).</summary>
-        public static void WriteDatCas(USB usb, DATETIMEFabric datCas, int posun = 0)
+        public static void WriteDatCas(USB usb, DATETIMEFabric datCas, long posun = 0)
         {
             DATETIMEFabric cas = datCas.AddSeconds(posun);
             byte[] data = new byte[1 + DATETIMEFabric.Size];

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using PELMELIO;
 using GenDB;
 using KeyManager;
-using Telves.Comms.Core.DataFabric.PARAM;
+using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.Systemove_konstanty;
 using Tester;

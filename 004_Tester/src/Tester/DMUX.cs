@@ -512,4 +512,32 @@ namespace Tester
         public const ushort NIC = 8;
         public const ushort ELCOR3_KLAV_ZALB30_INV = 142;
     }
+
+    // Routes given without the channel (DMUX.X): the same value on every channel.
+    public static class DMUX
+    {
+        public const ushort CH0DIS = 243;
+        public const ushort CHIN_U5 = 244;
+        public const ushort CHIN_U5_BIN5MUX = 245;
+        public const ushort CHIN_U6_OUT = 246;
+        public const ushort CHIN_U7_NAP_3p6 = 247;
+        public const ushort CHIN_U7_R2 = 248;
+        public const ushort CHIN_U7_R4 = 249;
+        public const ushort CHIN_U7_R6 = 250;
+        public const ushort CHIN_U7_U5 = 251;
+        public const ushort CHTEST_R = 252;
+        public const ushort CHTEST_U = 253;
+    }
+
+    // MUX routes given without the channel (MUX._7): the value of the same name in MUX0..MUX7,
+    // passed through MUXNastav(int ...).
+    public static class MUX
+    {
+        public const int _1 = 1826;
+        public const int _2 = 1827;
+        public const int _3 = 1828;
+        public const int _5 = 1830;
+        public const int _6 = 1831;
+        public const int _7 = 1832;
+    }
 }

@@ -558,6 +558,11 @@ namespace Tester
         ukaz,
         x20,
         zatez,
+        Udc,
+        Imin,
+        vyp,
+        I_ZATEZ_prud_I,
+        I_VSTUP_prud_U_VST,
     }
 
     /// <summary>
@@ -1454,6 +1459,7 @@ namespace Tester
         selub_20_sv = 662,
         toO0 = 663,
         z = 664,
+        OVb = 1842,
     }
 
     public enum MUX2
@@ -2012,6 +2018,7 @@ namespace Tester
         twb_no3_3k = 990,
         v27CPU3Per = 991,
         zpetna_vazba = 992,
+        OVpl = 1843,
     }
 
     public enum MUX3
@@ -2513,6 +2520,8 @@ namespace Tester
         sele_20_sv = 1167,
         selu_2_sv = 498,
         v27CPU2Per = 1168,
+        RM4 = 233,
+        OVpl = 1843,
     }
 
     public enum MUX4
@@ -2979,6 +2988,8 @@ namespace Tester
         svod6V = 1355,
         t7 = 344,
         toIV = 1356,
+        T26 = 1841,
+        NET_UART = 1845,
     }
 
     public enum MUX5
@@ -3413,6 +3424,7 @@ namespace Tester
         toIO = 1511,
         twc_24V = 1512,
         vat3 = 1513,
+        RM5 = 1846,
     }
 
     public enum MUX6
@@ -3874,6 +3886,8 @@ namespace Tester
         rix7 = 1680,
         sberinze3 = 214,
         toIO = 1511,
+        U_bat = 84,
+        T195 = 1844,
     }
 
     public enum MUX7
@@ -4300,6 +4314,8 @@ namespace Tester
         toXL = 1822,
         vCPU2hFzEXT2 = 1823,
         y = 1824,
+        OVb = 1842,
+        RM1 = 415,
     }
 
     /// <summary>
@@ -4740,6 +4756,26 @@ namespace Tester
         pwr_DEMO = 1,
         pwr_INIC = 2,
         pwr_I_LIMIT2 = 4,
+        BIN12 = 4096,
+        IB0_RS = 8,
+        BIN_RS_BT = 16,
+        OT1_39kHz_DATA = 32,
+        VST_ZAT = 64,
+        VST_1 = 128,
+        OTV = 256,
+        ZAT_DOUT = 512,
+        OPERACE_LPC_MODUL = 1024,
+        OPERACE_FTDI_INIC = 2048,
+        OPERACE_X6 = 1,
+        OPERACE_TEST_MODULE = 2,
+        OPERACE_CAP_MODUL = 4,
+        OPERACE_CLOCK = 8,
+        OPERACE_RELE_Q3 = 16,
+        OPERACE_BAT_ZAT = 32,
+        OPERACE_TLAK = 64,
+        OPERACE_BATTERY_DIV = 128,
+        EXT_POWER_LITE = 256,
+        IN_EDT = 512,
     }
 
     /// <summary>
@@ -4758,6 +4794,7 @@ namespace Tester
     public enum MERROZSAH
     {
         MERROZSAH_30_V,
+        VST,
     }
 }
 
@@ -4856,5 +4893,6 @@ namespace ModbusPPZ
         ELCOR_PLUS = 74,
         KLAD_DV2 = 75,
         Suda_s_lichou = 76,
+        INDUL = 77,
     }
 }

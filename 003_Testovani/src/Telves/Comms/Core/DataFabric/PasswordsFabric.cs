@@ -69,6 +69,18 @@ namespace Telves.Comms.Core.DataFabric
             for (int i = 0; i < PocetKlicu; i++) CryptKeysRaw.Add(new byte[DelkaKlice]);
         }
 
+        /// <summary>Klíč na pozici index tabulky CryptKeysRaw jako hex text velkými písmeny bez pomlček (dva znaky na bajt).</summary>
+        public string this[int index]
+        {
+            get { return BitConverter.ToString(CryptKeysRaw[index]).Replace("-", ""); }
+            set
+            {
+                byte[] klic = new byte[value.Length / 2];
+                for (int i = 0; i < klic.Length; i++) klic[i] = Convert.ToByte(value.Substring(2 * i, 2), 16);
+                CryptKeysRaw[index] = klic;
+            }
+        }
+
         /// <summary>Hlavní klíč a za ním klíče CryptKeysRaw.</summary>
         public byte[][] SerializeArray()
         {

@@ -8,6 +8,12 @@ namespace Telves.Comms.Core.DataFabric
     {
         public int PoradiBitu;
         public bool Stav;
+
+        /// <summary>Popis bitu pro hlášení obsluze.</summary>
+        public string NazevLng
+        {
+            get { return "Status bit " + PoradiBitu; }
+        }
     }
 
     /// <summary>
@@ -15,18 +21,30 @@ namespace Telves.Comms.Core.DataFabric
     /// </summary>
     public class StatusWord : ICloneable
     {
-        public UInt64 w64;
+        UInt64 slovo;
         public List<StatusBit> states = new List<StatusBit>();
         public List<StatusBit> errors = new List<StatusBit>();
 
         public StatusWord(UInt64 w64)
         {
             this.w64 = w64;
-            for (int i = 0; i < 64; i++)
+        }
+
+        /// <summary>Stavové slovo; zápis znovu sestaví states a errors.</summary>
+        public UInt64 w64
+        {
+            get { return slovo; }
+            set
             {
-                StatusBit bit = new StatusBit { PoradiBitu = i, Stav = ((w64 >> i) & 1) != 0 };
-                states.Add(bit);
-                if (bit.Stav) errors.Add(bit);
+                slovo = value;
+                states = new List<StatusBit>();
+                errors = new List<StatusBit>();
+                for (int i = 0; i < 64; i++)
+                {
+                    StatusBit bit = new StatusBit { PoradiBitu = i, Stav = ((value >> i) & 1) != 0 };
+                    states.Add(bit);
+                    if (bit.Stav) errors.Add(bit);
+                }
             }
         }
 

@@ -9,14 +9,14 @@ namespace Telves.Comms.Core.DataFabric
     /// Výrobní informace přístroje (zapisují se při výrobě, čtou se k porovnání se SYSTEMDATAKONST).
     /// Obraz v bajtech (little endian, v pořadí položek): VyrobniCisloPristroje u32, VyrobniCisloDesky u32,
     /// Display u8, VerzeHW u8, oem u8, Periferie u32, Modifikace u8, Varianta u8, DeviceID u8, TypPristroje u16,
-    /// MainBoardDailyChrg f32, DispDailyChrg f32, MCCRestriction 4 B, InputBoardID u16, InputBoardSN u32,
+    /// MainBoardDailyChrg f32, DispDailyChrg f32, MCCRestriction 4 × i16 (kódy zemí MCC), InputBoardID u16, InputBoardSN u32,
     /// InputBoardVar u8, InputBoardVersion u8, InputBoardDailyChrg f32, OutOfFactoryAssembly u8,
     /// IdentifikacniCislo 16 B ASCII, PodpisID 64 B.
     /// </summary>
-    public class VyrobniInformaceFabric : ICloneable
+    public class VyrobniInformaceFabric : EntityFabric
     {
         public const int DelkaIdentifikacnihoCisla = 16;
-        public const int Size = 4 + 4 + 1 + 1 + 1 + 4 + 1 + 1 + 1 + 2 + 4 + 4 + 4 + 2 + 4 + 1 + 1 + 4 + 1 + DelkaIdentifikacnihoCisla + 64;
+        public const int Size = 4 + 4 + 1 + 1 + 1 + 4 + 1 + 1 + 1 + 2 + 4 + 4 + 8 + 2 + 4 + 1 + 1 + 4 + 1 + DelkaIdentifikacnihoCisla + 64;
 
         public UInt32 VyrobniCisloPristroje;
         public UInt32 VyrobniCisloDesky;
@@ -30,7 +30,7 @@ namespace Telves.Comms.Core.DataFabric
         public TYP TypPristroje;
         public float MainBoardDailyChrg;
         public float DispDailyChrg;
-        public byte[] MCCRestriction = new byte[4];
+        public short[] MCCRestriction = new short[4];
         public UInt16 InputBoardID;
         public UInt32 InputBoardSN;
         public char InputBoardVar = 'A';
@@ -66,7 +66,7 @@ namespace Telves.Comms.Core.DataFabric
             TypPristroje = (TYP)br.ReadUInt16();
             MainBoardDailyChrg = br.ReadSingle();
             DispDailyChrg = br.ReadSingle();
-            MCCRestriction = br.ReadBytes(4);
+            for (int i = 0; i < MCCRestriction.Length; i++) MCCRestriction[i] = br.ReadInt16();
             InputBoardID = br.ReadUInt16();
             InputBoardSN = br.ReadUInt32();
             InputBoardVar = (char)br.ReadByte();
@@ -98,7 +98,7 @@ namespace Telves.Comms.Core.DataFabric
             bw.Write((UInt16)TypPristroje);
             bw.Write(MainBoardDailyChrg);
             bw.Write(DispDailyChrg);
-            bw.Write(MCCRestriction, 0, 4);
+            foreach (short mcc in MCCRestriction) bw.Write(mcc);
             bw.Write(InputBoardID);
             bw.Write(InputBoardSN);
             bw.Write((byte)InputBoardVar);
@@ -110,10 +110,10 @@ namespace Telves.Comms.Core.DataFabric
             return ms.ToArray();
         }
 
-        public object Clone()
+        public override object Clone()
         {
             VyrobniInformaceFabric kopie = (VyrobniInformaceFabric)MemberwiseClone();
-            kopie.MCCRestriction = (byte[])MCCRestriction.Clone();
+            kopie.MCCRestriction = (short[])MCCRestriction.Clone();
             kopie.PodpisID = (byte[])PodpisID.Clone();
             return kopie;
         }

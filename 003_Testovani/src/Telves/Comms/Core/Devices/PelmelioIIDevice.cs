@@ -1,5 +1,6 @@
 using Telves.Comms.Core.DataFabric;
 using Telves.Comms.Core.Enums;
+using static Telves.Comms.Core.DataFabric.PARAM;
 
 namespace Telves.Comms.Core.Devices
 {

@@ -3,10 +3,12 @@ namespace Telves.Comms.Core.Enums
     /// <summary>
     /// Typ zařízení, modulu, přístroje nebo veličiny, jak jej nesou struktury konfigurace přístroje
     /// (SYSTEMDATAKONST.Typ, ZARIZENIDATA.Typ, VELICINADATA.Typ ...).
+    /// Jména začínají od 100: čísla operací, která testy převádějí na TYP (Testy.OPERACE_TEST_PRISTROJE = 32,
+    /// OPERACE_TEST_MODULU = 53, čítače testovaných vstupů), tak jsou typy samy pro sebe.
     /// </summary>
     public enum TYP
     {
-        OKAMZITE_HODNOTY_2,
+        OKAMZITE_HODNOTY_2 = 100,
         EID_STATUS,
         DPS,
         VSTUP,

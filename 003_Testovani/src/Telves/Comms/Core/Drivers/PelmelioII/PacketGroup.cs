@@ -1,7 +1,8 @@
 namespace Telves.Comms.Core.Drivers.PelmelioII
 {
     /// <summary>
-    /// Skupina paketu protokolu Pelmelio II (první bajt dat žádosti).
+    /// Skupina paketu protokolu Pelmelio II (první bajt dat žádosti). ProcedureCommandsGroup je skupina 5
+    /// (výrobní příkazy, Testy.106 čeká "GROUP 0x05").
     /// </summary>
     public enum PacketGroup
     {
@@ -10,6 +11,7 @@ namespace Telves.Comms.Core.Drivers.PelmelioII
         Klavesnice,
         REQ_PARAMETERS,
         TEST_CELKOVY,
+        ProcedureCommandsGroup,
         PING,
         TOSHIBA_DEBUG,
         B1,
@@ -26,7 +28,6 @@ namespace Telves.Comms.Core.Drivers.PelmelioII
         ódev295,
         VyrobReset,
         ZioP16,
-        ProcedureCommandsGroup,
         Echo,
         NW_Vyr_info_toshiba_destilacni,
         GetI2cMode_147,

@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading;
 using Telves.Comms.Core.Communication;
 using Telves.Comms.Core.DataFabric;
+using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Devices;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.Logs;
@@ -130,10 +131,11 @@ namespace Telves.Comms.Core.Drivers.PelmelioII
             return odp;
         }
 
-        /// <summary> Cívka Modbus (funkce 0x05, zapnout) čidla zz, tunelem přes přístroj. </summary>
-        public void ForceSingleCoil(ZARIZENIDATA zz, MODBUS_CODE code)
+        /// <summary> Cívka Modbus (funkce 0x05, zapnout) čidla zz s adresou code (MODBUS_CODE), tunelem přes přístroj. </summary>
+        public void ForceSingleCoil(ZARIZENIDATA zz, Enum code)
         {
-            Modbus(new byte[] { zz.Adresa, 0x05, (byte)((int)code >> 8), (byte)code, 0xFF, 0x00 });
+            ushort civka = Convert.ToUInt16(code);
+            Modbus(new byte[] { zz.Adresa, 0x05, (byte)(civka >> 8), (byte)civka, 0xFF, 0x00 });
         }
 
         /// <summary>
