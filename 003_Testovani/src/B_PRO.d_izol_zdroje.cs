@@ -1,4 +1,3 @@
-using StandardPlatformControl;
 using System;
 using System.Windows.Forms;
 using Tester;

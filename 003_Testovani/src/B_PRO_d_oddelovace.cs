@@ -3,7 +3,6 @@ using System;
 using System.Windows.Forms;
 using System.IO.Ports;
 using System.Security.AccessControl;
-using Komunikace;
 using Tester;
 
 namespace Testovani

@@ -1,8 +1,3 @@
-using IO_nastroje;
-using Ovl;
-using Ovl.MereniUkolu;
-using Pristroje;
-using ZkusebniJednotky.Pristroje;
 namespace Testovani
 {
     static partial class Testy

@@ -7,7 +7,6 @@ using PELMELIO;
 using System.Data;
 using System.Windows.Forms;
 using Telves.Comms.Core.DataFabric;
-using Telves.Comms.Core.Drivers;
 using KeyManager;
 
 namespace Testovani

@@ -1,5 +1,4 @@
 using System;
-using Telves.Comms.Core.Drivers.PelmelioII;
 using PELMELIO;
 using System.Windows.Forms;
 

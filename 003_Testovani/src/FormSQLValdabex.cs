@@ -6,7 +6,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 
-using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.DataFabric;
 using Telves.Comms.Core.Drivers.PelmelioII;
 

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Tester;
+using static Testovani.Testy.elcor3_d_zakladni;
 
 namespace Testovani
 {

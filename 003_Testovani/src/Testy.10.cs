@@ -3,7 +3,6 @@ using System;
 using System.Threading;
 using MODBUS;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Drivers;
 using PARAMETRIZACE;
 
 #pragma warning disable 659

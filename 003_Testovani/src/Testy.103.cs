@@ -1,6 +1,3 @@
-using Comms.CCom.LogComm;
-using MIDI_ELCOR;
-using SpiConnector;
 using System.Windows.Forms;
 using Ciselniky;
 using System.Xml.XPath;

@@ -3,7 +3,6 @@ using System.Data;
 using System.IO;
 using System.Windows.Forms;
 using Usb;
-using ComEflash;
 using System.Linq;
 using GenDB;
 

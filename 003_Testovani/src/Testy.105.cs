@@ -4,9 +4,7 @@ using GenDB;
 using FTD2XX_NET;
 using Tester;
 using MODBUS;
-using TUN_RS232;
 using Ciselniky;
-using FTDI_USB;
 
 namespace Testovani {
     static partial class Testy {

@@ -1,8 +1,6 @@
 using PELMELIO;
-using Enumy;
 using FTD2XX_NET;
 using GenDB;
-using Komunikace;
 using Myarray;
 using System;
 using System.Data;
@@ -11,12 +9,10 @@ using System.Linq;
 using System.Windows.Forms;
 using Telves.Comms.Core.DataFabric;
 using static Telves.Comms.Core.DataFabric.PARAM;
-using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;
 using Tester;
 using Usb;
-using wait;
 
 #region testy
 
@@ -41,18 +37,18 @@ namespace Testovani
                     DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
                     ZNastav(3.6, 0);
                     BINNastav(1024 + 2048);
-                    wait.wait.ms(400);
+                    wait.ms(400);
                     byte datovyByte = (byte)PELMELIO.Pelmelio.Protokol5Toshiba1(usbC0, 2);
                     // With only bits 1024 + 2048 set, bit 2 of the unit status must read 0. After
                     // bit 128 is added it must read 1.
                     if (!(datovyByte & 4).Equals(0)) chyba++;
                     BINNastav(1024 + 2048 + 128);
-                    wait.wait.ms(400);
+                    wait.ms(400);
                     datovyByte = (byte)PELMELIO.Pelmelio.Protokol5Toshiba1(usbC0, 2);
                     if ((datovyByte & 4).Equals(0)) chyba++;
                     if (chyba.Equals(0)) break;
                     Vyp_nap();
-                    wait.wait.ms(100);
+                    wait.ms(100);
                 }
                 Testy.frm.Uloz_do_table(parametr, chyba.Equals(0) ? "OK" : "ERR");
             }
@@ -173,10 +169,10 @@ namespace Testovani
                 ZNastav(3.3, 0);
                 // reset NAPAJENI, CIN0, CTRL_NAP
                 BINNastav(Pow(2, 4) + Pow(2, 0));
-                wait.wait.ms(300);
+                wait.ms(300);
                 // reset CTRL_NAP
                 BINNastav(Pow(2, 0));
-                wait.wait.ms(300);
+                wait.ms(300);
                 ZNastav(0, 0);
             }
 
@@ -188,7 +184,7 @@ namespace Testovani
             private static void Komunikace()
             {
                 BINNastav(Pow(2, 0));
-                wait.wait.ms(300);
+                wait.ms(300);
                 MUXNastav(MUX0.free, MUX1.free, MUX2.free, MUX3.free, MUX4.actual, MUX5.cana, MUX6.cana, MUX7.free);
                 /* MNastav
                  * 1     Eopto 
@@ -200,7 +196,7 @@ namespace Testovani
                 MNastav(MERVST.x1, 0);
                 ZNastav(3.3, 0);
                 PELMELIO.Pelmelio.ClearDatCasGlobal();
-                wait.wait.ms(300);
+                wait.ms(300);
                 // set NAPAJENI, CIN0, CTRL_NAP
                 BINNastav(Pow(2, 4) + Pow(2, 0));
             }
@@ -232,13 +228,13 @@ namespace Testovani
                     {
                         Testy.frm.DotazStopTest();
                         Testy.frm.CyklujImage("Dip_OFF_90.bmp", "Dip_free_90.bmp");
-                        wait.wait.ms(200);
+                        wait.ms(200);
                         datovyByte = (byte)PELMELIO.Pelmelio.Protokol5Toshiba1(usb, 10);
                         if (!(datovyByte & (1 + 2)).Equals(0))
                         {
                             // After the change is seen, the code waits 700 ms and reads again. A
                             // level that is still only bouncing does not end the wait.
-                            wait.wait.ms(700);
+                            wait.ms(700);
                             datovyByte = (byte)PELMELIO.Pelmelio.Protokol5Toshiba1(usb, 10);
                             hlavicka = (datovyByte & 2).Equals(2);
                             obe_hlavicky = (datovyByte & 1).Equals(1);
@@ -273,11 +269,11 @@ namespace Testovani
                     {
                         Testy.frm.DotazStopTest();
                         Testy.frm.CyklujImage("Dip_ON_90.bmp", "Dip_free_90.bmp");
-                        wait.wait.ms(200);
+                        wait.ms(200);
                         datovyByte = (byte)PELMELIO.Pelmelio.Protokol5Toshiba1(usb, 10);
                         if ((datovyByte & (1 + 2)).Equals(0)) // není žádná hlavice
                         {
-                            wait.wait.ms(700);
+                            wait.ms(700);
                             datovyByte = (byte)PELMELIO.Pelmelio.Protokol5Toshiba1(usb, 10);
                             if ((datovyByte & (1 + 2)).Equals(0)) // není žádná hlavice
                             {
@@ -320,7 +316,7 @@ namespace Testovani
                     }
                     Testy.frm.CyklujImage("BezHie.jpg", "SHie.jpg");
                     Testy.MonitorPrint("\r\nPřilož hlavici " + cas.ToString() + " sec");
-                    wait.wait.ms(500);
+                    wait.ms(500);
                 }
                 // cas reaches 71 only when the loop ran to the end without a successful reply.
                 if (cas.Equals(71)) throw new Exception("hlavička nepřiložena(timeOut=" + (70).ToString() + "sec)");
@@ -342,7 +338,7 @@ namespace Testovani
                 byte[] res = null;
                 Komunikace();
                 ZNastav(3.3, 2.5);
-                wait.wait.ms(1000);
+                wait.ms(1000);
                 BINNastav(Pow(2, 0) + Pow(2, 1) + Pow(2, 4));//1+2+ 16
                 PrilozHlavici();
 
@@ -350,7 +346,7 @@ namespace Testovani
                 for (retry = 0; retry < retryTot; retry++)
                 {
                     if (Testy.frm.StopTest) break;
-                    wait.wait.ms(5 * 1000);
+                    wait.ms(5 * 1000);
                     Testy.MonitorPrint("\r\n==============================" +
                                            "\r\nVyčítám status modemu LoRa po " + ((retry + 1) * 5).ToString() + " sec" +
                                            "\r\n==============================");
@@ -409,7 +405,7 @@ namespace Testovani
                 MNastav(MERVST.x1, 0);
                 ZNastav(3.3, 0);
                 BINNastav(1 + 16);
-                wait.wait.ms(1000);
+                wait.ms(1000);
                 MCti(out namereno);
                 // This compensates for the drop measured at 3.3 V. For example, if 3.25 V is read,
                 // the supply is raised to 3.3 + 0.05 = 3.35 V, so the unit sees about 3.3 V during
@@ -438,7 +434,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
                 MNastav(MERVST.x20, 0);
                 ZNastav(3.3, 3);
-                wait.wait.ms(1000);
+                wait.ms(1000);
                 BINNastav(1 + 2 + 16);
                 PrilozHlavici();
                 PrepON(usbC1);
@@ -446,14 +442,14 @@ namespace Testovani
                 // current. Sending 0 afterward switches it back off, so the idle current is
                 // measured with the card disabled.
                 PELMELIO.Pelmelio.Protokol5Toshiba(usbC1, VYROBNI_PRIKAZ.SetOptionsCardB002, 0x6800);
-                wait.wait.ms(6000);
+                wait.ms(6000);
                 CtiMinPocetOkIntervalPrumer(parametr, out namereno, 3, 200, 40000, 10);
                 Testy.frm.Uloz_do_table(parametr, namereno.ToString(), 3);
                 Testy.frm.Uloz_do_table("Iactiv_HB02_MAX", namereno.ToString(), 3);
                 parametr = "IKL_HB02_MIN";
                 Testy.frm.Blikej_gridem(parametr);
                 PELMELIO.Pelmelio.Protokol5Toshiba(usbC1, VYROBNI_PRIKAZ.SetOptionsCardB002, 0);
-                wait.wait.ms(300);
+                wait.ms(300);
                 CtiMinPocetOkIntervalPrumer(parametr, out namereno, 3, 200, 30000, 5);
                 Testy.frm.Uloz_do_table(parametr, namereno.ToString(), 3);
                 Testy.frm.Uloz_do_table("IKL_HB02_MAX", namereno.ToString(), 3);
@@ -485,9 +481,9 @@ namespace Testovani
 
                         if (Testy.frm.StopTest) break;
                         MUXNastav(MUX0.free, MUX1.free, MUX2.free, MUX3.free, MUX4.actual, MUX5.cana, MUX6.cana, MUX7.gnd);
-                        wait.wait.ms(sepnuto_ms);
+                        wait.ms(sepnuto_ms);
                         MUXNastav(MUX0.free, MUX1.free, MUX2.free, MUX3.free, MUX4.actual, MUX5.cana, MUX6.cana, MUX7.free);
-                        wait.wait.ms(rozepnuto_ms);
+                        wait.ms(rozepnuto_ms);
 
                     }
 
@@ -505,7 +501,7 @@ namespace Testovani
                         {
                             if (i.Equals(test_cnt - 1)) break;
                         }
-                        wait.wait.ms(1 * 1000);
+                        wait.ms(1 * 1000);
                     }
                     // The counter is a byte, so the subtraction wraps modulo 256. For example, 3
                     // before and 8 after gives 5, and 254 before and 3 after also gives 5. If
@@ -519,7 +515,7 @@ namespace Testovani
                     // up to 3 times, and the last count is stored.
                     if (pocet.Equals(System.Convert.ToByte(Hodnota(parametr)))) break;
                     Vyp_nap();
-                    wait.wait.ms(1000);
+                    wait.ms(1000);
                 }
                 Testy.frm.Uloz_do_table(parametr, pocet.ToString());
             }
@@ -535,14 +531,14 @@ namespace Testovani
                 PrepON(usbC1);
                 MUXNastav(MUX0.free, MUX1.free, MUX2.free, MUX3.free, MUX4.actual, MUX5.cana, MUX6.cana, MUX7.power);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 1);
-                wait.wait.ms(300);
+                wait.ms(300);
                 MCti(out namereno);
                 // With the output off, the pulled-up line must read above 4.9 V. After the output
                 // is switched on it must read below 0.1 V.
                 OK &= namereno > 4.9;
                 PELMELIO.Pelmelio.Protokol5Toshiba(usbC1, VYROBNI_PRIKAZ.SetOptionsCardDO1, 0x2800);
 
-                wait.wait.ms(300);
+                wait.ms(300);
                 MCti(out namereno);
                 OK &= namereno < 0.1;
                 Testy.frm.Uloz_do_table(parametr, OK ? "OK" : "ERR");
@@ -569,7 +565,7 @@ namespace Testovani
                     // shows a live average.
                     namereno += (MyArray.BuffToUInt16(dataBuff, 7) * 0.00488);
                     Testy.frm.UlozNamereno(parametr, (namereno / (i + 1)).ToString(), 3);
-                    wait.wait.ms(200);
+                    wait.ms(200);
                     Testy.frm.DotazStopTest();
                 }
                 // After the loop, i equals repeatCom (10), so this is the mean of all 10 readings.
@@ -700,11 +696,11 @@ namespace Testovani
                         Testy.frm.CyklujImage("TL_S3_4.jpg", "TL_S4_red.jpg");
 
 
-                        wait.wait.ms(200);
+                        wait.ms(200);
                         datovyByte = (byte)PELMELIO.Pelmelio.Protokol5Toshiba1(usbC1, 10);
                         if ((datovyByte & 0x40).Equals(0x40)) // ESC
                         {
-                            wait.wait.ms(700);
+                            wait.ms(700);
                             datovyByte = (byte)PELMELIO.Pelmelio.Protokol5Toshiba1(usbC1, 10);
                             if ((datovyByte & 0x40).Equals(0x40)) // ESC
                             {
@@ -728,11 +724,11 @@ namespace Testovani
                     {
                         Testy.frm.DotazStopTest();
                         Testy.frm.CyklujImage("TL_S3_4.jpg", "TL_S3_red.jpg");
-                        wait.wait.ms(200);
+                        wait.ms(200);
                         datovyByte = (byte)PELMELIO.Pelmelio.Protokol5Toshiba1(usbC1, 10);
                         if ((datovyByte & 0x80).Equals(0x80)) // ENTER
                         {
-                            wait.wait.ms(700);
+                            wait.ms(700);
                             datovyByte = (byte)PELMELIO.Pelmelio.Protokol5Toshiba1(usbC1, 10);
                             if ((datovyByte & 0x80).Equals(0x80)) // ENTER
                             {

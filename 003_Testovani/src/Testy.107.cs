@@ -1,12 +1,9 @@
 using System;
 using System.Linq;
 using System.Data;
-using Comm;
 using System.Windows.Forms;
 using System.Management;
 using Ciselniky;
-using JetKomunikace;
-using RazeniStoja;
 
 namespace Testovani
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.DataFabric;
 using GenDB;
@@ -12,8 +11,6 @@ using Usb;
 using Myarray;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Sys = Param_NV.SYSTEMDATAKONST;
-using PPZ148 = TesterPPZ148.PPZ148;
 using Param_NV;
 namespace Testovani
 {

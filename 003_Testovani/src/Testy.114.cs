@@ -3,11 +3,9 @@ using System.Data;
 using System.Linq;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Drivers;
 using PELMELIO;
 using System.Windows.Forms;
 using Tester;
-using Manager;
 
 namespace Testovani
 {

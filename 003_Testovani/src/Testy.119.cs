@@ -5,8 +5,6 @@ using Myarray;
 using Tester;
 using ModbusPPZ;
 using System.Windows.Forms;
-using Telves.Comms.Core.Drivers.PelmelioII;
-using Telves.Comms.Core.Drivers;
 using System.Threading;
 
 namespace Testovani

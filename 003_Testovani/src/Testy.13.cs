@@ -1,8 +1,6 @@
 using System.Windows.Forms;
 
 using Tester;
-using _FixErr;
-using Potvrzeni;
 
 
 namespace Testovani

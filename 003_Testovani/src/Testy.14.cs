@@ -1,9 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 using FTD2XX_NET;
-using Comms;
 using Ciselniky;
-using CustomForms;
 using Tester;
 
 namespace Testovani

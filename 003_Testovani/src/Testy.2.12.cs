@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using ELCOR3MODULY;
-using FuncTope;
 using FTD2XX_NET;
 using GenDB;
 using MODBUS;

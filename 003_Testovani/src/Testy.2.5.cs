@@ -8,7 +8,6 @@ using System.Management;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using FTD2XX_NET;
-using MpsMess;
 using Tester;
 
 namespace Testovani

@@ -3,7 +3,6 @@ using System.Linq;
 using GenDB;
 using Ciselniky;
 using MODBUS;
-using FTDI_USB;
 using Tester;
 using System.Data;
 using System.Windows.Forms;

@@ -1,17 +1,12 @@
 using Telves.Comms.Core.Enums;
 using System;
-using Terminal;
 using System.Windows.Forms;
-using modemy;
 using GenDB;
 using System.IO;
 using System.Management;
-using com.ftdi;
-using Test;
 using Tester;
 using FT = FTD2XX_NET;
 using Testovani;
-using Zkratomat;
 using System.Data.SqlClient;
 using KeyManager;
 

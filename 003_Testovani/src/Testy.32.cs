@@ -5,7 +5,6 @@ using Telves.Comms.Core.DataFabric;
 using static Telves.Comms.Core.DataFabric.PARAM;
 using GenDB;
 using Ciselniky;
-using thc;
 using MODBUS;
 using PELMELIO;
 using Tester;

@@ -1,6 +1,4 @@
 using System.Windows.Forms;
-using DS;
-using Equipment.PPZ148;
 using GenDB;
 using KeyManager;
 using System;

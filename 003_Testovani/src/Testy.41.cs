@@ -3,17 +3,13 @@ using System.IO;
 using System.Management;
 using System.Windows.Forms;
 using Tester;
-using Comms;
 using GenDB;
 using KeyManager;
 using System.Media;
 using ModbusPPZ;
 using System.Security.Cryptography;
-using WinFormsInputBox;
 using System.IO.Ports;
 using System.Data.SqlClient;
-using ScreenMessage;
-using NetVyroba;
 using FTD2XX_NET;
 
 namespace Testovani

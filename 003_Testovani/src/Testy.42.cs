@@ -1,7 +1,6 @@
 namespace Testovani
 {
     using GenDB;
-    using Ini;
     using ModbusPPZ;
     using Tester;
     using Ciselniky;

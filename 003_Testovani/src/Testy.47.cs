@@ -2,11 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
-using Telves.Comms.Core.Drivers.PelmelioII;
 using PELMELIO;
 using System.Data;
 using System.Windows.Forms;
-using Telves.Comms.Core.Drivers;
 using KeyManager;
 
 namespace Testovani

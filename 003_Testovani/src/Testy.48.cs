@@ -5,6 +5,7 @@ using Ciselniky;
 
 using System.Data;
 using Tester;
+using static Tester.BINPIN;
 
 namespace Testovani
 {
@@ -277,6 +278,12 @@ namespace Testovani
                     Tester_Close();
                 }
             }
+            // Routes of this fixture's DMUX channels, the numbers DMUXNastav takes (0 = nothing
+            // connected, as OdpojSignal leaves them); a name has one number on every channel it is used on.
+            const ushort Nezapojeno = 0, Zem = 1, Proud_5mA = 1, _BE2 = 1, _UART_A0_TXD_NIO29_PIN3 = 1;
+            const ushort RS485plus_Off = 1, RS485plus_On = 2, RS485minus_Off = 1, RS485minus_On = 2;
+            const ushort RS485IB0_DIN = 2, RS485IB0_RO = 2, RS485_RE = 2, RS485_EXTA_DI = 3;
+            const ushort RS232_CIDLO1_RXD = 3, RS232_CIDLO1_TXD = 3, RS232_CIDLO3_RXD = 4, RS232_CIDLO3_TXD = 6;
 
 
             /// <summary>

@@ -7,7 +7,7 @@ namespace Testovani
 {
     static partial class Testy
     {
-        public static class elcor3_PWR4
+        public static partial class elcor3_PWR4
         {
             /// <summary>
             /// Calibrates against the supply set at 5, then measures test points and short-circuit

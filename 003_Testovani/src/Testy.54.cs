@@ -1,10 +1,8 @@
 using System;
 using System.Text;
-using Ftd2xxLibrary;
 using System.Windows.Forms;
 using System.IO;
 using GenDB;
-using mtnomo;
 using Tester;
 
 namespace Testovani

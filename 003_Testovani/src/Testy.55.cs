@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Telves.Comms.Core.Enums;
 using Ciselniky;
 
-using MS_SQL;
 using System.Data;
 using EEPROM;
 

@@ -2,7 +2,6 @@ using FTD2XX_NET;
 
 using Telves.Comms.Core.Enums;
 using Ciselniky;
-using Ini;
 
 
 namespace Testovani

@@ -3,10 +3,8 @@ namespace Testovani
     using GenDB;
     using System;
     using System.Windows.Forms;
-    using telves.Comms.Core;
     using Usb;
     using Myarray;
-    using Rozhrani;
     using Tester;
 
     internal static partial class Testy

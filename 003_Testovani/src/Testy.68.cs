@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using MODBUS;
 using ELCOR3MODULY;
 
-using FuncTope;
 using Tester;
 
 namespace Testovani

@@ -1,6 +1,5 @@
 using System;
 using Telves.Comms.Core.DataFabric;
-using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;
 using System.Windows.Forms;
 using PELMELIO;
@@ -37,12 +36,12 @@ namespace Testovani
                 //Start merění
                 MNastav(MERVST.U_A, 0);
 
-                Testy.CekejNaInterval(measured_param, out ret, repeat: 3, T1: 100, T2: 2000, T_start: 300);
+                Testy.CekejNaInterval(measured_param, out ret, 3, 100, 2000, 300);
                 // Only the magnitude of the OFF reading is stored, so a small negative offset
                 // cannot fail a minimum limit. The ON readings below are stored with their sign.
                 ret = Math.Abs(ret);
-                frm.Uloz_do_table(measured_param, ret.ToString(), repeat: 3);
-                frm.Uloz_do_table("U_TP6_OFF_MAX", ret.ToString(), repeat: 3);
+                frm.Uloz_do_table(measured_param, ret.ToString(), 3);
+                frm.Uloz_do_table("U_TP6_OFF_MAX", ret.ToString(), 3);
 
                 measured_param = "U_TP6_ON_MIN";
                 // 0x130 drops bit 0x02 from the previous word and adds 0x100, so it switches the
@@ -50,9 +49,9 @@ namespace Testovani
                 BINNastav(0x130);
                 wait.ms(100);
                 MNastav(MERVST.U_A, 0);
-                Testy.CekejNaInterval(measured_param, out ret, repeat: 3, T1: 100, T2: 2000, T_start: 300);
-                frm.Uloz_do_table("U_TP6_ON_MIN", ret.ToString(), repeat: 3);
-                frm.Uloz_do_table("U_TP6_ON_MAX", ret.ToString(), repeat: 3);
+                Testy.CekejNaInterval(measured_param, out ret, 3, 100, 2000, 300);
+                frm.Uloz_do_table("U_TP6_ON_MIN", ret.ToString(), 3);
+                frm.Uloz_do_table("U_TP6_ON_MAX", ret.ToString(), 3);
 
 
                 measured_param = "U_TP4_ON_MIN";
@@ -61,9 +60,9 @@ namespace Testovani
                 DMUXNastav(0, 0, 0x00, 0, 0, 0, 0, 0);
                 wait.ms(100);
                 MNastav(MERVST.U_A, 0);
-                Testy.CekejNaInterval(measured_param, out ret, repeat: 3, T1: 100, T2: 2000, T_start: 300);
-                frm.Uloz_do_table("U_TP4_ON_MIN", ret.ToString(), repeat: 3);
-                frm.Uloz_do_table("U_TP4_ON_MAX", ret.ToString(), repeat: 3);
+                Testy.CekejNaInterval(measured_param, out ret, 3, 100, 2000, 300);
+                frm.Uloz_do_table("U_TP4_ON_MIN", ret.ToString(), 3);
+                frm.Uloz_do_table("U_TP4_ON_MAX", ret.ToString(), 3);
 
                 measured_param = "U_TP5_ON_MIN";    //TP5 on
                 MUXNastav(MUX0.OFF, MUX1.OFF, MUX2.OFF, MUX3.TBUV, MUX4.OFF, MUX5.OFF, MUX6.R4, MUX7.OFF);
@@ -72,18 +71,18 @@ namespace Testovani
                 MNastav(MERVST.U_A, 0);
                 // TP5 uses the averaging-minimum wait with a 3000 ms limit rather than the 2000 ms
                 // plain interval wait.
-                Testy.CekejNaIntervalPrumerMin(measured_param, out ret, repeat: 3, T1: 100, T2: 3000, T_start: 300);
-                frm.Uloz_do_table("U_TP5_ON_MIN", ret.ToString(), repeat: 3);
-                frm.Uloz_do_table("U_TP5_ON_MAX", ret.ToString(), repeat: 3);
+                Testy.CekejNaIntervalPrumerMin(measured_param, out ret, 3, 100, 3000, 300);
+                frm.Uloz_do_table("U_TP5_ON_MIN", ret.ToString(), 3);
+                frm.Uloz_do_table("U_TP5_ON_MAX", ret.ToString(), 3);
 
                 measured_param = "U_TP8_ON_MIN";
                 // No settle time is given after the DMUX switch to TP8. The interval wait starts
                 // with its own 300 ms T_start delay.
                 DMUXNastav(0, 0, 0, 1, 0, 0, 0, 0);
                 MNastav(MERVST.U_A, 0);
-                Testy.CekejNaInterval(measured_param, out ret, repeat: 3, T1: 100, T2: 2000, T_start: 300);
-                frm.Uloz_do_table("U_TP8_ON_MIN", ret.ToString(), repeat: 3);
-                frm.Uloz_do_table("U_TP8_ON_MAX", ret.ToString(), repeat: 3);
+                Testy.CekejNaInterval(measured_param, out ret, 3, 100, 2000, 300);
+                frm.Uloz_do_table("U_TP8_ON_MIN", ret.ToString(), 3);
+                frm.Uloz_do_table("U_TP8_ON_MAX", ret.ToString(), 3);
                 //Vypnu zátěž
                 vybij_kapacitor();
             }
@@ -122,18 +121,18 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 1, 0, 0, 0, 0);
                 wait.ms(100);
                 MNastav(MERVST.U_A, 0);
-                Testy.CekejNaInterval(measured_param, out ret, repeat: 3, T1: 100, T2: 2000, T_start: 300);
+                Testy.CekejNaInterval(measured_param, out ret, 3, 100, 2000, 300);
 
 
-                frm.Uloz_do_table("U_TP8_33_MIN", ret.ToString(), repeat: 3);
-                frm.Uloz_do_table("U_TP8_33_MAX", ret.ToString(), repeat: 3);
+                frm.Uloz_do_table("U_TP8_33_MIN", ret.ToString(), 3);
+                frm.Uloz_do_table("U_TP8_33_MAX", ret.ToString(), 3);
                 measured_param = "I_VST_33_MIN";
                 // The current is read on the same MUX and DMUX routing as TP8. Only the meter mode
                 // changes.
                 MNastav(MERVST.I_AC, 0);
-                Testy.CekejNaInterval(measured_param, out ret, repeat: 3, T1: 100, T2: 2000, T_start: 300);
-                frm.Uloz_do_table("I_VST_33_MIN", ret.ToString(), repeat: 3);
-                frm.Uloz_do_table("I_VST_33_MAX", ret.ToString(), repeat: 3);
+                Testy.CekejNaInterval(measured_param, out ret, 3, 100, 2000, 300);
+                frm.Uloz_do_table("I_VST_33_MIN", ret.ToString(), 3);
+                frm.Uloz_do_table("I_VST_33_MAX", ret.ToString(), 3);
                 //Vypnu zátěž
                 vybij_kapacitor();
             }
@@ -159,8 +158,8 @@ namespace Testovani
                 Testy.CtiPrumer(out ret, 100, 1000);
 
                 // The uncalibrated 2.7 V reading is stored under the MIN name first. Passing
-                // repeat: 3 again after calibration lets the later value replace it.
-                frm.Uloz_do_table(measured_param, ret.ToString(), repeat: 3);
+                // it again after calibration lets the later value replace it.
+                frm.Uloz_do_table(measured_param, ret.ToString(), 3);
 
                 ret = KalibraceU(2.7, ret, 0.5);   //kalibrace nastavení napájecího napětí
 
@@ -170,10 +169,10 @@ namespace Testovani
                 MNastav(MERVST.U_A, 0);
                 // ret must keep the calibrated TP6 voltage because the efficiency formula below
                 // reuses it.
-                Testy.CekejNaInterval(measured_param, out ret, repeat: 3, T1: 100, T2: 2000, T_start: 300);
+                Testy.CekejNaInterval(measured_param, out ret, 3, 100, 2000, 300);
 
-                frm.Uloz_do_table(measured_param, ret.ToString(), repeat: 3);
-                frm.Uloz_do_table("U_TP6_RZ2_27_MAX", ret.ToString(), repeat: 3);
+                frm.Uloz_do_table(measured_param, ret.ToString(), 3);
+                frm.Uloz_do_table("U_TP6_RZ2_27_MAX", ret.ToString(), 3);
 
 
                 measured_param = "U_TP8_RZ2_27_MIN";
@@ -182,18 +181,18 @@ namespace Testovani
                 wait.ms(500);
                 MNastav(MERVST.U_A, 0);
                 // TP8 goes into ret1, not ret, so the TP6 voltage is kept for the ratio.
-                Testy.CekejNaInterval(measured_param, out ret1, repeat: 3, T1: 100, T2: 2000, T_start: 300);
-                frm.Uloz_do_table(measured_param, ret1.ToString(), repeat: 3);
-                frm.Uloz_do_table("U_TP8_RZ2_27_MAX", ret1.ToString(), repeat: 3);
+                Testy.CekejNaInterval(measured_param, out ret1, 3, 100, 2000, 300);
+                frm.Uloz_do_table(measured_param, ret1.ToString(), 3);
+                frm.Uloz_do_table("U_TP8_RZ2_27_MAX", ret1.ToString(), 3);
 
 
                 measured_param = "I_VST_RZ2_27";
                 MNastav(MERVST.I_AC, 0);
                 Testy.CtiPrumer(out U_RZ2, 100, 300);
-                frm.Uloz_do_table(measured_param, U_RZ2.ToString(), repeat: 3);
+                frm.Uloz_do_table(measured_param, U_RZ2.ToString(), 3);
 
                 ret = 100 * ((ret1 * ret1 / 2000) / (ret * U_RZ2));
-                frm.Uloz_do_table("N_RZ2_27", ret.ToString(), repeat: 3);
+                frm.Uloz_do_table("N_RZ2_27", ret.ToString(), 3);
 
 
                 //Vypnu zátěž
@@ -221,17 +220,17 @@ namespace Testovani
                 MNastav(MERVST.U_A, 0);
                 Testy.CtiPrumer(out ret, 100, 1000);
 
-                frm.Uloz_do_table(measured_param, ret.ToString(), repeat: 3);
+                frm.Uloz_do_table(measured_param, ret.ToString(), 3);
 
                 ret = KalibraceU(1.8, ret, 0.5);   //kalibrace nastavení napájecího napětí
 
                 ZNastav(3.6, ret);
                 wait.ms(300);
-                Testy.CekejNaInterval(measured_param, out ret, repeat: 3, T1: 100, T2: 2000, T_start: 300);
+                Testy.CekejNaInterval(measured_param, out ret, 3, 100, 2000, 300);
 
 
-                frm.Uloz_do_table("U_TP6_RZ2_18_MIN", ret.ToString(), repeat: 3);
-                frm.Uloz_do_table("U_TP6_RZ2_18_MAX", ret.ToString(), repeat: 3);
+                frm.Uloz_do_table("U_TP6_RZ2_18_MIN", ret.ToString(), 3);
+                frm.Uloz_do_table("U_TP6_RZ2_18_MAX", ret.ToString(), 3);
 
 
                 measured_param = "U_TP8_RZ2_18_MIN";
@@ -240,18 +239,18 @@ namespace Testovani
                 wait.ms(500);
                 // MNastav is not called again here. The meter stays in the U_A mode set before
                 // calibration.
-                Testy.CekejNaInterval(measured_param, out ret1, repeat: 3, T1: 100, T2: 2000, T_start: 300);
-                frm.Uloz_do_table(measured_param, ret1.ToString(), repeat: 3);
-                frm.Uloz_do_table("U_TP8_RZ2_18_MAX", ret1.ToString(), repeat: 3);
+                Testy.CekejNaInterval(measured_param, out ret1, 3, 100, 2000, 300);
+                frm.Uloz_do_table(measured_param, ret1.ToString(), 3);
+                frm.Uloz_do_table("U_TP8_RZ2_18_MAX", ret1.ToString(), 3);
 
 
                 measured_param = "I_VST_RZ2_18";
                 MNastav(MERVST.I_AC, 0);
                 Testy.CtiPrumer(out U_RZ2, 100, 300);
-                frm.Uloz_do_table("I_VST_RZ2_18", U_RZ2.ToString(), repeat: 3);
+                frm.Uloz_do_table("I_VST_RZ2_18", U_RZ2.ToString(), 3);
                 // Same ratio with the /2000 divisor, using the 1.8 V readings.
                 ret = 100 * ((ret1 * ret1 / 2000) / (ret * U_RZ2));
-                frm.Uloz_do_table("N_RZ2_18", ret.ToString(), repeat: 3);
+                frm.Uloz_do_table("N_RZ2_18", ret.ToString(), 3);
                 //Vypnu zátěž
                 vybij_kapacitor();
             }
@@ -276,17 +275,17 @@ namespace Testovani
                 MNastav(MERVST.U_A, 0);
                 Testy.CtiPrumer(out ret, 100, 1000);
 
-                frm.Uloz_do_table(measured_param, ret.ToString(), repeat: 3);
+                frm.Uloz_do_table(measured_param, ret.ToString(), 3);
 
                 ret = KalibraceU(1.8, ret, 0.5);   //kalibrace nastavení napájecího napětí
 
                 ZNastav(3.6, ret);
                 wait.ms(300);
-                Testy.CekejNaInterval(measured_param, out ret, repeat: 3, T1: 100, T2: 2000, T_start: 300);
+                Testy.CekejNaInterval(measured_param, out ret, 3, 100, 2000, 300);
 
 
-                frm.Uloz_do_table("U_TP6_RZ1_18_MIN", ret.ToString(), repeat: 3);
-                frm.Uloz_do_table("U_TP6_RZ1_18_MAX", ret.ToString(), repeat: 3);
+                frm.Uloz_do_table("U_TP6_RZ1_18_MIN", ret.ToString(), 3);
+                frm.Uloz_do_table("U_TP6_RZ1_18_MAX", ret.ToString(), 3);
 
 
                 measured_param = "U_TP8_RZ1_18_MIN";
@@ -294,19 +293,19 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 1, 0, 0, 0, 0);
                 wait.ms(500);
                 // TP8 here uses the averaging-minimum wait with a 3000 ms limit.
-                Testy.CekejNaIntervalPrumerMin(measured_param, out ret1, repeat: 3, T1: 100, T2: 3000, T_start: 300);
-                frm.Uloz_do_table(measured_param, ret1.ToString(), repeat: 3);
-                frm.Uloz_do_table("U_TP8_RZ1_18_MAX", ret1.ToString(), repeat: 3);
+                Testy.CekejNaIntervalPrumerMin(measured_param, out ret1, 3, 100, 3000, 300);
+                frm.Uloz_do_table(measured_param, ret1.ToString(), 3);
+                frm.Uloz_do_table("U_TP8_RZ1_18_MAX", ret1.ToString(), 3);
 
 
                 measured_param = "I_VST_RZ1_18";
                 MNastav(MERVST.I_AC, 0);
                 Testy.CtiPrumer(out U_RZ2, 100, 300);
-                frm.Uloz_do_table("I_VST_RZ1_18", U_RZ2.ToString(), repeat: 3);
+                frm.Uloz_do_table("I_VST_RZ1_18", U_RZ2.ToString(), 3);
                 // The divisor is 1000 here, half of the /2000 used in the RZ2 tests. Example:
                 // ret1=1.0, ret=1.8, I=0.0008 gives 100·(0.001/0.00144)≈69.4.
                 ret = 100 * ((ret1 * ret1 / 1000) / (ret * U_RZ2));
-                frm.Uloz_do_table("N_RZ1_18", ret.ToString(), repeat: 3);
+                frm.Uloz_do_table("N_RZ1_18", ret.ToString(), 3);
 
 
                 //Vypnu zátěž
@@ -336,10 +335,10 @@ namespace Testovani
                 wait.ms(500);
 
                 MNastav(MERVST.U_A, 0);
-                Testy.CekejNaInterval(measured_param, out ret, repeat: 3, T1: 100, T2: 2000, T_start: 300);
+                Testy.CekejNaInterval(measured_param, out ret, 3, 100, 2000, 300);
 
-                frm.Uloz_do_table(measured_param, ret.ToString(), repeat: 3);
-                frm.Uloz_do_table("U_TP8_Z34_MAX", ret.ToString(), repeat: 3);
+                frm.Uloz_do_table(measured_param, ret.ToString(), 3);
+                frm.Uloz_do_table("U_TP8_Z34_MAX", ret.ToString(), 3);
                 //Vypnu zátěž
                 vybij_kapacitor();
             }

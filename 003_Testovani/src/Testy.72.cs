@@ -3,22 +3,11 @@ using System.Windows.Forms;
 
 
 
-using Comms;
 
-using TP850;
 
-using FTChipId;
 using MODBUS;
 
-using LT_MUX;
-using DMUX;
-using LT_Dummy_load_DAC;
-using Zdroj_I_Napeti;
 
-using Ethernet_Switch;
-using MAXIM_DS2438;
-using MAXIM_DS2762;
-using KTY84;
 using Myarray;
 using System.IO.Ports;
 

@@ -1,6 +1,5 @@
 using FTD2XX_NET;
 using MODBUS;
-using MyMath;
 using Myarray;
 using System;
 using System.Collections.Concurrent;

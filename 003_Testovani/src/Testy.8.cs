@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using Tester;
 using PELMELIO;
-using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;
 using MODBUS;
 using System.Data;

@@ -29,7 +29,7 @@ namespace Testovani
     {
         public static partial class elcor3_d_zakladni
         {
-            static void READ_USER_DATA()
+            internal static void READ_USER_DATA()
             {
                 ZapniJtag();
                 USBFlashProEFM.Inic(cpuType, true);
@@ -101,7 +101,7 @@ namespace Testovani
                 File.WriteAllBytes(User_data_read_file, data);
                 File.WriteAllBytes(Zal_user_struct, data);
             }
-            static void PROG()
+            internal static void PROG()
             {
                 string NAME = "PROG_LOADER";
                 string keystmp = Application.StartupPath + @"\module_flash.bin";
@@ -382,7 +382,7 @@ namespace Testovani
                 bool err = paramKonst.OkamzityStatus.errors.Any(st => st.PoradiBitu == 0);
                 Testy.frm.Uloz_do_table(NAME, err ? "Err" : "OK");
             }
-            static void VerSwLoad()
+            internal static void VerSwLoad()
             {
                 string NAME = "VER_SW";
                 ZapniCpu();
@@ -420,7 +420,7 @@ namespace Testovani
 
                 Testy.frm.Uloz_do_table(NAME, string.IsNullOrEmpty(err) ? "OK" : "ERR(" + err + ")");
             }
-            static void VyrInfoElcor3()
+            internal static void VyrInfoElcor3()
             {
                 string NAME = "VER_DPS";
 
@@ -512,7 +512,7 @@ namespace Testovani
                 OdpojSignal();
             }
 
-            static void RTC()
+            internal static void RTC()
             {
                 string NAME = "RTC";
                 short chod = short.MinValue;
@@ -521,7 +521,7 @@ namespace Testovani
                 Testy.frm.Uloz_do_table("RTC_KOR", chod.ToString());
                 OdpojSignal();
             }
-            static void RTC_10s()
+            internal static void RTC_10s()
             {
                 string NAME = "RTC_10s_MIN";
                 bool OK = false;

@@ -28,7 +28,7 @@ namespace Testovani
             /// level. Tests run in a fixed order because each one relies on the supply level and
             /// pins left by the steps before it.
             /// </summary>
-            static void U_TP15_MIN()
+            internal static void U_TP15_MIN()
             {
                 // Signals are disconnected and capacitors discharged before power is applied so
                 // each run starts from the same uncharged state.

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using PELMELIO;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Drivers.PelmelioII;
-using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.DataFabric;
 
 namespace Testovani

@@ -6,9 +6,7 @@ using Telves.Comms.Core.Enums;
 using System.Data;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Protocols;
-using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.DataFabric;
-using EDTReader;
 using GenDB;
 
 namespace Testovani

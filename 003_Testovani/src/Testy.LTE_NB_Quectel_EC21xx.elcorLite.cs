@@ -1,7 +1,5 @@
 using System;
-using Dallas;
 using System.Windows.Forms;
-using IO.FTDI;
 using Telves.Comms.Core.Enums;
 using Ciselniky;
 using Tester;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Myarray;
 using Tester;
 using Telves.Comms.Core.Enums;
-using EEPROM_dek;
 using static Testovani.Testy;
 
 namespace Testovani

@@ -1,12 +1,10 @@
 using System;
 using System.Windows.Forms;
 using PELMELIO;
-using EmbeddedLoaderProEFM;
 using Ciselniky;
 using USBFLASHPROEFM;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;
-using Testovani.micro.pico_JLink.MCU;
 
 
 namespace Testovani

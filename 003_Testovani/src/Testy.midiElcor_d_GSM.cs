@@ -1,9 +1,6 @@
 using System;
 using System.Windows.Forms;
-using WinFormsLib;
 using System.Runtime.CompilerServices;
-using Ini;
-using System.SerialMiscLibrary;
 using Ciselniky;
 
 namespace Testovani

@@ -2,10 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using System.Data;
-using WinFormsLib;
 using System.Runtime.CompilerServices;
-using Ini;
-using System.SerialMiscLibrary;
 using Ciselniky;
 
 namespace Testovani

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Usb;
-using MultiEnum;
 using GenDB;
 using Tester;
 

@@ -1,7 +1,6 @@
 using System.IO.Ports;
 using System.Windows.Forms;
 using Tester;
-using TXDS;
 
 namespace Testovani
 {

@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using System.Linq;
 
 using Tester;
-using _FixErr;
-using Potvrzeni;
 
 
 namespace Testovani

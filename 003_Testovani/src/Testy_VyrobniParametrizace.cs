@@ -4,7 +4,6 @@ using System.Linq;
 using System.IO;
 using System.Windows.Forms;
 using System.Management;
-using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.DataFabric;
 using static Telves.Comms.Core.DataFabric.PARAM;

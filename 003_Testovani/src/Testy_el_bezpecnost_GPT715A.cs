@@ -2,10 +2,6 @@ using System.IO.Ports;
 using System.Windows.Forms;
 using Ciselniky;
 using Usb;
-using SerialPortUtil.service;
-using SerialPortUtil;
-using Helps;
-using Model;
 using Tester;
 
 namespace Testovani {

@@ -6,7 +6,6 @@ using Ciselniky;
 using EEPROM;
 using KeyManager;
 using System.Net.NetworkInformation;
-using TestTRS;
 using System.Drawing.Imaging;
 using System.Net.Sockets;
 using FTD2XX_NET;
@@ -14,10 +13,7 @@ using System.Management;
 using Tester;
 
 //// ini soubory:
-using Ini22;
 
-using Semestralka_protokol;
-using Semestralka_protokol.Implementation;
 
 
 

@@ -1,6 +1,5 @@
 using System;
 using Tester;
-using Konfigurace;
 
 namespace Testovani
 {

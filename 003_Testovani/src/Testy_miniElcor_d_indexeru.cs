@@ -1,7 +1,6 @@
 using System;
 using System.Management;
 using System.Windows.Forms;
-using Elektronika;
 using GenDB;
 using Tester;
 using MODBUS;

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Management;
 using System.Windows.Forms;
-using Elektronika;
 using GenDB;
 using Tester;
 using MODBUS;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Tester;
-using Konfigurace;
 
 namespace Testovani
 {

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Data;
 using System.Windows.Forms;
 using GenDB;
-using TridyTovTest;
 using PELMELIO;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.Drivers.PelmelioII;

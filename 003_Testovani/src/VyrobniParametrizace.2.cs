@@ -130,6 +130,68 @@ namespace Testovani
                 frm.Uloz_do_table(ident, "OK");
             }
             /// <summary>
+            /// Počet desetinných míst čítače musí ukázat jeden digit (DigitZakladni, objem na impuls):
+            /// 0,01 potřebuje aspoň 2 místa. Větší počet zadaný dříve zůstává.
+            /// </summary>
+            static void VypoctiCitacDigit(CITACDATA c)
+            {
+                if (c.DigitZakladni > 0 && c.DigitZakladni < 1)
+                    c.Desetiny = (byte)Math.Max(c.Desetiny, Math.Ceiling(Math.Round(-Math.Log10(c.DigitZakladni), 6)));
+            }
+
+            /// <summary>
+            /// Párové čítače k c: ostatní čítače téhož zařízení na stejném vstupu.
+            /// </summary>
+            static List<CITACDATA> ParoveCitace(CITACDATA c)
+            {
+                TreeNodeStructure zarizeni = c.OwnerTreeNodeStructure?.Parent;
+                if (zarizeni == null) return new List<CITACDATA>();
+                return zarizeni.ListOfAll(o => o != c && o is CITACDATA && ((CITACDATA)o).Vstup == c.Vstup).Cast<CITACDATA>().ToList();
+            }
+
+            /// <summary>
+            /// Existuje párový čítač (průtok téhož vstupu)? prepsat: převezme směr čítání (Bit_SmerWiegand) čítače c.
+            /// </summary>
+            static bool ExistujeParovyCitacSmerPrutok(CITACDATA c, bool prepsat)
+            {
+                List<CITACDATA> parove = ParoveCitace(c);
+                if (prepsat) parove.ForEach(p => p.Bit_SmerWiegand = c.Bit_SmerWiegand);
+                return parove.Count > 0;
+            }
+
+            /// <summary>
+            /// Existuje párový čítač téhož vstupu? prepsat: převezme druh vstupu (Bit_VFVstup, TypEncoderu) čítače c.
+            /// </summary>
+            static bool ExistujeParovyCitacSmerCitac(CITACDATA c, bool prepsat)
+            {
+                List<CITACDATA> parove = ParoveCitace(c);
+                if (prepsat) parove.ForEach(p => { p.Bit_VFVstup = c.Bit_VFVstup; p.TypEncoderu = c.TypEncoderu; });
+                return parove.Count > 0;
+            }
+
+            /// <summary>
+            /// Existuje korekční čítač, který koriguje c nebo jeho párový čítač? prepsat: korekce párových
+            /// čítačů se přesměrují na c (korekce průtoku patří čítači, jehož vstup se právě nastavil).
+            /// </summary>
+            static bool ExistujeParovyCitacKorCitacPrutok(CITACDATA c, bool prepsat)
+            {
+                List<CITACDATA> parove = ParoveCitace(c);
+                TreeNodeStructure koren = c.OwnerTreeNodeStructure;
+                while (koren?.Parent != null) koren = koren.Parent;
+                if (koren == null) return false;
+                List<CITACKORDATA> korekce = koren.ListOfAll(o => o is CITACKORDATA).Cast<CITACKORDATA>()
+                    .Where(k => k.AdresaDatCitace.TypCisloObjekt == c || parove.Contains(k.AdresaDatCitace.TypCisloObjekt as CITACDATA)).ToList();
+                if (prepsat)
+                    foreach (CITACKORDATA k in korekce)
+                    {
+                        k.AdresaDatCitace.TypCisloObjekt = c;
+                        k.AdresaDatCitace.Typ = c.Typ;
+                        k.AdresaDatCitace.Cislo = c.Cislo;
+                    }
+                return korekce.Count > 0;
+            }
+
+            /// <summary>
             /// Doplnit informace z SFG15 souboru
             /// </summary>
             /// <param name="param"></param>

@@ -8,7 +8,6 @@ using System.Data;
 using System.IO;
 using Telves.Comms.Core.Enums;
 using static Telves.Comms.Core.DataFabric.PARAM;
-using Telves.Comms.Core.Drivers;
 
 namespace Testovani
 {

@@ -315,6 +315,31 @@ namespace Testovani
 
 				OdpojSignal();
 			}
+			/// <summary>
+			/// Reads the module info back with the routing of EEPROM_WR and compares it with a block
+			/// built from the serial number and PCB version now in the form.
+			/// </summary>
+			private static void EEPROM_RD()
+			{
+				string cv = "EEPROM_RD";
+				EEPROM.WRITE_M24C01 m = new WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.AO_Module); // AO
+				EEPROM.WRITE_M24C01 mRead = new WRITE_M24C01(global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.AO_Module);
+				byte[] ba = new byte[mRead.moduleInfo.GetStructSize()];
+				ZNastav(0, 3.3);
+				BINNastav(Tester.BINPIN.V44OUTPUT_ZAP, true); // OE44 = 1
+				wait.ms(100);
+				MUXNastav(MUX0.V_OFF, MUX1.V_OFF, MUX2.V_EEPROM_PW, MUX3.V_EEPROM_LS, MUX4.V_OFF, MUX5.V_SPOLE_PW, MUX6.V_EEPROM_PW, MUX7.L15V);
+				DMUXNastav(0, 0, 0x06, 0x04, 0, 0x06, 0x06, 0x03); // SPOLE_PW-SPOLE_LS-EEPROM_PW-L15
+				wait.ms(1000);
+			
+				m.moduleInfo.serialNo = Convert.ToUInt32(frm.txtVyrC.Text);
+				m.moduleInfo.PCBver = HeliosVER_DPS();
+				CteniI2C(EEPROM_I2C_address, EEPROM_ADDR_T_MODULE_INFO, ref ba, mRead.moduleInfo.GetStructSize(), 4);
+				mRead.moduleInfo.Deserialize(ba);
+				frm.Uloz_do_table(cv, m.IsEqual(mRead) ? "OK" : "ERR");
+			
+				OdpojSignal();
+			}
 			
 			private static void I_KLID_L1_5V_MIN()
 			{

@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using Telves.Comms.Core.Enums;
 using ModbusPPZ;
-using LogFiles;
-using HAL.FTD2XX;
 using Myarray;
 using Ciselniky;
 using Tester;

@@ -4,8 +4,6 @@ using System.Data;
 using System.IO;
 using System.Windows.Forms;
 using GenDB;
-using MereniFrequence;
-using Eksis;
 
 using HANDLE = System.UInt32;
 using PPZ_ID_HANDLE = System.UInt32;

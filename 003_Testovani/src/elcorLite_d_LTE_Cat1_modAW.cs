@@ -1,6 +1,4 @@
 using System.Windows.Forms;
-using AT_commands;
-using ftdi_vyroba;
 using Telves.Comms.Core.Enums;
 using Tester;
 using EEPROM;

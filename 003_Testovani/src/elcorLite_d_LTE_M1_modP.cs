@@ -1,7 +1,6 @@
 using System.IO.Ports;
 using System.Net.Sockets;
 using PELMELIO;
-using Telves.Comms.Core.Drivers.PelmelioII;
 using KeyManager;
 using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.DataFabric;

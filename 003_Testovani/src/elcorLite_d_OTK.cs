@@ -1,9 +1,5 @@
 using Telves.Comms.Core.DataFabric;
-using Eventa;
-using FirmwareUpdater.Types;
 using GenDB;
-using GenDB.KVAL;
-using GenDB.SkippedModules;
 using KeyManager;
 using MODBUS;
 using ModbusPPZ;

@@ -1,6 +1,3 @@
-using GenKey;
-using GenMBT;
-using TestDat;
 
 namespace Testovani
 {

@@ -3,7 +3,6 @@ using System.Text;
 using System.Windows.Forms;
 
 using Telves.Comms.Core.Drivers.PelmelioII;
-using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.Enums;
 using Tester;
 

@@ -1,17 +1,14 @@
 using System;
 using GenDB;
-using GenCom;
 using ModbusPPZ;
 using Tester;
 using Usb;
 using System.Linq;
 using System.Collections.Generic;
-using Tracker;
 using System.Windows.Forms;
 using PELMELIO;
 using Telves.Comms.Core.Enums;
 using System.Data;
-using Ini;
 using System.Management;
 using Ciselniky;
 

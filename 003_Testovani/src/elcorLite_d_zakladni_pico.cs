@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using Telves.Comms.Core.Enums;
 using GenDB;
 using Ciselniky;
-using Dlzdpe;
-using Metrolog;
 
 
 namespace Testovani

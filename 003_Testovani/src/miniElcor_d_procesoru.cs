@@ -230,14 +230,14 @@ namespace Testovani
                 double ret;
                 // A long T_start of 2000 ms gives the supply path switched on by BIN 0x05 time to
                 // settle.
-                CekejNaInterval(measured_param, out ret, repeat: 3, T1: 500, T2: 5000, T_start: 2000);
+                CekejNaInterval(measured_param, out ret, 3, 500, 5000, 2000);
                 // Only P0 stays on after the measurement, which is the base state set by
                 // Odpovidac.
                 BINNastav(0x0001);    //P0
-                frm.Uloz_do_table(measured_param, ret.ToString(), repeat: 3);
+                frm.Uloz_do_table(measured_param, ret.ToString(), 3);
 
                 measured_param = "VCC_HIE_MAX";
-                frm.Uloz_do_table(measured_param, ret.ToString(), repeat: 3);
+                frm.Uloz_do_table(measured_param, ret.ToString(), 3);
             }
             private static void KOM_HIE()
             {

@@ -1,7 +1,6 @@
 using System;
 using PELMELIO;
 using FTD2XX_NET;
-using Drivers;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;
 using Myarray;

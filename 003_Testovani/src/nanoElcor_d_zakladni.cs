@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.DataFabric;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Drivers;
 using Telves.Comms.Core.Drivers.PelmelioII;
 
 using GenDB;

@@ -1,7 +1,6 @@
 using GenDB;
 using PELMELIO;
 using Telves.Comms.Core.DataFabric;
-using Telves.Comms.Core.Drivers.PelmelioII;
 using Myarray;
 using Telves.Comms.Core.Enums;
 using System;

@@ -2,15 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Telves.Comms.Core.Enums;
-using TestovaniCommon;
 using System.Data;
-using ElcorLite_mm_16;
 using System.Windows.Forms;
 using System.Data.SqlClient;
-using ElcorHelios96_mm_16;
 using PELMELIO;
-using HeliosElcorii_Enums;
-using ScriptSignals;
 using Tester;
 
 namespace Testovani

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using PELMELIO;
-using GenShared;
 using KeyManager;
 using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Enums;

@@ -4776,6 +4776,13 @@ namespace Tester
         OPERACE_BATTERY_DIV = 128,
         EXT_POWER_LITE = 256,
         IN_EDT = 512,
+        _A0_n1_PLUS_12V = 1024,
+        _A1_n8 = 2048,
+        _A3_n1_Vstup_EXTB = 1,
+        _BE1_n7_R23_Q2_PIN5 = 2,
+        _BE1_n8_R25_Q2_PIN6 = 4,
+        _BE1_n9_R24_Q2_PIN5 = 8,
+        _BE1_n10_R54_Q2_PIN5 = 16,
     }
 
     /// <summary>
