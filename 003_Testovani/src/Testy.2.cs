@@ -761,6 +761,11 @@ namespace Testovani
             ChybaTester();
         }
 
+        private static void BINNastav(global::Telves.Comms.Core.Systemove_konstanty.BIN Pin, bool Enable, ModbusPPZ.ADDR Adresa)
+        {
+            BINNastav((Tester.BINPIN)Pin, Enable, Adresa);
+        }
+
         /// <summary>
         /// zavolat tester.ZNastav()
         /// </summary>

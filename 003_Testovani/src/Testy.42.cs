@@ -340,7 +340,7 @@ namespace Testovani
                 frm.Uloz_do_table(test_name, value.ToString(), 2);
                 frm.Uloz_do_table("MOD_COMP_ON_MAX", value.ToString(), 2);
                 //vypnutí modemu (PF9 - PD9 co nejrychleji, resp. během 5s)
-                jlink.SetValue("PF", (uint)9, false);
+                jlink.SetValue("PF", 9, false);
                 wait.ms(100);
                 test_name = "MOD_CELL_U_MIN";
                 DMUXEnable(ADDR.ADDR_DMUX2, false);

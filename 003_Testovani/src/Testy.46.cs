@@ -12,10 +12,6 @@ using Tester;
 using static FTD2XX_NET.FTDI;
 using System.Security.Cryptography.X509Certificates;
 using GenDB;
-using static Telves.Comms.Core.Enums.CURRENT;
-using static Telves.Comms.Core.Enums.DIAGNOSTIC;
-using static Telves.Comms.Core.Enums.POWER_MGNT_1;
-using static Telves.Comms.Core.Enums.POWER_MGNT_2;
 
 namespace Testovani
 {
@@ -23,6 +19,7 @@ namespace Testovani
     {
         public static partial class elcorLite_d_LTE_NB_QUECTEL
         {
+            private const ushort NONE = 0; // DMUX channel not routed (DMUXNastav default 0)
             /// <summary>
             /// Calibrates the current channel at 3.6 V, then measures quiescent current, reference
             /// voltages, short-circuit currents at 3.6 V and 2 V, two resistances worked out from a
@@ -193,7 +190,7 @@ namespace Testovani
             private static void EEPROM_A_CELL_DOUBLE_WR()
             {
                 string cinnost = "EEPROM_A_CELL_DOUBLE_WR";
-                EEPROM.WRITE_M24C01 q = new EEPROM.WRITE_M24C01((TYP_MODULE_INFO)TYP_MODUL.MOD_LITE_D);
+                EEPROM.WRITE_M24C01 q = new EEPROM.WRITE_M24C01(TYP_MODULE_INFO.MI_DE_LTE_NB1_BC95);
             byte[] bA = new byte[q.moduleInfo.GetStructSize()];
 
                 MUXNastav(MUX0._open, MUX1._open, MUX2._ON_MODEMem, MUX3._ON_MODEMem, MUX4._open, MUX5._open, MUX6._ON_MODEMem, MUX7._open);

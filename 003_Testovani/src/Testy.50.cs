@@ -353,7 +353,7 @@ namespace Testovani
             {
                 // The identity memory image is built from the same serial number and board version
                 // the firmware was given. EEPROM_TEST rebuilds it the same way and compares.
-                global::EEPROM.WRITE_M24C01 ewrite = new global::EEPROM.WRITE_M24C01((global::Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.normal_module));
+                global::EEPROM.WRITE_M24C01 ewrite = new global::EEPROM.WRITE_M24C01((global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.normal_module));
                 byte[] chip = new byte[ewrite.moduleInfo.GetStructSize()];
 
                 MUXNastav(MUX0.ZADNA, MUX1.ZADNA, MUX2.GNDPOT_USB_TESTER_COM0_TX_RX, MUX3.GNDPOT_USB_TESTER_COM0_TX_RX, MUX4.ZADNA, MUX5.ZADNA, MUX6.GNDPOT_USB_TESTER_COM0_TX_RX, MUX7.ZADNA);
@@ -374,8 +374,8 @@ namespace Testovani
 
             private static void EEPROM_TEST()
             {
-                global::EEPROM.WRITE_M24C01 ecompare = new global::EEPROM.WRITE_M24C01((global::Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.normal_module));
-                global::EEPROM.WRITE_M24C01 ewrite = new global::EEPROM.WRITE_M24C01((global::Obvivo.Comms.Core.Enums.TYP_MODULE_INFO.normal_module));
+                global::EEPROM.WRITE_M24C01 ecompare = new global::EEPROM.WRITE_M24C01((global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.normal_module));
+                global::EEPROM.WRITE_M24C01 ewrite = new global::EEPROM.WRITE_M24C01((global::Telves.Comms.Core.Enums.TYP_MODULE_INFO.normal_module));
                 byte[] chip = new byte[ecompare.moduleInfo.GetStructSize()];
 
                 MUXNastav(MUX0.ZADNA, MUX1.ZADNA, MUX2.GNDPOT_USB_TESTER_COM0_TX_RX, MUX3.GNDPOT_USB_TESTER_COM0_TX_RX, MUX4.ZADNA, MUX5.ZADNA, MUX6.GNDPOT_USB_TESTER_COM0_TX_RX, MUX7.ZADNA);

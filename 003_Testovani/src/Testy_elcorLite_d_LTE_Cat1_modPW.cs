@@ -349,9 +349,9 @@ namespace Testovani
                     // retry count and timeout.
                     Dictionary<IniReaderModem.tvalue, string> value = ini.GetDictLast("AT_prikazy");
                     ModemAnswer(
-                    tester: usbC1, port: usbC1,
-                    ATcommand: value[IniReaderModem.tvalue.command], ftd2xx_answer: value[IniReaderModem.tvalue.answer],
-                    retry: Convert.ToByte(value[IniReaderModem.tvalue.retry]),
+                    usb1: usbC1, usb2: usbC1,
+                    tx: value[IniReaderModem.tvalue.command], rx: value[IniReaderModem.tvalue.answer],
+                    repeat: Convert.ToByte(value[IniReaderModem.tvalue.retry]),
                     timeout: Convert.ToUInt32(value[IniReaderModem.tvalue.timeout]) );
                 }
                 catch { }

@@ -229,7 +229,7 @@ namespace Testovani
                 for (int i = 0; i < 5; i++)
                 {
                     //charging Read
-                    CteniI2C(regINA.AdrModul, regINA.AdrUR, ref buf, buf.Length, numNack: 4);
+                    CteniI2C(regINA.AdrModul, regINA.AdrUR, ref buf, buf.Length, krok: 4);
                     // The raw count is scaled by 2.5e-6 and divided by 0.068 to give amps. For
                     // example, a count of 1000 gives 0.0025 / 0.068 ≈ 0.0368 A.
                     value = (MyArray.BuffToUInt16Otoc(buf, 0) * 2.5e-6) / 0.068;
@@ -537,7 +537,7 @@ namespace Testovani
                 byte[] buff = new byte[mi_e.moduleInfo.GetStructSize()];
 
                 //nastaveni MUX pro komunikaci s EEPROM
-                MUXNastav(MUX2: MUX2.CAN, MUX3: MUX3.PMODEN, MUX6: MUX6.I2C);       // pracovní = BAT + DC_in I2C
+                MUXNastav(MUX0.NIC, MUX1.NIC, MUX2.CAN, MUX3.PMODEN, MUX4.NIC, MUX5.NIC, MUX6.I2C, MUX7.NIC);       // pracovní = BAT + DC_in I2C
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
 
                 //5V z HW prevodnice
@@ -547,7 +547,7 @@ namespace Testovani
                 BINNastav((ushort)BINPIN.BIN10);   //OSC-off
                 wait.ms(2000);
 
-                CteniI2C(EEPROM_I2C_address, EEPROM_ADDR_T_MODULE_INFO, ref buff, buff.Length, numNack: 4);
+                CteniI2C(EEPROM_I2C_address, EEPROM_ADDR_T_MODULE_INFO, ref buff, buff.Length, krok: 4);
                 mi_e.moduleInfo.Deserialize(buff);
                 vyr_c_modemu = mi_e.moduleInfo.serialNo.ToString();
 

@@ -51,7 +51,7 @@ namespace Testovani
 
                 // The struct is filled from the module parameters. Serial number and PCB version
                 // below overwrite the fields written to the EEPROM.
-                EEPROM.WRITE_M24C01 s_moduleInfo = new EEPROM.WRITE_M24C01(OPERACE_TEST_PARAM_MODULU);
+                EEPROM.WRITE_M24C01 s_moduleInfo = new EEPROM.WRITE_M24C01((TYP_MODULE_INFO)OPERACE_TEST_PARAM_MODULU);
 
                 byte[] b = new byte[s_moduleInfo.moduleInfo.GetStructSize()];
 
@@ -93,8 +93,8 @@ namespace Testovani
 
                 // One object holds the expected values from the form, the other the bytes read
                 // back. They are compared field by field through IsEqual.
-                EEPROM.WRITE_M24C01 s_moduleInfo = new EEPROM.WRITE_M24C01(OPERACE_TEST_PARAM_MODULU);//objekt pro zadane hodnoty
-                EEPROM.WRITE_M24C01 s_moduleInfo_Err = new EEPROM.WRITE_M24C01(OPERACE_TEST_PARAM_MODULU);//objekt pro nacitane hodnoty
+                EEPROM.WRITE_M24C01 s_moduleInfo = new EEPROM.WRITE_M24C01((TYP_MODULE_INFO)OPERACE_TEST_PARAM_MODULU);//objekt pro zadane hodnoty
+                EEPROM.WRITE_M24C01 s_moduleInfo_Err = new EEPROM.WRITE_M24C01((TYP_MODULE_INFO)OPERACE_TEST_PARAM_MODULU);//objekt pro nacitane hodnoty
 
                 byte[] b = new byte[s_moduleInfo_Err.moduleInfo.GetStructSize()];
                 MUXNastav(C.MUX0DK, C.MUX1DK, C.MUX2DT, C.MUX3DT, C.MUX4DK, C.MUX5DK, C.MUX6U_AKU, C.MUX7DK);

@@ -56,7 +56,7 @@ namespace Testovani
                 MUXNastav(MUX0.IK1, MUX1.uhit, MUX2.uhit, MUX3.uhit, MUX4.uhit, MUX5.uhit, MUX6.U19, MUX7.uhit);
                 DMUXNastav(5, 0, 0, 0, 0, 0, 0, 0);
                 MNastav(MERVST.NAP, 0);
-                ZNastav(U: 7.0, I: 0.0);
+                ZNastav(7.0, 0.0);
                 wait.ms(500);
 
                 // The calibration result is recorded with 3 decimals; the quiescent current that

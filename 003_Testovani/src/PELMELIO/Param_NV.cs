@@ -24,6 +24,39 @@ namespace PELMELIO
 		Stare           = 3,
 		Nezakodovane    = 4
 	}
+
+	/// <summary>Čísla okamžitých hodnot picoElcoru (vstup nebo číslo veličiny pro Pelmelio.ActualValue*).</summary>
+	internal enum picoElcor_EnumOkam
+	{
+		FYZ_HODNOTA_ZBATERIE    = 1,
+		BAROMETR_ELEC           = 2
+	}
+
+	/// <summary>Kódy příkazu HW_UNIVERSAL_COMMAND picoElcoru (první bajt dat).</summary>
+	internal enum picoElcor_EnumKonst
+	{
+		SW_VAR_ZAPNUTI_PROCESORU = 1
+	}
+
+	/// <summary>Kód stisknuté klávesy (první bajt odpovědi TEST_OKAMZITE_HODNOTY); 0 = nic.</summary>
+	internal enum picoElcor_EnumKeyboard
+	{
+		Key1 = 1,
+		Key2 = 2,
+		Key3 = 3,
+		Key4 = 4,
+		Key5 = 5,
+		Key6 = 6
+	}
+
+	internal static class DefsPelmelio
+	{
+		/// <summary>Čísla hesel pro Pelmelio.WritePassword (800 uživatelské, 801 servisní).</summary>
+		internal enum NewLogin
+		{
+			ServisniMin_801 = 801
+		}
+	}
 #endregion
 
 #region struktury

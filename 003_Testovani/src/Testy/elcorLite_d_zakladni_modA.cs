@@ -6,6 +6,7 @@ using GenDB;
 using KeyManager;
 using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Enums;
+using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Systemove_konstanty;
 using Tester;
 using BIN = Telves.Comms.Core.Systemove_konstanty.BIN;

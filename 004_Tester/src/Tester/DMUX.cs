@@ -529,6 +529,14 @@ namespace Tester
         public const ushort CHTEST_U = 253;
     }
 
+    // Routes of the TLE switches given without the channel (TLE.ON): the same value on every channel.
+    public static class TLE
+    {
+        public const ushort XX = 254;
+        public const ushort ON = 255;
+        public const ushort OFF = 256;
+    }
+
     // MUX routes given without the channel (MUX._7): the value of the same name in MUX0..MUX7,
     // passed through MUXNastav(int ...).
     public static class MUX
