@@ -197,6 +197,17 @@ namespace Tests
         }
 
         [Fact]
+        public void ModemCommunication_ReplacesTestWindow()
+        {
+            using (FormNetVyrobaXML f = new FormNetVyrobaXML())
+            {
+                f.Show();
+                Assert.Empty(Hlasky(() => Nastaveni(f, 2).PerformClick()));
+                Assert.Equal(new[] { "FormTestKomunikace" }, f.MdiChildren.Where(c => !c.IsDisposed).Select(c => c.GetType().Name));
+            }
+        }
+
+        [Fact]
         public void LabelPrinter_OpensPrintDialog_CancelKeepsSavedPrinter()
         {
             RWReg.WriteRegCurrUser("Stitek", "Tiskarna stitku");

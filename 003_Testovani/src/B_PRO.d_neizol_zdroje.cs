@@ -31,7 +31,7 @@ namespace Testovani
 
                     // Every opened tester session is paired with Tester_Close in finally, so the
                     // connection is released even if a test throws.
-                    Tester_Open("PPZ375", kalibracni_delay_ms: 10);
+                    Tester_Open("PPZ375", 10);
 
                     foreach (DataRow row in rows)
                     {

@@ -8,6 +8,7 @@ namespace Testovani
     {
         public static partial class elcorLite_klav
         {
+            const int maxPokusu = 40; // as in elcor3_klav, whose keypad test this one follows
             private struct regI2C
             {
                 public const byte AdrModul = 0x40;

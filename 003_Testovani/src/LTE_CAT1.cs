@@ -9,6 +9,9 @@ namespace Testovani
     {
         public static partial class LTE_CAT1
         {
+            // Stav binárního výstupu pro BINNastav(BINPIN, bool).
+            const bool ZAP = true;
+
             #region MIN TEST standby
 
             /// <summary>

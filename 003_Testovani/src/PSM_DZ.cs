@@ -354,7 +354,7 @@ namespace Testovani
    
                 MUXNastav(MUX0.F07, MUX1.F07, MUX2.F07, MUX3.F03, MUX4.F07, MUX5.F07, MUX6.F02, MUX7.F07);
                 DMUXNastav(0, 0, 0, 2, 0, 0, 6, 0);
-                BINNastav(DAC.BINPIN.OFF); //binm, binp = 0 vypnuti srv.B0: binm, B1: binp
+                BINNastav((ushort)BINPIN.OFF); //binm, binp = 0 vypnuti srv.B0: binm, B1: binp
                 MNastav(MERVST.MP01, 0);                              // MP01
                 ZNastav(0, 10);
                 wait.ms(200);

@@ -5,7 +5,6 @@ using System.Data;
 using System.Windows.Forms;
 using Tester;
 using EEPROM;
-using Telves.Comms.Core.Enums;
 
 #endregion
 

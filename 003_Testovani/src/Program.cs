@@ -7,7 +7,6 @@ using PELMELIO;
 using EEPROM;
 using Tester;
 using static Tester.BINPIN;
-using Telves.Comms.Core.Enums;
 
 #endregion
 

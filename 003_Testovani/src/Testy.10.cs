@@ -3,7 +3,7 @@ using System;
 using System.Threading;
 using MODBUS;
 using Telves.Comms.Core.Enums;
-using PARAMETRIZACE;
+using PARAMETRIZACE2 = Testovani.Testy;
 
 #pragma warning disable 659
 namespace Testovani {

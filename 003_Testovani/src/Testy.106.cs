@@ -168,10 +168,10 @@ namespace Testovani
             {
                 ZNastav(3.3, 0);
                 // reset NAPAJENI, CIN0, CTRL_NAP
-                BINNastav(Pow(2, 4) + Pow(2, 0));
+                BINNastav((1 << 4) + (1 << 0));
                 wait.ms(300);
                 // reset CTRL_NAP
-                BINNastav(Pow(2, 0));
+                BINNastav((1 << 0));
                 wait.ms(300);
                 ZNastav(0, 0);
             }
@@ -183,7 +183,7 @@ namespace Testovani
             /// </summary>
             private static void Komunikace()
             {
-                BINNastav(Pow(2, 0));
+                BINNastav((1 << 0));
                 wait.ms(300);
                 MUXNastav(MUX0.free, MUX1.free, MUX2.free, MUX3.free, MUX4.actual, MUX5.cana, MUX6.cana, MUX7.free);
                 /* MNastav
@@ -198,7 +198,7 @@ namespace Testovani
                 PELMELIO.Pelmelio.ClearDatCasGlobal();
                 wait.ms(300);
                 // set NAPAJENI, CIN0, CTRL_NAP
-                BINNastav(Pow(2, 4) + Pow(2, 0));
+                BINNastav((1 << 4) + (1 << 0));
             }
 
             private static void Zahrej()
@@ -339,7 +339,7 @@ namespace Testovani
                 Komunikace();
                 ZNastav(3.3, 2.5);
                 wait.ms(1000);
-                BINNastav(Pow(2, 0) + Pow(2, 1) + Pow(2, 4));//1+2+ 16
+                BINNastav((1 << 0) + (1 << 1) + (1 << 4));//1+2+ 16
                 PrilozHlavici();
 
                 PELMELIO.Pelmelio.Protokol5Toshiba(usbC1, VYROBNI_PRIKAZ.LORAPacketResetTester);
@@ -471,7 +471,7 @@ namespace Testovani
                     PrepON(usbC1);
                     ZNastav(3.3, 3.3);
                     DMUXNastav(0, 0, 0, 0, 0, 0, 0, 3);
-                    BINNastav(Pow(2, 0) + Pow(2, 1) + Pow(2, 4));
+                    BINNastav((1 << 0) + (1 << 1) + (1 << 4));
 
                     //novy inkrement
                     byte nastavcitac = PELMELIO.Pelmelio.Protokol5Toshiba(usbC1, VYROBNI_PRIKAZ.ModelCardDI1InputDataParamsOption)[0];

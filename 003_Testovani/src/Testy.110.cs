@@ -14,6 +14,17 @@ namespace Testovani
         //************************  tlakomer a teplomer PICOELCOR LITE winter edition ******************************
         public static partial class picoElcorLite_d_zakladni
         {
+            // Cesty multiplexerů MUX0..MUX7 přípravku (MUXNastav(int ...)); VYP = 7 je NC (nic nepřipojeno).
+            const int
+                ID_MUX0_PROUD_U_J9_I_J66 = 0, ID_MUX0_PROUD_POWER_DWN1_DUNSPWR = 1,
+                ID_MUX1_UI_JI_J59 = 0, ID_MUX1_U_J80_J81 = 1, ID_MUX1_UJ_J51_J56_J69_J70 = 2,
+                ID_MUX2_U_J11 = 0, ID_MUX2_VYP = 7,
+                ID_MUX3_U_J17 = 0, ID_MUX3_DWN_U_J56 = 1, ID_MUX3_UI_J74_J75_U_J83_BAT_MODEM = 2,
+                ID_MUX4_U_J59 = 0, ID_MUX4_J68_J71_0 = 1, ID_MUX4_J68_J71_1 = 2,
+                ID_MUX5_UI_J62_J68_U_J51_J56 = 0, ID_MUX5_DWN_U_J67_69_J70_J71 = 1, ID_MUX5_J68_J71_0 = 2, ID_MUX5_J68_J71_1 = 3,
+                ID_MUX6_U_J7 = 0,
+                ID_MUX7_U_J81_U_J80 = 0, ID_MUX7_U_J83_J84 = 1, ID_MUX7_BAT_BTWR = 2;
+
             private static void U_J11()
             {
                 string min = "U_J11_MIN";
@@ -487,6 +498,10 @@ namespace Testovani
         //******************  Kombinovany prevodnik TMMD1710-3VG *******************************************
         public static class picoElcorLite_kombinovany_prevodnik
         {
+            // Cesty multiplexerů MUX0..MUX7 přípravku převodníku (MUXNastav(int ...)).
+            const int ID_MUX0_PROUD_P = 0, ID_MUX1_I_J60_I_J61 = 0, ID_MUX2_P_ETALON = 0, ID_MUX3_PROUD_TIM = 0,
+                ID_MUX4_SERVIS = 0, ID_MUX5_DWN_U_J52_2_3_6_EKR = 0, ID_MUX6_UCC = 0, ID_MUX7_U_J46_J47_4_5 = 0;
+
             public static void Parametry()
             {
                 DataTable dt = (DataTable)frm.grid.DataSource;

@@ -123,7 +123,7 @@ namespace Testovani
 
                 // Drops all inputs and supplies and returns every multiplexer to its idle state,
                 // keeping only USB5V detection on mux 6.
-                OdpojSignal();
+                B_PRO_d_oddelovace_TestPristroje_A.OdpojSignal();
             }
 
             private static void B_PRO_U_OUT_KOM_MIN() //UTT
@@ -149,7 +149,7 @@ namespace Testovani
 
                 Testy.frm.Uloz_do_table("B-PRO_U+_OUT_KOM_MAX", buffer.ToString(), 2);
 
-                OdpojSignal();
+                B_PRO_d_oddelovace_TestPristroje_A.OdpojSignal();
             }
 
             private static void B_PRO_LED_TXD_OFF_MIN()         //UTT
@@ -210,7 +210,7 @@ namespace Testovani
                     ff.HideErr();
                     ff.ShowDialog();
                     throw new Exception("Zkontroluj LED diodu KOM");
-                }                OdpojSignal();
+                }                B_PRO_d_oddelovace_TestPristroje_A.OdpojSignal();
             }
 
             private static void B_PRO_LED_RXD_OFF_MIN()//UTT
@@ -264,7 +264,7 @@ namespace Testovani
                     ff.ShowDialog();
                     throw new Exception("Zkontroluj LED diodu KOM");
                 }
-            OdpojSignal();
+            B_PRO_d_oddelovace_TestPristroje_A.OdpojSignal();
             }
 
             /// <summary>
@@ -335,7 +335,7 @@ namespace Testovani
                 // The result is taken from form.stav once the loop ends, whichever way it ended.
                 // It is recorded as OK or ERR.
                 Testy.frm.Uloz_do_table(param, form.stav ? "OK" : "ERR");
-                OdpojSignal();
+                B_PRO_d_oddelovace_TestPristroje_A.OdpojSignal();
 
             }
 
@@ -381,7 +381,7 @@ namespace Testovani
             /// <summary>
             /// Puts the fixture back into its idle state. It is called at the end of each test.
             /// </summary>
-            private static void OdpojSignal()
+            internal static void OdpojSignal()
             {
                 Testy.BINNastav(0);
                 Testy.ZNastav(0, 0);

@@ -236,14 +236,14 @@ namespace Testovani
             // TestKomunikace takes usbC1 first here and usbC0 first in the NJB_JB checks, so
             // swapping the arguments turns a JB_NJB check into an NJB_JB check with no other
             // change.
-            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC1, Testy.usbC0, posX: 50)) ? "OK" : "ERR");
+            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC1, Testy.usbC0, 50)) ? "OK" : "ERR");
 
             value_name = "KOM_JB_NJB_115200_RS232";
 
             Testy.usbC0.Open_Desc("PPZ148C0", (uint)Ciselniky.enBaud.Bd115200);
             Testy.usbC1.Open_Desc("PPZ148C1", (uint)Ciselniky.enBaud.Bd115200);
 
-            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC1, Testy.usbC0, posX: 50)) ? "OK" : "ERR");
+            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC1, Testy.usbC0, 50)) ? "OK" : "ERR");
 
             value_name = "KOM_NJB_JB_2400_RS232";
 
@@ -251,13 +251,13 @@ namespace Testovani
             Testy.usbC1.Open_Desc("PPZ148C1", (uint)Ciselniky.enBaud.Bd2400);
 
             // Direction reversed: usbC0 is passed first.
-            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC0, Testy.usbC1, posX: 50)) ? "OK" : "ERR");
+            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC0, Testy.usbC1, 50)) ? "OK" : "ERR");
 
             value_name = "KOM_NJB_JB_115200_RS232";
             Testy.usbC0.Open_Desc("PPZ148C0", (uint)Ciselniky.enBaud.Bd115200);
             Testy.usbC1.Open_Desc("PPZ148C1", (uint)Ciselniky.enBaud.Bd115200);
 
-            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC0, Testy.usbC1, posX: 50)) ? "OK" : "ERR");
+            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC0, Testy.usbC1, 50)) ? "OK" : "ERR");
 
             OdpojSignal();
         }
@@ -279,7 +279,7 @@ namespace Testovani
             Testy.usbC0.SetDtr(true);
             Testy.usbC1.SetDtr(true);
 
-            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC1, Testy.usbC0, posX: 50)) ? "OK" : "ERR");
+            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC1, Testy.usbC0, 50)) ? "OK" : "ERR");
 
             value_name = "KOM_JB_NJB_115200_RS485";
 
@@ -288,7 +288,7 @@ namespace Testovani
             Testy.usbC0.SetDtr(true);
             Testy.usbC1.SetDtr(true);
 
-            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC1, Testy.usbC0, posX: 50)) ? "OK" : "ERR");
+            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC1, Testy.usbC0, 50)) ? "OK" : "ERR");
 
             value_name = "KOM_NJB_JB_2400_RS485";
 
@@ -297,7 +297,7 @@ namespace Testovani
             Testy.usbC0.SetDtr(true);
             Testy.usbC1.SetDtr(true);
 
-            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC0, Testy.usbC1, posX: 50)) ? "OK" : "ERR");
+            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC0, Testy.usbC1, 50)) ? "OK" : "ERR");
 
             value_name = "KOM_NJB_JB_115200_RS485";
             Testy.usbC0.Open_Desc("PPZ148C0", (uint)Ciselniky.enBaud.Bd115200);
@@ -305,7 +305,7 @@ namespace Testovani
             Testy.usbC0.SetDtr(true);
             Testy.usbC1.SetDtr(true);
 
-            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC0, Testy.usbC1, posX: 50)) ? "OK" : "ERR");
+            Testy.frm.Uloz_do_table(value_name, (Testy.TestKomunikace(Testy.usbC0, Testy.usbC1, 50)) ? "OK" : "ERR");
 
             OdpojSignal();
         }

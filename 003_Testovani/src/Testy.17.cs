@@ -15,6 +15,9 @@ namespace Testovani
         /// </summary>
         public static partial class B_RS_d_oddelovace
         {
+            // Popisy (description) FTDI kanálů přípravku pro Open_Desc.
+            const string FD_PPZ148C0 = "PPZ148C0", FD_PPZ148C1 = "PPZ148C1";
+
             /// <summary>
             /// Measures the idle and loaded supply current and the U+ voltage, then checks both
             /// serial links in both directions at 2400 and 115200 baud over relay and isolated
@@ -278,6 +281,8 @@ namespace Testovani
             /// Repeat count for communication tests.
             /// </summary>
             const int repeatCom = 20;
+            // Popis (description) FTDI testeru pro Tester_Open.
+            const string FD_PPZ328 = "PPZ328";
 
             /// <summary>
             /// Runs every selected grid row that has no value yet, dispatching each parameter name

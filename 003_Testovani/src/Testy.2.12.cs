@@ -268,7 +268,7 @@ namespace Testovani
                 m.MechIndex.fac_VyrobniCislo = Convert.ToUInt32(frm.txtVyrC.Text);
                 m.SaveToFile(name);
 
-                BINNastav(BIN.BEZ_7);
+                BINNastav(miniElcor_d_HF.BIN.BEZ_7);
                 ZNastav(3.6, 0);
                 MUXNastav(MUX0.DEL, MUX1.DEL, MUX2.DEL, MUX3.DEL, MUX4.DEL, MUX5.DEL, MUX6.DEL, MUX7.DEL);
                 DMUXNastav(DMUX0.DEL, DMUX1.DEL, DMUX2.DEL, DMUX3.DEL, DMUX4.DEL, DMUX5.DEL, DMUX6.DEL, DMUX7.DEL);

@@ -456,7 +456,7 @@ namespace Testovani
             return (ok);
         }
 
-        private static bool CtiMinPocetOkIntervalPrumer(string parametrMIN, out double namereno, int pocetMist, long takt_ms, long timeOut_ms, long pocetOK)
+        private static bool CtiMinPocetOkIntervalPrumer(string parametrMIN, out double namereno, int pocetMist = 3, long takt_ms = 100, long timeOut_ms = 10000, long pocetOK = 5)
         {
             double n_namereno = double.NaN;
             double sumnamereno = 0;

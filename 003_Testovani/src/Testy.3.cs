@@ -128,7 +128,7 @@ namespace Testovani
             }
             return 0;
         }
-        private static bool Namereno(string parametr, double namereno, int pocetMist)
+        private static bool Namereno(string parametr, double namereno, int pocetMist = 3)
         {
             bool stav = false;
             DataTable tab = (DataTable)frm.grid.DataSource;

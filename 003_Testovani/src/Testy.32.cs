@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.DataFabric;
 using static Telves.Comms.Core.DataFabric.PARAM;
 using GenDB;
 using Ciselniky;

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Usb;
 using PELMELIO;
+using static Tester.BINPIN;
 
 namespace Testovani
 {

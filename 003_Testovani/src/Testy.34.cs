@@ -4,7 +4,6 @@ using System;
 using System.Data;
 using System.Xml.XPath;
 using System.IO;
-using Telves.Comms.Core.DataFabric;
 using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Enums;
 using Tester;

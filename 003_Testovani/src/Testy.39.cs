@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using Ciselniky;
 using Tester;
-using Telves.Comms.Core.Enums;
 
 namespace Testovani
 {

@@ -1,6 +1,5 @@
 using FTD2XX_NET;
 
-using Telves.Comms.Core.Enums;
 using Ciselniky;
 
 

@@ -6,7 +6,7 @@ namespace Testovani
     //---------< třída pro testy >---------
     internal static partial class Testy
     {
-        public static partial class syrerexLite_d_zakladni_modA
+        public static partial class elcorLite_d_zakladni_modA
         {
             /// <summary>
             /// Powers the unit from 3.6 V, initialises the debug probe and clock setup, then for

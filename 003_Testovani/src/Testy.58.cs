@@ -37,7 +37,7 @@ namespace Testovani
                 frm.Uloz_do_table("READ_USER_DATA", USBFlashProEFM.ReadOK());
             }
 
-            private static void ModifyStruct()
+            internal static void ModifyStruct()
             {
                 string file_path = System.Windows.Forms.Application.StartupPath + GetPath("PROG_USER_DATA");
                 string file_zal_path = file_path + ".zal";
@@ -261,7 +261,7 @@ namespace Testovani
                 OdpojSignal();
             }
 
-            private static void PROG()
+            internal static void PROG()
             {
                 string nameTest = "PROG_LOADER";
                 string file_bin = System.Windows.Forms.Application.StartupPath + "\\module_flash.bin";
@@ -415,7 +415,7 @@ namespace Testovani
                 adr = file.GetFlashAddr();
             }
 
-            private static void VerSwLoad()
+            internal static void VerSwLoad()
             {
                 string nameTest = "VER_SW";
                 MUXNastav(Tester.MUX0.OFF, Tester.MUX1.OFF, Tester.MUX2.OFF, Tester.MUX3.OFF, Tester.MUX4.OFF, Tester.MUX5.bms103, Tester.MUX6.OFF, Tester.MUX7.OFF);
@@ -463,7 +463,7 @@ namespace Testovani
                 frm.Uloz_do_table(nameTest, string.IsNullOrEmpty(stav) ? "OK" : "ERR(" + stav + ")");
             }
 
-            private static void VyrInfoElcorLite()
+            internal static void VyrInfoElcorLite()
             {
                 string nameTest = "VER_DPS";
                 VyrobniInformaceFabric mi = new VyrobniInformaceFabric(global::Telves.Comms.Core.Enums.TYP.DPS);

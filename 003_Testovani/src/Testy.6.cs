@@ -9,7 +9,6 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Data;
 using System.Linq;
-using Telves.Comms.Core.Enums;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.DataFabric;
 using Telves.Comms.Core.Drivers;

@@ -8,6 +8,10 @@ namespace Testovani
     {
         public static partial class maxiElcor_d_modemu
         {
+            // Výstupy desek DMUX v hodnotě kanálu pro DMUXNastav: OUTn je bit n, za ním připojený signál.
+            const ushort OUT2_N_OCHR_OK = 1 << 2, OUT3_1 = 1 << 3, OUT3_R7Z8k2 = 1 << 3, OUT4_R7Z7 = 1 << 4,
+                OUT5_R7Z7k5_OUT6_R8P8k2 = 1 << 5 | 1 << 6, OUT8_SER_TYP1 = 1 << 8, OUT8_SER_TYP2 = 1 << 8;
+
             static void NapajeniModemu2On()
             {
                 // Turns off every digital mux output and the controller code before the supply is
@@ -211,9 +215,9 @@ namespace Testovani
                     MonitorPrint("\r\n==========\r\n" + "čtení VER FW");
                     if (ModemAnswer(usbC0, usbC0, FW, OK, ref output, repeatRead, 1000))
                     {
-                        // Keeps only the line that contains FWVER and REVISION, with both markers
+                        // Keeps only the first line that contains FWVER or REVISION, with both markers
                         // removed and whitespace trimmed.
-                        meren_ver_modemu = FindLine(output, FWVER, REVISION);
+                        meren_ver_modemu = FindLine(output, new[] { FWVER, REVISION });
                         meren_ver_modemu = meren_ver_modemu.Replace(FWVER, "");
                         meren_ver_modemu = meren_ver_modemu.Replace(REVISION, "");
                         meren_ver_modemu = meren_ver_modemu.Trim();

@@ -12,6 +12,14 @@ namespace Testovani
         public static partial class miniElcor_d_HF
         {
             /// <summary>
+            /// Binární výstupy přípravku miniElcor (BINNastav); jedno jméno = jeden bit, 32 a 64 přidávají volající.
+            /// </summary>
+            internal static class BIN
+            {
+                public const int BEZ_7 = 0x01, L = 0x02, A = 0x04, HF_in = 0x08, DIP1 = 0x200, y1 = 0x400;
+            }
+
+            /// <summary>
             /// Register addresses in the module's Modbus map. Some methods below pass the same
             /// addresses as raw literals (97, 101, 110, 11) rather than these names.
             /// </summary>

@@ -1,6 +1,4 @@
 using System;
-using Telves.Comms.Core.DataFabric;
-using Telves.Comms.Core.Enums;
 using System.Windows.Forms;
 using PELMELIO;
 using Tester;

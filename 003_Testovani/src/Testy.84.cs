@@ -7,7 +7,6 @@ using KeyManager;
 using MODBUS;
 using PELMELIO;
 
-using Telves.Comms.Core.Enums;
 using Tester;
 
 

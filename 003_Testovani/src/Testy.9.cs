@@ -2,7 +2,6 @@ using System;
 using PELMELIO;
 using MODBUS;
 using Myarray;
-using Telves.Comms.Core.DataFabric;
 using static Telves.Comms.Core.DataFabric.PARAM;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;

@@ -3,7 +3,6 @@ using System.Data;
 using System.Windows.Forms;
 using GenDB;
 using Tester;
-using Telves.Comms.Core.Enums;
 using Ciselniky;
 namespace Testovani
 {

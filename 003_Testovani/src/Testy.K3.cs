@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using PELMELIO;
-using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.DataFabric;
 
 namespace Testovani
 {

@@ -553,7 +553,7 @@ namespace Testovani
         /// <summary>
         /// Cekaci funkce ceka na test a vraci bool.
         /// </summary>
-        private static bool CekejNaInterval(out double namereno, double min, double max, long takt_ms, long timeOut_ms)
+        private static bool CekejNaInterval(out double namereno, double min, double max, long takt_ms = 100, long timeOut_ms = 2000)
         {
             MonitorPrint("\r\nStart CekejNaInterval min = (" + min.ToString() + "), max = (" + max.ToString() + "), takt_ms = (" + takt_ms.ToString() + "), timeOut_ms = (" + timeOut_ms.ToString() + ")");
 
@@ -634,7 +634,7 @@ namespace Testovani
         /// <summary>
         /// Cekaci funkce ceka na test, průměr se nulují od pozice prvního správného impulsu. Vraci bool.
         /// </summary>
-        private static bool CekejNaIntervalPrumer(string parametr, out double namereno, double min, int pocetMist, long takt_ms, long timeOut_ms, long merPrumer_ms)
+        private static bool CekejNaIntervalPrumer(string parametr, out double namereno, double min, int pocetMist = 3, long takt_ms = 200, long timeOut_ms = 5000, long merPrumer_ms = 1000)
         {
 
             double camera = double.NaN;

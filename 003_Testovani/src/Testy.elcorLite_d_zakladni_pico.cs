@@ -5,6 +5,7 @@ using Ciselniky;
 using USBFLASHPROEFM;
 using Telves.Comms.Core.Drivers.PelmelioII;
 using Telves.Comms.Core.Enums;
+using static Testovani.Testy.elcorLite_d_zakladni_modA;
 
 
 namespace Testovani

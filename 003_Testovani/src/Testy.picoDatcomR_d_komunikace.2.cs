@@ -258,7 +258,7 @@ namespace Testovani
 					hweui = string.Empty;
 				}
 				if(string.IsNullOrEmpty(hweui)) throw new Exception("Nevyčten parametr HWEUI");
-				GenDB.DB.GetParamHWEUI(hweui, ref adr, ref nwkskey, ref appskey);
+				GenDB.DB.GetParamHWEUI(hweui, out adr, out nwkskey, out appskey);
 
 				MonitorPrint("\r\n==========\r\nzápis");
 				if(!ModemAnswer(usbC0, usbC0, fRESET, RN, repeatWakeup)) error = "(zapis(" + fRESET.Trim() + "))";

@@ -82,7 +82,7 @@ namespace Testovani
                 // MCtiZ0Nastav adjusts the source within 7.8 to 10 V to find the switch-on point,
                 // and that reading is recorded under both ON limits. The MCti that follows is
                 // taken at the final source setting and is recorded as the OFF values.
-                MCtiZ0Nastav(name, out Vyst, 7.8, 10, Koef: 0.25, Speed: 3, delay_ms: 200);
+                MCtiZ0Nastav(name, out Vyst, 7.8, 10, 0.25, 3, 200);
                 Vyst *= 16;
                 frm.Uloz_do_table(name, Vyst.ToString(), 3);
                 frm.Uloz_do_table("UD1_TP9_11_TP7Z_ON_MAX", Vyst.ToString(), 3);
@@ -114,7 +114,7 @@ namespace Testovani
 
 
                 double Vyst;
-                MCtiZ0Nastav(name, out Vyst, 7.8, 10, Koef: 0.25, Speed: 3, delay_ms: 200);
+                MCtiZ0Nastav(name, out Vyst, 7.8, 10, 0.25, 3, 200);
                 Vyst *= 16;
                 frm.Uloz_do_table(name, Vyst.ToString(), 3);
                 frm.Uloz_do_table("UD2_TP9_11_TP6Z_ON_MAX", Vyst.ToString(), 3);

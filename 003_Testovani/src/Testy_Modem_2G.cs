@@ -2,7 +2,6 @@ namespace Testovani
 {
     using System;
     using System.Collections.Generic;
-    using global::Telves.Comms.Core.DataFabric;
     using global::Telves.Comms.Core.Enums;
     using Usb;
     using System.IO.Ports;

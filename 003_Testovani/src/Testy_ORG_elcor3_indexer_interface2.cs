@@ -4,7 +4,6 @@ using Ciselniky;
 using EEPROM;
 using MODBUS;
 using ModbusPPZ;
-using Telves.Comms.Core.Enums;
 
 using Tester;
 

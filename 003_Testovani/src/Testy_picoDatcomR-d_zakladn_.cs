@@ -244,7 +244,7 @@ namespace Testovani
             {
                 MUXNastav(MUX0.U_5OUT, MUX1.U_mikro_opt_2, MUX2.Vyp, MUX3.Vyp, MUX4.Vyp, MUX5.Vyp, MUX6.S4, MUX7.U_BAT_Z_AD);
                 DMUXNastav((ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0);
-                MNastav(MERVST.DC, (sbyte)0);
+                MNastav(MERVST.DC, (ushort)0);
                 ZNastav(3.6, 0);
                 BINNastav((ushort)0x00C00);
 
@@ -405,7 +405,7 @@ namespace Testovani
                 BINNastav((ushort)0x00);
                 MUXNastav(MUX0.Vyp, MUX1.Vyp, MUX2.Vyp, MUX3.Vyp, MUX4.Vyp, MUX5.Magnet, MUX6.S4, MUX7.Vyp);
                 DMUXNastav((ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)6, (ushort)0, (ushort)0);
-                MNastav(MERVST.DC, (sbyte)0);
+                MNastav(MERVST.DC, (ushort)0);
                 ZNastav(3.6, 0);
                 BINNastav((ushort)0x00800);
                 wait.ms(300);
@@ -462,7 +462,7 @@ namespace Testovani
                 BINNastav((ushort)0x0900);
                 MUXNastav(MUX0.Vyp, MUX1.Vyp, MUX2.Vyp, MUX3.Vyp, MUX4.Vyp, MUX5.Vyp, MUX6.Vyp, MUX7.Vyp);
                 DMUXNastav((ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0);
-                MNastav(MERVST.DC, (sbyte)0);
+                MNastav(MERVST.DC, (ushort)0);
                 ZNastav(3.6, 0);
                 wait.ms(500);
                 par = "PROG_LOADER";
@@ -762,7 +762,7 @@ namespace Testovani
                 ZNastav(0, 0);
                 MUXNastav(MUX0.Vyp, MUX1.U_BAT_Z, MUX2.Vyp, MUX3.Vyp, MUX4.Vyp, MUX5.Vyp, MUX6.S4, MUX7.Vyp);
                 DMUXNastav((ushort)0, (ushort)5, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0);
-                MNastav(MERVST.DC, (sbyte)0);
+                MNastav(MERVST.DC, (ushort)0);
                 CtiPrumer(out d, 200, 600);
                 frm.Uloz_do_table(par, d.ToString(), 3);
                 #endregion
@@ -771,7 +771,7 @@ namespace Testovani
                 frm.Blikej_gridem(par);
                 MUXNastav(MUX0.Vyp, MUX1.Vyp, MUX2.I_patek, MUX3.Vyp, MUX4.Vyp, MUX5.Vyp, MUX6.S4, MUX7.Vyp);
                 DMUXNastav((ushort)0, (ushort)0, (ushort)4, (ushort)0, (ushort)0, (ushort)0, (ushort)1, (ushort)0);
-                MNastav(MERVST.U, (sbyte)0);
+                MNastav(MERVST.U, (ushort)0);
                 ZNastav(3.6, 0);
                 BINNastav((ushort)0x00800);
                 //  nutne cekat na -36°C, do te doby anomalie z -25°C
@@ -800,7 +800,7 @@ namespace Testovani
                 frm.Blikej_gridem(par);
                 MUXNastav(MUX0.Vyp, MUX1.Vyp, MUX2.Vbat, MUX3.Vyp, MUX4.Vyp, MUX5.Vyp, MUX6.S4, MUX7.Vyp);
                 DMUXNastav((ushort)0, (ushort)0, (ushort)2, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0);
-                MNastav(MERVST.DC, (sbyte)0);
+                MNastav(MERVST.DC, (ushort)0);
                 CtiPrumer(out d, 200, 600);
                 frm.Uloz_do_table(par, d.ToString(), 3);
                 #endregion
@@ -812,7 +812,7 @@ namespace Testovani
                 double d = 0;
                 NastavKomunikaci(true);
                 BINNastav((ushort)0x0801);
-                MNastav(MERVST.U_proud, (sbyte)0);
+                MNastav(MERVST.U_proud, (ushort)0);
                 // Up to three read commands are sent to wake the CPU path; the first failure stops
                 // the loop without an error.
                 for (int i = 0; i < 3; i++)

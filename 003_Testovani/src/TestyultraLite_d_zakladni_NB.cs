@@ -1,4 +1,3 @@
-using Telves.Comms.Core.Enums;
 using Tester;
 using Myarray;
 using KeyManager;

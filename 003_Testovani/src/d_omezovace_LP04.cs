@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using Myarray;
-using Telves.Comms.Core.DataFabric;
 using GenDB;
 using Tester;
 

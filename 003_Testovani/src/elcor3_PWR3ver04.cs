@@ -1,7 +1,6 @@
 using System;
 using Tester;
 using EEPROM;
-using Telves.Comms.Core.Enums;
 
 namespace Testovani
 {

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using HANDLE = System.UInt32;
 using PPZ_ID_HANDLE = System.UInt32;
 
-using Telves.Comms.Core.Enums;
 using Tester;
 
 namespace Testovani

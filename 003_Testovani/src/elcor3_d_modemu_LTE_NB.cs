@@ -5,6 +5,8 @@ using ModbusPPZ;
 using Myarray;
 using Ciselniky;
 using Tester;
+using BIN_PIN = Tester.BINPIN;
+using Merst = Tester.MERVST;
 
 namespace Testovani
 {
@@ -20,6 +22,7 @@ namespace Testovani
             private static IniReaderModem ini; 
             private static string path_ini;
             private static string vyr_c_modemu;
+            private const BINPIN SWv30_low = BINPIN.BIN1; // UPOON = low
             #endregion Promenne
             #region Funkce
             /// <summary>
@@ -225,7 +228,7 @@ namespace Testovani
             {
                 BINNastav(0);                        //vypnuti binu
                 ZNastav(0, 0);
-                MUXNastav(MUX0.FREE, FREE, FREE, FREE, FREE, FREE, U_bat, FREE);
+                MUXNastav(MUX0.FREE, MUX1.FREE, MUX2.FREE, MUX3.FREE, MUX4.FREE, MUX5.FREE, MUX6.U_bat, MUX7.FREE);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
 
                 MonitorPrint("\r\n=============================\r\nNapájení vypnuto");
@@ -237,7 +240,7 @@ namespace Testovani
                 string par = "KALIBZ0P_3V6";
 
                 MUXNastav(MUX0.U_ref3_3, 
-                FREE, FREE, FREE, FREE, FREE, U_bat, FREE);               
+                MUX1.FREE, MUX2.FREE, MUX3.FREE, MUX4.FREE, MUX5.FREE, MUX6.U_bat, MUX7.FREE);
                 DMUXNastav(5, 0, 0, 0, 0, 0, 0, 0);
                 ZNastav(3.6, 0); 
                 MNastav(Merst.Udc, 0);                      
@@ -249,7 +252,7 @@ namespace Testovani
                 //cteni I_KLID_MIN
                 ZNastav(3.6, 3.6);
                 par = "I_KLID_MIN";
-                MUXNastav(FREE, FREE, FREE, FREE, FREE, FREE, FREE, FREE);
+                MUXNastav(MUX0.FREE, MUX1.FREE, MUX2.FREE, MUX3.FREE, MUX4.FREE, MUX5.FREE, MUX6.FREE, MUX7.FREE);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
                 BINNastav(BIN_PIN.BIN4, true);             //BIN4 UVEN Solar - Napájení odpojit po ukončení testu
                 MNastav(Merst.Imin, 0);
@@ -278,7 +281,7 @@ namespace Testovani
 
                 byte[] registr = new byte[2];
 
-                MUXNastav(MUX0.RM4, FREE, FREE, FREE, FREE, FREE, U_bat, FREE);
+                MUXNastav(MUX0.RM4, MUX1.FREE, MUX2.FREE, MUX3.FREE, MUX4.FREE, MUX5.FREE, MUX6.U_bat, MUX7.FREE);
                 DMUXNastav(5, 0, 0, 0, 0, 0, 0, 0);
                 ZNastav(3.6, 0);
                 MNastav(Merst.Udc, 0);
@@ -297,7 +300,7 @@ namespace Testovani
                 BINNastav(BIN_PIN.BIN10, true);            //BIN10 Zap. bateria
                 wait.ms(100);
 
-                MUXNastav(MUX0.RM4, RM2, FREE, FREE, FREE, FREE, U_bat, FREE);
+                MUXNastav(MUX0.RM4, MUX1.RM2, MUX2.FREE, MUX3.FREE, MUX4.FREE, MUX5.FREE, MUX6.U_bat, MUX7.FREE);
                 DMUXNastav(5, 3, 0, 0, 0, 0, 0, 0);
                 wait.ms(100);
 
@@ -319,7 +322,7 @@ namespace Testovani
                 //U_Q2_OFF_MIN
 
                 par = "U_Q2_OFF_MIN";
-                MUXNastav(MUX0.RM4, RM2, RM3, FREE, RM6, FREE, FREE, FREE);
+                MUXNastav(MUX0.RM4, MUX1.RM2, MUX2.RM3, MUX3.FREE, MUX4.RM6, MUX5.FREE, MUX6.FREE, MUX7.FREE);
                 DMUXNastav(0, 3, 2, 0, 5, 0, 0, 0);
                 MNastav(Merst.Udc, 0);
                 wait.ms(100);
@@ -330,7 +333,7 @@ namespace Testovani
 
                 //U_Q2_ON_MIN
                 par = "U_Q2_ON_MIN";
-                MUXNastav(MUX0.RM4, RM2, FREE, FREE, RM6, FREE, FREE, FREE);
+                MUXNastav(MUX0.RM4, MUX1.RM2, MUX2.FREE, MUX3.FREE, MUX4.RM6, MUX5.FREE, MUX6.FREE, MUX7.FREE);
                 DMUXNastav(0, 3, 0, 0, 5, 0, 0, 0);
                 MNastav(Merst.Udc, 0);
                 wait.ms(100);
@@ -340,7 +343,7 @@ namespace Testovani
 
                 //U_Q8_MIN
                 par = "U_Q8_MIN";
-                MUXNastav(FREE, RM2, RM7, RM8, FREE, FREE, FREE, FREE);
+                MUXNastav(MUX0.FREE, MUX1.RM2, MUX2.RM7, MUX3.RM8, MUX4.FREE, MUX5.FREE, MUX6.FREE, MUX7.FREE);
                 DMUXNastav(0, 3, 5, 7, 0, 0, 0, 0);
 
                 MNastav(Merst.Udc, 0);
@@ -351,7 +354,7 @@ namespace Testovani
 
                 // U_Q1_Q4_MIN
                 par = "U_Q1_Q4_MIN";
-                MUXNastav(FREE, RM2, FREE, RM4, FREE, RM3, FREE, FREE);
+                MUXNastav(MUX0.FREE, MUX1.RM2, MUX2.FREE, MUX3.RM4, MUX4.FREE, MUX5.RM3, MUX6.FREE, MUX7.FREE);
                 DMUXNastav(0, 3, 0, 7, 0, 6, 0, 0);
                 MNastav(Merst.Udc, 0);
                 wait.ms(100);
@@ -362,7 +365,7 @@ namespace Testovani
                 // Pro cidlo INA230 odpojeni zataze, INA je nap z 3.3V
                 //U_INA230_3V6_MIN 
                 par = "U_INA230_3V6_MIN";
-                MUXNastav(FREE, RM2, OVb, OVb, FREE, FREE, OVb, FREE);
+                MUXNastav(MUX0.FREE, MUX1.RM2, MUX2.OVb, MUX3.OVb, MUX4.FREE, MUX5.FREE, MUX6.OVb, MUX7.FREE);
                 DMUXNastav(0, 3, 6, 4, 0, 0, 6, 0);
                 wait.ms(100);
                 CteniI2C(regINA.AdrModul, 2, ref registr, 2, 4);

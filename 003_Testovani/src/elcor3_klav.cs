@@ -85,7 +85,7 @@ namespace Testovani
             /// One key of the keypad test: row name, code the keypad reports while only that key is
             /// down, and the picture shown to the operator.
             /// </summary>
-            class F<T1, T2, T3>
+            internal class F<T1, T2, T3>
             {
                 public T1 parametr;
                 public T2 Keyboard;

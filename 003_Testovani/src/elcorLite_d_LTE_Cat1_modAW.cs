@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using Telves.Comms.Core.Enums;
 using Tester;
 using EEPROM;
 

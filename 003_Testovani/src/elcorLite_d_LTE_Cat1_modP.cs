@@ -3,6 +3,8 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Tester;
+using Telves.Comms.Core.Enums;
+using _MERENI = Tester.MERVST;
 using C = Tester.Constants;
 using System.IO;
 
@@ -12,7 +14,7 @@ namespace Testovani
     internal static partial class Testy
     {
 
-        public static partial class elcorLite_d_LTE_Cat1_modP
+        public static partial class syrerexLite_d_LTE_Cat1_modP
         {
             static string OK = "OK";
             static string IMEI = "AT+CGSN";
@@ -37,6 +39,8 @@ namespace Testovani
             }
             private static byte EEPROM_I2C_address = 0xAA;
             private static byte EEPROM_ADDR_T_MODULE_INFO = 0x0;
+            private static class _CONN0 { public const string Descrition = "PPZ148C0"; } // tester line C0
+            private static class _CONN1 { public const string Descrition = "PPZ148C1"; } // tester line C1
 
 
 

@@ -5,6 +5,8 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using Tester;
+using static Tester.BINPIN;
+using static Tester.MERVST;
 
 namespace Testovani
 {
@@ -16,6 +18,7 @@ namespace Testovani
             static IniReaderModem ini;
             static string path_ini;
             static string vyr_c_modemu;
+            const double AIN0 = 0; // zdroj Z0 se nepouziva, napaji Z1
 
 
             //--------------------------------------------------------------------------------

@@ -2,8 +2,6 @@ using System.IO.Ports;
 using System.Net.Sockets;
 using PELMELIO;
 using KeyManager;
-using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.DataFabric;
 using GenDB;
 using System.Diagnostics.Eventing.Reader;
 using static Telves.Comms.Core.DataFabric.PARAM;

@@ -22,6 +22,50 @@ namespace Testovani
         public static partial class elcorLite_d_OTK
         {
             /// <summary>
+            /// Row names (PARAMETR) of the test plan that Parametry dispatches on and the steps store under.
+            /// </summary>
+            private static class Parametery
+            {
+                public const string
+                    POLE = "POLE", TESTER_VYR_C = "TESTER_VYR_C", CHECKPOINT = "CHECKPOINT", Iactiv_MIN = "Iactiv_MIN",
+                    Iactiv_MAX = "Iactiv_MAX", IKL_BAT_MIN = "IKL_BAT_MIN", IKL_BAT_MAX = "IKL_BAT_MAX", IKL_BAT_MOD_MIN = "IKL_BAT_MOD_MIN",
+                    IKL_BAT_MOD_MAX = "IKL_BAT_MOD_MAX", IKL_BAT_MOD_ULTRALITE_MIN = "IKL_BAT_MOD_ULTRALITE_MIN",
+                    IKL_BAT_MOD_ULTRALITE_MAX = "IKL_BAT_MOD_ULTRALITE_MAX", Usc_BB_MODEM_ULTRALITE_MIN = "Usc_BB_MODEM_ULTRALITE_MIN",
+                    Usc_BB_MODEM_ULTRALITE_MAX = "Usc_BB_MODEM_ULTRALITE_MAX", IKL_BAT_MOD_6V_MIN = "IKL_BAT_MOD_6V_MIN",
+                    IKL_BAT_MOD_6V_MAX = "IKL_BAT_MOD_6V_MAX", TELVES_PARAM1 = "TELVES_PARAM1", INIC = "INIC",
+                    BAT_CAP_EVC = "BAT_CAP_EVC", TEST_MODULY_HELIOS = "TEST_MODULY_HELIOS", TYP_SYSTKONST = "TYP_SYSTKONST",
+                    OEM = "OEM", S1 = "S1", S4 = "S4", S2 = "S2", S3 = "S3", S5 = "S5", S6 = "S6", SMECH1 = "SMECH1",
+                    SMECH2 = "SMECH2", Ubat_EVC_MIN = "Ubat_EVC_MIN", Ubat_EVC_MAX = "Ubat_EVC_MAX", CAP_BAT_EVC_MIN = "CAP_BAT_EVC_MIN",
+                    CAP_BAT_EVC_MAX = "CAP_BAT_EVC_MAX", I_STINENI_GND_MIN = "I_STINENI_GND_MIN", I_STINENI_GND_MAX = "I_STINENI_GND_MAX",
+                    Ubat_MODEM_MIN = "Ubat_MODEM_MIN", Ubat_MODEM_MAX = "Ubat_MODEM_MAX", Ubat_MODEM_ULTRALITE_MIN = "Ubat_MODEM_ULTRALITE_MIN",
+                    Ubat_MODEM_ULTRALITE_MAX = "Ubat_MODEM_ULTRALITE_MAX", Usc_MODEM_ULTRALITE_MIN = "Usc_MODEM_ULTRALITE_MIN",
+                    Usc_MODEM_ULTRALITE_MAX = "Usc_MODEM_ULTRALITE_MAX", CAP_BAT_MODEM_MIN = "CAP_BAT_MODEM_MIN",
+                    CAP_BAT_MODEM_MAX = "CAP_BAT_MODEM_MAX", TLAK_ETALON = "TLAK_ETALON", TLAK_ETALON_TRIM_TIME = "TLAK_ETALON_TRIM_TIME",
+                    TLAK1_MIN = "TLAK1_MIN", TLAK1_MAX = "TLAK1_MAX", MERR_TLAK1_MIN = "MERR_TLAK1_MIN", MERR_TLAK1_MAX = "MERR_TLAK1_MAX",
+                    TLAK2_MIN = "TLAK2_MIN", TLAK2_MAX = "TLAK2_MAX", MERR_TLAK2_MIN = "MERR_TLAK2_MIN", MERR_TLAK2_MAX = "MERR_TLAK2_MAX",
+                    TLAK3_MIN = "TLAK3_MIN", TLAK3_MAX = "TLAK3_MAX", MERR_TLAK3_MIN = "MERR_TLAK3_MIN", MERR_TLAK3_MAX = "MERR_TLAK3_MAX",
+                    TLAK4_MIN = "TLAK4_MIN", TLAK4_MAX = "TLAK4_MAX", MERR_TLAK4_MIN = "MERR_TLAK4_MIN", MERR_TLAK4_MAX = "MERR_TLAK4_MAX",
+                    TLAK_BAROMETR_MIN = "TLAK_BAROMETR_MIN", TLAK_BAROMETR_MAX = "TLAK_BAROMETR_MAX", MERR_BAROMETR_MIN = "MERR_BAROMETR_MIN",
+                    MERR_BAROMETR_MAX = "MERR_BAROMETR_MAX", BAROMETR_CALIB = "BAROMETR_CALIB", TEMP1_MIN = "TEMP1_MIN",
+                    TEMP1_MAX = "TEMP1_MAX", TEMP2_MIN = "TEMP2_MIN", TEMP2_MAX = "TEMP2_MAX", TEMP3_MIN = "TEMP3_MIN",
+                    TEMP3_MAX = "TEMP3_MAX", TEMP4_MIN = "TEMP4_MIN", TEMP4_MAX = "TEMP4_MAX", PULZY_DIN1 = "PULZY_DIN1",
+                    PULZY_DIN2 = "PULZY_DIN2", PULZY_DIN3 = "PULZY_DIN3", PULZY_DIN4 = "PULZY_DIN4", U_OUT1_OFF_MIN = "U_OUT1_OFF_MIN",
+                    U_OUT1_OFF_MAX = "U_OUT1_OFF_MAX", U_OUT1_ON_MIN = "U_OUT1_ON_MIN", U_OUT1_ON_MAX = "U_OUT1_ON_MAX",
+                    U_OUT1A_OFF_MIN = "U_OUT1A_OFF_MIN", U_OUT1A_OFF_MAX = "U_OUT1A_OFF_MAX", U_OUT1A_ON_MIN = "U_OUT1A_ON_MIN",
+                    U_OUT1A_ON_MAX = "U_OUT1A_ON_MAX", U_OUT1B_OFF_MIN = "U_OUT1B_OFF_MIN", U_OUT1B_OFF_MAX = "U_OUT1B_OFF_MAX",
+                    U_OUT1B_ON_MIN = "U_OUT1B_ON_MIN", U_OUT1B_ON_MAX = "U_OUT1B_ON_MAX", U_OUT2_OFF_MIN = "U_OUT2_OFF_MIN",
+                    U_OUT2_OFF_MAX = "U_OUT2_OFF_MAX", U_OUT2_ON_MIN = "U_OUT2_ON_MIN", U_OUT2_ON_MAX = "U_OUT2_ON_MAX",
+                    SWITCH_OFF = "SWITCH_OFF", LITE_EXT_PWR_EVC_ERR = "LITE_EXT_PWR_EVC_ERR", LITE_EXT_PWR_EVC_OK = "LITE_EXT_PWR_EVC_OK",
+                    LITE_I_EXT_PWR_EVC_MIN = "LITE_I_EXT_PWR_EVC_MIN", LITE_I_EXT_PWR_EVC_MAX = "LITE_I_EXT_PWR_EVC_MAX",
+                    LITE_EXT_PWR_MOD_ERR = "LITE_EXT_PWR_MOD_ERR", LITE_EXT_PWR_MOD_OK = "LITE_EXT_PWR_MOD_OK",
+                    LITE_I_EXT_PWR_MOD_MIN = "LITE_I_EXT_PWR_MOD_MIN", LITE_I_EXT_PWR_MOD_MAX = "LITE_I_EXT_PWR_MOD_MAX",
+                    LITE_RS232_CAP_BAT_EVC_MIN = "LITE_RS232_CAP_BAT_EVC_MIN", LITE_RS232_CAP_BAT_EVC_MAX = "LITE_RS232_CAP_BAT_EVC_MAX",
+                    LITE_RS485_CAP_BAT_EVC_MIN = "LITE_RS485_CAP_BAT_EVC_MIN", LITE_RS485_CAP_BAT_EVC_MAX = "LITE_RS485_CAP_BAT_EVC_MAX",
+                    BIN_STAV_DI4_LOG0 = "BIN_STAV_DI4_LOG0", Ubat_EVC_2_MIN = "Ubat_EVC_2_MIN", NAP_BATERIE_MODEMU_6V = "NAP_BATERIE_MODEMU_6V",
+                    NAP_BATERIE_MODEMU_3V = "NAP_BATERIE_MODEMU_3V";
+            }
+
+            /// <summary>
             /// Runs one production test pass for the board whose serial number is in txtVyrC: opens
             /// the tester and the HIE link, reads the device parameters and module set, then
             /// executes each selected grid row once. The finally block always closes the tester and
@@ -43,7 +87,7 @@ namespace Testovani
                     // The two branches differ in tester type and in which HIE baud rate is tried
                     // first; ZistiRychlostHIE receives both rates in order, so a device at the
                     // other speed is still found.
-                    if (frm.id_operace_input == Dim.OPERACE_OZIVENI_PRISTROJE) 
+                    if (frm.id_operace_input == OPERACE_OZIVENI_PRISTROJE) 
                     {
                         Tester_Open_Emulator();
                         usbC0.Open_Desc(usbC0.Find_Family_Desc("HIE"), 115200);
@@ -587,7 +631,7 @@ namespace Testovani
                 ClassKeyManager.SetStorage(ClassKeyManager.TYP_STORAGE.SQL.ToString(), "");
                 ClassKeyManager.Load(EnumKey.KEY_SIGN, VyrC, ref id, ref key);
                 if (id == null || key == null) throw new Exception("Výrobné číslo desky " + VyrC.ToString() + " nenalezeno v DB klíče");
-                if (frm.id_operace_input == Dim.OPERACE_TEST_PRISTROJE_PO_OPRAVE)
+                if (frm.id_operace_input == OPERACE_TEST_PRISTROJE_PO_OPRAVE)
                     if (String.IsNullOrEmpty(key[0])) key[0] = "none";
                 if (VyrC == 0 || VyrcPristroje == 0 || id[0] == null || String.IsNullOrEmpty(key[0])) throw new Exception("Chyba pri vyčtení klíčů u desky " + VyrC.ToString());
                 ClassKeyManager.SetStorage(ClassKeyManager.TYP_STORAGE.SQL.ToString(), "");

@@ -14,6 +14,8 @@ namespace Testovani
 
         public static partial class elcorLite_d_zakladni_modA
         {
+            // Routes of the M01A/M01B DMUX channels: DO_SIGNAL leaves a channel on its signal (0, as in DMUXNastav(0, ...)).
+            const ushort DO_SIGNAL = 0, DO_DI1 = 1, DO_Piezo = 1, DO_24VDL = 1;
 			#region IB0_TXD_RXD
 
             static void IB0_TXD_RXD()
@@ -469,7 +471,7 @@ namespace Testovani
 
 			#region DISP_S
 
-            static void DISP_S()
+            internal static void DISP_S()
             {
                 OdpojSignal();
                 VybijKondyVCC();

@@ -721,7 +721,7 @@ namespace Testovani
                 // no effect on the final state.
                 DMUXEnable(ADDR.adr1, false);
                 DMUXNastav(5, 0, 0, 0, 0, 0, 0, 0, ADDR.adr0);
-                BINNastav((BINPIN)test_bin.EDT_INIC, true, ADDR.adr0);
+                BINNastav(BINPIN.EDT_INIC, true, ADDR.adr0);
                 wait.ms(300);
                 //jednoradove mereni HIE
                 double az1 = KalibZ1(3.6, 0.1);

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Telves.Comms.Core.Enums;
 using GenDB;
 using Ciselniky;
+using static Testovani.Testy.elcorLite_d_zakladni_modA;
 
 
 namespace Testovani
@@ -14,6 +15,7 @@ namespace Testovani
     {
         public static partial class elcorLite_d_zakladni_pico
         {
+            static bool pico2 = false, testModulu = false; // pico2: sestava 2851 (druha varianta CPU)
             #region Parametry
             public static void Parametry()
             {
@@ -341,7 +343,7 @@ namespace Testovani
                             case "I_BAT_AVG_S_MAX":
                             case "I_BAT_LO_S_MIN":
                             case "I_BAT_LO_S_MAX":
-                                DISP_TEST_S();
+                                DISP_S();
                                 break;
                             case "U_ZALB30_ACT_MIN":
                             case "U_ZALB30_ACT_MAX":
@@ -351,7 +353,7 @@ namespace Testovani
                             case "I_ZALB30_ZAL_MAX":
                             case "VCC_ZAL_MIN":
                             case "VCC_ZAL_MAX":
-                                U_ZALB30_ACT_MIN();
+                                Modul_zalbat();
                                 break;
 
                             // Parameter names with no routine here are ignored and keep an empty

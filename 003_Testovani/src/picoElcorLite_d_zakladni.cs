@@ -7,12 +7,19 @@ using Telves.Comms.Core.Drivers.PelmelioII;
 using PELMELIO;
 using Tester;
 using Ciselniky;
+using OPERACE_TYP = Telves.Comms.Core.Enums.VYROBNI_PRIKAZ;
 namespace Testovani
 {
     static partial class Testy
     {
         public static partial class picoElcorLite_d_zakladni
         {
+            /// <summary>Bity stavového bajtu přístroje (odpověď Protokol5Toshiba1 na READ_STATUS a PLOMBOVANI).</summary>
+            static class STATUSBITS
+            {
+                public const uint ERR_MPD = 0x01, CTR_AND_LED_OFF = 0x02, OPERACE_EDT_INIC = 0x04, INVENTURNI = 0x08, SABOTAZ = 0x10;
+            }
+
             public static void Parametry()
             {
                 System.Data.DataTable dttest = (System.Data.DataTable)frm.grid.DataSource;

@@ -1,8 +1,6 @@
 using GenDB;
 using PELMELIO;
-using Telves.Comms.Core.DataFabric;
 using Myarray;
-using Telves.Comms.Core.Enums;
 using System;
 using System.Windows.Forms;
 using System.Threading;

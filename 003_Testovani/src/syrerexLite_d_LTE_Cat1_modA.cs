@@ -9,7 +9,7 @@ namespace Testovani
     {
         // ###### KONFIGURACE ###### ----------------------------------------------------------------
 
-        public static partial class syrerexLite_d_LTE_Cat1_modA
+        public static partial class elcorLite_d_LTE_Cat1_modA
         {
 
             static string OK = "OK";

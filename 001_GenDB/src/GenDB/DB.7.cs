@@ -233,7 +233,7 @@ namespace GenDB
             Chyba,
             chyba,
             ChybaVElKlavesa,
-            Chyba_m,
+            Chyba_měření,
             Desku_zalozena,
             Displej,
             Done,

@@ -18,13 +18,13 @@ namespace Testovani
     {
         public static partial class elcorLite_d_zakladni_modA
         {
-            static byte verDPS = 0;
-            static string cpuType = "EFM32GG11B320F2048";
-            static string cpuType2 = "EFM32GG380F1024";
+            internal static byte verDPS = 0;
+            internal static string cpuType = "EFM32GG11B320F2048";
+            internal static string cpuType2 = "EFM32GG380F1024";
             public static FormObrazek formObrazek = null;
 
-            static bool poLaku = false;
-            static bool segmentovyDisplej = false;
+            internal static bool poLaku = false;
+            internal static bool segmentovyDisplej = false;
             static bool segmentovyDisplejVelky = false;
             static bool lite2 = false;
 
@@ -33,7 +33,7 @@ namespace Testovani
             /// <summary>
             /// Test Modulu základního Elcor Lite V2
             /// </summary>
-            static void Modul_zalbat()
+            internal static void Modul_zalbat()
             {
                 // Start from a known state: signal lines disconnected and the VCC capacitors
                 // drained, so charge left from an earlier board does not skew the first readings.

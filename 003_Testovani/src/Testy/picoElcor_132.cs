@@ -6,10 +6,7 @@ using System.Windows.Forms;
 using PELMELIO;
 using KeyManager;
 using static Telves.Comms.Core.DataFabric.PARAM;
-using Telves.Comms.Core.Enums;
-using Telves.Comms.Core.Systemove_konstanty;
 using Tester;
-using BIN = Telves.Comms.Core.Systemove_konstanty.BIN;
 
 namespace Testovani
 {

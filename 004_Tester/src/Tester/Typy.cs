@@ -563,6 +563,14 @@ namespace Tester
         vyp,
         I_ZATEZ_prud_I,
         I_VSTUP_prud_U_VST,
+        A1,
+        A4,
+        A_CURRENT,
+        A_INFINITE,
+        INA0,
+        INA3,
+        INA_NAPETI,
+        INA_PROUD,
     }
 
     /// <summary>
@@ -1460,6 +1468,7 @@ namespace Tester
         toO0 = 663,
         z = 664,
         OVb = 1842,
+        RM2 = 1847,
     }
 
     public enum MUX2
@@ -2019,6 +2028,9 @@ namespace Tester
         v27CPU3Per = 991,
         zpetna_vazba = 992,
         OVpl = 1843,
+        RM3 = 1848,
+        RM7 = 416,
+        OVb = 1842,
     }
 
     public enum MUX3
@@ -2522,6 +2534,8 @@ namespace Tester
         v27CPU2Per = 1168,
         RM4 = 233,
         OVpl = 1843,
+        RM8 = 1850,
+        OVb = 1842,
     }
 
     public enum MUX4
@@ -2990,6 +3004,7 @@ namespace Tester
         toIV = 1356,
         T26 = 1841,
         NET_UART = 1845,
+        RM6 = 1849,
     }
 
     public enum MUX5
@@ -3425,6 +3440,7 @@ namespace Tester
         twc_24V = 1512,
         vat3 = 1513,
         RM5 = 1846,
+        RM3 = 1848,
     }
 
     public enum MUX6
@@ -3888,6 +3904,7 @@ namespace Tester
         toIO = 1511,
         U_bat = 84,
         T195 = 1844,
+        OVb = 1842,
     }
 
     public enum MUX7
@@ -4783,6 +4800,13 @@ namespace Tester
         _BE1_n8_R25_Q2_PIN6 = 4,
         _BE1_n9_R24_Q2_PIN5 = 8,
         _BE1_n10_R54_Q2_PIN5 = 16,
+        REdtBOOT = 32,
+        _OUT_INIC_PW = 64,
+        SPINA_Q7 = 128,
+        _EDTINIC = 256,
+        _HCI0 = 512,
+        _HCI1 = 1024,
+        REdtTXD1_OUT = 2048,
     }
 
     /// <summary>

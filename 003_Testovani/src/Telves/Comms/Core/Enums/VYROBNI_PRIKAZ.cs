@@ -82,6 +82,12 @@ namespace Telves.Comms.Core.Enums
         Cast_5,
         Set_Alarm_State,
         InitContact,
-        ReadBat1V
+        ReadBat1V,
+        RTC_KALIBRACE,
+        RTC_UKONCI_KAL,
+        RTC_ZAPIS_KOREKCE,
+        READ_STATUS,
+        PLOMBOVANI,
+        RTC_SPUST_10s
     }
 }

@@ -132,9 +132,9 @@ namespace Telves.Comms.Core.Drivers.PelmelioII
         }
 
         /// <summary> Cívka Modbus (funkce 0x05, zapnout) čidla zz s adresou code (MODBUS_CODE), tunelem přes přístroj. </summary>
-        public void ForceSingleCoil(ZARIZENIDATA zz, Enum code)
+        public void ForceSingleCoil(ZARIZENIDATA zz, MODBUS_CODE code)
         {
-            ushort civka = Convert.ToUInt16(code);
+            ushort civka = (ushort)code;
             Modbus(new byte[] { zz.Adresa, 0x05, (byte)(civka >> 8), (byte)civka, 0xFF, 0x00 });
         }
 
