@@ -257,7 +257,7 @@ namespace Testovani
 			/// <summary>
 			/// This register map has the same layout as the one in the serial variant.
 			/// </summary>
-			private struct regMSP
+			internal struct regMSP
 			{
 				public const byte ver_hw = 0;
 				public const byte ver_sw = 1;
@@ -478,7 +478,7 @@ namespace Testovani
 				frm.Uloz_do_table(parametr, string.Format("{0}.{1:00}", reg_out[0], reg_out[1]));
 			}
 
-			private static void MER_P_T()
+			internal static void MER_P_T()
 			{
 				#region P_MIN
 				string parametr = "P_MIN";
@@ -522,7 +522,7 @@ namespace Testovani
 				#endregion
 			}
 
-			private static void Imer_IKL()
+			internal static void Imer_IKL()
 			{
 				#region Imer_MIN
 				string parametr = "Imer_MIN";
@@ -591,13 +591,13 @@ namespace Testovani
 							case "T_MIN":
 							case "T_MAX":
 							case "STATUS":
-								MER_P_T();
+								picoElcor_kombinovany_prevodnik_I2C.MER_P_T();
 								break;
 							case "Imer_MIN":
 							case "Imer_MAX":
 							case "IKL_MIN":
 							case "IKL_MAX":
-								Imer_IKL();
+								picoElcor_kombinovany_prevodnik_I2C.Imer_IKL();
 								break;
 						}
 					}
@@ -622,10 +622,10 @@ namespace Testovani
 				string parametr = "VER_SW_MSP";//definice nazvy parametru!
 				byte[] reg_out = new byte[2];
 				NastavKomunikaci();
-				MODBUS.Modbus.CtiRegModbusI2C(out reg_out, AdrModul, (ushort)regMSP.ver_sw, 1, 2);
+				MODBUS.Modbus.CtiRegModbusI2C(out reg_out, AdrModul, (ushort)picoElcor_kombinovany_prevodnik_I2C.regMSP.ver_sw, 1, 2);
 				frm.Uloz_do_table(parametr, string.Format("{0}.{1:00}", reg_out[0], reg_out[1]));
 				long reg_out2;
-				MODBUS.Modbus.CtiRegModbusI2C(out reg_out2, AdrModul, (ushort)regMSP.vyr_c, 2, 2);
+				MODBUS.Modbus.CtiRegModbusI2C(out reg_out2, AdrModul, (ushort)picoElcor_kombinovany_prevodnik_I2C.regMSP.vyr_c, 2, 2);
 				// The serial number read from the board must equal the one the operator typed. A
 				// mismatch aborts with the padded value read. Convert.ToUInt32 throws if the text
 				// is not a number or is out of range.

@@ -275,7 +275,7 @@ namespace Tester
 		#endregion
 
 		#region Teplota
-		public override void TStart(bool Hrana)
+		public override void TStart(bool Hrana = true)
 		{
 			Status = 0;
 		}

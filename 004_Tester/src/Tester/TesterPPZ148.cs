@@ -1118,7 +1118,7 @@ namespace Tester
         /// <summary>
         /// Nastavení času testeru
         /// </summary>
-        public override void TStart(bool Hrana)
+        public override void TStart(bool Hrana = true)
         {
             ushort[] DataIn = { 0 };
             if (Hrana)

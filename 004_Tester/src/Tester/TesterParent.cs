@@ -96,7 +96,7 @@ namespace Tester
 		/// <summary>
 		/// Starts a temperature measurement; TCti reads its result.
 		/// </summary>
-		public abstract void TStart(bool Hrana);
+		public abstract void TStart(bool Hrana = true);
 		public abstract double TCti();
 		public abstract double TeplCti();
 		public abstract double TeplCti(ModbusPPZ.ADDR Adresa);
