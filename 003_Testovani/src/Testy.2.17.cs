@@ -58,7 +58,7 @@ namespace Testovani {
             /// Calibrates the internal temperature offset against the tester reference and returns
             /// the offset read back from register 0x05.
             /// </summary>
-            private static short OffsetInt_T_Tunel() {
+            internal static short OffsetInt_T_Tunel() {
                 long reg = Int64.MinValue;
                 ushort wreg;
                 double intT;

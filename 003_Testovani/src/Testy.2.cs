@@ -332,7 +332,7 @@ namespace Testovani
         /// <summary>
         /// Čtení průměrné hodnoty soucasti rovnosti s definovanou v konfiguracnim souboru
         /// </summary>
-        private static bool CtiPrumer(string parametr, out double namereno, int pocetMist, long takt_ms, long timeOut_ms, long jesteMer_ms)
+        private static bool CtiPrumer(string parametr, out double namereno, int pocetMist = 3, long takt_ms = 100, long timeOut_ms = 2000, long jesteMer_ms = 1000)
         {
             long cislo_mereni = 0, pocetMereni = timeOut_ms/ takt_ms;
             bool b_jesteMer = jesteMer_ms > 0;

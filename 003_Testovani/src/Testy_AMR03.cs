@@ -260,7 +260,7 @@ namespace Testovani
             {
                 string metoda = "INT_T_REG";
                 Napajeni();
-                frm.Uloz_do_table(metoda, OffsetInt_T_Tunel().ToString());
+                frm.Uloz_do_table(metoda, nanoElcor_d_zakladni.OffsetInt_T_Tunel().ToString());
             }
 
             static void INT_T_STATUS()
