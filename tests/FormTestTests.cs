@@ -10,8 +10,8 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// FormTest in XML mode: the data files of 002 (Testy.xml, Testy\BezTesteru.xml) are put where DB reads them
-    /// (Application.StartupPath, the runner's folder under xunit).
+    /// FormTest in XML mode: the data files of 002 (Testy.xml, Testy\BezTesteru.xml) lie where DB reads them
+    /// (Application.StartupPath, the tests' output folder, where the runner runs from).
     /// </summary>
     public class FormTestTests
     {
@@ -19,12 +19,9 @@ namespace Tests
 
         public FormTestTests()
         {
-            string src = AppDomain.CurrentDomain.BaseDirectory;
             RWREG.RWReg.ParentKey = "NetVyrobaXML";     // as Program.Main sets it
             Directory.CreateDirectory(Path.Combine(dir, "Testy"));
             Directory.CreateDirectory(Path.Combine(dir, "data"));
-            File.Copy(Path.Combine(src, "Testy.xml"), Path.Combine(dir, "Testy.xml"), true);
-            File.Copy(Path.Combine(src, "Testy", "BezTesteru.xml"), Path.Combine(dir, "Testy", "BezTesteru.xml"), true);
         }
 
         static string[] Vysledky(string vyr_c)
@@ -121,6 +118,50 @@ namespace Tests
                 MethodInfo load = typeof(FormTest).Assembly.GetType("Testovani.Testy").GetMethod("LoadCheckpoint", BindingFlags.Public | BindingFlags.Static);
                 Assert.Equal("POR_CISLO >= 2", load.Invoke(null, new object[] { vyr_c, 0 }));
                 Assert.Equal("x", ((DataTable)f.grid.DataSource).Rows[0]["NAMERENO"]);
+            }
+        }
+
+        [Fact]
+        public void OperatorInput_ExistsForItsPlanRow_KeepsValue_ReachesRow()
+        {
+            using (FormTest f = new FormTest())
+            {
+                f.TAB_PARAMETR_POR_CISLO(0);
+                Assert.Null(f.FindControlTextBox("textBox_VER_DPS"));
+                DataTable tab = (DataTable)f.grid.DataSource;
+                tab.Rows.Add(tab.NewRow().ItemArray.Select((v, i) => tab.Columns[i].ColumnName == "PARAMETR" ? "VER_DPS" : v).ToArray());
+                f.UpdateDataGrid(tab);
+                f.FindControlTextBox("textBox_VER_DPS").Text = "007";
+                f.UpdateDataGrid(tab);                  // same plan: the entry stays
+                typeof(FormTest).Assembly.GetType("Testovani.Testy").GetMethod("VER_DPS", BindingFlags.NonPublic | BindingFlags.Static, null, Type.EmptyTypes, null).Invoke(null, null);
+                Assert.Equal("7", tab.Select("PARAMETR = 'VER_DPS'")[0]["NAMERENO"]);
+                f.TAB_PARAMETR_POR_CISLO(0);
+                Assert.Null(f.FindControlTextBox("textBox_VER_DPS"));
+            }
+        }
+
+        [Fact]
+        public void RobotMode_CommandGoesToTheConfiguredServer()
+        {
+            string adresa = NetVyrobaService.Settings.Read(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NetVyrobaXML.ini"), "Server", "IPAddress");
+            NetVyrobaService.Server server = new NetVyrobaService.Server(adresa, 0, new NetVyrobaService.Robot(new string[0], 20));
+            server.Start();
+            NetVyrobaServer.ConfigExists = true;
+            NetVyrobaServer.ConfiguredAddress = adresa;
+            NetVyrobaServer.ConfiguredPort = server.Port;
+            try
+            {
+                using (FormTest f = new FormTest())
+                {
+                    Assert.True(f.RobotMode);
+                    Assert.True(f.SendRobotCommand(NetVyrobaServerCommands.SwitchTest_VIKO_ON).Success);
+                    Assert.Equal("ON", server.Robot.Switches["VIKO"]);
+                }
+            }
+            finally
+            {
+                NetVyrobaServer.ConfigExists = false;
+                server.Stop();
             }
         }
     }

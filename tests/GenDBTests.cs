@@ -16,7 +16,7 @@ namespace Tests
 {
     /// <summary>
     /// 001 GenDB in XML/file mode: the test plan files are written where DB reads them (Application.StartupPath,
-    /// the runner's folder under xunit) and removed afterwards.
+    /// the tests' output folder); the shipped Testy.xml comes back afterwards.
     /// </summary>
     public class GenDBTests : IDisposable
     {
@@ -32,9 +32,11 @@ namespace Tests
                 + "</TEST_PROCEDURA></XML>")) + "</Testy>");
         }
 
+        readonly byte[] testyPuvodni = File.Exists(testy) ? File.ReadAllBytes(testy) : null;
+
         public void Dispose()
         {
-            File.Delete(testy);
+            if (testyPuvodni != null) File.WriteAllBytes(testy, testyPuvodni); else File.Delete(testy);
             File.Delete(plan);
         }
 

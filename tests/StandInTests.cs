@@ -1,6 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using NetVyrobaService;
 using Testovani;
 using Xunit;
@@ -9,7 +14,8 @@ namespace Tests
 {
     /// <summary>
     /// Robot mode: 003's NetVyrobaServer client with the NetVyroba server stand-in, at the sample settings'
-    /// [Server] IPAddress on a free port.
+    /// [Server] IPAddress on a free port. The programs that jobs start from the program folder (J-Link GDB server and
+    /// GDB) lie there (Application.StartupPath, the tests' output folder), as 002's build puts them.
     /// </summary>
     public class StandInTests : IDisposable
     {
@@ -70,6 +76,49 @@ namespace Tests
             Assert.Equal(1, robot.DisconnectCount);
             Assert.NotEqual(session, robot.SessionId);
             Assert.True(robot.SendCommand(NetVyrobaServerCommands.ButtonTest_S3).Success);
+        }
+
+        [Fact]
+        public void JLink_SetValue_ReadModifyWriteThroughGdbServerAtConfiguredPorts()
+        {
+            string cpu = Testy.elcorLite_d_zakladni_modA.cpuType, h = Path.Combine(Application.StartupPath, "GPIO", cpu);
+            Directory.CreateDirectory(h);   // the chip's headers (GPIO\<cpu>), as shipped with the program
+            File.WriteAllText(Path.Combine(h, "efm32gg11b320f2048.h"), "#define CMU_BASE (0x400E4000UL)\n#define GPIO_BASE (0x40088000UL)\n" +
+                "/** @brief CMU */\ntypedef struct {\n  __IOM uint32_t CTRL;\n} CMU_TypeDef;\n");
+            File.WriteAllText(Path.Combine(h, "efm32gg11b_gpio_p.h"), "/** @brief GPIO_P */\ntypedef struct {\n  __IOM uint32_t CTRL;\n  __IOM uint32_t MODEL;\n" +
+                "  __IOM uint32_t MODEH;\n  __IOM uint32_t DOUT;\n  uint32_t RESERVED0[2U];\n  __IOM uint32_t DOUTTGL;\n  __IM uint32_t DIN;\n} GPIO_P_TypeDef;\n");
+            File.WriteAllText(Path.Combine(h, "efm32gg11b_gpio.h"), "typedef struct {\n  GPIO_P_TypeDef P[12U];\n} GPIO_TypeDef;\n");
+            PropertyInfo[] nastaveni = new[] { typeof(NetVyrobaServer), typeof(Tester.TesterPPZ148), typeof(JLink), typeof(USBFLASHPROEFM.USBFlashProEFM),
+                typeof(USBFLASHPRO430.USBFlashPro430) }.SelectMany(t => t.GetProperties(BindingFlags.Public | BindingFlags.Static)).Where(p => p.Name.StartsWith("Config")).ToArray();
+            object[] puvodni = nastaveni.Select(p => p.GetValue(null)).ToArray();
+            string tmp = TestCfg.TmpDir, ini = Path.Combine(Path.GetTempPath(), "StandInTests_jlink.ini");
+            TcpListener volny = new TcpListener(IPAddress.Loopback, 0);
+            volny.Start();
+            int port = ((IPEndPoint)volny.LocalEndpoint).Port;
+            volny.Stop();
+            try
+            {
+                TestCfg.TmpDir = Path.GetTempPath();
+                File.WriteAllText(ini, "[JLink]\nSerialNumber=000000000\nPort=" + port + "\nSWOPort=" + (port + 1) + "\nTelnetPort=" + (port + 2) + "\n");
+                typeof(NetVyrobaXML.FormNetVyrobaXML).Assembly.GetType("NetVyrobaXML.Program").GetMethod("LoadConfig", BindingFlags.NonPublic | BindingFlags.Static)
+                    .Invoke(null, new object[] { ini });
+                JLink jlink = new JLink(cpu, ELCORTYP.ELCOR_ALFA2_0);
+                jlink.SetValue("PC", 9, true);
+                jlink.SetValue("PC", 3, true);      // DOUT of PC (0x40088000 + 2 * 8 words + 0xC) read back and kept
+                jlink.SetValue("PC", 9, false);
+                Assert.Equal(0u, jlink.ReadPin("PC", 3));   // DIN: no input driven
+                string log = File.ReadAllText(Path.Combine(TestCfg.TmpDir, "GDB_Log_" + port + ".txt"));
+                Assert.Contains("-select USB=000000000 -device " + cpu + " -endian little -if SWD -speed 1000 -noir -LocalhostOnly -port " + port +
+                    " -SWOPort " + (port + 1) + " -TelnetPort " + (port + 2), log);
+                Assert.Contains("Reading from address 0x4008804C (Data = 0x00000200)", log);
+                Assert.Contains("Writing 0x00000208 @ address 0x4008804C", log);
+                Assert.Contains("Writing 0x00000008 @ address 0x4008804C", log);
+            }
+            finally
+            {
+                TestCfg.TmpDir = tmp;
+                for (int i = 0; i < nastaveni.Length; i++) nastaveni[i].SetValue(null, puvodni[i]);
+            }
         }
     }
 }

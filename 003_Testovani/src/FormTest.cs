@@ -26,6 +26,7 @@ namespace Testovani
         public ProgressBar progressBar;
         public Label progressBarLabel;
         private Button buttonStart;
+        private FlowLayoutPanel panelVstupy;
 
         public int idRowGrid, id_operace_input, id_operace_por_cislo, id_sestava;
         public uint id_vyr_c_input;
@@ -73,9 +74,10 @@ namespace Testovani
                 new RadioButton { Name = "radioButtonGombik", Text = "Gombík", AutoSize = true, Checked = true },
                 new RadioButton { Name = "radioButtonValec", Text = "Válec", AutoSize = true } });
 
+            panelVstupy = new FlowLayoutPanel { Name = "panelVstupy", AutoSize = true };
             FlowLayoutPanel panelHorni = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true };
             panelHorni.Controls.AddRange(new Control[] { txtVyrC, buttonStart, checkBoxOpravar, checkBoxMonitor, checkBoxProgModem,
-                checkBoxStineni, comboBoxRozsahy, txtVyrC_cidlo, flowLayoutPanel1, progressBar, progressBarLabel });
+                checkBoxStineni, comboBoxRozsahy, txtVyrC_cidlo, flowLayoutPanel1, panelVstupy, progressBar, progressBarLabel });
 
             textBoxResult = new TextBox { Name = "textBoxResult", Multiline = true, ReadOnly = true, Dock = DockStyle.Fill, Font = new Font(FontFamily.GenericSansSerif, 14F) };
             pictureBoxVysledek = new PictureBox { Name = "pictureBoxVysledek", Dock = DockStyle.Right, Width = 200, SizeMode = PictureBoxSizeMode.Zoom };
@@ -90,6 +92,7 @@ namespace Testovani
             Controls.AddRange(new Control[] { grid, panelVysledek, panelHorni });
             Testy.frm = this;
             FormClosed += (s, e) => { StopTest = true; if (Testy.frm == this) Testy.frm = null; frmMon?.Close(); Testy.monitor = null; };
+            Disposed += (s, e) => robot?.StopReconnect();
         }
 
         private string Hlaska(string text, DB.TypHlasky typ, bool plusText)
@@ -171,6 +174,7 @@ namespace Testovani
             hlaska((result ? Properties.Resources.TestOK : Properties.Resources.TestErr + " " + por_cisla) + (chyba == null ? "" : "\r\n" + chyba),
                 result ? DB.TypHlasky.ok : DB.TypHlasky.err, false);
             pictureBoxVysledek.BackColor = DB.Barva(result ? DB.TypHlasky.ok : DB.TypHlasky.err);
+            pictureBoxVysledek.Visible = true;
             if (testovane.Length == 0)
                 return;
             if (checkBoxOpravar.Checked)
@@ -233,6 +237,26 @@ namespace Testovani
             }
             grid.Columns["TESTUJ"].Visible = checkBoxOpravar.Checked;
             idRowGrid = 0;
+            Vstupy(table);
+        }
+
+        /// <summary>
+        /// Vstupy obsluhy, které procedury hledají jménem: řádek plánu VER_DPS, VER_DPS_ONLY, BAR_ACTUAL nebo
+        /// IO_BOARD_MODULE má textBox_&lt;PARAMETR&gt;, ETALON_TRIM checkBox_ETALON_TRIM, Repase CheckBox Repase.
+        /// Vstup i se zadanou hodnotou zůstává, dokud jeho řádek v plánu je.
+        /// </summary>
+        private void Vstupy(DataTable table)
+        {
+            string[] parametry = table.Rows.Cast<DataRow>().Select(r => r["PARAMETR"].ToString()).ToArray();
+            Control[] vstupy = new[] { "VER_DPS", "VER_DPS_ONLY", "BAR_ACTUAL", "IO_BOARD_MODULE" }.Where(parametry.Contains)
+                .SelectMany(p => new[] { FindControl("label_" + p) ?? new Label { Name = "label_" + p, Text = p, AutoSize = true },
+                    FindControl("textBox_" + p) ?? new TextBox { Name = "textBox_" + p, Width = 100 } })
+                .Concat(new[] { "checkBox_ETALON_TRIM", "Repase" }.Where(n => parametry.Contains(n.Replace("checkBox_", "")))
+                    .Select(n => FindControl(n) ?? new CheckBox { Name = n, Text = n.Replace("checkBox_", ""), AutoSize = true }))
+                .ToArray();
+            foreach (Control c in panelVstupy.Controls.Cast<Control>().Except(vstupy).ToArray())
+                c.Dispose();
+            panelVstupy.Controls.AddRange(vstupy);
         }
 
         private string KlicTestuj { get { return "Testuj" + id_operace_por_cislo; } }

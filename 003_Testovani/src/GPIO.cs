@@ -313,9 +313,10 @@ namespace Testovani
         {
             if (!string.IsNullOrEmpty(error))
             {
+                string chyba = error;
                 WriteLogFile();
                 CloseGdbServer();
-                throw new Exception(error);
+                throw new Exception(chyba);
             }       
         }
 

@@ -3,7 +3,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using static ELCOR3MODULY.Modul;
-using Telves.Comms.Core.Enums;
 using MODBUS;
 
 namespace Testovani

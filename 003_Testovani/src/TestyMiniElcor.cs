@@ -968,7 +968,7 @@ namespace Testovani
                     throw new Exception("hlavička nebyla sejmuta(timeOut=" + 70.ToString() + "sec)");
             }
 
-            static void Klavesy()
+            internal static void Klavesy()
             {
                 Komunikace();
                 PrilozHlavici();

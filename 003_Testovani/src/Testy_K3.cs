@@ -656,6 +656,15 @@ namespace Testovani
         #region K1_d_zdroje
         public static partial class K1_d_zdroje
         {
+            /// <summary>
+            /// Binární výstupy přípravku PPZ271 (BINNastav): bit 9 jde se zdrojem ZNastav(0, 10),
+            /// bit 8 se zdrojem ZNastav(12, 0), jako v ostatních krocích třídy (K1_d_procesoru.cs).
+            /// </summary>
+            internal static class BIN
+            {
+                public const int UP1_2V5 = 1 << 8, UP1_5V = 1 << 9;
+            }
+
 
             /// <summary>
             /// Checks the link in both directions at 115200 Bd, with the C0 and C1 roles swapped

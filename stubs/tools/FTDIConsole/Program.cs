@@ -25,7 +25,9 @@ namespace StandIn
                 ChipID.ChipIDs.TryGetValue(d.SerialNumber, out chipId);
                 lines.Add(string.Format("{0};{1};0x{2:X};0x{3:X}", d.Description, d.SerialNumber, chipId, d.LocId));
             }
-            File.WriteAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FTDIConsole.txt"), lines);
+            // Beside the program: under Mono, a program started by a path with backslashes gets the folder above as base.
+            string dir = Path.GetDirectoryName(typeof(Program).Assembly.Location.Replace('\\', Path.DirectorySeparatorChar));
+            File.WriteAllLines(Path.Combine(dir, "FTDIConsole.txt"), lines);
             foreach (string line in lines) Console.WriteLine(line);
             return 0;
         }

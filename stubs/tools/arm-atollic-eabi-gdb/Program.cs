@@ -3,6 +3,7 @@
 using System;
 using System.Net.Sockets;
 using System.IO;
+using System.Threading;
 
 namespace StandIn
 {
@@ -32,8 +33,16 @@ namespace StandIn
                         if (colon < 0 || !int.TryParse(target.Substring(colon + 1), out port))
                             throw new Exception(target + ": Invalid argument.");
                         Console.WriteLine("Remote debugging using " + target);
-                        try { client = new TcpClient(target.Substring(0, colon), port); }
-                        catch (SocketException) { throw new Exception(target + ": Connection refused."); }
+                        // As GDB does (tcp auto-retry, connect-timeout 15 s), a refused connection is retried: the
+                        // server may still be starting.
+                        DateTime until = DateTime.Now.AddSeconds(15);
+                        while (client == null)
+                            try { client = new TcpClient(target.Substring(0, colon), port); }
+                            catch (SocketException)
+                            {
+                                if (DateTime.Now > until) throw new Exception(target + ": Connection refused.");
+                                Thread.Sleep(100);
+                            }
                         s = client.GetStream();
                     }
                     else if (line.StartsWith("monitor "))

@@ -1,0 +1,50 @@
+using System.Reflection;
+using Testovani;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary> WP1 (elcor3 boards, converters, CLO) procedures run by FormTest against the PPZ148 tester stand-in, and their rules. </summary>
+    public class WP1Tests : ProcedureRun
+    {
+        [Fact]
+        public void Clo_IdentifiesFixtureAndTester_RowsJudged()
+        {
+            string[] radky = Spust("CLO_d_proud_vystupu", "PPZ342", "PPZ342", out bool ok, out string zprava);
+            Assert.True(ok, zprava);
+            Assert.Equal(new[] { "1|OK|PPZ342", "2|OK|0000014801", "3|OK|0000014801" }, radky);
+        }
+
+        /// <summary> CLO checks the board version first: without the version entered it measures nothing on the board. </summary>
+        [Fact]
+        public void Clo_BoardVersionNotGiven_StopsBeforeMeasuring()
+        {
+            string[] radky = Spust("CLO_d_proud_vystupu", "PPZ342", "PPZ342", out bool ok, out string zprava, new[] { "VER_DPS", "3" });
+            Assert.False(ok);
+            Assert.Contains("Nelze pokračovat v měření", zprava);
+            Assert.Equal(new[] { "1|ERR|" }, radky);
+        }
+
+        /// <summary>
+        /// The EDT124/TSYS03 converters accept a sensor reply only with its CRC-8 (polynomial 0x131, start 0) and turn the
+        /// 16-bit reading into degrees as 175.72 * code / 65536 - 46.85.
+        /// </summary>
+        [Fact]
+        public void TeplotniCidlo_CrcOfReply_AndTemperature()
+        {
+            Assert.True(Testy.d_prevodniku_EDT124.CRC(new byte[] { 0x6A, 0x3C }, 0x03));
+            Assert.False(Testy.d_prevodniku_EDT124.CRC(new byte[] { 0x6A, 0x3C }, 0x02));
+            Assert.Equal(26.07, Testy.d_prevodniku_EDT124.CalcTemp(0x6A3C), 2);
+            Assert.Equal(-46.85, Testy.d_prevodniku_EDT124.CalcTemp(0), 2);
+        }
+
+        /// <summary> The degradation writes the accuracy class number and records it in the database as its letter (1..4 = A+..C), and back. </summary>
+        [Fact]
+        public void Prevodnik_TridaPresnosti_BothWays()
+        {
+            MethodInfo prevod = typeof(Testy.d_prevodniku).GetMethod("PrevodTridaPresnosti", BindingFlags.NonPublic | BindingFlags.Static);
+            string P(string s) => (string)prevod.Invoke(null, new object[] { s });
+            Assert.Equal(new[] { "A+", "C", "1", "4", "-" }, new[] { P("1"), P("4"), P("A+"), P("C"), P("5") });
+        }
+    }
+}

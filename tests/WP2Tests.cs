@@ -1,0 +1,39 @@
+using System.Reflection;
+using Testovani;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary> WP2 (elcor3 modems, batteries, limiters) procedures run by FormTest against the PPZ148 tester stand-in. </summary>
+    public class WP2Tests : ProcedureRun
+    {
+        [Fact]
+        public void Barometr_IdentifiesFixtureAndTester_RowsJudged()
+        {
+            Assert.Equal(new[] { "1|OK|PPZ316", "2|OK|0000014801", "3|OK|0000014801" }, Spust("elcor3_barometr", "PPZ316"));
+        }
+
+        /// <summary>
+        /// The limiters judge a battery from the tester's meter (the stand-in's reads 0 V there): a bare board must carry
+        /// the fixture's serial number, any other is refused before the first row.
+        /// </summary>
+        [Theory]
+        [InlineData("d_omezovace_LP03_MSP", "PPZ262")]
+        [InlineData("d_omezovace_LP05", "PPZ265")]
+        public void Limiter_NoBattery_RefusesOtherSerialNumber(string procedura, string idn)
+        {
+            Assert.Empty(Spust(procedura, idn, idn, out bool ok, out string zprava));
+            Assert.False(ok);
+            Assert.Contains("Sejměte", zprava);
+        }
+
+        /// <summary> Barometer: MS5607 compensation of the raw readings with the PROM words C1..C6 (datasheet example: 1100.02 mbar). </summary>
+        [Fact]
+        public void Barometr_RawReadings_PressureInMbar()
+        {
+            MethodInfo vypocti = typeof(Testy.elcor3_barometr).GetMethod("VypoctiBarom", BindingFlags.NonPublic | BindingFlags.Static);
+            ushort[] koef = { 0, 46372, 43981, 29059, 27842, 31553, 28165, 0 };
+            Assert.Equal(1100.02, (double)vypocti.Invoke(null, new object[] { 6465444L, 8077636L, koef }), 1);
+        }
+    }
+}
