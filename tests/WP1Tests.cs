@@ -46,5 +46,36 @@ namespace Tests
             string P(string s) => (string)prevod.Invoke(null, new object[] { s });
             Assert.Equal(new[] { "A+", "C", "1", "4", "-" }, new[] { P("1"), P("4"), P("A+"), P("C"), P("5") });
         }
+
+        /// <summary>
+        /// elcor3_d_vstupu_plus opens its needle bed (PPZ298) and calibrates the tester's source at 3.3 V against the
+        /// meter before any row: the stand-in's meter reads 0 V, so the run stops with the calibration error, unmeasured.
+        /// </summary>
+        [Fact]
+        public void Elcor3VstupuPlus_SourceCalibrationOff_StopsBeforeRows()
+        {
+            Assert.Empty(Spust("elcor3_d_vstupu_plus", "PPZ298", "PPZ298", out bool ok, out string zprava));
+            Assert.False(ok);
+            Assert.Contains("(U=3.3(rozdilU = 3.3) > (dU=0.1))", zprava);
+        }
+
+        /// <summary>
+        /// elcor3_d_zakladni keeps a plan row NAME_#tag_#tag only when every tag matches the display and knob chosen in
+        /// the window (G graphic, S either segment display, S1/S2 one of them, 1 knob, 2 cylinder) and drops the row's
+        /// tags; TEST's filter takes S for the small segment display only.
+        /// </summary>
+        [Fact]
+        public void Elcor3Zakladni_VersionFilter_KeepsRowsOfChosenVariant()
+        {
+            using (FormTest f = new FormTest())
+            {
+                MethodInfo z = typeof(Testy.elcor3_d_zakladni).GetMethod("MakeVersionFilter", BindingFlags.NonPublic | BindingFlags.Static);
+                MethodInfo t = typeof(Testy.TEST).GetMethod("MakeVersionFilter", BindingFlags.NonPublic | BindingFlags.Static);
+                string Z(string s) => (string)z.Invoke(null, new object[] { s });
+                Assert.Equal(new[] { "U_MIN", "", "", "_#S" }, new[] { Z("U_MIN_#G_#1"), Z("U_MIN_#S"), Z("U_MIN_#G_#2"), Z("_#S") });
+                ((System.Windows.Forms.RadioButton)f.flowLayoutPanel1.Controls.Find("radioButtonSegmentVelky", true)[0]).Checked = true;
+                Assert.Equal(new[] { "U_MIN", "U_MIN", "", "" }, new[] { Z("U_MIN_#S"), Z("U_MIN_#S2"), Z("U_MIN_#S1"), (string)t.Invoke(null, new object[] { "U_MIN_#S" }) });
+            }
+        }
     }
 }

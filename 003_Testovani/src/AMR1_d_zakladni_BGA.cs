@@ -378,7 +378,7 @@ namespace Testovani
                 }
                 // The array lists the baud rates the modem may currently be at: 115200, 38400 and
                 // 4800. The target is 38400 (0x9600).
-                if (!PrepModemBd(usbC1, 0x9600, new uint[] { 0x1c200, 0x9600, 0x12c0 }))
+                if (!AMR1_d_zakladni_MOLEX.PrepModemBd(usbC1, 0x9600, new uint[] { 0x1c200, 0x9600, 0x12c0 }))
                 {
                     throw new Exception("Nepodařilo se přepnout modem na 4800Bd");
                 }
@@ -428,7 +428,7 @@ namespace Testovani
                 string Dat = string.Empty;
                 // The candidate order here starts with 38400, unlike U12_RXD. The target is again
                 // 38400.
-                if (!PrepModemBd(usbC1, 0x9600, new uint[] { 0x9600, 0x1c200, 0x12c0 }))
+                if (!AMR1_d_zakladni_MOLEX.PrepModemBd(usbC1, 0x9600, new uint[] { 0x9600, 0x1c200, 0x12c0 }))
                 {
                     throw new Exception("Nepodařilo se přepnout modem na 38400Bd");
                 }
@@ -466,7 +466,7 @@ namespace Testovani
             private static void TXD_MODEM()
             {
                 string key = "TXD_MODEM";
-                if (!PrepModemBd(usbC1, 0x9600, new uint[] { 0x9600, 0x1c200, 0x12c0 }))
+                if (!AMR1_d_zakladni_MOLEX.PrepModemBd(usbC1, 0x9600, new uint[] { 0x9600, 0x1c200, 0x12c0 }))
                 {
                     throw new Exception("Nepodařilo se přepnout modem na 38400Bd");
                 }
@@ -487,7 +487,7 @@ namespace Testovani
                 string str2 = string.Empty;
                 // The modem is first switched to 4800 Bd (0x12c0), and the link is then checked at
                 // that rate.
-                if (!PrepModemBd(usbC1, 0x12c0, new uint[] { 0x9600, 0x12c0, 0x1c200 }))
+                if (!AMR1_d_zakladni_MOLEX.PrepModemBd(usbC1, 0x12c0, new uint[] { 0x9600, 0x12c0, 0x1c200 }))
                 {
                     throw new Exception("Nepodařilo se přepnout modem na 4800Bd");
                 }
@@ -508,7 +508,7 @@ namespace Testovani
                 }
                 // The second pass repeats the check at 38400 Bd. The failure texts from both
                 // passes are concatenated.
-                if (!PrepModemBd(usbC1, 0x9600, new uint[] { 0x12c0, 0x9600, 0x1c200 }))
+                if (!AMR1_d_zakladni_MOLEX.PrepModemBd(usbC1, 0x9600, new uint[] { 0x12c0, 0x9600, 0x1c200 }))
                 {
                     throw new Exception("Nepodařilo se přepnout modem na 38400Bd");
                 }

@@ -484,7 +484,7 @@ namespace Testovani
 					// Stops at the first line that does not get OK within 5 tries; that line is
 					// shown in the error text. The IMEI is read and stored only when every line
 					// succeeded.
-					if (!ModemAnswer(usbC0, usbC1, line, OK, retries: 5))
+					if (!ModemAnswer(usbC0, usbC1, line, OK, repeat: 5))
 					{
 						errT = line;
 						break;
@@ -493,7 +493,7 @@ namespace Testovani
 				if (string.IsNullOrEmpty(errT))
 				{
 					MonitorPrint(rn + "==========" + rn + "čtení IMEI");
-					if (ModemAnswer(usbC0, usbC1, IMEI, OK, ref imeiLine, retries: 5, cekej: 1000))
+					if (ModemAnswer(usbC0, usbC1, IMEI, OK, ref imeiLine, repeat: 5, timeout: 1000))
 					{
 						// Only the digits of the reply line are kept, and that value replaces the
 						// IMEI record for the serial number currently in txtVyrC.
@@ -521,7 +521,7 @@ namespace Testovani
 				usbC1.SetDtr(true);
 
 				MonitorPrint(rn + "==========" + rn + "čtení VER FW");
-				if (ModemAnswer(usbC0, usbC1, FW, OK, ref fwLineTxt, retries: 5, cekej: 1000))
+				if (ModemAnswer(usbC0, usbC1, FW, OK, ref fwLineTxt, repeat: 5, timeout: 1000))
 				{
 					// Keeps the text after the FWVER label on its reply line. If no FW reply
 					// comes, the empty string results in the ERR text.
@@ -561,7 +561,7 @@ namespace Testovani
 				MonitorPrint(rn + "==========" + rn + "test komunikace 38400");
 				// Echo off is sent up to 10 times; any OK reply counts as a working modem TxD at
 				// 38400 Bd.
-				bool Ok = ModemAnswer(usbC0, usbC1, ATE0, OK, retries: 10);
+				bool Ok = ModemAnswer(usbC0, usbC1, ATE0, OK, repeat: 10);
 				frm.Uloz_do_table(item, Ok ? "OK" : "ERR");
 			}
 			#endregion

@@ -23,6 +23,8 @@ namespace Testovani
             private const Int32 repeatCom = 5;       // pocet opakování komunikace s MSP
             private const Int32 MspListIndex = 94;   // index, od ktereho se ma programovat
             private const Int32 AdrModul = 250;      // Adresa modbus jednotky
+            private const UInt16 BIN2 = 0x04, BIN3 = 0x08; // výstupy BIN2, BIN3 (dvojče AMR1_d_zakladni_BGA: BINNastav(4), BINNastav(8))
+            private const String rn = "\r\n";      // nový řádek výpisu monitoru
 
             // parametry
             public static void Parametry()
@@ -279,7 +281,7 @@ namespace Testovani
             /// modem already runs at the requested rate, it returns at once. Otherwise it switches
             /// the port and saves with ATW. It returns false when no rate gets an OK.
             /// </summary>
-            private static Boolean PrepModemBd(Usb.USB usb, UInt32 pozadovaneBd, params UInt32[] rychlostiBd)
+            internal static Boolean PrepModemBd(Usb.USB usb, UInt32 pozadovaneBd, params UInt32[] rychlostiBd)
             {
                 ZNastav(7, 0);
                 MUXNastav(MUX0.MUX0i, MUX1.MUX1i, MUX2.MUX2u, MUX3.MUX3H, MUX4.MUX4i, MUX5.MUX5h, MUX6.MUX6h, MUX7.MUX7i);

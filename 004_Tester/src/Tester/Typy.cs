@@ -4859,7 +4859,7 @@ namespace ModbusPPZ
         BINOUT2 = 17,
         DMUX20 = 18,
         ADDR41 = 41,
-        DMUX1 = 19,
+        DMUX1 = 2,          // the board that the elcor3 base jig switches off as PPZ309_0x2
         DMUX17 = 20,
         DMUX0 = 21,
         ADDR_DMUX2 = 22,
@@ -4872,7 +4872,7 @@ namespace ModbusPPZ
         testPZ = 28,
         PPZ309_0x2 = 2,
         BINOUT3 = 29,
-        DMUX2 = 30,
+        DMUX2 = 4,          // ... and as PPZ309_0x4
         DMUX_OUT_2 = 31,
         ADDR_DMUX1 = 32,
         M01A = 33,
