@@ -40,10 +40,11 @@ namespace Tests
                 Assert.Equal(0, f.id_sestava);
                 string[] files = Vysledky(vyr_c);
                 Assert.Single(files);
-                Assert.EndsWith(f.result ? " OK.txt" : " ERR.txt", files[0]);
+                // No firmware was ever recorded for this serial: both FW rows stay unmeasured, so the run fails.
+                Assert.False(f.result);
+                Assert.EndsWith(" ERR.txt", files[0]);
                 string[] lines = File.ReadAllLines(files[0]);
-                Assert.Equal(new[] { "1", "2" }, lines.Select(l => l.Split('|')[0]));
-                Assert.All(lines, l => Assert.Contains(l.Split('|')[1], new[] { "OK", "ERR" }));
+                Assert.Equal(new[] { "1|ERR", "2|ERR" }, lines.Select(l => string.Join("|", l.Split('|').Take(2))));
                 Assert.Equal("PROG_SW", lines[1].Split('|')[3]);
             }
         }
@@ -143,7 +144,7 @@ namespace Tests
         [Fact]
         public void RobotMode_CommandGoesToTheConfiguredServer()
         {
-            string adresa = NetVyrobaService.Settings.Read(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NetVyrobaXML.ini"), "Server", "IPAddress");
+            string adresa = new IniReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NetVyrobaXML.ini")).GetValue("Server", "IPAddress");
             NetVyrobaService.Server server = new NetVyrobaService.Server(adresa, 0, new NetVyrobaService.Robot(new string[0], 20));
             server.Start();
             NetVyrobaServer.ConfigExists = true;

@@ -19,12 +19,13 @@ namespace Tests
     /// </summary>
     public class StandInTests : IDisposable
     {
+        /// <summary> The sample settings' server address. </summary>
+        static readonly string adresa = new IniReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NetVyrobaXML.ini")).GetValue("Server", "IPAddress");
         readonly Server server;
         readonly NetVyrobaServer robot;
 
         public StandInTests()
         {
-            string adresa = Settings.Read(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NetVyrobaXML.ini"), "Server", "IPAddress");
             server = new Server(adresa, 0, new Robot(new string[0], 20));
             server.Start();
             robot = new NetVyrobaServer(adresa, server.Port, "Tester_1");
@@ -92,7 +93,7 @@ namespace Tests
                 typeof(USBFLASHPRO430.USBFlashPro430) }.SelectMany(t => t.GetProperties(BindingFlags.Public | BindingFlags.Static)).Where(p => p.Name.StartsWith("Config")).ToArray();
             object[] puvodni = nastaveni.Select(p => p.GetValue(null)).ToArray();
             string tmp = TestCfg.TmpDir, ini = Path.Combine(Path.GetTempPath(), "StandInTests_jlink.ini");
-            TcpListener volny = new TcpListener(IPAddress.Loopback, 0);
+            TcpListener volny = new TcpListener(IPAddress.Parse(adresa), 0);
             volny.Start();
             int port = ((IPEndPoint)volny.LocalEndpoint).Port;
             volny.Stop();

@@ -332,9 +332,9 @@ namespace Testovani
         /// <summary>
         /// Výsledek kroku: NAMERENO, STAV dle DB.Stav, TEST = true a barva buňky STAV.
         /// </summary>
-        public void Uloz_do_table(string parametr, string namereno, int pocetMist = -1)
+        public void Uloz_do_table(string parametr, string namereno, int precision = -1)
         {
-            UlozNamereno(parametr, namereno, pocetMist);
+            UlozNamereno(parametr, namereno, precision);
             DataRow row = Radek(parametr);
             if (row != null) Otestovano(row);
         }

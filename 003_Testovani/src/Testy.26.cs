@@ -43,10 +43,10 @@ namespace Testovani
                                         takt_ms: 100,
                                         timeOut_ms: 30000,
                                         jesteMer_ms: 0);
-                Testy.frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
+                Testy.frm.Uloz_do_table(test, value.ToString(), precision: 2);
                 // The same measured value goes into the MAX row, so the grid checks both bounds
                 // against one reading.
-                Testy.frm.Uloz_do_table("BAT_SUP_MAX", value.ToString(), pocetMist: 2);
+                Testy.frm.Uloz_do_table("BAT_SUP_MAX", value.ToString(), precision: 2);
 
                 OdpojSignal();
             }
@@ -63,8 +63,8 @@ namespace Testovani
 
                 double value;
                 Testy.MCti(out value);
-                Testy.frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
-                Testy.frm.Uloz_do_table("BAT_U_BAT_MAX", value.ToString(), pocetMist: 2);
+                Testy.frm.Uloz_do_table(test, value.ToString(), precision: 2);
+                Testy.frm.Uloz_do_table("BAT_U_BAT_MAX", value.ToString(), precision: 2);
 
                 OdpojSignal();
             }
@@ -82,8 +82,8 @@ namespace Testovani
 
                 double value;
                 Testy.MCti(out value);
-                Testy.frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
-                Testy.frm.Uloz_do_table("BAT_U_ZAT_MAX", value.ToString(), pocetMist: 2);
+                Testy.frm.Uloz_do_table(test, value.ToString(), precision: 2);
+                Testy.frm.Uloz_do_table("BAT_U_ZAT_MAX", value.ToString(), precision: 2);
 
                 // The second reading reuses IN10 and IN8 as set above, so it must stay in this
                 // order and before IN8 is released.
@@ -94,8 +94,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                Testy.frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
-                Testy.frm.Uloz_do_table("BAT_Ubat_MAX", value.ToString(), pocetMist: 2);
+                Testy.frm.Uloz_do_table(test, value.ToString(), precision: 2);
+                Testy.frm.Uloz_do_table("BAT_Ubat_MAX", value.ToString(), precision: 2);
 
                 // IN8 is cleared here explicitly, although OdpojSignal clears all BIN outputs
                 // anyway.
@@ -310,8 +310,8 @@ namespace Testovani
                                         takt_ms: 100,
                                         timeOut_ms: 3000,
                                         jesteMer_ms: 500);
-                frm.Uloz_do_table(test, value.ToString(), pocetMist: 1);
-                frm.Uloz_do_table("I_JBZ_MAX", value.ToString(), pocetMist: 1);
+                frm.Uloz_do_table(test, value.ToString(), precision: 1);
+                frm.Uloz_do_table("I_JBZ_MAX", value.ToString(), precision: 1);
 
 
                 OdpojSignal();
@@ -390,7 +390,7 @@ namespace Testovani
                 // nominal value, so the rows measured below use 4 V.
                 double value = Testy.KalibZ1q(4, 0.2);
                 Testy.ZNastav(0, 4);
-                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table(test, value.ToString(), precision: 2);
 
 
                 test = "I_NJZ_3V6_MIN";
@@ -407,8 +407,8 @@ namespace Testovani
                                         takt_ms: 100,
                                         timeOut_ms: 3000,
                                         jesteMer_ms: 500);
-                frm.Uloz_do_table(test, value.ToString(), pocetMist: 0);
-                frm.Uloz_do_table("I_NJZ_3V6_MAX", value.ToString(), pocetMist: 0);
+                frm.Uloz_do_table(test, value.ToString(), precision: 0);
+                frm.Uloz_do_table("I_NJZ_3V6_MAX", value.ToString(), precision: 0);
 
 
 
@@ -423,8 +423,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
-                frm.Uloz_do_table("U_TP2_ZAT_3V6_MAX", value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table(test, value.ToString(), precision: 2);
+                frm.Uloz_do_table("U_TP2_ZAT_3V6_MAX", value.ToString(), precision: 2);
 
 
                 test = "U_TP1_ZAT_3V6_MIN";
@@ -435,8 +435,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
-                frm.Uloz_do_table("U_TP1_ZAT_3V6_MAX", value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table(test, value.ToString(), precision: 2);
+                frm.Uloz_do_table("U_TP1_ZAT_3V6_MAX", value.ToString(), precision: 2);
 
                 OdpojSignal();
             }
@@ -454,7 +454,7 @@ namespace Testovani
                 // The same calibration as the 3V6 routine, but at 15 V.
                 double value = Testy.KalibZ1q(15, 0.2);
                 Testy.ZNastav(0, 15);
-                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table(test, value.ToString(), precision: 2);
 
 
 
@@ -470,8 +470,8 @@ namespace Testovani
                                         takt_ms: 100,
                                         timeOut_ms: 3000,
                                         jesteMer_ms: 500);
-                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
-                frm.Uloz_do_table("I_NJZ_15V_MAX", value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table(test, value.ToString(), precision: 2);
+                frm.Uloz_do_table("I_NJZ_15V_MAX", value.ToString(), precision: 2);
 
 
 
@@ -484,8 +484,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
-                frm.Uloz_do_table("U_TP2_ZAT_15V_MAX", value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table(test, value.ToString(), precision: 2);
+                frm.Uloz_do_table("U_TP2_ZAT_15V_MAX", value.ToString(), precision: 2);
 
 
 
@@ -497,8 +497,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
-                frm.Uloz_do_table("U_TP1_ZAT_15V_MAX", value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table(test, value.ToString(), precision: 2);
+                frm.Uloz_do_table("U_TP1_ZAT_15V_MAX", value.ToString(), precision: 2);
                 // IN0 is released before U_TP5 and U_TP7 are measured, so those two readings are
                 // taken without it.
                 Testy.BINNastav(BINPIN.IN0, false);
@@ -511,8 +511,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
-                frm.Uloz_do_table("U_TP5_MAX", value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table(test, value.ToString(), precision: 2);
+                frm.Uloz_do_table("U_TP5_MAX", value.ToString(), precision: 2);
 
 
 
@@ -524,8 +524,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
-                frm.Uloz_do_table("U_TP7_OFF_MAX", value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table(test, value.ToString(), precision: 2);
+                frm.Uloz_do_table("U_TP7_OFF_MAX", value.ToString(), precision: 2);
                 // This clears every output and switches both supplies off, so the U_Z10_Z11 step
                 // below must power the board again from supply 10 V on its own.
                 OdpojSignal();
@@ -543,8 +543,8 @@ namespace Testovani
                 Testy.wait.ms(100);
 
                 Testy.MCti(out value);
-                frm.Uloz_do_table(test, value.ToString(), pocetMist: 2);
-                frm.Uloz_do_table("U_Z10_Z11_MAX", value.ToString(), pocetMist: 2);
+                frm.Uloz_do_table(test, value.ToString(), precision: 2);
+                frm.Uloz_do_table("U_Z10_Z11_MAX", value.ToString(), precision: 2);
 
                 OdpojSignal();
 
@@ -681,9 +681,9 @@ namespace Testovani
                                         takt_ms: 100,
                                         timeOut_ms: 5000,
                                         jesteMer_ms: 1000);
-                frm.Uloz_do_table(test, value.ToString(), pocetMist: 1);
+                frm.Uloz_do_table(test, value.ToString(), precision: 1);
                 // The same reading fills both limit rows.
-                frm.Uloz_do_table("I_KLID_MAX", value.ToString(), pocetMist: 1);
+                frm.Uloz_do_table("I_KLID_MAX", value.ToString(), precision: 1);
                 OdpojSignal();
             }
 

@@ -12,7 +12,7 @@ namespace FTD2XX_NET
             FT_OK = 0,
             FT_INVALID_HANDLE = 1,
             FT_DEVICE_NOT_FOUND = 2,
-            FT_INVALID_PARAMETER = 6,
+            FT_INVALID_PARAMETER = 3,
         }
 
         public class FT_PARITY

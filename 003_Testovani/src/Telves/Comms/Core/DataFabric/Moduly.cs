@@ -340,7 +340,7 @@ namespace Telves.Comms.Core.DataFabric
                 ? DelkaHesla + PasswordsFabric.PocetHesel * (2 + DelkaHesla)
                 : CryptKeysFabric.DelkaKlice * (1 + CryptKeysFabric.PocetKlicu);
             if (data.Length < delka + 2) throw new ArgumentException("Krátká tabulka " + tabulka + " (" + data.Length + " B).");
-            bool crcOK = BitConverter.ToUInt16(data, delka) == Crc16(data, delka);
+            bool crcOK = BitConverter.ToUInt16(data, delka) == MODBUS.Modbus.CRCModbus(data, delka);
             BinaryReader br = new BinaryReader(new MemoryStream(data));
             if (tabulka == eTABULKY.PASSWORDCONFIG)
             {
@@ -363,17 +363,6 @@ namespace Telves.Comms.Core.DataFabric
         static string Text(byte[] b)
         {
             return Encoding.ASCII.GetString(b).TrimEnd('\0');
-        }
-
-        static ushort Crc16(byte[] data, int delka)
-        {
-            ushort crc = 0xFFFF;
-            for (int i = 0; i < delka; i++)
-            {
-                crc ^= data[i];
-                for (int b = 0; b < 8; b++) crc = (ushort)((crc & 1) != 0 ? (crc >> 1) ^ 0xA001 : crc >> 1);
-            }
-            return crc;
         }
     }
 }
