@@ -58,7 +58,7 @@ namespace Telves.Comms.Core.Drivers.PelmelioII
 
         internal EventReturn Zprava(MyProgressChangedEventArgs args)
         {
-            return userRequest == null ? EventReturn.Fail : userRequest(this, args);
+            return userRequest == null ? PARAM.ZaregistrovanyUserRequest(this, args) : userRequest(this, args);
         }
 
         public structReadData VanillaExecute(COMMAND command, SUB_COMMAND subCommand = 0, object data = null)
