@@ -1,3 +1,4 @@
+using System;
 using ELCOR3MODULY;
 using MODBUS;
 using System.IO;
@@ -255,5 +256,81 @@ internal static partial class Testy
          }
 
      }
+
+        // DPS elcor3_d SELNEZO:
+        // ---------------------------------------------------
+        public static partial class elcor3_d_SELNEZO
+        {
+            // definice struktur
+            // ---------------------------
+            struct regCPU
+            {
+                public const byte ver_hw = 0;        // 1R   2   unsigned char   
+                public const byte ver_sw = 1;        // 1R   2   unsigned char   
+                public const byte vyr_c = 2;        // 2R   2   Unsigned short    
+                public const byte calibT = 33;    //        2   unsigned char  
+
+                //registry Modbus: 
+                public const UInt16 resetConst = 368;       // 2RW	2									
+                public const UInt16 heslo = 374;
+                public const UInt16 status = 382;           //15R   2   unsigned short  
+                public const UInt16 temper = 399;
+                public const UInt16 DI1 = 402;              //  //Velikost radku = 98bajtu, hodnoty vstupu DI - 0 = vstup rozpojen
+                public const UInt16 DI2 = 408;
+            }
+
+            private static void TEST_CPU()
+	        {
+                string met = "TEST_CPU";
+                Int64 varInt, varHW;
+                Int64 hodnota = 0;
+                // This is the mask of status bits that are allowed to be set for an OK result.
+                // Every bit not in it counts as a failure in the check below.
+                Int64 sDPSnf = 0x00C32000;
+
+                NastavKomunikaci();
+
+                // This loop makes at most five status reads, so the wait can last about five
+                // seconds before giving up.
+                for (int i = 5; i > 0; i-- ) // pesimisticky test - cekam tak 5 sekund
+                {
+                    MODBUS.Modbus.CtiRegModbus(Testy.usbC0, out hodnota, AdrModul, regCPU.status, 4, LibFTDI.BytuRegistru.Bytu2);
+
+                    // Exit early once bit 0x400000 of the status register is set. After five reads
+                    // with 1000 ms between them, the loop falls through and the last value read is
+                    // still checked and stored.
+                    if (((UInt32)hodnota & 0x400000) > 0)
+                        break;
+                    Testy.wait.ms(1000);
+                }
+
+                // Any status bit outside the mask 0x00C32000 records the raw status instead of OK.
+                // For example, a status of 0x00400000 has bit 22 outside the mask, so it stores
+                // "Status=0x00400000" even though that bit ended the wait loop.
+                frm.Uloz_do_table(met, ((hodnota & ~sDPSnf) == 0) ? "OK" : ("Status=0x" + hodnota.ToString("X8")));
+
+                MODBUS.Modbus.CtiRegModbus(Testy.usbC0, out varInt, AdrModul, regCPU.vyr_c, 2, LibFTDI.BytuRegistru.Bytu2);
+                // The serial number read from the board must equal the number typed into txtVyrC.
+                // Convert.ToInt64 throws if that text is empty or not a number, and a mismatch
+                // aborts with the value read, padded to ten digits.
+                if (!varInt.Equals(Convert.ToInt64(frm.txtVyrC.Text))) throw new Exception("VYR_C DPS(" + varInt.ToString("0000000000") + ")");
+
+                MODBUS.Modbus.CtiRegModbus(Testy.usbC0, out varHW, AdrModul, regCPU.ver_hw, 1, LibFTDI.BytuRegistru.Bytu2);
+                // Only the low byte of ver_hw is compared with verDPS. The high byte is kept for
+                // the module type check below.
+                if ((varHW & 0xFF) != verDPS) throw new Exception("ver_hw != " + verDPS);
+
+                
+                 met = "TEST_MOD";
+                // The high byte of ver_hw picks the module variant: 0x42 is expected for MOD_PB
+                // and 0x4B for MOD_LI. If neither parameter exists, no TEST_MOD row is written.
+                if (Testy.IsExist("MOD_PB"))
+                    frm.Uloz_do_table(met,((varHW & 0xFF00) == 0x4200) ? "MOD_PB" : "ERR");
+                else if (Testy.IsExist("MOD_LI"))
+                    frm.Uloz_do_table(met, ((varHW & 0xFF00) == 0x4B00) ? "MOD_LI" : "ERR");
+                    
+        }
+
+        }
 }
 }
