@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
+using GenDB;
 using Telves.Comms.Core.Drivers.PelmelioII;
 
 using Tester;
@@ -222,638 +223,222 @@ namespace Testovani
             }
         }
 
-        public static partial class K1_d_zdroje
+        #region *** K1-Procesor ***
+        public static partial class K1_d_procesoru
         {
-            public const int maxPokusuCekej = 40;
+            public static FormObrazek formObrazek = null;
+            /// <summary>
+            /// 40 checks of about 300 ms each give the operator roughly 12 s to insert the board.
+            /// </summary>
+            private const int maxPokusuCekej = 40;
 
             public static void Parametry()
             {
-                DataTable data = (DataTable)Testy.frm.grid.DataSource;
+                DataTable dtResult = (DataTable)frm.grid.DataSource;
+
 
                 try
                 {
-                    //vsechny radky do dataRows
-                    System.Data.DataRow[] dataRows;
+                    // As in HIE04B, an empty filter selects every row.
+                    DataRow[] dtDataRows = dtResult.Select(frm.grid.Columns["TESTUJ"].Visible ? "TESTUJ = 1" : "");
+                    if (dtDataRows == null || dtDataRows.Length.Equals(0)) return;
+                    Tester_Open("PPZ272", 10);
 
-                    //seleknuti radku z GridView
-                    if (!Testy.frm.grid.Columns["TESTUJ"].Visible)
-                        dataRows = data.Select("");
-                    else
-                        dataRows = data.Select("TESTUJ = 1");
-
-                    // With no selected rows, the method returns before the tester is opened. The
-                    // finally block still calls Tester_Close.
-                    if (dataRows == null || dataRows.Length.Equals(0)) return;
-
-                    Testy.Tester_Open("PPZ271", 10);
-
-                    // The serial ports are opened only after a board is confirmed, so a missing
-                    // board throws before any port is touched. Tester_Close still runs in the
-                    // finally block.
+                    // The COM ports are opened only once a board is detected, so a missing board
+                    // fails before any link setup.
                     if (!CekejDeska())
                     {
-                        Testy.MonitorPrint("\r\nDPS nezaložena do jehlového pole");
+                        MonitorPrint("\r\nDPS nezaložena do jehlového pole");
                         throw new Exception("DPS nezaložena do jehlového pole");
                     }
 
-                    //2x comport
-                    Testy.usbC0.Open_Desc("PPZ148C0", 57600, true);
-                    // Both ports start at 57600 baud. The RS-232/RS-485 port-3 tests switch them
-                    // to 115200, and nothing shown here switches them back, so the order of rows
-                    // affects the baud rate of any later serial test.
-                    Testy.usbC1.Open_Desc("PPZ148C1", 57600);
+                    usbC0.Open_Desc("PPZ148C0", 57600);
+                    usbC1.Open_Desc("PPZ148C1", 57600);
 
-                    //projdi vsechny neprazdne parametry
-                    foreach (System.Data.DataRow item in dataRows)
+                    foreach (DataRow row in dtDataRows)
                     {
-                        string parametr = item["PARAMETR"].ToString();
-                        // Rows with no parameter name are skipped, and so are rows that already
-                        // hold a measured value. This is why one routine serving several
-                        // parameters (for example IKL_MIN and IKL_MAX) runs only once: its first
-                        // run fills every row it covers.
-                        if (string.IsNullOrEmpty(parametr) ||
-                            !string.IsNullOrEmpty(Testy.Namereno(parametr))) continue;
+                        string parametr = row["PARAMETR"].ToString();
+                        if (string.IsNullOrEmpty(parametr) || !string.IsNullOrEmpty(Namereno(parametr))) continue;
+                        frm.Blikej_gridem(parametr);
 
-                        Testy.frm.Blikej_gridem(parametr);
-
-                        // Each routine writes every parameter of its group at once. Adding a new
-                        // parameter name to an existing group also needs the routine to store it,
-                        // otherwise the routine runs again for that row.
                         switch (parametr)
                         {
                             case "POLE":
                             case "POLE_D_VYR_C":
                             case "TESTER_VYR_C":
-                                Testy.Tester_identif();
+                                Tester_identif();
                                 break;
 
-                            case "VER_DPS": Testy.VER_DPS(); break;
+                            case "PROG_PARAM_CPU":
+                                Prog_param_cpu();
+                                break;
+
+                            case "VER_DPS":
+                                VER_DPS();
+                                break;
 
                             case "IKL_MIN":
-                            case "IKL_MAX": IKL(); break;
+                            case "IKL_MAX":
+                                IKL();
+                                break;
 
-                            case "UZAL_230V_MIN":
-                            case "UZAL_230V_MAX":
-                            case "UZAL_10V": UZAL_230_10(); break;
+                            case "COM_RS232_P3-CPU":
+                            case "U_CTS_P3":
+                                COM_RS232_P3_CPU();
+                                break;
 
-                            case "U_Z1_MIN":
-                            case "U_Z1_MAX":
-                            case "U_Z2_MIN":
-                            case "U_Z2_MAX":
-                            case "U_Z3_MIN":
-                            case "U_Z3_MAX": U_Z1_Z2_Z3(); break;
+                            case "COM_RS485_P3-CPU":
+                                COM_RS485_P3_CPU();
+                                break;
 
-                            case "UZ_Z1_MIN":
-                            case "UZ_Z1_MAX":
-                            case "UZ_Z2_MIN":
-                            case "UZ_Z2_MAX":
-                            case "UZ_Z3_MIN":
-                            case "UZ_Z3_MAX": UZ_Z1_Z2_Z3(); break;
+                            case "COM_RS485_P0-CPU":
+                                COM_RS485_P0_CPU();
+                                break;
 
-                            case "U+_MIN":
-                            case "U+_MAX": U_plus(); break;
+                            case "COM_RS232_P1-CPU":
+                            case "U_DCR_P1":
+                                COM_RS232_P1_CPU();
+                                break;
 
-                            case "U+Z_MIN":
-                            case "U+Z_MAX": U_plus_Z(); break;
+                            case "U_CTS_P3+":
+                            case "U_CTS_P2+":
+                            case "U_DCR_P1-":
+                            case "U_CTS_P3-":
+                            case "U_CTS_P2-":
+                                BudiceRS232();
+                                break;
 
-                            case "VCC_MIN":
-                            case "VCC_MAX": VCC(); break;
+                            case "T_D1_MIN":
+                            case "T_D1_MAX":
+                            case "Tp_D1_MIN":
+                            case "Tp_D1_MAX":
+                            case "T_D2_MIN":
+                            case "T_D2_MAX":
+                            case "Tp_D2_MIN":
+                            case "Tp_D2_MAX":
+                            case "T_D3_MIN":
+                            case "T_D3_MAX":
+                            case "Tp_D3_MIN":
+                            case "Tp_D3_MAX":
+                            case "T_D4_MIN":
+                            case "T_D4_MAX":
+                            case "Tp_D4_MIN":
+                            case "Tp_D4_MAX":
+                                VystupyDigitalni_T();
+                                break;
 
-                            case "U_J2-8_0":
-                            case "U_J2-8_1":
-                            case "U_J10-1_0":
-                            case "U_J10-1_1": U_J2_8(); break;
+                            case "U_D1_OFF_MIN":
+                            case "U_D1_OFF_MAX":
+                            case "U_D2_OFF_MIN":
+                            case "U_D2_OFF_MAX":
+                            case "U_D3_OFF_MIN":
+                            case "U_D3_OFF_MAX":
+                            case "U_D4_OFF_MIN":
+                            case "U_D4_OFF_MAX":
+                            case "U_D1_ON_MIN":
+                            case "U_D1_ON_MAX":
+                            case "U_D2_ON_MIN":
+                            case "U_D2_ON_MAX":
+                            case "U_D3_ON_MIN":
+                            case "U_D3_ON_MAX":
+                            case "U_D4_ON_MIN":
+                            case "U_D4_ON_MAX":
+                                VystupyDigitalni_U();
+                                break;
 
-                            case "U_J4-2_0":
-                            case "U_J4-2_1":
-                            case "U_J10-11_0":
-                            case "U_J10-11_1": U_J4_2(); break;
+                            case "I_3.7_MIN":
+                            case "I_3.7_MAX":
+                            case "I_10_MIN":
+                            case "I_10_MAX":
+                            case "I_23_MIN":
+                            case "I_23_MAX":
+                                VystupAnalog();
+                                break;
 
-                            case "COM_RS485P0-RXD0":
-                            case "COM_TXD0-RS485P0": COM_RS485_TRXD0(); break;
+                            case "S_U_ZAL":
+                                U_ZAL();
+                                break;
 
-                            case "COM_RS232P3-RXD3":
-                            case "COM_TXD3-RS232P3": COM_RS232_TRXD3(); break;
+                            case "U_LQ1_MIN":
+                            case "U_LQ1_MAX":
+                            case "U_LQ2_MIN":
+                            case "U_LQ2_MAX":
+                            case "U_LQ3_MIN":
+                            case "U_LQ3_MAX":
+                            case "U_LQ4_MIN":
+                            case "U_LQ4_MAX":
+                            case "U_LQ5_MIN":
+                            case "U_LQ5_MAX":
+                            case "U_LQ6_MIN":
+                            case "U_LQ6_MAX":
+                                LQ1_6();
+                                break;
 
-                            case "COM_RS485P3-RXD3":
-                            case "COM_TXD3-RS485P3": COM_RS485_TRXD3(); break;
-
-                            case "COM_RS232P2-RXD2":
-                            case "COM_TXD2-RS232P2": COM_RS232_TRXD2(); break;
-
-                            case "T_485_ACTIV3_MIN":
-                            case "T_485_ACTIV3_MAX": T_485_ACTIV3(); break;
-
-                            case "T_485_ACTIV0_MIN":
-                            case "T_485_ACTIV0_MAX": T_485_ACTIV0(); break;
-
-                        }
-                    }
+                        } // switch
+                    } // for each
 
                 }
                 finally
                 {
-                    // Runs on every exit path, including the early return and exceptions raised by
-                    // individual tests, so the fixture is always released.
-                    Testy.Tester_Close();
+                    Tester_Close();
                 }
-            }
+            } // Parametry()
 
+            #region ***** PRIVATE *****
             private static void Zahrej()
             {
-                GenDB.DB.Zahraj(GenDB.DB.TypHlasky.Výstraha);
+                GenDB.DB.Zahraj(GenDB.DB.TypHlasky.NactiHlavicku);
             }
 
-
-
             /// <summary>
-            /// Routes the MCU_VCC and MERE_1 channels to the meter and reports whether a board is
-            /// present. If the first reading already shows a board, it returns without prompting.
+            /// Returns true once the interruption measurement reads below 20, which is taken as
+            /// "board inserted". Otherwise it prompts the operator and polls up to maxPokusuCekej
+            /// times.
             /// </summary>
             private static bool CekejDeska()
             {
-                double result = 0;
+                double U = 0;
                 bool stav = true;
-
-                Testy.MUXNastav(MUX0.Prazdne, MUX1.Prazdne, MUX2.Prazdne, MUX3.Prazdne,
-                                        MUX4.Prazdne, MUX5.Prazdne, MUX6.MCU_VCC, MUX7.MERE_1);
-
-                Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 1, 7);
-
-                Testy.MNastav(MERVST.Prazdne);
-
+                // The raw enum values select the measurement path for board detection. They are
+                // used as they stand.
+                MUXNastav((Tester.MUX0)7, Tester.MUX1.nap, (Tester.MUX2)7, Tester.MUX3.nap, (Tester.MUX4)2, Tester.MUX5.nap, (Tester.MUX6)5, Tester.MUX7.nap); // MOd BIN
+                DMUXNastav(0, 0, 0, 0, 7, 0, 0, 0);
+                MNastav(Tester.MERVST.M_vnitrni_Preruseni, 0);
                 wait.ms(300);
-
-                Testy.MCti(out result);
-
-                // A reading below 20.0 on the measured channel is taken as a board lying in the
-                // needle bed. At or above 20.0 the operator is prompted and the wait loop starts.
-                stav = (result < 20.0);
+                MCti(out U);
+                stav = U < 20;
 
                 if (!stav)
                 {
                     Zahrej();
-
-                    Testy.frm.textBoxResult.Text = "Založte DPS do jehlového pole";
-                    Testy.frm.textBoxResult.BackColor = GenDB.DB.Barva(GenDB.DB.TypHlasky.Výstraha);
-                    Testy.MonitorPrint("\r\nČekám na založení DPS do jehlového pole");
-
-                    // Waits at most maxPokusuCekej (40) further polls of about 300 ms each,
-                    // roughly 12 s, before giving up. An early break happens only when the reading
-                    // drops below 20.0.
-                    for (int retryCnt = maxPokusuCekej; retryCnt > 0; retryCnt--)
+                    frm.textBoxResult.Text = "Založte DPS do jehlového pole";
+                    frm.textBoxResult.BackColor = DB.Barva(DB.TypHlasky.NactiHlavicku);
+                    MonitorPrint("\r\nČekám na založení DPS do jehlového pole");
+                    for (int i = maxPokusuCekej; i > 0; --i)
                     {
-                        // Polled on every pass so the operator can abort the wait, and DoEvents
-                        // below keeps the form responsive while this loop runs on the UI thread.
-                        Testy.frm.DotazStopTest();
+                        frm.DotazStopTest();
                         wait.ms(300);
 
-                        Testy.MCti(out result);
+                        MCti(out U);
+                        stav = U < 20;
+                        // A different sound confirms insertion and ends the wait early.
+                        if (stav) { DB.Zahraj(DB.TypHlasky.ZavestiHlavicku); break; }
 
-                        stav = (result < 20.0);
-
-                        if (stav)
-                        {
-                            GenDB.DB.Zahraj(GenDB.DB.TypHlasky.PonechatStisknuto);
-                            break;
-                        }
-
-                        Testy.MonitorPrint(retryCnt.ToString("0") + " ");
+                        MonitorPrint(i.ToString("0")+" ");
+                        // Keeps the form responsive during the polling loop, which runs on the UI
+                        // thread.
                         System.Windows.Forms.Application.DoEvents();
                     }
-
-                    // Cleared whether or not the board appeared. The caller decides from the
-                    // returned stav whether to abort.
-                    Testy.frm.textBoxResult.Text = string.Empty;
+                    frm.textBoxResult.Text = string.Empty;
                 }
+
 
                 return stav;
             }
+            #endregion
+        } // K1-d_procesoru 
 
-
-            private static void IKL()
-            {
-                string parametr;
-                double result;
-
-                parametr = "IKL_MIN";
-
-                Testy.MNastav(MERVST.KL);
-
-                // Output bit 9 (value 512). Together with ZNastav(0, 10) it appears as the 10 V
-                // supply configuration used by IKL, VCC and the connector tests.
-                Testy.BINNastav((1 << 9));
-
-                Testy.ZNastav(0, 10);
-
-                // The meter and supply must settle before averaging, otherwise the first samples
-                // fall outside the allowed deviation of 300.
-                wait.ms(500); // ceka se na ustaleni voltmetru a zmeni
-
-                Testy.CekejNaIntervalPrumerMin(parametr, out result, 3, 100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
-                Testy.frm.Uloz_do_table("IKL_MAX", result.ToString(), 3);
-            }
-
-            private static void UZAL_230_10()
-            {
-                string parametr;
-                double result;
-
-                parametr = "UZAL_230V_MIN";
-
-                Testy.BINNastav((1 << 8));
-
-                Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 0, 5);
-
-                Testy.MUXNastav(MUX0.Prazdne, MUX1.Prazdne, MUX2.Prazdne, MUX3.Prazdne,
-                        MUX4.Prazdne, MUX5.Prazdne, MUX6.MCU_VCC, MUX7.TLAK);
-
-                Testy.MNastav(MERVST.TLAK);
-
-                // Both supply arguments are non-zero here, unlike the 12-only or 10-only setups
-                // elsewhere.
-                Testy.ZNastav(12, 10);
-
-                Testy.CekejNaIntervalPrumerMin(parametr, out result, 3, 100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
-                Testy.frm.Uloz_do_table("UZAL_230V_MAX", result.ToString(), 3);
-
-                parametr = "UZAL_10V";
-
-                // Bits 8 and 9 together give 256 + 512 = 768. The routing from the 230 V step is
-                // kept, so only the output bits change between the two readings.
-                Testy.BINNastav((1 << 8) + (1 << 9));
-
-                // A single-value read is used here, unlike the averaged minimum of the first
-                // reading, and its result is stored under one row only.
-                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
-            }
-
-            private static void U_Z1_Z2_Z3()
-            {
-                string paramerametr = "U_Z1_MIN";
-
-                double result;
-                Testy.BINNastav((1 << 8));
-                Testy.DMUXNastav(0, 0, 2, 0, 0, 0, 2, 0);
-
-                Testy.MUXNastav(MUX0.Prazdne, MUX1.Prazdne,
-                         MUX2.MERE_3, MUX3.Prazdne, MUX4.Prazdne, 
-                         MUX5.Prazdne, MUX6.MCU_VCC, MUX7.Prazdne);
-
-                Testy.MNastav(MERVST.TLAK);
-
-                Testy.ZNastav(12, 0);
-                Testy.CekejNaIntervalPrumerMin(paramerametr, out result, 3,
-                     100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(paramerametr, result.ToString(), 3);
-                Testy.frm.Uloz_do_table("U_Z1_MAX", result.ToString(), 3);
-
-                paramerametr = "U_Z2_MIN";
-
-                Testy.DMUXNastav(0, 0, 3, 0, 0, 0, 3, 0);
-                Testy.CekejNaHodnotu(paramerametr, out result, 3, 100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(paramerametr, result.ToString(), 3);
-                Testy.frm.Uloz_do_table("U_Z2_MAX", result.ToString(), 3);
-
-                paramerametr = "U_Z3_MIN";
-
-                Testy.DMUXNastav(0, 0, 4, 0, 0, 0, 4, 0);
-                Testy.CekejNaHodnotu(paramerametr, out result, 3, 100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(paramerametr, result.ToString(), 3);
-                Testy.frm.Uloz_do_table("U_Z3_MAX", result.ToString(), 3);
-            }
-
-            private static void UZ_Z1_Z2_Z3()
-            {
-                string paramerametr = "UZ_Z1_MIN";
-                double result;
-
-                // UZ_Z1  (zaloha Z1)
-                Testy.BINNastav((1 << 8));
-                Testy.DMUXNastav(0, 0, 2, 0, 0, 0, 2, 0);
-
-                Testy.MUXNastav(MUX0.Prazdne, MUX1.Prazdne, 
-                        MUX2.MERE_3, MUX3.Prazdne, MUX4.Prazdne,
-                        MUX5.Prazdne, MUX6.MCU_VCC, MUX7.Prazdne);
-
-                Testy.MNastav(MERVST.TLAK);
-
-                Testy.ZNastav(12, 0);
-
-                // Bit 5 (Z1), bit 6 (Z2) and bit 7 (Z3) are each added to bit 8 in turn. Only one
-                // backup bit is active at a time, and it is paired with the matching DMUX channel
-                // (2, 3, 4).
-                Testy.BINNastav((1 << 8) + (1 << 5));
-                Testy.CekejNaIntervalPrumerMin(paramerametr, out result, 3, 100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(paramerametr, result.ToString(), 3);
-                Testy.frm.Uloz_do_table("UZ_Z1_MAX", result.ToString(), 3);
-
-                // UZ_Z2 (zaloha Z2)
-                paramerametr = "UZ_Z2_MIN";
-
-                Testy.DMUXNastav(0, 0, 3, 0, 0, 0, 3, 0);
-
-                Testy.BINNastav((1 << 8) + (1 << 6));
-                Testy.CekejNaHodnotu(paramerametr, out result, 3, 100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(paramerametr, result.ToString(), 3);
-                Testy.frm.Uloz_do_table("UZ_Z2_MAX", result.ToString(), 3);
-
-                // UZ_Z3 (zaloha Z3)
-                paramerametr = "UZ_Z3_MIN";
-
-                Testy.DMUXNastav(0, 0, 4, 0, 0, 0, 4, 0);
-
-                Testy.BINNastav((1 << 8) + (1 << 7));
-                Testy.CekejNaHodnotu(paramerametr, out result, 3, 100, 3000, 300);
-
-                // Output bits are cleared once the last backup reading is taken. The stored value
-                // comes from the reading, not from the state after reset.
-                Testy.BINNastav(0);
-
-                Testy.frm.Uloz_do_table(paramerametr, result.ToString(), 3);
-                Testy.frm.Uloz_do_table("UZ_Z3_MAX", result.ToString(), 3);
-            }
-
-            private static void U_plus()
-            {
-                string paramerametr = "U+_MIN";
-                double result;
-
-                Testy.BINNastav((1 << 8));
-                Testy.MUXNastav(MUX0.Prazdne, MUX1.Prazdne,
-                        MUX2.MERE_3, MUX3.Prazdne, MUX4.Prazdne,
-                        MUX5.Prazdne, MUX6.MCU_VCC, MUX7.Prazdne);
-
-                Testy.DMUXNastav(0, 0, 1, 0, 0, 0, 1, 0);
-
-                Testy.MNastav(MERVST.TLAK);
-                Testy.ZNastav(12, 0);
-
-                Testy.CekejNaIntervalPrumerMin(paramerametr, out result, 3,
-                    100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(paramerametr, result.ToString(), 3);
-                Testy.frm.Uloz_do_table("U+_MAX", result.ToString(), 3);
-            }
-
-            private static void U_plus_Z()
-            {
-                string paramerametr = "U+Z_MIN";
-                double result;
-
-                // Bit 4 is added on top of bit 8 (256 + 16 = 272). This is the only difference
-                // from U_plus, whose routing is identical.
-                Testy.BINNastav((1 << 8) + (1 << 4));
-
-                Testy.MUXNastav(MUX0.Prazdne, MUX1.Prazdne, 
-                        MUX2.MERE_3, MUX3.Prazdne, MUX4.Prazdne,
-                        MUX5.Prazdne, MUX6.MCU_VCC, MUX7.Prazdne);
-
-                Testy.DMUXNastav(0, 0, 1, 0, 0, 0, 1, 0);
-
-                Testy.MNastav(MERVST.TLAK);
-                Testy.ZNastav(12, 0);
-
-                Testy.CekejNaIntervalPrumerMin(paramerametr, out result, 3,
-                    100, 3000, 300);
-
-                // Reset before storing so bit 4 does not stay active for the next test in the row
-                // order.
-                Testy.BINNastav(0);
-
-                Testy.frm.Uloz_do_table(paramerametr, result.ToString(), 3);
-                Testy.frm.Uloz_do_table("U+Z_MAX", result.ToString(), 3);
-            }
-
-            private static void VCC()
-            {
-                string paramerametr = "VCC_MIN";
-                double result;
-
-                Testy.BINNastav((1 << 9));
-
-                Testy.MUXNastav(MUX0.Prazdne, MUX1.Prazdne, MUX2.Prazdne, 
-                    MUX3.Prazdne, MUX4.Prazdne, MUX5.Prazdne,
-                    MUX6.MCU_VCC, MUX7.TLAK);
-
-                Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 0, 4);
-
-                Testy.MNastav(MERVST.TLAK);
-                Testy.ZNastav(0.00, 10);
-
-                Testy.CekejNaIntervalPrumerMin(paramerametr, out result, 3,
-                    100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(paramerametr, result.ToString(), 3);
-                Testy.frm.Uloz_do_table("VCC_MAX", result.ToString(), 3);
-            }
-
-            private static void U_J2_8()
-            {
-                string parametr = "U_J2-8_0";
-                double result;
-
-                Testy.BINNastav((1 << 9));
-
-                Testy.MUXNastav(MUX0.Prazdne, MUX1.Prazdne, MUX2.Prazdne,
-                    MUX3.J2_8_0, MUX4.Prazdne, MUX5.Prazdne,
-                    MUX6.MCU_VCC, MUX7.TLAK);
-
-                Testy.DMUXNastav(0, 0, 0, 3, 0, 0, 0, 3);
-
-                Testy.MNastav(MERVST.TLAK);
-                Testy.ZNastav(0.00, 10);
-
-                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
-
-                // Only the MUX3 source changes, from J2_8_0 to J2_8_1. The DMUX channel from the
-                // previous step stays in effect.
-                parametr = "U_J2-8_1";
-
-                Testy.MUXNastav(MUX0.Prazdne, MUX1.Prazdne, MUX2.Prazdne, MUX3.J2_8_1,
-                    MUX4.Prazdne, MUX5.Prazdne, MUX6.MCU_VCC, MUX7.TLAK);
-
-                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
-
-                parametr = "U_J10-1_0";
-
-                Testy.MUXNastav(MUX0.Prazdne, MUX1.Prazdne, MUX2.Prazdne,
-                    MUX3.J2_8_0, MUX4.Prazdne, MUX5.Prazdne,
-                    MUX6.MCU_VCC, MUX7.TLAK);
-
-                // DMUX channel 2 selects the J10-1 pair, while the same MUX3 sources J2_8_0 and
-                // J2_8_1 are reused.
-                Testy.DMUXNastav(0, 0, 0, 2, 0, 0, 0, 2);
-
-                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
-
-                parametr = "U_J10-1_1";
-
-                Testy.MUXNastav(MUX0.Prazdne, MUX1.Prazdne, MUX2.Prazdne,
-                            MUX3.J2_8_1, MUX4.Prazdne, MUX5.Prazdne,
-                            MUX6.MCU_VCC, MUX7.TLAK);
-
-                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
-            }
-
-            private static void U_J4_2()
-            {
-                string parametr = "U_J4-2_0";
-                double result;
-
-                Testy.BINNastav((1 << 9));
-
-                Testy.MUXNastav(MUX0.Prazdne, MUX1.Prazdne, MUX2.Prazdne,
-                            MUX3.J2_8_0, MUX4.Prazdne, MUX5.Prazdne,
-                            MUX6.MCU_VCC, MUX7.TLAK);
-
-                Testy.DMUXNastav(0, 0, 0, 1, 0, 0, 0, 1);
-
-                Testy.MNastav(MERVST.TLAK);
-                Testy.ZNastav(0.00, 10);
-
-                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
-
-                parametr = "U_J4-2_1";
-
-                Testy.MUXNastav(MUX0.Prazdne, MUX1.Prazdne, MUX2.Prazdne,
-                                MUX3.J2_8_1, MUX4.Prazdne, MUX5.Prazdne,
-                                MUX6.MCU_VCC, MUX7.TLAK);
-
-                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
-
-                parametr = "U_J10-11_0";
-
-                Testy.MUXNastav(MUX0.Prazdne, MUX1.Prazdne, MUX2.Prazdne,
-                                MUX3.J2_8_0, MUX4.Prazdne, MUX5.Prazdne,
-                                MUX6.MCU_VCC, MUX7.TLAK);
-
-                // All DMUX channels set to 0 select the J10-11 pair. The J4-2 pair uses channel 1.
-                Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
-
-                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
-
-                parametr = "U_J10-11_1";
-
-                Testy.MUXNastav(MUX0.Prazdne, MUX1.Prazdne, MUX2.Prazdne,
-                                MUX3.J2_8_1, MUX4.Prazdne, MUX5.Prazdne,
-                                MUX6.MCU_VCC, MUX7.TLAK);
-
-                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3000, 300);
-
-                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
-            }
-
-            private static void COM_RS485_TRXD0()
-            {
-                string parametr = "COM_RS485P0-RXD0";
-
-                Testy.BINNastav((1 << 8));
-
-                Testy.DMUXNastav(3, 3, 0, 0, 1, 1, 0, 0);
-
-                Testy.MUXNastav(MUX0.TXD0_RS485, MUX1.MERE_2, MUX2.Prazdne, 
-                    MUX3.Prazdne, MUX4.RXD0, MUX5.TXD0, MUX6.MCU_VCC, MUX7.Prazdne);
-
-                Testy.ZNastav(12, 0);
-                // A 2 s pause after power-up lets the board start before the loopback exchange.
-                // Both directions then share this single setup.
-                wait.s(2);
-
-                // The first argument sends and the second receives, so the swapped call in the
-                // next step tests the opposite direction. 300 is passed as the per-test limit.
-                Testy.frm.Uloz_do_table(parametr, Testy.TestKomunikace(Testy.usbC0, Testy.usbC1, 300) ? "OK" : "ERR");
-
-                parametr = "COM_TXD0-RS485P0";
-
-                Testy.frm.Uloz_do_table(parametr, Testy.TestKomunikace(Testy.usbC1, Testy.usbC0, 300) ? "OK" : "ERR");
-            }
-
-            private static void COM_RS232_TRXD3()
-            {
-                string parametr = "COM_RS232P3-RXD3";
-
-                Testy.BINNastav((1 << 9));
-
-                Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
-
-                Testy.MUXNastav(MUX0.TXD3, MUX1.MERE_2, MUX2.RXD3_232, 
-                    MUX3.Prazdne, MUX4.TXD3_232, MUX5.TXD3,
-                    MUX6.MCU_VCC, MUX7.Prazdne);
-
-                Testy.ZNastav(0, 10);
-
-                // Both ends must match. Without this, the ports keep the 57600 baud set when the
-                // test was opened.
-                Testy.usbC0.SetBaud(115200);
-                Testy.usbC1.SetBaud(115200);
-
-                wait.s(2);
-
-                Testy.frm.Uloz_do_table(parametr, Testy.TestKomunikace(Testy.usbC0, Testy.usbC1, 300) ? "OK" : "ERR");
-
-                parametr = "COM_TXD3-RS232P3";
-
-                Testy.frm.Uloz_do_table(parametr, Testy.TestKomunikace(Testy.usbC1, Testy.usbC0, 300) ? "OK" : "ERR");
-            }
-
-            private static void COM_RS485_TRXD3()
-            {
-                string parametry = "COM_RS485P3-RXD3";
-
-                Testy.BINNastav((1 << 9));
-
-                Testy.DMUXNastav(2, 1, 0, 0, 0, 0, 0, 0);
-
-                Testy.MUXNastav(MUX0.TXD0_RS485, MUX1.MERE_2, MUX2.RXD3_485,
-                    MUX3.Prazdne, MUX4.TXD3_232, MUX5.TXD3, 
-                    MUX6.MCU_VCC, MUX7.Prazdne);
-
-                Testy.ZNastav(0, 10);
-
-                Testy.usbC0.SetBaud(115200);
-                Testy.usbC1.SetBaud(115200);
-
-                wait.s(2);
-
-                Testy.frm.Uloz_do_table(parametry, Testy.TestKomunikace(Testy.usbC0, Testy.usbC1, 300) ? "OK" : "ERR");
-
-                parametry = "COM_TXD3-RS485P3";
-
-                // Before the reverse direction, MUX2 moves from RXD3_485 to RXD3_232. The other
-                // routing is kept.
-                Testy.MUXNastav(MUX0.TXD0_RS485, MUX1.MERE_2, MUX2.RXD3_232,
-                   MUX3.Prazdne, MUX4.TXD3_232, MUX5.TXD3, MUX6.MCU_VCC,
-                   MUX7.Prazdne);
-
-                Testy.frm.Uloz_do_table(parametry, Testy.TestKomunikace(Testy.usbC1, Testy.usbC0, 300) ? "OK" : "ERR");
-            }
-        }
+        #endregion
 
     }
 

@@ -847,5 +847,38 @@ namespace Testovani
                 frm.Uloz_do_table("U_J11_MAX", d.ToString(), 3);
             }
         }
+
+        public static partial class picoDatcomR_d_zakladni
+        {
+            private static void OPTO_VIKO()
+            {
+                string parametr = "OPTO_VIKO";
+                int chyba = 0;
+                // The optical cover test runs up to 3 times. chyba is reset on each pass, so only
+                // the last pass decides OK or ERR.
+                for (int testCount = 0; testCount < 3; testCount++)
+                {
+                    chyba = 0;
+                    NastavKomunikaci(true);
+                    MUXNastav(MUX0.la, MUX1.HR_MINUS, MUX2.free, MUX3.free, MUX4.free, MUX5.free, MUX6.cana, MUX7.free);
+                    DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+                    ZNastav(3.6, 0);
+                    BINNastav(1024 + 2048);
+                    wait.ms(400);
+                    byte datovyByte = (byte)PELMELIO.Pelmelio.Protokol5Toshiba1(usbC0, 2);
+                    // With only bits 1024 + 2048 set, bit 2 of the unit status must read 0. After
+                    // bit 128 is added it must read 1.
+                    if (!(datovyByte & 4).Equals(0)) chyba++;
+                    BINNastav(1024 + 2048 + 128);
+                    wait.ms(400);
+                    datovyByte = (byte)PELMELIO.Pelmelio.Protokol5Toshiba1(usbC0, 2);
+                    if ((datovyByte & 4).Equals(0)) chyba++;
+                    if (chyba.Equals(0)) break;
+                    Vyp_nap();
+                    wait.ms(100);
+                }
+                Testy.frm.Uloz_do_table(parametr, chyba.Equals(0) ? "OK" : "ERR");
+            }
+        }
     }
 }
