@@ -15,6 +15,37 @@ namespace Testovani
 
         public static partial class AMR02
         {
+            /// <summary>
+            /// Binární výstupy přípravku PPZ248 (BINNastav); jedno jméno = jeden bit. nulovani je bit 0x10,
+            /// který AMR03 přidává k napájení při nahrávání MSP a kalibraci RTC (Testy_AMR03.cs, Testy.2.2.cs).
+            /// </summary>
+            internal static class BIN
+            {
+                public const int nadr_male = 0x01, nadr_vel = 0x02, nadr_velVYP = 0x04, nadr_male_novyAMR2 = 0x08, nulovani = 0x10, nadr_qmal = 0x20, nadr_maly = 0x40;
+            }
+
+            /// <summary>
+            /// Napětí zdroje Z0 pro měření na vstupu WD; deska se napájí 7.2 V jako v Komunikace.
+            /// </summary>
+            internal static class VOLTW
+            {
+                public const double WD = 7.2;
+            }
+
+            /// <summary>
+            /// Registry MSP v tunelu: výrobní číslo desky (2 registry) a začátek konfigurace portů
+            /// (jako AMR03 v RTC_REG, Testy_AMR03.cs; regMSP.vyr_c, regMSP.per_probuzeni_outputs).
+            /// </summary>
+            internal static class Verze_programu
+            {
+                public const int Cislo_desky_plosneho_spoje_m = 2;
+            }
+
+            internal static class Port
+            {
+                public const int ZNC = 10;
+            }
+
             #region Parametry
 
             public static void Parametry()
