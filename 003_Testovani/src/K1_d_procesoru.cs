@@ -221,6 +221,296 @@ namespace Testovani
                 Testy.frm.Uloz_do_table("U_LQ6_MAX", result.ToString(), 3);
 
             }
+
+            /// <summary>
+            /// Writes the parameter file named in the PATH cell of PROG_PARAM_CPU into the CPU, over
+            /// the meter link that U_ZAL uses (usbC0 at 38400 Bd).
+            /// </summary>
+            private static void Prog_param_cpu()
+            {
+                string parametr = "PROG_PARAM_CPU";
+
+                Testy.usbC0.Close();
+                Testy.usbC0.Open_Desc("PPZ148C0", 38400, true);
+
+                Testy.MUXNastav(MUX0.MERE_2, MUX1.MERE_2, MUX2.Prazdne
+                    , MUX3.Prazdne, MUX4.Prazdne, MUX5.Prazdne
+                    , MUX6.MCU_VCC, MUX7.Prazdne);
+
+                Testy.DMUXNastav(4, 4, 0, 0, 0, 0, 0, 0);
+
+                Testy.ZNastav(0, 12);
+                wait.ms(500);
+
+                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+
+                PELMELIO.Pelmelio.WriteParam(Testy.usbC0, Application.StartupPath + Testy.GetPath(parametr));
+
+                Testy.frm.Uloz_do_table(parametr, "OK");
+            }
+
+            /// <summary>
+            /// As K1_d_zdroje's IKL, on this class's supply: one averaged reading fills IKL_MIN and
+            /// IKL_MAX.
+            /// </summary>
+            private static void IKL()
+            {
+                string parametr = "IKL_MIN";
+                double result;
+
+                Testy.MNastav(MERVST.KL);
+
+                Testy.BINNastav(0);
+
+                Testy.ZNastav(0, 12);
+
+                wait.ms(500);
+
+                Testy.CekejNaIntervalPrumerMin(parametr, out result, 3, 100, 3000, 300);
+
+                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
+                Testy.frm.Uloz_do_table("IKL_MAX", result.ToString(), 3);
+            }
+
+            /// <summary>
+            /// The P3 RS-232 link towards the CPU (routing of K1_d_zdroje's COM_RS232_TRXD3), then
+            /// the level of the P3 CTS line read as in K3's U_CTS_1_0.
+            /// </summary>
+            private static void COM_RS232_P3_CPU()
+            {
+                string parametr = "COM_RS232_P3-CPU";
+                double result;
+
+                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+
+                Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+
+                Testy.MUXNastav(MUX0.TXD3, MUX1.MERE_2, MUX2.RXD3_232,
+                    MUX3.Prazdne, MUX4.TXD3_232, MUX5.TXD3,
+                    MUX6.MCU_VCC, MUX7.Prazdne);
+
+                Testy.ZNastav(0, 12);
+
+                Testy.usbC0.SetBaud(115200);
+                Testy.usbC1.SetBaud(115200);
+
+                wait.s(2);
+
+                Testy.frm.Uloz_do_table(parametr, Testy.TestKomunikace(Testy.usbC0, Testy.usbC1, 300) ? "OK" : "ERR");
+
+                parametr = "U_CTS_P3";
+
+                Testy.DMUXNastav(0, 0, 4, 7, 0, 0, 0, 0);
+                Testy.MUXNastav((MUX0)7, (MUX1)7, (MUX2)7, (MUX3)3, (MUX4)7, (MUX5)7, (MUX6)2, (MUX7)7);
+                Testy.MNastav(MERVST.CTI_D, 0);
+                wait.ms(500);
+                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3 * 1000, 300);
+
+                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
+            }
+
+            /// <summary>
+            /// The P3 RS-485 link towards the CPU (routing of K1_d_zdroje's COM_RS485_TRXD3).
+            /// </summary>
+            private static void COM_RS485_P3_CPU()
+            {
+                string parametr = "COM_RS485_P3-CPU";
+
+                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+
+                Testy.DMUXNastav(2, 1, 0, 0, 0, 0, 0, 0);
+
+                Testy.MUXNastav(MUX0.TXD0_RS485, MUX1.MERE_2, MUX2.RXD3_485,
+                    MUX3.Prazdne, MUX4.TXD3_232, MUX5.TXD3,
+                    MUX6.MCU_VCC, MUX7.Prazdne);
+
+                Testy.ZNastav(0, 12);
+
+                Testy.usbC0.SetBaud(115200);
+                Testy.usbC1.SetBaud(115200);
+
+                wait.s(2);
+
+                Testy.frm.Uloz_do_table(parametr, Testy.TestKomunikace(Testy.usbC0, Testy.usbC1, 300) ? "OK" : "ERR");
+            }
+
+            /// <summary>
+            /// The P0 RS-485 link towards the CPU (routing of K1_d_zdroje's COM_RS485_TRXD0).
+            /// </summary>
+            private static void COM_RS485_P0_CPU()
+            {
+                string parametr = "COM_RS485_P0-CPU";
+
+                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+
+                Testy.DMUXNastav(3, 3, 0, 0, 1, 1, 0, 0);
+
+                Testy.MUXNastav(MUX0.TXD0_RS485, MUX1.MERE_2, MUX2.Prazdne,
+                    MUX3.Prazdne, MUX4.RXD0, MUX5.TXD0, MUX6.MCU_VCC, MUX7.Prazdne);
+
+                Testy.ZNastav(0, 12);
+
+                wait.s(2);
+
+                Testy.frm.Uloz_do_table(parametr, Testy.TestKomunikace(Testy.usbC0, Testy.usbC1, 300) ? "OK" : "ERR");
+            }
+
+            /// <summary>
+            /// The P1 RS-232 link towards the CPU (routing of K1_d_zdroje's COM_RS232_TRXD2), then
+            /// the level of the P1 DCR line read as U_CTS_P3.
+            /// </summary>
+            private static void COM_RS232_P1_CPU()
+            {
+                string parametr = "COM_RS232_P1-CPU";
+                double result;
+
+                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+                Testy.DMUXNastav(1, 2, 0, 0, 2, 2, 0, 0);
+                Testy.MUXNastav((MUX0)5, (MUX1)6, (MUX2)7, (MUX3)7, (MUX4)6, (MUX5)5, (MUX6)2, (MUX7)7);
+                Testy.ZNastav(0, 12);
+                Testy.usbC0.SetBaud(115200);
+                Testy.usbC1.SetBaud(115200);
+                wait.s(2);
+                Testy.frm.Uloz_do_table(parametr, Testy.TestKomunikace(Testy.usbC0, Testy.usbC1, 300) ? "OK" : "ERR");
+
+                parametr = "U_DCR_P1";
+
+                Testy.DMUXNastav(0, 0, 6, 7, 0, 0, 0, 0);
+                Testy.MUXNastav((MUX0)7, (MUX1)7, (MUX2)7, (MUX3)3, (MUX4)7, (MUX5)7, (MUX6)2, (MUX7)7);
+                Testy.MNastav(MERVST.CTI_D, 0);
+                wait.ms(500);
+                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3 * 1000, 300);
+
+                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
+            }
+
+            /// <summary>
+            /// RS-232 driver levels as K3's U_CTS_1_0 and U_CTS2_1_0 read them: driver inputs to GND
+            /// (MUX2 0) for U_CTS_P3+, U_CTS_P2+ and U_DCR_P1-, to VCC (MUX2 1) for U_CTS_P3- and
+            /// U_CTS_P2-. The third DMUX value picks the line: 4 CTS P3, 5 CTS P2, 6 DCR P1.
+            /// </summary>
+            private static void BudiceRS232()
+            {
+                string parametr = "U_CTS_P3+";
+                double result;
+
+                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+                Testy.DMUXNastav(0, 0, 4, 7, 0, 0, 0, 0);
+                Testy.MUXNastav((MUX0)7, (MUX1)7, (MUX2)0, (MUX3)3, (MUX4)7, (MUX5)7, (MUX6)2, (MUX7)7);
+                Testy.MNastav(MERVST.CTI_D, 0);
+                Testy.ZNastav(0, 12);
+                wait.ms(500);
+                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3 * 1000, 300);
+                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
+
+                parametr = "U_CTS_P2+";
+                Testy.DMUXNastav(0, 0, 5, 7, 0, 0, 0, 0);
+                wait.ms(500);
+                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3 * 1000, 300);
+                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
+
+                parametr = "U_DCR_P1-";
+                Testy.DMUXNastav(0, 0, 6, 7, 0, 0, 0, 0);
+                wait.ms(500);
+                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3 * 1000, 300);
+                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
+
+                parametr = "U_CTS_P3-";
+                Testy.DMUXNastav(0, 0, 4, 7, 0, 0, 0, 0);
+                Testy.MUXNastav((MUX0)7, (MUX1)7, (MUX2)1, (MUX3)3, (MUX4)7, (MUX5)7, (MUX6)2, (MUX7)7);
+                wait.ms(500);
+                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3 * 1000, 300);
+                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
+
+                parametr = "U_CTS_P2-";
+                Testy.DMUXNastav(0, 0, 5, 7, 0, 0, 0, 0);
+                wait.ms(500);
+                Testy.CekejNaHodnotu(parametr, out result, 3, 100, 3 * 1000, 300);
+                Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
+            }
+
+            /// <summary>
+            /// Switching times of the digital outputs D1 to D4, on the routing of VystupyDigitalni_U
+            /// with the tester timer on S_DIN (MUX3 6, fourth DMUX 4) as K1_d_zdroje's T_485_ACTIV3
+            /// has it. The timer is armed on the rising edge and the output switched on (MUX2 0) for
+            /// T_Dx, armed on the falling edge and the output switched off (MUX2 1) for Tp_Dx.
+            /// </summary>
+            private static void VystupyDigitalni_T()
+            {
+                double t = 0;
+
+                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+                Testy.ZNastav(0, 12);
+
+                for (ushort k = 0; k < 4; k++)
+                {
+                    string parametr = "T_D" + (k + 1) + "_MIN";
+
+                    Testy.DMUXNastav(0, 0, k, 4, 0, (ushort)(4 + k), 2, 0);
+                    Testy.MUXNastav((MUX0)7, (MUX1)7, (MUX2)1, (MUX3)6, (MUX4)7, (MUX5)3, (MUX6)2, (MUX7)7);
+                    wait.ms(100);
+
+                    Testy.tester.TStart(true);
+                    Testy.ChybaTester();
+                    Testy.MUXNastav((MUX0)7, (MUX1)7, (MUX2)0, (MUX3)6, (MUX4)7, (MUX5)3, (MUX6)2, (MUX7)7);
+                    wait.ms(100);
+                    t = Testy.tester.TCti();
+                    Testy.ChybaTester();
+                    Testy.frm.Uloz_do_table(parametr, t.ToString(), 3);
+                    Testy.frm.Uloz_do_table("T_D" + (k + 1) + "_MAX", t.ToString(), 3);
+
+                    parametr = "Tp_D" + (k + 1) + "_MIN";
+
+                    Testy.tester.TStart(false);
+                    Testy.ChybaTester();
+                    Testy.MUXNastav((MUX0)7, (MUX1)7, (MUX2)1, (MUX3)6, (MUX4)7, (MUX5)3, (MUX6)2, (MUX7)7);
+                    wait.ms(100);
+                    t = Testy.tester.TCti();
+                    Testy.ChybaTester();
+                    Testy.frm.Uloz_do_table(parametr, t.ToString(), 3);
+                    Testy.frm.Uloz_do_table("Tp_D" + (k + 1) + "_MAX", t.ToString(), 3);
+                }
+            }
+
+            /// <summary>
+            /// Levels of the digital outputs D1 to D4, off and on, as K3's DO1234_OFF_ON reads them
+            /// (MUX2 1 off, 0 on; the DMUX pair k, 4 + k picks the output); one reading fills each
+            /// MIN and MAX row.
+            /// </summary>
+            private static void VystupyDigitalni_U()
+            {
+                double result = 0;
+
+                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+                Testy.MUXNastav((MUX0)7, (MUX1)7, (MUX2)1, (MUX3)7, (MUX4)7, (MUX5)3, (MUX6)2, (MUX7)7);
+                Testy.MNastav(MERVST.CTI_D, 0);
+                Testy.ZNastav(0, 12);
+                wait.ms(500);
+
+                for (ushort k = 0; k < 4; k++)
+                {
+                    string parametr = "U_D" + (k + 1) + "_OFF_MIN";
+
+                    Testy.DMUXNastav(0, 0, k, 0, 0, (ushort)(4 + k), 2, 0);
+                    Testy.CekejNaInterval(parametr, out result, 3, 100, 3000, 300);
+
+                    Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
+                    Testy.frm.Uloz_do_table("U_D" + (k + 1) + "_OFF_MAX", result.ToString(), 3);
+                }
+
+                Testy.MUXNastav((MUX0)7, (MUX1)7, (MUX2)0, (MUX3)7, (MUX4)7, (MUX5)3, (MUX6)2, (MUX7)7);
+
+                for (ushort k = 0; k < 4; k++)
+                {
+                    string parametr = "U_D" + (k + 1) + "_ON_MIN";
+
+                    Testy.DMUXNastav(0, 0, k, 0, 0, (ushort)(4 + k), 2, 0);
+                    Testy.CekejNaInterval(parametr, out result, 3, 100, 3000, 300);
+
+                    Testy.frm.Uloz_do_table(parametr, result.ToString(), 3);
+                    Testy.frm.Uloz_do_table("U_D" + (k + 1) + "_ON_MAX", result.ToString(), 3);
+                }
+            }
         }
 
         #region *** K1-Procesor ***
