@@ -15,6 +15,271 @@ namespace Testovani
     {
         public static partial class elcor3_d_EXT1
         {
+            public static void Parametry()
+            {
+                System.Data.DataTable dt = (System.Data.DataTable)frm.grid.DataSource;
+                ReplaceFW(ref dt);
+                try
+                {
+                    System.Data.DataRow[] rows = dt.Select(frm.grid.Columns["TESTUJ"].Visible ? "TESTUJ = 1" : "");
+                    if ((rows == null) || (rows.Length.Equals(0))) return;
+
+                    Tester_Open("PPZ331", 10);
+
+                    usbC0.Open_Desc("PPZ148C0", 38400);
+                    usbC1.Open_Desc("PPZ148C1", 38400);
+
+                    // Varianta z plánu (řádek VARIANT: HF nebo PLNA) určuje typ programování v TEST_CPU.
+                    HF = Hodnota("VARIANT").Equals("HF");
+
+                    foreach (System.Data.DataRow rw in rows)
+                    {
+                        string par = rw["PARAMETR"].ToString();
+                        if ((string.IsNullOrEmpty(par)) || (!string.IsNullOrEmpty(Namereno(par))))
+                        {
+                            continue;
+                        }
+
+                        frm.Blikej_gridem(par);
+                        switch (par)
+                        {
+                            case "POLE":
+                            case "POLE_D_VYR_C":
+                            case "TESTER_VYR_C":
+                                Tester_identif();
+                                break;
+                            case "VER_DPS":
+                                VER_DPS();
+                                break;
+                            case "VARIANT":
+                                VARIANT();
+                                break;
+                            case "R47_55_MIN":
+                            case "R47_55_MAX":
+                            case "MEN_IVST_MIN":
+                            case "MEN_IVST_MAX":
+                            case "MEN_UVYST_MIN":
+                            case "MEN_UVYST_MAX":
+                            case "MEN_UVST_5MA_MIN":
+                            case "MEN_UVST_5MA_MAX":
+                            case "MEN_IVST_5MA_MIN":
+                            case "MEN_IVST_5MA_MAX":
+                            case "MEN_UVYST_5MA_MIN":
+                            case "MEN_UVYST_5MA_MAX":
+                            case "MEN_UCIN_5MA_MIN":
+                            case "MEN_UCIN_5MA_MAX":
+                            case "MEN_UVST_10MA_MIN":
+                            case "MEN_UVST_10MA_MAX":
+                            case "MEN_IVST_10MA_MIN":
+                            case "MEN_IVST_10MA_MAX":
+                            case "MEN_UVYST_10MA_MIN":
+                            case "MEN_UVYST_10MA_MAX":
+                            case "MEN_UCIN_10MA_MIN":
+                            case "MEN_UCIN_10MA_MAX":
+                            case "Q6_Q6_OFF_MIN":
+                            case "Q6_Q6_OFF_MAX":
+                            case "Q6_Q6_ON_MIN":
+                            case "Q6_Q6_ON_MAX":
+                            case "LOAD_EN_OFF_MIN":
+                            case "LOAD_EN_OFF_MAX":
+                            case "Q8_Q8_OFF_MIN":
+                            case "Q8_Q8_OFF_MAX":
+                            case "Q8_Q8_ON_MIN":
+                            case "Q8_Q8_ON_MAX":
+                            case "Q9_Q9_OFF_MIN":
+                            case "Q9_Q9_OFF_MAX":
+                            case "Q9_Q9_ON_MIN":
+                            case "Q9_Q9_ON_MAX":
+                            case "dU_Q6_MIN":
+                            case "dU_Q6_MAX":
+                            case "dU_Q8_MIN":
+                            case "dU_Q8_MAX":
+                            case "dU_Q9_MIN":
+                            case "dU_Q9_MAX":
+                            case "dU_R47_55_MIN":
+                            case "dU_R47_55_MAX":
+                                R47_55_MIN();
+                                break;
+                            case "VREF_U19_MIN":
+                            case "VREF_U19_MAX":
+                            case "IKL_NAM_PULZY_MIN":
+                            case "IKL_NAM_PULZY_MAX":
+                            case "DI1_PULZY_DI1":
+                            case "DI2_PULZY_DI1":
+                            case "DI1_PULZY_DI2":
+                            case "DI2_PULZY_DI2":
+                            case "PULZ_U16_MIN":
+                            case "PULZ_U16_MAX":
+                                VREF_U19_MIN();
+                                break;
+                            case "U_DI3_OFF_MIN":
+                            case "U_DI3_OFF_MAX":
+                            case "U_DI4_OFF_MIN":
+                            case "U_DI4_OFF_MAX":
+                            case "U_DI5_OFF_MIN":
+                            case "U_DI5_OFF_MAX":
+                            case "U_DI6_OFF_MIN":
+                            case "U_DI6_OFF_MAX":
+                            case "U_DI7_OFF_MIN":
+                            case "U_DI7_OFF_MAX":
+                            case "U_DI8_OFF_MIN":
+                            case "U_DI8_OFF_MAX":
+                            case "IMP_DI3":
+                            case "IMP_DI3_ALL":
+                            case "IMP_DI4":
+                            case "IMP_DI4_ALL":
+                            case "IMP_DI5":
+                            case "IMP_DI5_ALL":
+                            case "IMP_DI6":
+                            case "IMP_DI6_ALL":
+                            case "IMP_DI7":
+                            case "IMP_DI7_ALL":
+                            case "IMP_DI8":
+                            case "IMP_DI8_ALL":
+                                U_DI3_OFF_MIN();
+                                break;
+                            case "VCC_ADC_Q11_OFF_MIN":
+                            case "VCC_ADC_Q11_OFF_MAX":
+                            case "VCC_ADC_Q11_ON_ZATEZ_MIN":
+                            case "VCC_ADC_Q11_ON_ZATEZ_MAX":
+                            case "dU_Q11_MIN":
+                            case "dU_Q11_MAX":
+                            case "AI1_IREF_4MA":
+                            case "AI1_AI1_4MA_MIN":
+                            case "AI1_AI1_4MA_MAX":
+                            case "AI2_AI1_4MA_MIN":
+                            case "AI2_AI1_4MA_MAX":
+                            case "AI1_4MA_ERR_MIN":
+                            case "AI1_4MA_ERR_MAX":
+                            case "AI1_IREF_20MA":
+                            case "AI1_AI1_20MA_MIN":
+                            case "AI1_AI1_20MA_MAX":
+                            case "AI1_20MA_ERR_MIN":
+                            case "AI1_20MA_ERR_MAX":
+                            case "AI2_IREF_4MA":
+                            case "AI1_AI2_4MA_MIN":
+                            case "AI1_AI2_4MA_MAX":
+                            case "AI2_AI2_4MA_MIN":
+                            case "AI2_AI2_4MA_MAX":
+                            case "AI2_4MA_ERR_MIN":
+                            case "AI2_4MA_ERR_MAX":
+                            case "AI2_IREF_20MA":
+                            case "AI2_AI2_20MA_MIN":
+                            case "AI2_AI2_20MA_MAX":
+                            case "AI2_20MA_ERR_MIN":
+                            case "AI2_20MA_ERR_MAX":
+                                VCC_ADC_Q11_OFF_MIN();
+                                break;
+                            case "U1P_Q4_OFF_MIN":
+                            case "U1P_Q4_OFF_MAX":
+                            case "U2P_Q4_OFF_MIN":
+                            case "U2P_Q4_OFF_MAX":
+                            case "U1P_Q4_ON_ZATEZ_MIN":
+                            case "U1P_Q4_ON_ZATEZ_MAX":
+                            case "dU_U1P_MIN":
+                            case "dU_U1P_MAX":
+                            case "U2P_Q4_ON_ZATEZ_MIN":
+                            case "U2P_Q4_ON_ZATEZ_MAX":
+                            case "dU_U2P_MIN":
+                            case "dU_U2P_MAX":
+                            case "COM_RS485":
+                            case "COM_RS485_DIS_EXTB":
+                                U1P_Q4_OFF_MIN();
+                                break;
+                            case "IZT1_Z3_Z4_MAX":
+                            case "UZ_Z3_Z4_MIN":
+                            case "UZ_Z3_Z4_MAX":
+                            case "IZT2_Z3_Z4_MAX":
+                                UZ_Z3_Z4_MIN();
+                                break;
+                            case "TEST_CPU":
+                                TEST_CPU();
+                                break;
+                        }
+                    }
+                }
+                finally
+                {
+                    Tester_Close();
+                }
+            }
+
+            private static void OdpojSignal()
+            {
+                BINNastav(0x0000);
+                ZNastav(0, 0);
+                MUXNastav(Tester.MUX0.Su, Tester.MUX1.Su, Tester.MUX2.Su, Tester.MUX3.Su, Tester.MUX4.Su, Tester.MUX5.Su, Tester.MUX6.Su, Tester.MUX7.Su);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+                MonitorPrint("\r\n=============================\r\nNapájení vypnuto");
+                wait.ms(200);
+            }
+
+            private static void NastavKomunikaci()
+            {
+                MUXNastav(Tester.MUX0.U, Tester.MUX1.Ril, Tester.MUX2.Su, Tester.MUX3.Su, Tester.MUX4.Su, Tester.MUX5.Su, Tester.MUX6.Su, Tester.MUX7.Su);
+                DMUXNastav(7, 7, 0, 0, 0, 0, 0, 0);
+
+                BINNastav(0x0001);
+                ZNastav(3.6);
+                wait.ms(100);
+                BINNastav(0x0011);
+                wait.ms(500);
+
+                long tmp;
+                for (int j = 0; j < repeatCom; j++)
+                {
+                    if (frm.StopTest) return;
+
+                    try
+                    {
+                        MODBUS.Modbus.CtiRegModbus(usbC0, out tmp, AdrModul, regCPU.ver_sw, 1, 1);
+                        return;
+                    }
+                    catch (Exception)
+                    {
+                        if (j == repeatCom - 1) throw new Exception("CPU na usbC0 nekomunikuje");
+                    }
+
+                    wait.ms(1000);
+                }
+            }
+
+            /// <summary>
+            /// Naprogramuje loader, program a tovární data modulu EXT1 s parametry daného typu vstupů.
+            /// </summary>
+            private static void PROG(ELCOR3MODULY.Modul.T_EXT1_Const.TYP_EXT1_INFO typ_ext1)
+            {
+                string path = Application.StartupPath + "\\module_flash.bin";
+
+                ELCOR3MODULY.Modul module = new ELCOR3MODULY.Modul(ELCOR3MODULY.Modul.TYP_MODULE_INFO.EXT1_Module);
+                module.EXT1Const.Parameters(typ_ext1);
+                verDPS = HeliosVER_DPS();
+                module.EXT1Const.fac_IdHwDps += verDPS;            // verze DPS
+                module.EXT1Const.fac_VyrobniCislo = Convert.ToUInt32(frm.txtVyrC.Text);
+
+                module.SaveToFile(path);
+
+                MUXNastav(Tester.MUX0.Su, Tester.MUX1.Su, Tester.MUX2.Su, Tester.MUX3.Su, Tester.MUX4.Su, Tester.MUX5.Su, Tester.MUX6.Su, Tester.MUX7.Su);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+                BINNastav(0x0001);
+                ZNastav(3.6);
+                wait.ms(100);
+
+                BINNastav(0x0811);
+                wait.ms(200);
+                USBFLASHPROEFM.USBFlashProEFM.Inic("EFM32JG1B100F128GM32", true);
+                USBFLASHPROEFM.USBFlashProEFM.ErasePages();
+                USBFLASHPROEFM.USBFlashProEFM.Prog_file_s32(Application.StartupPath + GetPath("PROG_LOADER"));
+                USBFLASHPROEFM.USBFlashProEFM.Prog_file_s32(Application.StartupPath + GetPath("PROG_SW"));
+                USBFLASHPROEFM.USBFlashProEFM.Prog_file(path, module.GetFlashAddr());
+                USBFLASHPROEFM.USBFlashProEFM.BootDisable();
+                USBFLASHPROEFM.USBFlashProEFM.Run();
+
+                wait.ms(3000);
+                System.IO.File.Delete(path);
+                OdpojSignal();
+            }
+
             /// <summary>
             /// Runs the whole EXT1 sequence in one pass: the R47_55 resistance, the "Varta" supply
             /// measurements at 5 mA and 10 mA, the DO1 outputs Q6, Q8 and Q9, and their voltage

@@ -261,6 +261,217 @@ internal static partial class Testy
         // ---------------------------------------------------
         public static partial class elcor3_d_SELNEZO
         {
+            static byte verDPS;
+            private const int AdrModul = 246;
+            private const int repeatCom = 20;
+            private const string cpuType = "EFM32JG12BxxxF1024";
+            /// <summary>
+            /// Typ baterie modulu podle plánu (řádek MOD_LI, jinak Pb), pro výchozí parametry v PARAM_DEFAULT.
+            /// </summary>
+            static Modul.T_SELNEZO_Const.SELNEZO_Baterie typ_bat = Modul.T_SELNEZO_Const.SELNEZO_Baterie.Pb;
+
+            public static void Parametry()
+            {
+                System.Data.DataTable dt = (System.Data.DataTable)frm.grid.DataSource;
+                try
+                {
+                    System.Data.DataRow[] rows = dt.Select(frm.grid.Columns["TESTUJ"].Visible ? "TESTUJ = 1" : "");
+                    if ((rows == null) || (rows.Length.Equals(0))) return;
+
+                    Tester_Open("PPZ335", 10);
+
+                    usbC0.Open_Desc("PPZ148C0", 38400);
+
+                    typ_bat = IsExist("MOD_LI") ? Modul.T_SELNEZO_Const.SELNEZO_Baterie.Li : Modul.T_SELNEZO_Const.SELNEZO_Baterie.Pb;
+
+                    foreach (System.Data.DataRow rw in rows)
+                    {
+                        string par = rw["PARAMETR"].ToString();
+                        if ((string.IsNullOrEmpty(par)) || (!string.IsNullOrEmpty(Namereno(par))))
+                        {
+                            continue;
+                        }
+
+                        frm.Blikej_gridem(par);
+                        switch (par)
+                        {
+                            case "POLE":
+                            case "POLE_D_VYR_C":
+                            case "TESTER_VYR_C":
+                                Tester_identif();
+                                break;
+                            case "VER_DPS":
+                                VER_DPS();
+                                break;
+                            case "IKL_AKU_MIN":
+                            case "IKL_AKU_MAX":
+                            case "IZ_D2_MIN":
+                            case "IZ_D2_MAX":
+                            case "IKL_AKU_DO3_MIN":
+                            case "IKL_AKU_DO3_MAX":
+                            case "U_CHGSLEEP_HIGH_MIN":
+                            case "U_CHGSLEEP_HIGH_MAX":
+                            case "CALIB_IZ1P5V_16V5":
+                            case "IKL_AKU_SHADED_MIN":
+                            case "IKL_AKU_SHADED_MAX":
+                            case "U_MPPSET_HIGH_MIN":
+                            case "U_MPPSET_HIGH_MAX":
+                            case "U_PWRMIN_HIGH_MIN":
+                            case "U_PWRMIN_HIGH_MAX":
+                            case "CALIB_IZ1P5V_15V5":
+                            case "IKL_AKU_SHADED16VL_MIN":
+                            case "IKL_AKU_SHADED16VL_MAX":
+                            case "U_MPPSET_LOW_MIN":
+                            case "U_MPPSET_LOW_MAX":
+                            case "U_PWRMIN_LOW_MIN":
+                            case "U_PWRMIN_LOW_MAX":
+                                IKL_AKU_MIN();
+                                break;
+                            case "CALIB_IZ1P5V_3_15V5":
+                            case "U_AKUMAX_HIGH_MIN":
+                            case "U_AKUMAX_HIGH_MAX":
+                            case "U_AKUMAX_HIGH_CPU":
+                            case "U_LOAD_ON_MIN":
+                            case "U_LOAD_ON_MAX":
+                            case "CALIB_IZ1P5V_3_16V5":
+                            case "U_AKUMAX_LOW_MIN":
+                            case "U_AKUMAX_LOW_MAX":
+                            case "U_AKUMAX_LOW_CPU":
+                            case "U_LOAD_OFF_MIN":
+                            case "U_LOAD_OFF_MAX":
+                            case "IKL_AKU_ZATREZ_MIN":
+                            case "IKL_AKU_ZATREZ_MAX":
+                                CALIB_IZ1P5V_3_15V5();
+                                break;
+                            case "U_UPRS485_MIN":
+                            case "U_UPRS485_MAX":
+                            case "U_UPRS485_ZAT_MIN":
+                            case "U_UPRS485_ZAT_MAX":
+                            case "I_UPRS485_ZAT_MIN":
+                            case "I_UPRS485_ZAT_MAX":
+                            case "R74_MIN":
+                            case "R74_MAX":
+                            case "I_UPRS485_ZKRAT_MIN":
+                            case "I_UPRS485_ZKRAT_MAX":
+                                U_UPRS485_MIN();
+                                break;
+                            case "U_DO1_OFF_MIN":
+                            case "U_DO1_OFF_MAX":
+                            case "U_DO1_ON_MIN":
+                            case "U_DO1_ON_MAX":
+                            case "U_DO2_OFF_MIN":
+                            case "U_DO2_OFF_MAX":
+                            case "U_DO2_ON_MIN":
+                            case "U_DO2_ON_MAX":
+                                U_DO1_OFF_MIN();
+                                break;
+                            case "DI1_PULZY_D1":
+                            case "DI1_PULZY_D2":
+                            case "DI2_PULZY_D1":
+                            case "DI2_PULZY_D2":
+                                DI1_PULZY_D1();
+                                break;
+                            case "U_LED_LOADER_MIN":
+                            case "U_LED_LOADER_MAX":
+                            case "U_LED1_MIN":
+                            case "U_LED1_MAX":
+                            case "U_LED2_MIN":
+                            case "U_LED2_MAX":
+                                U_LED_LOADER_MIN();
+                                break;
+                            case "PARAM_DEFAULT":
+                                PARAM_DEFAULT();
+                                break;
+                            case "TEST_CPU":
+                            case "TEST_MOD":
+                                verDPS = HeliosVER_DPS();
+                                TEST_CPU();
+                                break;
+                        }
+                    }
+                }
+                finally
+                {
+                    Tester_Close();
+                }
+            }
+
+            private static void OdpojSignal()
+            {
+                BINNastav(0);
+                ZNastav(0, 0);
+                MUXNastav(MUX0.VG, MUX1.VG, MUX2.VG, MUX3.VG, MUX4.VG, MUX5.VG, MUX6.VG, MUX7.VG);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+                MonitorPrint("\r\n=============================\r\nNapájení vypnuto");
+                wait.ms(200);
+            }
+
+            private static void NastavKomunikaci()
+            {
+                MUXNastav(MUX0.STAV1, MUX1.STAV4, MUX2.VG, MUX3.VG, MUX4.VG, MUX5.VG, MUX6.VG, MUX7.VG);
+                DMUXNastav(4, 6, 0, 0, 0, 0, 0, 0);
+                BINNastav(0);
+                ZNastav(12, 0);
+                wait.ms(1000);
+
+                long tmp;
+                for (int j = 0; j < repeatCom; j++)
+                {
+                    if (frm.StopTest) return;
+
+                    try
+                    {
+                        MODBUS.Modbus.CtiRegModbus(usbC0, out tmp, AdrModul, regCPU.ver_sw, 1, 1);
+                        return;
+                    }
+                    catch (Exception)
+                    {
+                        if (j == repeatCom - 1) throw new Exception("CPU na usbC0 nekomunikuje");
+                    }
+
+                    wait.ms(1000);
+                }
+            }
+
+            /// <summary>
+            /// Rámec DIO (22 bajtů jako u elcor3_d_vstupu_zona2_094): výstupy DO1..DO3 v bitech 0..2 prvního bajtu.
+            /// </summary>
+            private static byte[] GetDO(bool do1, bool do2, bool do3)
+            {
+                byte[] data = new byte[22];
+                data[0] = (byte)((do1 ? 0x01 : 0) | (do2 ? 0x02 : 0) | (do3 ? 0x04 : 0));
+                return data;
+            }
+
+            /// <summary>
+            /// Přečte z FLASH modulu (JLink) délku bajtů od adresy do souboru; modul zůstává napájen.
+            /// </summary>
+            private static void READ_USER_DATA(string soubor, uint adr, int delka)
+            {
+                MUXNastav(MUX0.VG, MUX1.VG, MUX2.VG, MUX3.VG, MUX4.VG, MUX5.VG, MUX6.VG, MUX7.VG);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+                BINNastav(0);
+                ZNastav(13.5, 0);
+                wait.ms(1000);
+
+                USBFlashProEFM.Inic(cpuType, true);
+                USBFlashProEFM.Read_memory(soubor, adr, delka);
+                USBFlashProEFM.Run();
+            }
+
+            /// <summary>
+            /// Nahraje soubor do FLASH modulu (JLink) na adresu a spustí CPU.
+            /// </summary>
+            private static void DOWNLOAD_FW(string soubor, uint adr)
+            {
+                USBFlashProEFM.Inic(cpuType, true);
+                USBFlashProEFM.Prog_file(soubor, adr);
+                USBFlashProEFM.Run();
+
+                wait.ms(3000);
+                OdpojSignal();
+            }
+
             // definice struktur
             // ---------------------------
             struct regCPU
