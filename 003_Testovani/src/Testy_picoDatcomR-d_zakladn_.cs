@@ -846,6 +846,573 @@ namespace Testovani
                 frm.Uloz_do_table(par, d.ToString(), 3);
                 frm.Uloz_do_table("U_J11_MAX", d.ToString(), 3);
             }
+            //U_J9
+            private static void U_J9()
+            {
+                string min = "U_J9_MIN";
+                double hod = 0;
+                
+                NastavKomunikaci(true);
+                // Sent before routing the multiplexers, so the output is already in its commanded
+                // state when the measurement starts.
+                Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.Plombovani, 0x2800);
+                BINNastav(0x0800);
+                DMUXNastav(0, 0, 3, 0, 0, 0, 0, 0);
+                MUXNastav(ID_MUX0_PROUD_U_J9_I_J66, ID_MUX1_UI_JI_J59, ID_MUX2_U_J11, ID_MUX3_U_J17, ID_MUX4_U_J59, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_U_J81_U_J80);
+
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J9_MAX", hod.ToString(), 3);
+            }
+            //U_J17
+            private static void U_J17()
+            {
+                string min = "U_J17_MIN";
+                double hod = 0;
+
+                // Up to three attempts. After a failed attempt the supply is switched off for 1 s
+                // before retrying. The last measured value is stored whether or not it passed.
+                for (int i = 0; i < 3; i++)
+                {
+                    NastavKomunikaci(true);
+                    Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.Plombovani, 0x2800);
+                    DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+                    MUXNastav(ID_MUX0_PROUD_U_J9_I_J66, ID_MUX1_UI_JI_J59, ID_MUX2_U_J11, ID_MUX3_U_J17, ID_MUX4_U_J59, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_U_J81_U_J80);
+
+                    // Longer timeout and shorter step than the other voltage tests.
+                    if (CekejNaInterval(min, out hod, 3, 100, 4000, 200))
+                        break;
+
+                    Vyp_nap();
+                    wait.ms(1000);
+                }
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J17_MAX", hod.ToString(), 3);
+            }           
+
+            //U_J81 a U_J80
+            private static void U_J81()
+            {
+                string min = "U_J81_MIN";
+                double hod = 0;
+
+                NastavKomunikaci(true);
+                DMUXNastav(0, 7, 0, 0, 0, 0, 0, 0);
+                MUXNastav(ID_MUX0_PROUD_U_J9_I_J66, ID_MUX1_U_J80_J81, ID_MUX2_VYP, ID_MUX3_U_J17, ID_MUX4_U_J59, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_U_J81_U_J80);
+
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J81_MAX", hod.ToString(), 3);
+            }
+            private static void U_J80()
+            {
+                string min = "U_J80_MIN";
+                double hod = 0;
+
+                NastavKomunikaci(true);
+                Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.Plombovani, 0x2800);
+                DMUXNastav(0, 6, 0, 0, 0, 0, 0, 0);
+                MUXNastav(ID_MUX0_PROUD_U_J9_I_J66, ID_MUX1_U_J80_J81, ID_MUX2_VYP, ID_MUX3_U_J17, ID_MUX4_U_J59, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_U_J81_U_J80);
+
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J80_MAX", hod.ToString(), 3);
+            }
+
+            //Displej
+            private static void Displej()
+            {
+                string param = "SDA";
+                double hod = 0.0;
+                string vys = "ERR";
+
+                NastavKomunikaci(true);
+
+                Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.STOP);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 5);
+                // Two attempts at most, 300 ms apart. vys holds the result of the last attempt.
+                for (int i = 0; i < 2; i++)
+                {
+                    tester.TStart(false);
+                    Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.KONTROLA_MEZ, 00);
+                    wait.ms(100);
+                    hod = tester.TCti();
+                    vys = "ERR";
+                    // Accepted period is 3.5 to 4.5 µs. On failure the period is shown in µs, e.g.
+                    // 5.2E-6 gives "ERR(perioda=5.2 us)".
+                    if (hod >= 3.5E-6 && hod <= 4.5E-6) vys = "OK"; else vys += "(perioda=" + (hod * 1000000.0).ToString("0.##") + " us)";
+                    if (vys.Equals("OK")) break;
+                    wait.ms(300);
+                }
+                frm.Uloz_do_table(param, vys);
+
+                param = "SCLK";
+                frm.Blikej_gridem(param);
+                // DMUX channel 6 on the last multiplexer routes SCLK, where channel 5 routed SDA.
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 6);
+                for (int i = 0; i < 2; i++)
+                {
+                    tester.TStart(false);
+                    Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.KONTROLA_MEZ, 00);
+                    wait.ms(100);
+                    hod = tester.TCti();
+                    vys = "ERR";
+                    if (hod >= 3.5E-6 && hod <= 4.5E-6) vys = "OK"; else vys += "(perioda=" + (hod * 1000000.0).ToString("0.##") + " us)";
+                    if (vys.Equals("OK")) break;
+                    wait.ms(300);
+                }
+                frm.Uloz_do_table(param, vys);
+            }
+
+            //J50 a J55
+            private static void U_J50_J55_ON_OFF()
+            {
+                string min = "U_J50_ON_MIN";
+                double hod = 0;
+
+                NastavKomunikaci(true);
+                MUXNastav(ID_MUX0_PROUD_POWER_DWN1_DUNSPWR, ID_MUX1_UJ_J50_J55, ID_MUX2_VYP, ID_MUX3_U_J17, ID_MUX4_U_J59, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_U_J83_J84);
+                // Command value 0x2800 switches the outputs ON, 0 later switches them OFF, as for
+                // J51 and J56.
+                Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.Plombovani, 0x2800);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J50_ON_MAX", hod.ToString(), 3);
+
+                min = "U_J55_ON_MIN";
+                frm.Blikej_gridem(min);
+                MUXNastav(ID_MUX0_PROUD_POWER_DWN1_DUNSPWR, ID_MUX1_UJ_J50_J55, ID_MUX2_VYP, ID_MUX3_DWN_U_J55, ID_MUX4_U_J59, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_U_J81_U_J80);
+                DMUXNastav(0, 0, 0, 3, 0, 0, 0, 0);
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J55_ON_MAX", hod.ToString(), 3);
+
+                min = "U_J55_OFF_MIN";
+                frm.Blikej_gridem(min);
+                Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.Plombovani, (ushort)0);
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J55_OFF_MAX", hod.ToString(), 3);
+
+                min = "U_J50_OFF_MIN";
+                frm.Blikej_gridem(min);
+                MUXNastav(ID_MUX0_PROUD_POWER_DWN1_DUNSPWR, ID_MUX1_UJ_J50_J55, ID_MUX2_VYP, ID_MUX3_U_J17, ID_MUX4_U_J59, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_U_J83_J84);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J50_OFF_MAX", hod.ToString(), 3);
+            }
+            //J51 a J56
+            private static void U_J51_J56_ON_OFF()
+            {
+                string min = "U_J51_ON_MIN";
+                double hod = 0;
+
+                NastavKomunikaci(true);
+                MUXNastav(ID_MUX0_PROUD_POWER_DWN1_DUNSPWR, ID_MUX1_UJ_J51_J56_J69_J70, ID_MUX2_VYP, ID_MUX3_U_J17, ID_MUX4_U_J59, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_U_J83_J84);
+                // Command value 0x2800 switches the outputs ON for the two ON readings. 0 later
+                // switches them OFF.
+                Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.Plombovani, 0x2800);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J51_ON_MAX", hod.ToString(), 3);
+
+                min = "U_J56_ON_MIN";
+                frm.Blikej_gridem(min);
+                MUXNastav(ID_MUX0_PROUD_POWER_DWN1_DUNSPWR, ID_MUX1_UJ_J51_J56_J69_J70, ID_MUX2_VYP, ID_MUX3_DWN_U_J56, ID_MUX4_U_J59, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_U_J81_U_J80);
+                // DMUX channel 3 with the DWN_U_J56 route selects J56 in place of J51.
+                DMUXNastav(0, 0, 0, 3, 0, 0, 0, 0);
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J56_ON_MAX", hod.ToString(), 3);
+
+                min = "U_J56_OFF_MIN";
+                frm.Blikej_gridem(min);
+                // Only the command changes here. The J56 routing from the ON step is kept for the
+                // OFF measurement.
+                Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.Plombovani, (ushort)0);
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J56_OFF_MAX", hod.ToString(), 3);
+
+                min = "U_J51_OFF_MIN";
+                frm.Blikej_gridem(min);
+                // Routing is restored to the J51 path used for the first ON measurement.
+                MUXNastav(ID_MUX0_PROUD_POWER_DWN1_DUNSPWR, ID_MUX1_UJ_J51_J56_J69_J70, ID_MUX2_VYP, ID_MUX3_U_J17, ID_MUX4_U_J59, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_U_J83_J84);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J51_OFF_MAX", hod.ToString(), 3);
+            }
+            //RXD
+            private static void RXD_1_0()
+            {
+                string param = "RXD_1";
+                int vys;
+
+                NastavKomunikaci(true);
+                BINNastav(0x0803);
+                MUXNastav(ID_MUX0_PROUD_POWER_DWN1_DUNSPWR, ID_MUX1_UJ_J51_J56_J69_J70, ID_MUX2_VYP, ID_MUX3_U_J17, ID_MUX4_RXD_1, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_U_J81_U_J80);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+                ZNastav(3.3, 3.3);
+                byte data = (byte)Pelmelio.Protokol5Toshiba1(usbC0, 1);
+                // The RXD bit of the status byte is recorded as 1 when set and 0 when clear.
+                vys = Convert.ToInt32(!((data & STAV1_RXD).Equals(0)));
+                frm.Uloz_do_table(param, vys.ToString());
+
+                param = "RXD_0";
+                frm.Blikej_gridem(param);
+                MUXNastav(ID_MUX0_PROUD_POWER_DWN1_DUNSPWR, ID_MUX1_UJ_J51_J56_J69_J70, ID_MUX2_VYP, ID_MUX3_U_J17, ID_MUX4_RXD_0, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_U_J81_U_J80);
+                data = (byte)Pelmelio.Protokol5Toshiba1(usbC0, 1);
+                vys = Convert.ToInt32(!((data & STAV1_RXD).Equals(0)));
+                frm.Uloz_do_table(param, vys.ToString());
+            }
+            //DI1
+            private static void DI1()
+            {
+                string parametr = "DI1";
+                long sepnuto_ms = 100; //100ms
+                long rozepnuto_ms = 100; //100ms
+                int test_cnt = 3;
+                byte pocet = 0;
+                byte getPoints = 0;
+                for (int test = 0; test < 3; test++)
+                {
+                    NastavKomunikaci(true);
+                    DMUXNastav(0, 0, 0, 0, 0, 0, 0, 3);
+
+                    //novy inkrement
+                    byte nastavcitac = Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.ModelCardDI1InputDataParamsOption)[0];
+
+                    for (int i = 0; i < 5; i++)
+                    {//forcenuti DI
+
+                        if (frm.StopTest) break;
+                        MUXNastav(MUX0.free, MUX1.free, MUX2.free, MUX3.free, MUX4.actual, MUX5.cana, MUX6.cana, MUX7.gnd);
+                        wait.ms(sepnuto_ms);
+                        MUXNastav(MUX0.free, MUX1.free, MUX2.free, MUX3.free, MUX4.actual, MUX5.cana, MUX6.cana, MUX7.free);
+                        wait.ms(rozepnuto_ms);
+
+                    }
+
+
+                    for (int i = 0; i < test_cnt; i++)
+                    { //vycist pocet inkrementu
+
+                        if (frm.StopTest) break;
+                        try
+                        {
+                            getPoints = Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.ModelCardDI1InputDataParamsOption)[0];
+                            break;
+                        }
+                        catch (Exception)
+                        {
+                            if (i.Equals(test_cnt - 1)) break;
+                        }
+                        wait.ms(1 * 1000);
+                    }
+                    // The counter is a byte, so the subtraction wraps modulo 256. The expected
+                    // number of pulses comes from the grid value for DI1; on a mismatch the unit
+                    // is powered off and the sequence repeats, up to 3 times.
+                    pocet = (byte)(getPoints - nastavcitac);
+                    if (pocet.Equals(System.Convert.ToByte(Hodnota(parametr)))) break;
+                    Vyp_nap();
+                    wait.ms(1000);
+                }
+                frm.Uloz_do_table(parametr, pocet.ToString());
+            }
+            //I_J48
+            private static void I_J48()
+            {
+                string min = "I_J48_MIN";
+                double hod = 0;
+
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+                MUXNastav(ID_MUX0_PROUD_I_J48, ID_MUX1_UJ_J51_J56_J69_J70, ID_MUX2_VYP, ID_MUX3_U_J17, ID_MUX4_U_J59, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_U_J81_U_J80);
+                // Supply is set and 1 s allowed to settle before the averaged current reading, as
+                // for I_J66.
+                ZNastav(3.6, 2.8);
+                BINNastav(0x0802);
+                MNastav(MERVST.TDS5V, 0);
+                wait.ms(1000);
+                CekejNaIntervalPrumerMin(min, out hod, 3, 100, 4000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("I_J48_MAX", hod.ToString(), 3);
+            }
+
+            private static void U_J5()
+            {
+                string v = "U_J5_MIN";
+                double namereno = 0;
+                MUXNastav((Tester.MUX0)0x07, (Tester.MUX1)0x07, (Tester.MUX2)0x03, (Tester.MUX3)0x07, (Tester.MUX4)0x07, (Tester.MUX5)0x07, (Tester.MUX6)0x02, (Tester.MUX7)0x07);
+                DMUXNastav((ushort)0, (ushort)0, (ushort)1, (ushort)0, (ushort)0, (ushort)0, (ushort)0, (ushort)0);
+                MNastav((Tester.MERVST)1, 0);
+                ZNastav(3.8, 5.0);
+                CekejNaIntervalPrumerMin(v, out namereno, 3, 2100, 5000, 300);
+                frm.Uloz_do_table(v, namereno.ToString(), 3);//U_J5_MIN
+                frm.Uloz_do_table("U_J5_MAX", namereno.ToString(), 3);//U_J5_MAX
+            }
+            //J66
+            private static void I_J66()
+            {
+                string min = "I_J66_MIN";
+                double hod = 0;
+
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+                MUXNastav(ID_MUX0_PROUD_POWER_DWN1_DUNSPWR, ID_MUX1_UJ_J51_J56_J69_J70, ID_MUX2_VYP, ID_MUX3_U_J17, ID_MUX4_U_J59, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_U_J81_U_J80);
+                // Supply is set and 1 s allowed to settle before the averaged current reading.
+                ZNastav(3.6, 2.8);
+                BINNastav(0x0802);
+                MNastav(MERVST.TDS5V, 0);
+                wait.ms(1000);
+                // Averaged measurement with a longer timeout than the voltage tests.
+                CekejNaIntervalPrumerMin(min, out hod, 3, 100, 4000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("I_J66_MAX", hod.ToString(), 3);
+            }
+            //U_J67, U_J69 a U_J70
+            private static void U_J67_70_OFF_ON()
+            {
+                string min = "U_J67_OFF_MIN";
+                double hod = 0;
+
+                NastavKomunikaci(true);
+                BINNastav(0x0803);
+                MUXNastav(ID_MUX0_PROUD_POWER_DWN1_DUNSPWR, ID_MUX1_UJ_J51_J56_J69_J70, ID_MUX2_VYP, ID_MUX3_U_J17, ID_MUX4_U_J59, ID_MUX5_DWN_U_J67_69_J70_J71, ID_MUX6_U_J7, ID_MUX7_U_J81_U_J80);
+                DMUXNastav(0, 0, 0, 0, 0, 3, 0, 0);
+                ZNastav(3.6, 2.8);
+                // Value 0 sets the OFF state for the three OFF readings. 0x4000 later switches to
+                // ON.
+                Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.Plombovani, (ushort)0);
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J67_OFF_MAX", hod.ToString(), 3);
+
+                min = "U_J69_OFF_MIN";
+                frm.Blikej_gridem(min);
+                DMUXNastav(0, 0, 0, 0, 0, 5, 0, 0);
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J69_OFF_MAX", hod.ToString(), 3);
+
+                min = "U_J70_OFF_MIN";
+                frm.Blikej_gridem(min);
+                DMUXNastav(0, 0, 0, 0, 0, 7, 0, 0);
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J70_OFF_MAX", hod.ToString(), 3);
+
+                min = "U_J67_ON_MIN";
+                frm.Blikej_gridem(min);
+                MUXNastav(ID_MUX0_PROUD_POWER_DWN1_DUNSPWR, ID_MUX1_UJ_J51_J56_J69_J70, ID_MUX2_VYP, ID_MUX3_U_J17, ID_MUX4_U_J59, ID_MUX5_DWN_U_J67_69_J70_J71, ID_MUX6_U_J7, ID_MUX7_U_J81_U_J80);
+                DMUXNastav(0, 0, 0, 0, 0, 3, 0, 0);
+                Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.Plombovani, 0x4000);
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J67_ON_MAX", hod.ToString(), 3);
+
+                min = "U_J69_ON_MIN";
+                frm.Blikej_gridem(min);
+                DMUXNastav(0, 0, 0, 0, 0, 5, 0, 0);
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J69_ON_MAX", hod.ToString(), 3);
+
+                min = "U_J70_ON_MIN";
+                frm.Blikej_gridem(min);
+                DMUXNastav(0, 0, 0, 0, 0, 7, 0, 0);
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                // The output is returned to command value 0 after the last ON reading.
+                Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.Plombovani, (ushort)0);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J70_ON_MAX", hod.ToString(), 3);
+            }
+
+            //J68 a J71
+            private static void J68_71_0_1()
+            {
+                string param = "J68_0";
+                int vys;
+
+                NastavKomunikaci(true);
+                BINNastav(0x0803);
+                MUXNastav(ID_MUX0_PROUD_POWER_DWN1_DUNSPWR, ID_MUX1_UJ_J51_J56_J69_J70, ID_MUX2_VYP, ID_MUX3_U_J17, ID_MUX4_J68_J71_0, ID_MUX5_J68_J71_0, ID_MUX6_U_J7, ID_MUX7_U_J81_U_J80);
+                DMUXNastav(0, 0, 0, 0, 7, 4, 0, 0);
+                // A supply of 3.3, 3.3 is used here instead of the 3.6, 2.8 used by the other
+                // tests.
+                ZNastav(3.3, 3.3);
+                byte data = (byte)Pelmelio.Protokol5Toshiba1(usbC0, 1);
+                // Bit 0x10 of the status byte is recorded as 1 when set and 0 when clear.
+                vys = Convert.ToInt32(!((data & 0x10).Equals(0)));
+                frm.Uloz_do_table(param, vys.ToString());
+
+                param = "J71_0";
+                frm.Blikej_gridem(param);
+                // Uses the same status byte as J68_0; no second read is made.
+                vys = Convert.ToInt32(!((data & OPERACE_TEST_PRISTROJE).Equals(0)));
+                frm.Uloz_do_table("J71_0", vys.ToString());
+
+                param = "J68_1";
+                frm.Blikej_gridem(param);
+                MUXNastav(ID_MUX0_PROUD_POWER_DWN1_DUNSPWR, ID_MUX1_UJ_J51_J56_J69_J70, ID_MUX2_VYP, ID_MUX3_U_J17, ID_MUX4_J68_J71_1, ID_MUX5_J68_J71_1, ID_MUX6_U_J7, ID_MUX7_U_J81_U_J80);
+                // Reread after the multiplexers switch to the "_1" routing, so both levels of each
+                // input are checked.
+                data = (byte)Pelmelio.Protokol5Toshiba1(usbC0, 1);
+                vys = Convert.ToInt32(!((data & 0x10).Equals(0)));
+                frm.Uloz_do_table(param, vys.ToString());
+
+                param = "J71_1";
+                frm.Blikej_gridem(param);
+                vys = Convert.ToInt32(!((data & OPERACE_TEST_PRISTROJE).Equals(0)));
+                frm.Uloz_do_table(param, vys.ToString());
+            }
+            //Teplomer U_J83 a U_J84
+            private static void U_J83_J84()
+            {
+                string min = "U_J83_MIN";
+                double hod = 0;
+
+                NastavKomunikaci(true);
+                // Command 0x0800 is sent before routing the temperature sensor lines.
+                Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.Plombovani, 0x0800);
+                MUXNastav(ID_MUX0_PROUD_U_J9_I_J66, ID_MUX1_UI_JI_J59, ID_MUX2_VYP, ID_MUX3_U_J17, ID_MUX4_U_J59, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_U_J83_J84);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 2);
+
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J83_MAX", hod.ToString(), 3);
+
+                min = "U_J84_MIN";
+                frm.Blikej_gridem(min);
+                // DMUX channel 3 selects J84; channel 2 selected J83.
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 3);
+                CekejNaInterval(min, out hod, 3, 100, 2000, 300);
+                frm.Uloz_do_table(min, hod.ToString(), 3);
+                frm.Uloz_do_table("U_J84_MAX", hod.ToString(), 3);
+            }
+            
+            //BAT_MODEM_STATUS
+            private static void BAT_MODEM_STATUS()
+            {
+                string param = "BAT_MODEM_STATUS";
+                string vys = "ERR";
+
+                for (int i = 0; i < 3; i++)
+                {
+                    NastavKomunikaci(true);
+                    MUXNastav(ID_MUX0_PROUD_POWER_DWN1_DUNSPWR, ID_MUX1_UJ_J51_J56_J69_J70, ID_MUX2_VYP, ID_MUX3_UI_J74_J75_U_J83_BAT_MODEM, ID_MUX4_U_J59, ID_MUX5_UI_J62_J68_U_J51_J56, ID_MUX6_U_J7, ID_MUX7_BAT_BTWR);
+                    DMUXNastav(0, 0, 0, 4, 0, 0, 0, 0);
+
+                    byte[] data = Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.BATERY);
+                    // Passes only if the first reply byte is exactly 0x01. An empty reply throws
+                    // on indexing.
+                    if(data[0].Equals(0x01))
+                    {
+                        vys = "OK";
+                        break;
+                    }
+                    // Power-cycle before the next attempt so it starts from a fresh state.
+                    Vyp_nap();
+                    wait.ms(1000);
+                }
+                frm.Uloz_do_table(param, vys);
+            }
+
+            //KOMB_PREV_STATUS
+            private static void KOMB_PREV_STATUS()
+            {
+                string param = "KOMB_PREV_STATUS";
+                string vys = "ERR";
+
+                for (int i = 0; i < 3; i++)
+                {
+                    NastavKomunikaci(true);
+
+                    byte[] data = Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.Vyp_VA);
+                    // Same pass rule as BAT_MODEM_STATUS: the first reply byte must be 0x01.
+                    if (data[0].Equals(0x01))
+                    {
+                        vys = "OK";
+                        break;
+                    }
+                    Vyp_nap();
+                    wait.ms(1000);
+                }
+                frm.Uloz_do_table(param, vys);
+            }
+            //OPT_SNIMAC
+            private static void OPT_SNIMAC()
+            {
+                string param = "OPT_SNIMAC";
+                long wait_time = 400;
+                int pokus = 3;
+                byte dif = 0;
+                byte data = 0;
+
+                for (int i = 0; i < 3; i++)
+                {
+                    NastavKomunikaci(true);
+                    // Counter value before the pulses. It is the baseline for dif below.
+                    byte tst1 = Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.Misto_pro_kalibraci)[0];
+                    try
+                    {
+                        // Any failure of this query is swallowed. The test goes on to the pulse
+                        // sequence either way.
+                        Pelmelio.ProtPelmelio(usbC0, PacketGroup.eQuery, PELMELIO.HESLO_ELG.Uplne, null, 400, 1);
+                    }
+                    catch
+                    {
+                    }
+                    // Drives the optical input through a fixed sequence: set bit 6, then 5, then
+                    // 4, then clear 6 and 5, so only bit 4 of the added ones stays set. Each step
+                    // holds for wait_time ms so the unit can register every edge.
+                    ushort igbt = 0x801;
+                    BINNastav(igbt);
+                    wait.ms(wait_time);
+                    BINNastav(igbt |= BYT.BIT6);
+                    wait.ms(wait_time);
+                    BINNastav(igbt |= BYT.BIT5);
+                    wait.ms(wait_time);
+                    BINNastav(igbt |= BYT.BIT4);
+                    wait.ms(wait_time);
+
+                    BINNastav(igbt &= (ushort)~BYT.BIT6);
+                    wait.ms(wait_time);
+                    BINNastav(igbt &= (ushort)~BYT.BIT5);
+                    wait.ms(wait_time);
+
+                    // Up to pokus read attempts, 1 s apart. A stop request ends the attempts
+                    // early, and then data keeps its earlier value.
+                    for (int j = 0; j < pokus; j++)
+                    {
+                        if (frm.StopTest) break;
+                        try
+                        {
+                            data = Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.Misto_pro_kalibraci)[0];
+                        }
+                        catch (System.Exception)
+                        {
+                            if (j.Equals(pokus - 1)) break;
+                            wait.ms(1000);
+                            continue;
+                        }
+                        break;
+                    }
+                    // Subtraction is done in byte arithmetic, so the counter may wrap between the
+                    // two reads. For example tst1 = 250 and data = 2 give dif = 8, matching the 8
+                    // pulses a wrapped counter would have counted.
+                    dif = (byte)(data - tst1);
+                    // The expected difference is the grid value for OPT_SNIMAC. Convert.ToByte
+                    // throws if that value is not numeric or lies outside 0..255. On a match the
+                    // loop stops without power-cycling the unit.
+                    if (dif.Equals(System.Convert.ToByte(Hodnota(param)))) break;
+                    Vyp_nap();
+                    wait.ms(1000);
+                }
+                frm.Uloz_do_table(param, dif.ToString());
+            }
         }
 
         public static partial class picoDatcomR_d_zakladni

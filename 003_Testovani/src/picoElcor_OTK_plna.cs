@@ -20,6 +20,7 @@ namespace Testovani
         public static class picoElcor_OTK_plna
         {
             private const int repeatCom = 10;
+            private const ushort CPomPridavny = 0; // zesileni meridla (jako picoElcorLite_OTK_plna)
             private static  bool provedenZahrej;
 
             /// <summary>

@@ -14,6 +14,70 @@ namespace Testovani
     {
         public static partial class picoElcor_kombinovany_prevodnik_OTK_I2C
         {
+            private const int AdrModul = 228;   // adresa modulu (jako picoElcor_kombinovany_prevodnik_I2C)
+            private const int AdrEtalon = 0xF8; // adresa etalonu tlaku (jako picoElcorLite_kombinovany_prevodnik_OTK)
+
+            public static void Parametry()
+            {
+                System.Data.DataTable dt = (System.Data.DataTable)frm.grid.DataSource;
+                try
+                {
+                    System.Data.DataRow[] ad = dt.Select(frm.grid.Columns["TESTUJ"].Visible ? "TESTUJ = 1" : "");
+                    if (ad == null || ad.Length.Equals(0)) return;
+                    Tester_Open("PPZ244", 10);
+                    // usbC0 vede k teplomeru (MER_P_T_ETALON ho prepina na 9600 a zpet na 38400),
+                    // usbC1 k etalonu tlaku.
+                    usbC0.Open_Desc("PPZ148C0", 38400);
+                    usbC1.Open_Desc("PPZ148C1", 38400, true);
+                    foreach (System.Data.DataRow ro in ad)
+                    {
+                        string tpar = ro["PARAMETR"].ToString();
+                        if (string.IsNullOrEmpty(tpar) || !string.IsNullOrEmpty(Namereno(tpar))) continue;
+                        frm.Blikej_gridem(tpar);
+                        switch (tpar)
+                        {
+                            case "POLE":
+                            case "POLE_D_VYR_C":
+                            case "TESTER_VYR_C":
+                                Tester_identif();
+                                break;
+                            case "VER_SW_MSP":
+                                VER_SW_MSP();
+                                break;
+                            case "P_ETALON":
+                            case "P":
+                            case "T_ETALON":
+                            case "T":
+                            case "STATUS":
+                                MER_P_T_ETALON();
+                                break;
+                            case "Imer_MIN":
+                            case "Imer_MAX":
+                            case "IKL_MIN":
+                            case "IKL_MAX":
+                                Imer_IKL();
+                                break;
+                        }
+                    }
+                }
+                finally
+                {
+                    Tester_Close();
+                }
+            }
+
+            /// <summary>
+            /// Routes the tester to the converter module for I2C access, with a 330 kΩ measuring
+            /// range and supply settings 2.7 and 3.3.
+            /// </summary>
+            private static void NastavKomunikaciMSP_EDT()
+            {
+                MUXNastav(Tester.MUX0.POZ, Tester.MUX1.POZ, Tester.MUX2.POZ, Tester.MUX3.POZ, Tester.MUX4.POZ, Tester.MUX5.POZ, Tester.MUX6.POZ, Tester.MUX7.MAS);
+                DMUXNastav(0, 0, 7, 7, 7, 7, 7, 0);
+                MNastav(Tester.MERVST.R330K, 0);
+                ZNastav(2.7, 3.3);
+            }
+
             /// <summary>
             /// Register addresses on the converter module, read over Modbus via I2C; multi-byte
             /// values occupy consecutive addresses, so each field starts where the previous one
