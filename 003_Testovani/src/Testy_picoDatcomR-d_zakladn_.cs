@@ -1141,7 +1141,7 @@ namespace Testovani
                 frm.Uloz_do_table(min, hod.ToString(), 3);
                 frm.Uloz_do_table("I_J48_MAX", hod.ToString(), 3);
             }
-
+            //U_J5
             private static void U_J5()
             {
                 string v = "U_J5_MIN";
