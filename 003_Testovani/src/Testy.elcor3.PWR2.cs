@@ -15,6 +15,16 @@ namespace Testovani
             static byte EEPROM_ADDR_T_MODULE_INFO = 0x00;
 
             /// <summary>
+            /// Operace přípravku PPZ319 (BINNastav, celé slovo): ZAP_GSM = 96 a VCC_GSM = 80 jako u U_ZAP_GSM_ON/U_VCC_GSM_ON,
+            /// PPZ_disle = 0x70 (oba GSM signály, jako při zápisu EEPROM), bit 0x100 přepne na baterii.
+            /// </summary>
+            static class KONT_OPERACE
+            {
+                public const int EVC_ON = 96, GSM_ON = 80, PPZ_disle = 0x70, PPZ_disle_BAT = 0x170;
+            }
+            const int OPERACE_PS_ON = OPERACE_EDT_INIC | 0x200;
+
+            /// <summary>
             /// Measures the supply currents and voltages of the power board in one pass. Each
             /// measured value is written under both its MIN and its MAX name, so a single reading
             /// fills both limit rows of the results table.

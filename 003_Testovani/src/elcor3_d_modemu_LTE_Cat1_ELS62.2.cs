@@ -35,6 +35,8 @@ namespace Testovani
             private static byte repeatRead = 3;
             private static byte EEPROM_I2C_address = 0xAA;
             private static byte EEPROM_ADDR_T_MODULE_INFO = 0;
+            private const BINPIN DPS_5V_ZAT = BINPIN.ONU2;   // BIN3 zátěž DPS (jako elcor3_d_modemu_LTE_M1_EXS62)
+            private const BINPIN UART_MODEM = BINPIN.S10;    // BIN11 UART a EEPROM modemu (jako elcor3_d_modemu_LTE_M1_EXS62)
 
             /// <summary>
             /// Register and address constants for the current sensor module; AdrModul is the I2C
