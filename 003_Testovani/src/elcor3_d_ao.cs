@@ -373,6 +373,83 @@ namespace Testovani
 
 				OdpojSignal();
 			}
+
+			private static void I_KLID_L1_28V_MIN() { I_KLID_SMYCKY("L1", "TP14", 28, Tester.BINPIN.PRIVOD_L1_ZAP); }
+			private static void I_KLID_L2_5V_MIN() { I_KLID_SMYCKY("L2", "TP19", 5, Tester.BINPIN.PRIVOD_L2_ZAP); }
+			private static void I_KLID_L2_28V_MIN() { I_KLID_SMYCKY("L2", "TP19", 28, Tester.BINPIN.PRIVOD_L2_ZAP); }
+
+			/// <summary>
+			/// Klidový proud smyčky a napětí jejího testovacího bodu při daném napájení smyčky, jako I_KLID_L1_5V_MIN.
+			/// </summary>
+			private static void I_KLID_SMYCKY(string smycka, string tp, double napeti, Tester.BINPIN privod)
+			{
+				string cv = "I_KLID_" + smycka + "_" + napeti + "V_MIN";
+				// nastavení přípravku
+				MUXNastav(MUX0.V_OFF, MUX1.V_OFF, MUX2.V_OFF, MUX3.V_OFF, MUX4.V_OFF, MUX5.V_OFF, MUX6.V_OFF, MUX7.L15V); // L15
+				DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0x03); // L15
+				ZNastav(napeti, 3.3); // výstupní proud
+				BINNastav(Tester.BINPIN.V44OUTPUT_ZAP, true); // OE44 = 1
+				BINNastav(privod, true); // přívod smyčky
+				MNastav(MERVST.MIL_A);
+
+				wait.ms(1000); // čekání na zapnutí portu
+				double prum;
+				CekejNaInterval(cv, out prum, 2, 100, 5000, 500);
+				frm.Uloz_do_table(cv, prum.ToString(), 2);
+				frm.Uloz_do_table(cv.Replace("_MIN", "_MAX"), prum.ToString(), 2);
+
+				cv = "U_" + tp + "_" + napeti + "V_MIN";
+				// nastavení přípravku
+				MUXNastav(MUX0.V_OFF, MUX1.V_OFF, MUX2.V_L15V, MUX3.V_OFF, MUX4.V_OFF, MUX5.V_OFF, MUX6.V_V3V3, MUX7.L15V); // V_L15, V_3V3
+				DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0x03); // V_L15
+				MNastav(MERVST.DC_NAPETI);
+				wait.ms(100); // čekání na ustálení napětí
+				MCti(out prum);
+
+				frm.Uloz_do_table(cv, prum.ToString(), 2);
+				frm.Uloz_do_table(cv.Replace("_MIN", "_MAX"), prum.ToString(), 2);
+
+				OdpojSignal();
+			}
+
+			private static void L1_5V_5mA_MIN() { SMYCKA(18, Tester.BINPIN.PRIVOD_L1_ZAP, "L1"); }
+			private static void L2_5V_5mA_MIN() { SMYCKA(20, Tester.BINPIN.PRIVOD_L2_ZAP, "L2"); }
+
+			/// <summary>
+			/// Proud smyčky napájené 5 V (5 a 18 mA) a 15 V (8 a 20 mA). Výstup se zadá zápisem DIO (22 bajtů, 2 bajty na výstup
+			/// od bajtu 18, 0x800 na mA jako AOUT u elcor3_d_vstupu_zona2_094); komunikace s modulem jako u I_KLID_PROCESOR_MIN.
+			/// </summary>
+			private static void SMYCKA(int bajt, Tester.BINPIN privod, string smycka)
+			{
+				// nastavení přípravku
+				MUXNastav(MUX0.V_L16_PW, MUX1.V_L16_SIG, MUX2.V_OFF, MUX3.V_OFF, MUX4.V_OFF, MUX5.V_OFF, MUX6.V_OFF, MUX7.L15V);
+				DMUXNastav(0x06, 0x05, 0, 0, 0, 0, 0, 0x03); // USART-SWEN-L15V
+				BINNastav(Tester.BINPIN.V44OUTPUT_ZAP, true); // OE44 = 1
+				BINNastav(privod, true); // přívod smyčky
+				MNastav(MERVST.MIL_A);
+				byte[] data = new byte[22];
+
+				void Proud(double napeti, int mA, int zadani)
+				{
+					string cv = smycka + "_" + napeti + "V_" + mA + "mA_MIN";
+					ZNastav(napeti, 3.3);
+					wait.ms(1000); // čekání na zapnutí portu
+					data[bajt] = (byte)(zadani >> 8);
+					data[bajt + 1] = (byte)zadani;
+					Modbus.ZapisDIOModbus(usbC0, data, AdrModul, 2);
+					Modbus.ZapisDIOModbus(usbC0, data, AdrModul, 2); // zdvojit
+					double prum;
+					CekejNaInterval(cv, out prum, 3, 100, 5000);
+					frm.Uloz_do_table(cv, prum.ToString(), 2);
+					frm.Uloz_do_table(cv.Replace("_MIN", "_MAX"), prum.ToString(), 2);
+				}
+				Proud(5, 5, 0x2800);
+				Proud(5, 18, 0x9000);
+				Proud(15, 8, 0x4000);
+				Proud(15, 20, 0x9FFF);
+
+				OdpojSignal();
+			}
 		}
 		#endregion ELCOR3_D_AO
 	}

@@ -4807,6 +4807,7 @@ namespace Tester
         _HCI0 = 512,
         _HCI1 = 1024,
         REdtTXD1_OUT = 2048,
+        PRIVOD_L2_ZAP = 256,
     }
 
     /// <summary>
