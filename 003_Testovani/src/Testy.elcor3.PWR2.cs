@@ -16,7 +16,7 @@ namespace Testovani
 
             /// <summary>
             /// Operace přípravku PPZ319 (BINNastav, celé slovo): ZAP_GSM = 96 a VCC_GSM = 80 jako u U_ZAP_GSM_ON/U_VCC_GSM_ON,
-            /// PPZ_disle = 0x70 (oba GSM signály, jako při zápisu EEPROM), bit 0x100 přepne na baterii.
+            /// PPZ_disle = 0x70 (oba GSM signály, jako při zápisu EEPROM); PPZ_disle_BAT a OPERACE_PS_ON přidávají volné bity 0x100 a 0x200.
             /// </summary>
             static class KONT_OPERACE
             {
