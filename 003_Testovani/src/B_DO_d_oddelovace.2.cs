@@ -288,6 +288,388 @@ namespace Testovani
            * ***********************************************************************/
 
             }
+
+            /// <summary>
+            /// Calibrates supply 0 at 5 V as KALIBZ0P_5V does, then switches the board on with
+            /// supply 1 at 12 V and reads the input currents and the test points of both sides.
+            /// </summary>
+            private static void KALIBZ0P_5V_II()
+            {
+                string nazev = "KALIBZ0P_5V_II";
+                double vysledek;
+
+                MUXNastav(Tester.MUX0.AI00_TI7, Tester.MUX1.AI01_NASTAVENIE, Tester.MUX2.AI02_Z8_PIN13_CIP, Tester.MUX3.AI03_Z23_PIN1_NASTAVENIE, Tester.MUX4.AI04_Z22_PIN3, Tester.MUX5.AI05_Z21_PIN3, Tester.MUX6.AI06_TI13, Tester.MUX7.AI07_TI15);
+                DMUXNastav(7, 0, 0, 0, 0, 0, 0, 0);
+                ZNastav(5.0);
+                MNastav(Tester.MERVST.Ucmax3V0_prh100kohm_p_30mA_220uA_t_22mA, 0);
+                wait.ms(1000);
+                vysledek = KalibZ0q(5.0, 0.2);
+
+                BINNastav(Tester.BINPIN.OUT3, true);
+                ZNastav(5.0, 12);
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+
+                nazev = "I_VST_ON_MIN";
+
+                BINNastav(Tester.BINPIN.BI12_TI9, true);
+                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
+                wait.ms(100);
+                BINNastav(Tester.BINPIN.OUT0, true);
+                BINNastav(Tester.BINPIN.OUT1, true);
+                MNastav(Tester.MERVST.Ipicmaxm30mA_p_30mA_220uA_t_22mA, 0);
+                wait.ms(1500);
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("I_VST_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP18_ON_MIN";
+
+                MUXNastav(Tester.MUX0.AI00_NEPRIPOJENO, Tester.MUX1.AI01_NASTAVENIE, Tester.MUX2.AI02_Z8_PIN13_CIP, Tester.MUX3.AI03_Z23_PIN1_NASTAVENIE, Tester.MUX4.AI04_TI13, Tester.MUX5.AI05_Z21_PIN3, Tester.MUX6.AI06_TI13, Tester.MUX7.AI07_TI15);
+                DMUXNastav(0, 0, 0, 0, 6, 0, 0, 0);
+                MNastav(Tester.MERVST.Ucmax3V0_prh100kohm_p_30mA_220uA_t_22mA, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP18_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP26_ON_MIN";
+
+                MUXNastav(Tester.MUX0.AI00_NEPRIPOJENO, Tester.MUX1.AI01_NASTAVENIE, Tester.MUX2.AI02_Z8_PIN13_CIP, Tester.MUX3.AI03_Z23_PIN1_NASTAVENIE, Tester.MUX4.AI04_TI13, Tester.MUX5.AI05_Z21_PIN3, Tester.MUX6.AI06_TI13, Tester.MUX7.AI07_TI15);
+                DMUXNastav(0, 0, 0, 0, 4, 0, 0, 0);
+                MNastav(Tester.MERVST.Ucmax3V0_prh100kohm_p_30mA_220uA_t_22mA, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP26_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP33_ON_MIN";
+
+                MUXNastav(Tester.MUX0.AI00_NEPRIPOJENO, Tester.MUX1.AI01_NASTAVENIE, Tester.MUX2.AI02_Z8_PIN13_CIP, Tester.MUX3.AI03_Z23_PIN1_NASTAVENIE, Tester.MUX4.AI04_TI13, Tester.MUX5.AI05_Z21_PIN3, Tester.MUX6.AI06_TI13, Tester.MUX7.AI07_TI15);
+                DMUXNastav(0, 0, 0, 0, 1, 0, 0, 0);
+                MNastav(Tester.MERVST.Ucmax3V0_prh100kohm_p_30mA_220uA_t_22mA, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP33_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP40_ON_MIN";
+
+                MUXNastav(Tester.MUX0.AI00_NEPRIPOJENO, Tester.MUX1.AI01_NASTAVENIE, Tester.MUX2.AI02_Z8_PIN13_CIP, Tester.MUX3.AI03_Z23_PIN1_NASTAVENIE, Tester.MUX4.AI04_TI13, Tester.MUX5.AI05_Z21_PIN3, Tester.MUX6.AI06_TI13, Tester.MUX7.AI07_TI15);
+                DMUXNastav(0, 0, 0, 0, 3, 0, 0, 0);
+                MNastav(Tester.MERVST.Ucmax3V0_prh100kohm_p_30mA_220uA_t_22mA, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP40_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP19_ON_MIN";
+
+                MUXNastav(Tester.MUX0.AI00_NEPRIPOJENO, Tester.MUX1.AI01_NASTAVENIE, Tester.MUX2.AI02_TP8, Tester.MUX3.AI03_Z23_PIN1_NASTAVENIE, Tester.MUX4.AI04_Z22_PIN3, Tester.MUX5.AI05_Z21_PIN3, Tester.MUX6.AI06_TI13, Tester.MUX7.AI07_TI15);
+                DMUXNastav(0, 0, 2, 0, 0, 0, 0, 0);
+                MNastav(Tester.MERVST.Ucmax3V0_prh100kohm_p_30mA_220uA_t_22mA, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP19_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP27_ON_MIN";
+
+                MUXNastav(Tester.MUX0.AI00_NEPRIPOJENO, Tester.MUX1.AI01_NASTAVENIE, Tester.MUX2.AI02_Z8_PIN13_CIP, Tester.MUX3.AI03_Z23_PIN1_NASTAVENIE, Tester.MUX4.AI04_TI13, Tester.MUX5.AI05_Z21_PIN3, Tester.MUX6.AI06_TI13, Tester.MUX7.AI07_TI15);
+                DMUXNastav(0, 0, 0, 0, 5, 0, 0, 0);
+                MNastav(Tester.MERVST.Ucmax3V0_prh100kohm_p_30mA_220uA_t_22mA, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP27_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP34_ON_MIN";
+
+                MUXNastav(Tester.MUX0.AI00_NEPRIPOJENO, Tester.MUX1.AI01_NASTAVENIE, Tester.MUX2.AI02_Z8_PIN13_CIP, Tester.MUX3.AI03_Z23_PIN1_NASTAVENIE, Tester.MUX4.AI04_TI13, Tester.MUX5.AI05_Z21_PIN3, Tester.MUX6.AI06_TI13, Tester.MUX7.AI07_TI15);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+                MNastav(Tester.MERVST.Ucmax3V0_prh100kohm_p_30mA_220uA_t_22mA, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP34_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP41_ON_MIN";
+
+                MUXNastav(Tester.MUX0.AI00_NEPRIPOJENO, Tester.MUX1.AI01_NASTAVENIE, Tester.MUX2.AI02_Z8_PIN13_CIP, Tester.MUX3.AI03_Z23_PIN1_NASTAVENIE, Tester.MUX4.AI04_TI13, Tester.MUX5.AI05_Z21_PIN3, Tester.MUX6.AI06_TI13, Tester.MUX7.AI07_TI15);
+                DMUXNastav(0, 0, 0, 0, 2, 0, 0, 0);
+                MNastav(Tester.MERVST.Ucmax3V0_prh100kohm_p_30mA_220uA_t_22mA, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP41_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "I_VST_ON_NJB_MIN";
+
+                MNastav(Tester.MERVST._PROUDNJB, 0);
+                wait.ms(100);
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("I_VST_ON_NJB_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP20_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._prazdny, Tester.MUX2._prazdny, Tester.MUX3._U1_nS, Tester.MUX4._prazdny, Tester.MUX5._prazdny, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 0, 4, 0, 0, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP20_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP28_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._prazdny, Tester.MUX2._prazdny, Tester.MUX3._U1_nS, Tester.MUX4._prazdny, Tester.MUX5._prazdny, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 0, 2, 0, 0, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP28_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP35_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._prazdny, Tester.MUX2._prazdny, Tester.MUX3._prazdny, Tester.MUX4._prazdny, Tester.MUX5._U1_nS, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 0, 0, 0, 5, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP35_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP42_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._prazdny, Tester.MUX2._prazdny, Tester.MUX3._prazdny, Tester.MUX4._prazdny, Tester.MUX5._U1_nS, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 0, 0, 0, 2, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP42_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP21_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._U2_3n_4S, Tester.MUX2._prazdny, Tester.MUX3._prazdny, Tester.MUX4._prazdny, Tester.MUX5._prazdny, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 6, 0, 0, 0, 0, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP21_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP29_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._U2_3n_4S, Tester.MUX2._prazdny, Tester.MUX3._prazdny, Tester.MUX4._prazdny, Tester.MUX5._prazdny, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 4, 0, 0, 0, 0, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP29_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP36_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._U2_3n_4S, Tester.MUX2._prazdny, Tester.MUX3._prazdny, Tester.MUX4._prazdny, Tester.MUX5._prazdny, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 1, 0, 0, 0, 0, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP36_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP43_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._U2_3n_4S, Tester.MUX2._prazdny, Tester.MUX3._prazdny, Tester.MUX4._prazdny, Tester.MUX5._prazdny, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 3, 0, 0, 0, 0, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP43_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP9_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._prazdny, Tester.MUX2._U1_nS, Tester.MUX3._prazdny, Tester.MUX4._prazdny, Tester.MUX5._prazdny, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 6, 0, 0, 0, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP9_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP10_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._prazdny, Tester.MUX2._U1_nS, Tester.MUX3._prazdny, Tester.MUX4._prazdny, Tester.MUX5._prazdny, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 4, 0, 0, 0, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP10_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP11_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._prazdny, Tester.MUX2._U1_nS, Tester.MUX3._prazdny, Tester.MUX4._prazdny, Tester.MUX5._prazdny, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 1, 0, 0, 0, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP11_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP12_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._prazdny, Tester.MUX2._U1_nS, Tester.MUX3._prazdny, Tester.MUX4._prazdny, Tester.MUX5._prazdny, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 3, 0, 0, 0, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP12_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP22_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._prazdny, Tester.MUX2._prazdny, Tester.MUX3._U2_n_nS, Tester.MUX4._prazdny, Tester.MUX5._prazdny, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 0, 6, 0, 0, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP22_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP30_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._prazdny, Tester.MUX2._prazdny, Tester.MUX3._U2_n_nS, Tester.MUX4._prazdny, Tester.MUX5._prazdny, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 0, 4, 0, 0, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP30_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP37_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._prazdny, Tester.MUX2._prazdny, Tester.MUX3._U2_n_nS, Tester.MUX4._prazdny, Tester.MUX5._prazdny, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 0, 1, 0, 0, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP37_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP44_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._prazdny, Tester.MUX2._prazdny, Tester.MUX3._U2_n_nS, Tester.MUX4._prazdny, Tester.MUX5._prazdny, Tester.MUX6._KOMUTACE_PODSTAVCE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 0, 3, 0, 0, 0, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP44_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP23_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._K, Tester.MUX2._prazdny, Tester.MUX3._prazdny, Tester.MUX4._prazdny, Tester.MUX5._U2_J_3n_4S, Tester.MUX6._KOMUTACE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 0, 0, 0, 6, 1, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP23_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP31_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._K, Tester.MUX2._prazdny, Tester.MUX3._prazdny, Tester.MUX4._prazdny, Tester.MUX5._U2_J_3n_4S, Tester.MUX6._KOMUTACE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 0, 0, 0, 4, 1, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP31_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP38_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._K, Tester.MUX2._prazdny, Tester.MUX3._prazdny, Tester.MUX4._prazdny, Tester.MUX5._U2_J_3n_4S, Tester.MUX6._KOMUTACE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 0, 0, 0, 1, 1, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP38_ON_MAX", vysledek.ToString(), 2);
+
+                nazev = "U_TP45_ON_MIN";
+
+                MUXNastav(Tester.MUX0._KOMUTACE, Tester.MUX1._K, Tester.MUX2._prazdny, Tester.MUX3._prazdny, Tester.MUX4._prazdny, Tester.MUX5._U2_J_3n_4S, Tester.MUX6._KOMUTACE, Tester.MUX7._prazdny);
+                DMUXNastav(0, 0, 0, 0, 0, 3, 1, 0);
+                MNastav(Tester.MERVST._MAXICCIN, 0);
+                wait.ms(100);
+
+                MCti(out vysledek);
+
+                frm.Uloz_do_table(nazev, vysledek.ToString(), 2);
+                frm.Uloz_do_table("U_TP45_ON_MAX", vysledek.ToString(), 2);
+
+                OdpojSignal();
+            }
         }
     }
 }

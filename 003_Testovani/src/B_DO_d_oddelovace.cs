@@ -447,6 +447,60 @@ namespace Testovani
                 frm.Uloz_do_table("U_TP45_Z12_MAX", val.ToString(), 2);
                 OdpojSignal();
             }
+
+            /// <summary>
+            /// Tests communication between the two USB ports at 1200 Bd through the four inputs,
+            /// one demux route each. Both ports are opened again for every route.
+            /// </summary>
+            static void KOM_IN1()
+            {
+                var inic = "KOM_IN1";
+                // nastaveni vstupu
+                MUXNastav(Tester.MUX0.TCP, Tester.MUX1.NC, Tester.MUX2.NC, Tester.MUX3.NC, Tester.MUX4.NC, Tester.MUX5.TCP_TEST2, Tester.MUX6.NC, Tester.MUX7.NC);
+                DMUXNastav(6, 0, 0, 0, 0, 1, 0, 0);
+                //   Napoj JA
+                ZNastav(4.5, 12);
+                BINNastav(Tester.BINPIN.KALIBZ1P_9V, true);
+                BINNastav(Tester.BINPIN.BIN9, true);
+                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
+                wait.ms(1000);
+                usbC0.Open_Desc("PPZ148C0", 1200);
+                usbC1.Open_Desc("PPZ148C1", 1200);
+                usbC0.SetDtr(false);
+                usbC1.SetDtr(false);
+                frm.Uloz_do_table(inic, TestKomunikace(usbC0, usbC1, 100) ? "OK" : "ERR");
+                //Test 2
+                inic = "KOM_IN2";
+                MUXNastav(Tester.MUX0.TCP, Tester.MUX1.NC, Tester.MUX2.NC, Tester.MUX3.NC, Tester.MUX4.NC, Tester.MUX5.TCP_TEST2, Tester.MUX6.NC, Tester.MUX7.NC);
+                DMUXNastav(4, 0, 0, 0, 0, 3, 0, 0);
+                wait.ms(100);
+                usbC0.Open_Desc("PPZ148C0", 1200);
+                usbC1.Open_Desc("PPZ148C1", 1200);
+                usbC0.SetDtr(false);
+                usbC1.SetDtr(false);
+                frm.Uloz_do_table(inic, TestKomunikace(usbC0, usbC1, 100) ? "OK" : "ERR");
+                //Test 3
+                inic = "KOM_IN3";
+                MUXNastav(Tester.MUX0.TCP, Tester.MUX1.NC, Tester.MUX2.NC, Tester.MUX3.NC, Tester.MUX4.NC, Tester.MUX5.TCP_TEST2, Tester.MUX6.NC, Tester.MUX7.NC);
+                DMUXNastav(2, 0, 0, 0, 0, 5, 0, 0);
+                wait.ms(100);
+                usbC0.Open_Desc("PPZ148C0", 1200);
+                usbC1.Open_Desc("PPZ148C1", 1200);
+                usbC0.SetDtr(false);
+                usbC1.SetDtr(false);
+                frm.Uloz_do_table(inic, TestKomunikace(usbC0, usbC1, 100) ? "OK" : "ERR");
+                //Test 4
+                inic = "KOM_IN4";
+                MUXNastav(Tester.MUX0.TCP, Tester.MUX1.NC, Tester.MUX2.NC, Tester.MUX3.NC, Tester.MUX4.NC, Tester.MUX5.TCP_TEST2, Tester.MUX6.NC, Tester.MUX7.NC);
+                DMUXNastav(0, 0, 0, 0, 0, 7, 0, 0);
+                wait.ms(100);
+                usbC0.Open_Desc("PPZ148C0", 1200);
+                usbC1.Open_Desc("PPZ148C1", 1200);
+                usbC0.SetDtr(false);
+                usbC1.SetDtr(false);
+                frm.Uloz_do_table(inic, TestKomunikace(usbC0, usbC1, 100) ? "OK" : "ERR");
+                OdpojSignal();
+            }
             #endregion
         }
     }

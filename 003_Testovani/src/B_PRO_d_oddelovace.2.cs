@@ -480,6 +480,54 @@ namespace Testovani
 
                 OdpojSignal();
             }
+            /// <summary>
+            /// Calibrates supply 0 at 9 V, then reads TP1 with each of the diodes D4, D2 and D3
+            /// switched on in turn.
+            /// </summary>
+            private static void ZDROJ_KALIBZ0P_9V()
+            {
+                string polozka;
+
+                polozka = "ZDROJ_KALIBZ0P_9V";
+                Testy.MUXNastav(MUX0.sela_20_sv, MUX1.nulxx, MUX2.nulxx, MUX3.nulxx, MUX4.nulxx, MUX5.nulxx, MUX6.sela_2_sv, MUX7.nulxx);
+                Testy.DMUXNastav(7, 0, 0, 0, 0, 0, 0, 0);
+                Testy.ZNastav(9, 0);
+                Testy.MNastav(MERVST.U_DC, 0);
+                Testy.wait.ms(1000);
+                double hodnota = Testy.KalibZ0q(9d, 0.2);
+                Testy.frm.Uloz_do_table(polozka, hodnota.ToString(), 2);
+                Testy.ZNastav(9, 0);
+
+                polozka = "U_TP1_D4_ON_MIN";
+                Testy.MUXNastav(MUX0.nulxx, MUX1.selu_2_sv, MUX2.nulxx, MUX3.nulxx, MUX4.nulxx, MUX5.nulxx, MUX6.sela_2_sv, MUX7.nulxx);
+                Testy.DMUXNastav(0, 2, 0, 0, 0, 0, 0, 0);
+                Testy.BINNastav(BINPIN.BKB_BINV, true);
+                Testy.MNastav(MERVST.U_DC, 0);
+                Testy.wait.ms(1000);
+                Testy.MCti(out hodnota);
+                Testy.frm.Uloz_do_table(polozka, hodnota.ToString(), 2);
+                Testy.frm.Uloz_do_table("U_TP1_D4_ON_MAX", hodnota.ToString(), 2);
+
+                polozka = "U_TP1_D2_ON_MIN";
+                Testy.BINNastav(BINPIN.BKB_BINV, false);
+                Testy.BINNastav(BINPIN.BKA, true);
+                Testy.MNastav(MERVST.U_DC, 0);
+                Testy.wait.ms(1000);
+                Testy.MCti(out hodnota);
+                Testy.frm.Uloz_do_table(polozka, hodnota.ToString(), 2);
+                Testy.frm.Uloz_do_table("U_TP1_D2_ON_MAX", hodnota.ToString(), 2);
+
+                polozka = "U_TP1_D3_ON_MIN";
+                Testy.BINNastav(BINPIN.BKA, false);
+                Testy.BINNastav(BINPIN.BKB, true);
+                Testy.MNastav(MERVST.U_DC, 0);
+                Testy.wait.ms(1000);
+                Testy.MCti(out hodnota);
+                Testy.frm.Uloz_do_table(polozka, hodnota.ToString(), 2);
+                Testy.frm.Uloz_do_table("U_TP1_D3_ON_MAX", hodnota.ToString(), 2);
+
+                OdpojSignal();
+            }
 
         }  //B_PRO_doddelovace
     }  //Testy

@@ -157,6 +157,58 @@ namespace Testovani
                 frm.Uloz_do_table(aktualni_cislo_testu, formTestObrazek.stav ? "OK" : "ERR");
                 OdpojSignal();
             }
+
+            /// <summary>
+            /// Tests communication between the two USB ports at 1200 Bd through each of the four
+            /// B-DO channels: C0 sends into input n and C1 receives from output n, which is routed
+            /// as in B_DO_I_KLID_MIN. Both ports are opened again for every channel.
+            /// </summary>
+            private static void B_DO_KOM_IN1()
+            {
+                string aktualni_cislo_testu;
+
+                aktualni_cislo_testu = "B_DO_KOM_IN1";
+                ZNastav(12.000, 5.000);
+                MUXNastav(MUX0.TCP, MUX1.Odpojit, MUX2.Odpojit, MUX3.Odpojit, MUX4.TZ1, MUX5.Odpojit, MUX6.Odpojit, MUX7.Odpojit);
+                DMUXNastav(6, DMUX1.Odpojit, DMUX2.Odpojit, DMUX3.Odpojit, DMUX4.TP17, DMUX5.Odpojit, DMUX6.Odpojit, DMUX7.Odpojit);
+                wait.ms(1000);
+                usbC0.Open_Desc("PPZ148C0", 1200);
+                usbC1.Open_Desc("PPZ148C1", 1200);
+                usbC0.SetDtr(false);
+                usbC1.SetDtr(false);
+                frm.Uloz_do_table(aktualni_cislo_testu, TestKomunikace(usbC0, usbC1, 100) ? "OK" : "ERR");
+
+                aktualni_cislo_testu = "B_DO_KOM_IN2";
+                MUXNastav(MUX0.TCP, MUX1.Odpojit, MUX2.Odpojit, MUX3.Odpojit, MUX4.TZ1, MUX5.Odpojit, MUX6.Odpojit, MUX7.Odpojit);
+                DMUXNastav(4, DMUX1.Odpojit, DMUX2.Odpojit, DMUX3.Odpojit, DMUX4.Odpojit, DMUX5.Odpojit, DMUX6.Odpojit, DMUX7.Odpojit);
+                wait.ms(100);
+                usbC0.Open_Desc("PPZ148C0", 1200);
+                usbC1.Open_Desc("PPZ148C1", 1200);
+                usbC0.SetDtr(false);
+                usbC1.SetDtr(false);
+                frm.Uloz_do_table(aktualni_cislo_testu, TestKomunikace(usbC0, usbC1, 100) ? "OK" : "ERR");
+
+                aktualni_cislo_testu = "B_DO_KOM_IN3";
+                MUXNastav(MUX0.TCP, MUX1.Odpojit, MUX2.Odpojit, MUX3.Odpojit, MUX4.TZ1, MUX5.Odpojit, MUX6.Odpojit, MUX7.Odpojit);
+                DMUXNastav(2, DMUX1.Odpojit, DMUX2.Odpojit, DMUX3.Odpojit, DMUX4.TP5, DMUX5.Odpojit, DMUX6.Odpojit, DMUX7.Odpojit);
+                wait.ms(100);
+                usbC0.Open_Desc("PPZ148C0", 1200);
+                usbC1.Open_Desc("PPZ148C1", 1200);
+                usbC0.SetDtr(false);
+                usbC1.SetDtr(false);
+                frm.Uloz_do_table(aktualni_cislo_testu, TestKomunikace(usbC0, usbC1, 100) ? "OK" : "ERR");
+
+                aktualni_cislo_testu = "B_DO_KOM_IN4";
+                MUXNastav(MUX0.TCP, MUX1.Odpojit, MUX2.Odpojit, MUX3.Odpojit, MUX4.TZ1, MUX5.Odpojit, MUX6.Odpojit, MUX7.Odpojit);
+                DMUXNastav(0, DMUX1.Odpojit, DMUX2.Odpojit, DMUX3.Odpojit, DMUX4.TP7, DMUX5.Odpojit, DMUX6.Odpojit, DMUX7.Odpojit);
+                wait.ms(100);
+                usbC0.Open_Desc("PPZ148C0", 1200);
+                usbC1.Open_Desc("PPZ148C1", 1200);
+                usbC0.SetDtr(false);
+                usbC1.SetDtr(false);
+                frm.Uloz_do_table(aktualni_cislo_testu, TestKomunikace(usbC0, usbC1, 100) ? "OK" : "ERR");
+                OdpojSignal();
+            }
         }
     }
 }
