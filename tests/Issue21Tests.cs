@@ -50,5 +50,21 @@ namespace Tests
                 Assert.Null(f.Controls.Find("labelPozice1", true)[0].Tag);
             }
         }
+
+        [Fact]
+        public void RefusedSerialNumber_AfterARun_SavesNothing()
+        {
+            string vyr_c = "1" + DateTime.Now.ToString("HHmmssfff");
+            using (FormTest f = new FormTest())
+            {
+                f.txtVyrC.Text = vyr_c;
+                f.Testuj();
+                foreach (string soubor in Directory.GetFiles(Path.Combine(dir, "data"), vyr_c + " *.txt")) File.Delete(soubor);
+                f.txtVyrC.Text = "";
+                f.Testuj();
+                Assert.Contains("Input string was not in a correct format.", f.textBoxResult.Text);
+                Assert.Empty(Directory.GetFiles(Path.Combine(dir, "data"), vyr_c + " *.txt"));
+            }
+        }
     }
 }

@@ -115,6 +115,7 @@ namespace Testovani
             result = false;
             buttonStart.Text = "Stop";
             pictureBoxVysledek.Image = null;
+            grid.DataSource = null;
             textBoxResult.Text = string.Empty;
             textBoxResult.BackColor = SystemColors.Window;
             if (checkBoxMonitor.Checked && frmMon == null)
