@@ -1,8 +1,12 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
+using NetVyrobaXML;
 using RWREG;
 using Testovani;
 using Xunit;
@@ -64,6 +68,47 @@ namespace Tests
                 f.Testuj();
                 Assert.Contains("Input string was not in a correct format.", f.textBoxResult.Text);
                 Assert.Empty(Directory.GetFiles(Path.Combine(dir, "data"), vyr_c + " *.txt"));
+            }
+        }
+
+        static string[] Menu(FormNetVyrobaXML f)
+        {
+            return f.MainMenuStrip.Items.Cast<ToolStripItem>().Concat(((ToolStripMenuItem)f.MainMenuStrip.Items[1]).DropDownItems.Cast<ToolStripItem>())
+                .Select(i => i.Text).ToArray();
+        }
+
+        /// <summary> The test window's message when the operator stops a test. </summary>
+        static string StopTestu()
+        {
+            using (FormTest t = new FormTest())
+                return Assert.Throws<Exception>(() => t.DotazStopTest()).Message;
+        }
+
+        [Fact]
+        public void Czech_MenusAndTestWindowMessages_EnglishAgainAfterSwitchingBack()
+        {
+            CultureInfo kultura = Thread.CurrentThread.CurrentCulture, kulturaUI = Thread.CurrentThread.CurrentUICulture;
+            RWReg.WriteRegCurrUser("Jazyk", "cs-CZ");      // Settings > Language > Čeština, then a restart
+            try
+            {
+                using (FormNetVyrobaXML f = new FormNetVyrobaXML())
+                {
+                    Assert.Equal(new[] { "Test", "Nastavení", "Nápověda", "Ruční komunikace PPZ148", "Tiskárna štítků", "Komunikace modemu", "Jazyk" }, Menu(f));
+                    Assert.Equal("Test ukončen obsluhou", StopTestu());
+                    ToolStripMenuItem jazyk = (ToolStripMenuItem)((ToolStripMenuItem)f.MainMenuStrip.Items[1]).DropDownItems[3];
+                    Assert.Equal(new[] { "Angličtina", "Čeština" }, jazyk.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text));
+                    Assert.Equal(new[] { ": Restartujte prosím program" }, MainProgramTests.Hlasky(() => jazyk.DropDownItems[0].PerformClick()));
+                }
+                using (FormNetVyrobaXML f = new FormNetVyrobaXML())
+                {
+                    Assert.Equal(new[] { "Test", "Settings", "Help", "Manual Communication PPZ148", "Tiskárna štítků", "Modem Communication", "Language" }, Menu(f));
+                    Assert.Equal("Test stopped by the operator", StopTestu());
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = kultura;
+                Thread.CurrentThread.CurrentUICulture = kulturaUI;
             }
         }
     }

@@ -55,7 +55,7 @@ namespace Tests
         }
 
         /// <summary> Runs the job; each dialog or message box it shows is closed and given back as "caption: text". </summary>
-        static List<string> Hlasky(Action job)
+        internal static List<string> Hlasky(Action job)
         {
             List<string> hlasky = new List<string>();
             List<Form> pred = Application.OpenForms.Cast<Form>().ToList();
