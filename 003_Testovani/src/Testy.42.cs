@@ -358,6 +358,147 @@ namespace Testovani
                 jlink.SetValue("PE", 4, false);
                 OdpojSignal();
             }
+
+            /// <summary>
+            /// Modem supply limiter, fed from the modem battery (PC7 on DMUX2, as in Modem): quiescent current,
+            /// short-circuit currents at 3.6 V and 2 V (BIN1 shorts the limiter output, BIN2 and BIN3 the
+            /// branches behind Q25 and Q27), then current and output voltage under the 330 (BIN4) and 600
+            /// (BIN6) loads. Currents are read as Baterie_EVC reads the battery current, voltages as Modem reads
+            /// MOD_CHECK_U.
+            /// </summary>
+            private static void Omezovac_modemu()
+            {
+                OdpojSignal();
+                VybijKondyModem();
+                String test_name = "I_KLID_MIN";
+                DMUXEnable(ADDR.ADDR_DMUX1, false);
+                DMUXEnable(ADDR.ADDR_DMUX2, false);
+                MUXNastav(MUX0.MUX_OP_0, MUX1.MUX_OP_0, MUX2.MUX_OP_0, MUX3.MUX_OP_0, MUX4.MUX_OP_0, MUX5.MUX_OP_0, MUX6.MUX_OP_0, MUX7.MUX_OP_0);
+                ZNastav(0, 3.6);
+                BINNastav(BINPIN.PC7, true, ADDR.ADDR_DMUX2);
+                MNastav(MERVST.MERV7, 0);
+                wait.ms(500);
+                double value;
+                CekejNaInterval(test_name, out value, 3, 100, 5000, 300);
+                CtiPrumer(out value, 100, 300);
+                frm.Uloz_do_table(test_name, value.ToString(), 1);
+                frm.Uloz_do_table("I_KLID_MAX", value.ToString(), 1);
+
+                (string parametr, double U, BINPIN zkrat)[] zkraty = new (string parametr, double U, BINPIN zkrat)[]
+                {
+                    ("I_ZKRAT_3V6", 3.6, BINPIN.BIN1),
+                    ("I_ZKRAT_Q25_3V6", 3.6, BINPIN.BIN2),
+                    ("I_ZKRAT_Q27_3V6", 3.6, BINPIN.BIN3),
+                    ("I_ZKRAT_2V", 2.0, BINPIN.BIN1),
+                    ("I_ZKRAT_Q25_2V", 2.0, BINPIN.BIN2),
+                    ("I_ZKRAT_Q27_2V", 2.0, BINPIN.BIN3)
+                };
+                foreach (var z in zkraty)
+                {
+                    ZNastav(0, z.U);
+                    BINNastav(z.zkrat, true, ADDR.ADDR_DMUX2);
+                    wait.ms(1000);
+                    MCti(out value);
+                    frm.Uloz_do_table(z.parametr + "_MIN", value.ToString(), 1);
+                    frm.Uloz_do_table(z.parametr + "_MAX", value.ToString(), 1);
+                    BINNastav(z.zkrat, false, ADDR.ADDR_DMUX2);
+                    wait.ms(100);
+                }
+
+                (string proud, string napeti, BINPIN zatez)[] zateze = new (string proud, string napeti, BINPIN zatez)[]
+                {
+                    ("I_LOAD_330", "U_OMEZ_330", BINPIN.BIN4),
+                    ("I_LOAD_600", "U_LOAD_600", BINPIN.BIN6)
+                };
+                ZNastav(0, 3.6);
+                foreach (var z in zateze)
+                {
+                    DMUXEnable(ADDR.ADDR_DMUX1, false);
+                    DMUXEnable(ADDR.ADDR_DMUX2, false);
+                    MUXNastav(MUX0.MUX_OP_0, MUX1.MUX_OP_0, MUX2.MUX_OP_0, MUX3.MUX_OP_0, MUX4.MUX_OP_0, MUX5.MUX_OP_0, MUX6.MUX_OP_0, MUX7.MUX_OP_0);
+                    MNastav(MERVST.MERV7, 0);
+                    BINNastav(z.zatez, true, ADDR.ADDR_DMUX2);
+                    wait.ms(1000);
+                    MCti(out value);
+                    frm.Uloz_do_table(z.proud + "_MIN", value.ToString(), 1);
+                    frm.Uloz_do_table(z.proud + "_MAX", value.ToString(), 1);
+
+                    MUXNastav(MUX0.MUX_OP_0, MUX1.MUX_OP_0, MUX2.MUX_OP_0, MUX3.MUX_OP_0, MUX4.MUX_OP_0, MUX5.MUX_OP_0, MUX6.MUX_OP_1, MUX7.MUX_OP_2);
+                    DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0, ADDR.ADDR_DMUX2);
+                    MNastav(MERVST.MERV1, 0);
+                    wait.ms(100);
+                    MCti(out value);
+                    frm.Uloz_do_table(z.napeti + "_MIN", value.ToString(), 2);
+                    frm.Uloz_do_table(z.napeti + "_MAX", value.ToString(), 2);
+                    BINNastav(z.zatez, false, ADDR.ADDR_DMUX2);
+                    wait.ms(100);
+                }
+                BINNastav(BINPIN.PC7, false, ADDR.ADDR_DMUX2);
+                OdpojSignal();
+            }
+
+            /// <summary>
+            /// Modem battery, as Baterie_EVC for the EVC battery but on DMUX2 (PC7 there connects the modem
+            /// battery, as in Modem): voltage and current after connecting, quiescent current once settled,
+            /// then the battery limiter as EVC_CHECK reads EVC_OMEZ, with the current flowing from the battery
+            /// (D) and back into it from the board supply (R).
+            /// </summary>
+            private static void Baterie_modemu()
+            {
+                OdpojSignal();
+                VybijKondyModem();
+                String test_name = "BATM_POL_U_MIN";
+                DMUXEnable(ADDR.ADDR_DMUX1, false);
+                DMUXEnable(ADDR.ADDR_DMUX2, false);
+                MUXNastav(MUX0.MUX_OP_0, MUX1.MUX_OP_0, MUX2.MUX_OP_0, MUX3.MUX_OP_0, MUX4.MUX_OP_0, MUX5.MUX_OP_0, MUX6.MUX_OP_1, MUX7.MUX_OP_2);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0, ADDR.ADDR_DMUX2);
+                MNastav(MERVST.MERV1, 0);
+                wait.ms(100);
+                ZNastav(0, 3.6);
+                BINNastav(BINPIN.PC7, true, ADDR.ADDR_DMUX2);
+                wait.ms(500);
+                double value;
+                CekejNaInterval(test_name, out value, 3, 100, 5000, 300);
+                frm.Uloz_do_table(test_name, value.ToString(), 2);
+                frm.Uloz_do_table("BATM_POL_U_MAX", value.ToString(), 2);
+
+                test_name = "BATM_POL_I_MIN";
+                DMUXEnable(ADDR.ADDR_DMUX1, false);
+                DMUXEnable(ADDR.ADDR_DMUX2, false);
+                MUXNastav(MUX0.MUX_OP_0, MUX1.MUX_OP_0, MUX2.MUX_OP_0, MUX3.MUX_OP_0, MUX4.MUX_OP_0, MUX5.MUX_OP_0, MUX6.MUX_OP_0, MUX7.MUX_OP_0);
+                MNastav(MERVST.MERV7, 0);
+                wait.ms(100);
+                CekejNaInterval(test_name, out value, 3, 100, 3000, 0);
+                CtiPrumer(out value, 100, 300);
+                frm.Uloz_do_table(test_name, value.ToString(), 1);
+                frm.Uloz_do_table("BATM_POL_I_MAX", value.ToString(), 1);
+
+                test_name = "BATM_I_KLID_MIN";
+                CekejNaInterval(test_name, out value, 3, 100, 15000, 1000);
+                CtiPrumer(out value, 100, 2000);
+                frm.Uloz_do_table(test_name, value.ToString(), 1);
+                frm.Uloz_do_table("BATM_I_KLID_MAX", value.ToString(), 1);
+
+                test_name = "BATM_OMEZ_D_MIN";
+                DMUXEnable(ADDR.ADDR_DMUX1, false);
+                DMUXEnable(ADDR.ADDR_DMUX2, false);
+                MUXNastav(MUX0.MUX_OP_1, MUX1.MUX_OP_0, MUX2.MUX_OP_0, MUX3.MUX_OP_0, MUX4.MUX_OP_0, MUX5.MUX_OP_0, MUX6.MUX_OP_0, MUX7.MUX_OP_1);
+                DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0, ADDR.ADDR_DMUX2);
+                MNastav(MERVST.MERV0, 0);
+                wait.ms(100);
+                CekejNaInterval(test_name, out value, 3, 100, 3000, 300);
+                frm.Uloz_do_table(test_name, value.ToString(), 0);
+                frm.Uloz_do_table("BATM_OMEZ_D_MAX", value.ToString(), 0);
+
+                test_name = "BATM_OMEZ_R_MIN";
+                ZNastav(3.6, 0);
+                wait.ms(100);
+                CekejNaInterval(test_name, out value, 3, 100, 3000, 300);
+                frm.Uloz_do_table(test_name, value.ToString(), 0);
+                frm.Uloz_do_table("BATM_OMEZ_R_MAX", value.ToString(), 0);
+                BINNastav(BINPIN.PC7, false, ADDR.ADDR_DMUX2);
+                OdpojSignal();
+            }
         }
     }
 }
