@@ -1,5 +1,5 @@
 // Stand-in for the PPZ148 tester hardware behind its FTDI channel A ("PPZ148CA"): Modbus RTU slaves A1 (tester board)
-// and A2 (needle-bed board with the DMUX and BIN outputs), each a register bank that keeps what is written.
+// and A2, A3 (needle-bed boards with the DMUX and BIN outputs), each a register bank that keeps what is written.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +28,8 @@ namespace FTD2XX_NET
             ZapisFloat(a2, 0x70, 25);                                         // temperature [C]
             Registry[1] = a1;
             Registry[2] = a2;
+            Registry[3] = new ushort[0x100];
+            Registry[3][20] = 3;
         }
 
         static void ZapisIdent(ushort[] r, uint vyrCislo, string idn)
