@@ -82,13 +82,7 @@ namespace Tests
         [Fact]
         public void JLink_SetValue_ReadModifyWriteThroughGdbServerAtConfiguredPorts()
         {
-            string cpu = Testy.elcorLite_d_zakladni_modA.cpuType, h = Path.Combine(Application.StartupPath, "GPIO", cpu);
-            Directory.CreateDirectory(h);   // the chip's headers (GPIO\<cpu>), as shipped with the program
-            File.WriteAllText(Path.Combine(h, "efm32gg11b320f2048.h"), "#define CMU_BASE (0x400E4000UL)\n#define GPIO_BASE (0x40088000UL)\n" +
-                "/** @brief CMU */\ntypedef struct {\n  __IOM uint32_t CTRL;\n} CMU_TypeDef;\n");
-            File.WriteAllText(Path.Combine(h, "efm32gg11b_gpio_p.h"), "/** @brief GPIO_P */\ntypedef struct {\n  __IOM uint32_t CTRL;\n  __IOM uint32_t MODEL;\n" +
-                "  __IOM uint32_t MODEH;\n  __IOM uint32_t DOUT;\n  uint32_t RESERVED0[2U];\n  __IOM uint32_t DOUTTGL;\n  __IM uint32_t DIN;\n} GPIO_P_TypeDef;\n");
-            File.WriteAllText(Path.Combine(h, "efm32gg11b_gpio.h"), "typedef struct {\n  GPIO_P_TypeDef P[12U];\n} GPIO_TypeDef;\n");
+            string cpu = Testy.elcorLite_d_zakladni_modA.cpuType;   // its headers (GPIO\<cpu>) are shipped with the program
             PropertyInfo[] nastaveni = new[] { typeof(NetVyrobaServer), typeof(Tester.TesterPPZ148), typeof(JLink), typeof(USBFLASHPROEFM.USBFlashProEFM),
                 typeof(USBFLASHPRO430.USBFlashPro430) }.SelectMany(t => t.GetProperties(BindingFlags.Public | BindingFlags.Static)).Where(p => p.Name.StartsWith("Config")).ToArray();
             object[] puvodni = nastaveni.Select(p => p.GetValue(null)).ToArray();

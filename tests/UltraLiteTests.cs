@@ -24,14 +24,6 @@ namespace Tests
         [Fact]
         public void ZakladniNB_RobotMode_SwitchesMovedByRobot()
         {
-            string cpu = "EFM32GG11B320F2048", h = Path.Combine(dir, "GPIO", cpu);
-            Directory.CreateDirectory(h);   // the chip's headers (GPIO\<cpu>), as shipped with the program
-            File.WriteAllText(Path.Combine(h, "efm32gg11b320f2048.h"), "#define CMU_BASE (0x400E4000UL)\n#define GPIO_BASE (0x40088000UL)\n/** @brief CMU */\ntypedef struct {\n" +
-                string.Concat(new[] { "CTRL", "ROUTELOC0", "ROUTEPEN", "LFXOCTRL", "OSCENCMD", "HFBUSCLKEN0", "HFCLKSEL", "HFPRESC", "HFEXPPRESC" }.Select(r => "  __IOM uint32_t " + r + ";\n")) + "} CMU_TypeDef;\n");
-            File.WriteAllText(Path.Combine(h, "efm32gg11b_gpio_p.h"), "/** @brief GPIO_P */\ntypedef struct {\n  __IOM uint32_t CTRL;\n  __IOM uint32_t MODEL;\n" +
-                "  __IOM uint32_t MODEH;\n  __IOM uint32_t DOUT;\n  uint32_t RESERVED0[2U];\n  __IOM uint32_t DOUTTGL;\n  __IM uint32_t DIN;\n} GPIO_P_TypeDef;\n");
-            File.WriteAllText(Path.Combine(h, "efm32gg11b_gpio.h"), "typedef struct {\n  GPIO_P_TypeDef P[12U];\n} GPIO_TypeDef;\n");
-
             string adresa = new IniReader(Path.Combine(dir, "NetVyrobaXML.ini")).GetValue("Server", "IPAddress");
             TcpListener volny = new TcpListener(IPAddress.Parse(adresa), 0);
             volny.Start();
