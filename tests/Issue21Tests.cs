@@ -35,7 +35,7 @@ namespace Tests
         [Fact]
         public void ModemTest_TimedOutModem_ResultSavedAndPositionFreed()
         {
-            string vyr_c = "1" + DateTime.Now.ToString("HHmmssfff");
+            string vyr_c = "3" + DateTime.Now.ToString("HHmmssfff");
             RWReg.WriteRegCurrUser("FormTestKomunikace", "GPRS_IP", "127.0.0.1", "");
             RWReg.WriteRegCurrUser("FormTestKomunikace", "GPRS_Port", 0, 13000);
             using (FormTestKomunikace f = new FormTestKomunikace())

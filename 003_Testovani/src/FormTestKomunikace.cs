@@ -520,14 +520,14 @@ namespace Testovani
                   // A non-numeric NAMERENO means an error text was already written (such as an
                   // IMEI mismatch), so the device is saved at once instead of counting further.
                   if (!DB.IsNumeric(dr["NAMERENO"].ToString()))
-                    Uloz_test(Convert.ToInt32(dr["ID_VYR_C"]));
+                    Uloz_test((uint)dr["ID_VYR_C"]);
                   if(DB.IsNumeric(dr["NAMERENO"].ToString()))
                   {
                     dr["NAMERENO"] = Convert.ToInt32(dr["NAMERENO"]) + 1;
                     if (Convert.ToInt32(dr["NAMERENO"]) > Convert.ToInt32(dr["HODNOTA"]))
                     {
                       dr["NAMERENO"] = "ERR(timeOut=" + dr["HODNOTA"] + ")";
-                      Uloz_test(Convert.ToInt32(dr["ID_VYR_C"]));
+                      Uloz_test((uint)dr["ID_VYR_C"]);
                     }
 
                   }
@@ -589,7 +589,7 @@ namespace Testovani
                   // Signal and message result are taken only when a pending GPRS_SIGNAL row
                   // exists; the slot is then released and the whole device is saved.
                   gprs._poleRegistraci[registrated] = null;
-                  Uloz_test(Convert.ToInt32(rows3[0]["ID_VYR_C"]));
+                  Uloz_test((uint)rows3[0]["ID_VYR_C"]);
                 }
               }
               for (int j = 1; j <= 10; j++)
@@ -642,7 +642,7 @@ namespace Testovani
     /// Evaluates one parameter row of a device, marks it tested and colours its position and grid
     /// cell. It returns true when the row is absent.
     /// </summary>
-    private bool Uloz_stav(int id_vyr_c, string parametr)
+    private bool Uloz_stav(uint id_vyr_c, string parametr)
     {
       bool stav = true;
       DataRow[] rows = tab.Select("ID_VYR_C = " + id_vyr_c.ToString() + " AND PARAMETR = '" + parametr + "'", string.Empty);
@@ -670,7 +670,7 @@ namespace Testovani
       return stav;
     }
 
-    private void Uloz_test(int id_vyr_c)
+    private void Uloz_test(uint id_vyr_c)
     {
       try
       {
@@ -746,12 +746,12 @@ namespace Testovani
       txtVyrC.Refresh();
     }
 
-    private int VratIdGrid(int intHodnota1, string colName1, int intHodnota2, string colName2, DataGridView grid)
+    private int VratIdGrid(int intHodnota1, string colName1, uint intHodnota2, string colName2, DataGridView grid)
     {
-      if (grid.Rows.Count.Equals(0) || grid.Columns[colName1].ValueType != typeof(int) || !new[] { typeof(int), typeof(uint) }.Contains(grid.Columns[colName2].ValueType))
+      if (grid.Rows.Count.Equals(0) || grid.Columns[colName1].ValueType != typeof(int) || grid.Columns[colName2].ValueType != typeof(uint))
         throw new Exception("fce VratIdGrid(grid.Rows.Count.Equals(0) || grid.Columns[colName].ValueType != typeof(string))");
       foreach (DataGridViewRow row in grid.Rows)
-        if ((int)row.Cells[colName1].Value == intHodnota1 && Convert.ToInt32(row.Cells[colName2].Value) == intHodnota2)
+        if ((int)row.Cells[colName1].Value == intHodnota1 && (uint)row.Cells[colName2].Value == intHodnota2)
           return row.Index;
       return int.MinValue;
     }
