@@ -70,16 +70,23 @@ namespace EXCEL
                     SpreadsheetDocument.Create(_filepath, SpreadsheetDocumentType.Workbook))
                 {
                     WorkbookPart workbookPart;
+                    uint styleOffset = 0;
                     if (fileExists)
                     {
                         workbookPart = spreadsheetDocument.WorkbookPart;
-                        // The stylesheet is added only when the workbook has none; the cell style
-                        // indices used below refer to the order in CreateStylesheet.
+                        // The stylesheet is added when the workbook has none; otherwise the formats
+                        // from CreateStylesheet are appended and the indices below shift by styleOffset.
                         if (workbookPart.GetPartsOfType<WorkbookStylesPart>().Count() == 0)
                         {
                             var stylesPart = workbookPart.AddNewPart<WorkbookStylesPart>();
                             stylesPart.Stylesheet = CreateStylesheet();
                             stylesPart.Stylesheet.Save();
+                        }
+                        else
+                        {
+                            var existingStyles = workbookPart.GetPartsOfType<WorkbookStylesPart>().First().Stylesheet;
+                            styleOffset = AppendStyles(existingStyles);
+                            existingStyles.Save();
                         }
                     }
                     else
@@ -96,9 +103,9 @@ namespace EXCEL
                     {
                         sheets = workbookPart.Workbook.AppendChild(new Sheets());
                     }
-                    // Sheet ids continue after the sheets already present, for example 3 existing
-                    // sheets gives 4, and the id is incremented for every sheet added.
-                    uint sheetId = (uint)(sheets.Count() + 1);
+                    // Sheet ids continue after the highest id already present, for example a highest
+                    // id of 3 gives 4, and the id is incremented for every sheet added.
+                    uint sheetId = sheets.Elements<Sheet>().Select(s => s.SheetId?.Value ?? 0u).DefaultIfEmpty(0u).Max() + 1;
 
                     int columnCount = visibleColumns.Count;
                     bool hasHeader = !string.IsNullOrEmpty(nadpis);
@@ -170,7 +177,7 @@ namespace EXCEL
                         {
                             var col = visibleColumns[colIndex];
                             // Style 5 is the bold header format.
-                            var headerCell = ConstructCell(col.HeaderText, CellValues.String, 5, GetCellReference(colIndex + 1, currentRowIndex));
+                            var headerCell = ConstructCell(col.HeaderText, CellValues.String, 5 + styleOffset, GetCellReference(colIndex + 1, currentRowIndex));
                             headerRow.Append(headerCell);
                         }
                         sheetData.Append(headerRow);
@@ -240,7 +247,7 @@ namespace EXCEL
                                 dataRow.Append(ConstructCell(
                                     cellValue,
                                     cellDataType,
-                                    styleIndex,
+                                    styleIndex == 0 ? 0u : styleIndex + styleOffset,
                                     cellRef
                                 ));
                             }
@@ -332,6 +339,42 @@ namespace EXCEL
             );
 
             return stylesheet;
+        }
+
+        private static uint AppendStyles(Stylesheet stylesheet)
+        {
+            var source = CreateStylesheet();
+            if (stylesheet.NumberingFormats == null)
+                stylesheet.NumberingFormats = new NumberingFormats();
+            var numberingFormats = stylesheet.NumberingFormats;
+            uint numFmtId = Math.Max(163u, numberingFormats.Elements<NumberingFormat>().Select(n => n.NumberFormatId?.Value ?? 0u).DefaultIfEmpty(0u).Max()) + 1;
+            var idMap = new Dictionary<uint, uint>();
+            foreach (var format in source.NumberingFormats.Elements<NumberingFormat>())
+            {
+                idMap[format.NumberFormatId.Value] = numFmtId;
+                numberingFormats.Append(new NumberingFormat { NumberFormatId = numFmtId++, FormatCode = StringValue.FromString(format.FormatCode.Value) });
+            }
+            numberingFormats.Count = (uint)numberingFormats.ChildElements.Count;
+
+            uint boldFontId = (uint)stylesheet.Fonts.ChildElements.Count;
+            stylesheet.Fonts.Append(new DocumentFormat.OpenXml.Spreadsheet.Font(new Bold()));
+            stylesheet.Fonts.Count = (uint)stylesheet.Fonts.ChildElements.Count;
+
+            if (stylesheet.CellFormats == null)
+                stylesheet.CellFormats = new CellFormats(new CellFormat());
+            var cellFormats = stylesheet.CellFormats;
+            uint offset = (uint)cellFormats.ChildElements.Count - 1;
+            foreach (var format in source.CellFormats.Elements<CellFormat>().Skip(1))
+            {
+                var copy = (CellFormat)format.CloneNode(true);
+                if (idMap.TryGetValue(copy.NumberFormatId.Value, out uint newId))
+                    copy.NumberFormatId = newId;
+                if (copy.FontId.Value == 1)
+                    copy.FontId = boldFontId;
+                cellFormats.Append(copy);
+            }
+            cellFormats.Count = (uint)cellFormats.ChildElements.Count;
+            return offset;
         }
 
         /// <summary>
