@@ -595,9 +595,9 @@ namespace GenDB
                 if (changes != null && changes.Tables[table].Rows.Count > 0)
                 {
                     count = ad.Update(ds, table);
-                    // AcceptChanges runs on the whole data set, so pending changes in other tables
-                    // are marked as saved too.
-                    ds.AcceptChanges();
+                    // AcceptChanges runs only on the saved table, so pending changes in other
+                    // tables stay pending.
+                    ds.Tables[table].AcceptChanges();
                     changes.Dispose();
                 }
                 return count;
