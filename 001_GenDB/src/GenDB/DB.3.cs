@@ -82,7 +82,7 @@ namespace GenDB
         public static string Get_Zakazka_By_VyrC(string vyr_c)
         {
             string sql;
-            sql = "SELECT DISTINCT dbo.C_OBJEDNAVKA.OBJEDNAVKA, dbo.C_VYR_C.ZAKAZKA, dbo.C_VYR_C.VYR_C " +
+            sql = "SELECT DISTINCT dbo.C_VYR_C.ZAKAZKA, dbo.C_OBJEDNAVKA.OBJEDNAVKA, dbo.C_VYR_C.VYR_C " +
            "FROM dbo.C_VYR_C INNER JOIN " +
                      "dbo.C_OBJEDNAVKA ON dbo.C_VYR_C.ID_OBJEDNAVKA = dbo.C_OBJEDNAVKA.ID_OBJEDNAVKA " +
            "WHERE (dbo.C_VYR_C.VYR_C = N'" + SqlText(vyr_c) + "') AND (dbo.C_VYR_C.ZAKAZKA IS NOT NULL)";
@@ -111,7 +111,8 @@ namespace GenDB
             {
                 string sql;
                 sql = @"SELECT v.VERZE_DPS FROM C_VYR_C v WHERE v.VYR_C = '" + SqlText(vyr_c) + @"'";
-                return (DB.CommandScalar(sql, DB.Con).ToString() != null ? DB.CommandScalar(sql, DB.Con).ToString() : "");
+                object obj = DB.CommandScalar(sql, DB.Con);
+                return (obj != null ? obj.ToString() : "");
             }
             return "";
         }
