@@ -192,7 +192,7 @@ namespace GenDB {
                             "INNER JOIN C_VYR_C AS C_VYR_C_2 ON C_VYR_C_PODSEST.ID_VYR_C = C_VYR_C_2.ID_VYR_C " +
                             "INNER JOIN C_SESTAVA AS C_SESTAVA_2 ON C_VYR_C_2.ID_SESTAVA = C_SESTAVA_2.ID_SESTAVA " +
                             "INNER JOIN C_SESTAVA ON C_VYR_C.ID_SESTAVA = C_SESTAVA.ID_SESTAVA " +
-                            "INNER JOIN C_OBJEDNAVKA AS C_OBJEDNAVKA_2 ON C_VYR_C_2.ID_OBJEDNAVKA = C_OBJEDNAVKA_2.ID_OBJEDNAVKA " +
+                            "left outer JOIN C_OBJEDNAVKA AS C_OBJEDNAVKA_2 ON C_VYR_C_2.ID_OBJEDNAVKA = C_OBJEDNAVKA_2.ID_OBJEDNAVKA " +
                             "left outer JOIN C_OBJEDNAVKA AS C_OBJEDNAVKA ON C_VYR_C.ID_OBJEDNAVKA = C_OBJEDNAVKA.ID_OBJEDNAVKA";
 
                 //Tab_FlashPodvyr #2.část SQL pro DataGrid1 WHERE
