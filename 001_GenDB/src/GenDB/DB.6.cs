@@ -119,7 +119,8 @@ namespace GenDB
                 string s = "SELECT C_SESTAVA.ID_SESTAVA,  " +  DB.sqlSestava + ", " +
                         DB.sqlOperace + ", C_OPERACE_PODSEST.ID_PODSEST," + 
                         " C_OPERACE_POR_CISLO.ID_OPERACE_POR_CISLO, C_OPERACE.ID_OPERACE FROM  C_OPERACE INNER JOIN C_OPERACE_POR_CISLO ON C_OPERACE.ID_OPERACE = C_OPERACE_POR_CISLO.ID_OPERACE RIGHT OUTER JOIN C_SESTAVA" +
-                        " ON C_OPERACE_POR_CISLO.ID_SESTAVA = C_SESTAVA.ID_SESTAVA ";
+                        " ON C_OPERACE_POR_CISLO.ID_SESTAVA = C_SESTAVA.ID_SESTAVA" +
+                        " LEFT OUTER JOIN C_OPERACE_PODSEST ON C_OPERACE_POR_CISLO.ID_OPERACE_POR_CISLO = C_OPERACE_PODSEST.ID_OPERACE_POR_CISLO ";
                 return s;
             }
         }
