@@ -232,7 +232,7 @@ namespace GenDB
             // "00042" and ("123456", 3) stays "123456". Null text throws.
             if (textt.Length < pocet)
             {
-                for (int i = 1; i <= pocet - textt.Length; i++)
+                for (int i = 1, chybi = pocet - textt.Length; i <= chybi; i++)
                 {
                     textt = "0" + textt;
                 }
@@ -784,13 +784,15 @@ namespace GenDB
             {
                 string nameT = row["TABLE_NAME"].ToString();
                 string schemaName = row["TABLE_SCHEMA"].ToString();
-                // The else belongs to the inner if, so an empty predpona adds nothing. With a
-                // prefix, every view is added whether or not it matches.
+                // An empty predpona adds every view. With a prefix, only views whose names start
+                // with it are added.
                 if (predpona != string.Empty)
+                {
                     if (nameT.Length >= predpona.Length && nameT.IndexOf(predpona, 0, predpona.Length) >= 0)
                         combo.Items.Add(schemaName + "." + nameT);
-                    else
-                        combo.Items.Add(schemaName + "." + nameT);
+                }
+                else
+                    combo.Items.Add(schemaName + "." + nameT);
             }
         }
         public static void ViewsToCombo(System.Windows.Forms.ComboBox combo, System.Data.SqlClient.SqlConnection con)
