@@ -359,7 +359,7 @@ namespace Testovani
                 // The negative side is read directly without the divider, with the source raised
                 // to 14.8.
                 ZNastav(0, 14.8);
-                BINNastav(Tester.BINPIN.KALIB, true);
+                BINNastav(Tester.BINPIN.KALIB, false);
                 BINNastav(Tester.BINPIN.EDT_INIC, true);
                 MNastav(Tester.MERVST.NAPETI_32V, 0);
 
