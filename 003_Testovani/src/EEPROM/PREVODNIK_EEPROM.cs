@@ -683,9 +683,9 @@ namespace EEPROM
             CheckSum = BitConverter.ToUInt16(Buff, Offset);
             Offset += 2;
 
-            // The sum covers Buff from index 0 (see CRCCheckSum), so the result only reflects this
-            // block when Offset is 0.
-            checkSumOK = CheckSum.Equals(CRCCheckSum(Buff));
+            // The sum covers index 0 onward (see CRCCheckSum), so it is taken over a copy of this
+            // block alone.
+            checkSumOK = CheckSum.Equals(CRCCheckSum(Buff.Skip(Offset - StructSize).Take(StructSize).ToArray()));
         }
 
         /// <summary>
@@ -841,7 +841,7 @@ namespace EEPROM
                 Buff[Offset++] = free10[i];
 
             // Must stay the last step: the sum is taken over bytes already placed in Buff.
-            Buffer.BlockCopy(BitConverter.GetBytes(CRCCheckSum(Buff)), 0, Buff, Offset, 2);
+            Buffer.BlockCopy(BitConverter.GetBytes(CRCCheckSum(Buff.Skip(Offset - (StructSize - 2)).Take(StructSize - 2).ToArray())), 0, Buff, Offset, 2);
             Offset += 2;
         }
 
