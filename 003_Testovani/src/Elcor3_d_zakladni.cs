@@ -73,15 +73,14 @@ namespace Testovani
                 par = "I2C_SDA/SCL_0";
                 byte[] pole = new byte[1];
                 byte[] Data = PELMELIO.Pelmelio.ProtPelmelio(usbC0, PacketGroup.GetI2cMode_147, heo, Data: pole, timeout: 3500, pokusy: 3);
-                // Data[1] and Data[2] are indexed directly, so a reply shorter than three bytes
-                // throws an IndexOutOfRangeException instead of recording ERR.
-                frm.Uloz_do_table(par, !(Data[1] == 0xFF || Data[2] == 0xFF) ? "OK" : "ERR");
+                // A reply shorter than three bytes is recorded as ERR.
+                frm.Uloz_do_table(par, Data.Length >= 3 && !(Data[1] == 0xFF || Data[2] == 0xFF) ? "OK" : "ERR");
 
                 par = "I2C_SDA/SCL_1";
-                // This reports OK only when the first reply byte equals 1. An empty reply throws
-                // an IndexOutOfRangeException instead of recording ERR.
+                // This reports OK only when the first reply byte equals 1. An empty reply is
+                // recorded as ERR.
                 byte[] data = PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.GET_I2C_STATE);
-                frm.Uloz_do_table(par, data[0].Equals((byte)(1)) ? "OK" : "ERR");
+                frm.Uloz_do_table(par, data.Length > 0 && data[0].Equals((byte)(1)) ? "OK" : "ERR");
 
                 par = "TXD/RXD_IB0";
                 byte[] test_IntBus0 = { };
@@ -143,11 +142,11 @@ namespace Testovani
                 // sounder paths are released, so the current taken next is the sleep current.
                 NastavKomunikaciHIE();
                 UspiProcesor(usbC0);
-                // These pins were set on the 0x4 board above but are cleared here on the 0x2
-                // board. Only ELCOR3_D_ZAKL_PIEZO_V_OUT was set on 0x2.
+                // The ON/OFF and RES pins were set on the 0x4 board above and are handled here on
+                // the same board. Only ELCOR3_D_ZAKL_PIEZO_V_OUT was set on 0x2.
                 BINNastav(Tester.BINPIN.ELCOR3_D_ZAKL_PIEZO_V_OUT, false, ModbusPPZ.ADDR.PPZ309_0x2);
-                BINNastav(Tester.BINPIN.ELCOR3_D_ZAKL_PIEZO_ON_OFF, false, ModbusPPZ.ADDR.PPZ309_0x2);
-                BINNastav(Tester.BINPIN.ELCOR3_D_ZAKL_PIEZO_RES, true, ModbusPPZ.ADDR.PPZ309_0x2);
+                BINNastav(Tester.BINPIN.ELCOR3_D_ZAKL_PIEZO_ON_OFF, false, ModbusPPZ.ADDR.PPZ309_0x4);
+                BINNastav(Tester.BINPIN.ELCOR3_D_ZAKL_PIEZO_RES, true, ModbusPPZ.ADDR.PPZ309_0x4);
                 DMUXEnable(ModbusPPZ.ADDR.PPZ309_0x2, false);
                 DMUXEnable(ModbusPPZ.ADDR.PPZ309_0x4, false);
 
