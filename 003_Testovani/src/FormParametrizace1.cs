@@ -55,7 +55,7 @@ namespace Testovani
             VyplnAnalog(param);
 
 
-            for (int i = 0; i < AnalogProInicializaci.Count; i++)
+            for (int i = 0; i < AnalogProInicializaci.Count && i + 3 < boxy.Length; i++)
             {
                 // The offset of 3 skips the device, CPU and input board boxes. List items 0 and 1
                 // are the two slots inserted by VyplnAnalog, and they land on the PT1000 boxes.
@@ -303,9 +303,10 @@ namespace Testovani
         /// </summary>
         private void textVC_KeyDown(object sender, KeyEventArgs e)
         {
-            if (sender == textPristroj) VyrobniCislo = GetUInt32Safe(textPristroj.Text);
-            if (sender == textBoxCPU) VyrobniCisloCPU = GetUInt32Safe(textBoxCPU.Text);
-            if (sender == textVstupniDeska) VyrC_VstupniDeska = GetUInt32Safe(textVstupniDeska.Text);
+            UInt32 cislo;
+            if (sender == textPristroj && e.KeyCode == Keys.Return && UInt32.TryParse(textPristroj.Text.Trim(), out cislo)) VyrobniCislo = cislo;
+            if (sender == textBoxCPU && e.KeyCode == Keys.Return && UInt32.TryParse(textBoxCPU.Text.Trim(), out cislo)) VyrobniCisloCPU = cislo;
+            if (sender == textVstupniDeska && e.KeyCode == Keys.Return && UInt32.TryParse(textVstupniDeska.Text.Trim(), out cislo)) VyrC_VstupniDeska = cislo;
 
             if (sender == textPT1000) AnalogProInicializaci[0].VyrobniCislo = GetUInt32Safe(textPT1000.Text);
             if (sender == textPT1000_2) AnalogProInicializaci[1].VyrobniCislo = GetUInt32Safe(textPT1000_2.Text);
