@@ -128,6 +128,10 @@ namespace Testovani
         frmMon = null;
         monitor = null;
         Testy.monitor = null;
+        Gprs._monitor = null;
+        USB.monitor = null;
+        Pelmelio.monitor = null;
+        Modbus.monitor = null;
       }
       // ukladaní 
       RWReg.WriteRegCurrUserForm(this, splitContainer1, null, null, null);
@@ -204,6 +208,7 @@ namespace Testovani
     {
       if (e.KeyCode == Keys.Return)
       {
+        textBoxKeyDown = true;
         // The scanned text is written to the registry before the position is assigned.
         RWReg.WriteRegCurrUser("Testuj", "txtVyrC", txtVyrC.Text, "");
         NewPozice();
@@ -211,7 +216,6 @@ namespace Testovani
           ButtonStart_Click(this, new EventArgs());
         txtVyrC.Focus();
         txtVyrC.SelectAll();
-        textBoxKeyDown = true;
       }
     }
 
@@ -254,7 +258,7 @@ namespace Testovani
             Control label = FindControl("labelPozice" + rows[0]["POZICE"]);
             label.BackColor = SystemColors.Control;
             label.Tag = null;
-            if (rows[0]["ID_VYR_C"].Equals(id_vyr_c))
+            if (Convert.ToUInt32(rows[0]["ID_VYR_C"]).Equals(id_vyr_c))
             {
               add = false;
               hlaska(rows[0]["POZICE"] + ". " + Properties.Resources.PoziceUvolnena, DB.TypHlasky.Warning, false);
@@ -471,7 +475,10 @@ namespace Testovani
           int gprsPort = (int)RWReg.ReadRegCurrUser(Name, "GPRS_Port", 13000);
 
           if ( gprs != null)
+          {
+            gprs.ServerStartSyn(false);
             gprs = null;
+          }
 
           gprs = new Gprs(gprsPort, gprsIP, string.Empty);
           gprs._tabGPRS_KOMUNIK = tab;
