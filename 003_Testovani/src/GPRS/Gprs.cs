@@ -163,8 +163,8 @@ namespace GPRS
                                           "prichozich (" + inBuff.Length + ") bytu, IP(" + ip + ")" + "\r\n" +
                                           BitConverter.ToString(inBuff) + "\r\n");
 
-                        // Shorter payloads are not parsed as a registration and the client is not
-                        // closed in this branch.
+                        // Shorter payloads are not parsed as a registration; the client is closed
+                        // in the else branch.
                         if (inBuff.Length > 95)
                         {
                             string tmp = string.Empty;
@@ -248,6 +248,11 @@ namespace GPRS
 
                             // ulehci procesoru
                             System.Threading.Thread.Sleep(_maxException);
+                        }
+                        else
+                        {
+                            stream?.Close();
+                            cl?.Close();
                         }
                     }
                     catch (Exception e)
