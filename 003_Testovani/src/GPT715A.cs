@@ -317,8 +317,8 @@ namespace Testovani
 			WCommand(usb, commandSend);
 			wait.ms(200);
 
-			string hodnotaText = WRCommand(usb, commandText + "?\n").Replace('.', ',').Replace("00,", "0,");
-			return Convert.ToDouble(hodnotaText);
+			string hodnotaText = WRCommand(usb, commandText + "?\n").Replace('.', ',');
+			return Convert.ToDouble(hodnotaText, new System.Globalization.NumberFormatInfo { NumberDecimalSeparator = ",", NumberGroupSeparator = " " });
 		}
 
 		/// <summary>
