@@ -576,6 +576,8 @@ namespace Testovani
                         value = 0;
                         break;
                 }
+                uint current = Client.ReadReg(modeRegAddress);
+                if (pin >= 0 && pin <= 15) value |= current & ~(0xFu << ((pin % 8) * 4));
                 Client.WrCommand(modeRegAddress, value);
                 Client.WriteWithAnswer(false);
             }
