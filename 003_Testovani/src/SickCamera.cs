@@ -322,8 +322,8 @@ namespace Testovani
 
             try
             {
-                // Returns false unless a complete <START>...<END> block arrives within timeoutMs
-                // of starting.
+                // Returns false unless a non-OK reply, or an OK reply with a complete
+                // <START>...<END> block, arrives within timeoutMs of starting.
                 while (timer.ElapsedMilliseconds < timeoutMs)
                 {
                     // Pokud nejsou data k dispozici, počkáme, abychom neblokovali v stream.Read()
@@ -372,6 +372,9 @@ namespace Testovani
                         }
                     }
                     
+                    // A reply frame other than OK carries no payload and is returned at once.
+                    if (responseComplete && !response.StartsWith("OK")) return true;
+
                     // Pokud jsme již dosáhli konce odpovědi (STX...ETX) a data jsou v bufferu
                     // a rámec obsahuje validní tag <START>...<END>
                     if (responseComplete && dataBytes.Count > 0)
