@@ -67,7 +67,6 @@ namespace Testovani
               {
                 formObrazek = new FormObrazek("Zkontroluj přepínače - ON, Zkontroluj přepínače - ON", Application.StartupPath + "\\Images\\DipE3_ON_90.bmp");
                 formObrazek.ShowDialog();
-                KALIBZ0();
               }
 
               // With the TESTUJ column visible, the operator's selection decides what runs;
@@ -104,6 +103,7 @@ namespace Testovani
               CtiPrumer(out hodnota, 100, 300);
               if (hodnota > 0.5) throw new Exception("V desce je vlozena zal. baterie");
             }
+            if (checkpoint != "") KALIBZ0();
             // Encryption state and the board serial number are global to PELMELIO; they are set
             // before the loop and reset in finally so a later board never inherits them. The
             // serial field must parse as uint or the run stops here.
