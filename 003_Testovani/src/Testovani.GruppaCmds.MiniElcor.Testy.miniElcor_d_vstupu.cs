@@ -508,8 +508,8 @@ namespace Testovani
 
 
                 // Only bit 1 of the low byte of register 60 is checked. If StopTest ends the retry
-                // loop early, reg is still Int64.MinValue, whose low byte is 0, so the result
-                // reads OK.
+                // loop early, reg is still Int64.MinValue and nothing is stored.
+                if (reg == Int64.MinValue) return;
                 if ((((byte)reg) & 2) == 0) err_n = "OK";
 
                 frm.Uloz_do_table(name, err_n);
@@ -560,6 +560,7 @@ namespace Testovani
 
                 // The register is the same as in RTC_STATUS, but a different bit, BYT.BIT2, is
                 // checked.
+                if (reg == Int64.MinValue) return;
                 if ((((byte)reg) & BYT.BIT2) == 0) err_n = "OK";
 
                 frm.Uloz_do_table(name, err_n);
