@@ -658,7 +658,7 @@ namespace Testovani
             /// <summary>
             /// Asks the operator to move the head to the PC port. Each try waits for a valid
             /// current reading and then confirms that the head opens as HIE04B. The value recorded
-            /// is always the last reading, even when all tries failed.
+            /// is the last reading; a valid reading with a head that never opened throws instead.
             /// </summary>
             private static void USB_PC()
             {
@@ -683,6 +683,7 @@ namespace Testovani
                 frm.pictureBoxVysledek.Visible = true;
                 frm.textBoxResult.BackColor = DB.Barva(DB.TypHlasky.NactiHlavicku);
                 MonitorPrint("\r\nPřesuňte hlavičku do PC portu");
+                bool otevreno = false;
                 for (int i = maxPokusu; i > 0; --i)
                 {
                     // Lets the operator stop the test between tries.
@@ -698,11 +699,14 @@ namespace Testovani
                             usbC0.Close();
                         }
                         catch (Exception) { continue; }
+                        otevreno = true;
                         break;
                     }
                 } // for
                 frm.textBoxResult.Text = string.Empty;
                 frm.pictureBoxVysledek.Visible = false;
+
+                if (!otevreno && Namereno(testNazev, V, 3)) throw new Exception("USB s Description = (HIE04B) nelze otevřít");
 
                 frm.Uloz_do_table(testNazev, V.ToString(), 3);
 
