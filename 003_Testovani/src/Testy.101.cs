@@ -55,6 +55,7 @@ namespace Testovani
                     for (int j = 0; j < 5; j++)
                     {
                         wait.ms(100);
+                        responsPacket = new byte[OPERACE_EDT_INIC];
                         usbC0.ReadBuf(responsPacket, ref iREsp);
                         // The usbC0 direction accepts only a reply of exactly 0x10 bytes. The
                         // other direction accepts any non-empty reply.
@@ -79,6 +80,7 @@ namespace Testovani
                     for (int j = 0; j < 5; j++)
                     {
                         wait.ms(100);
+                        responsPacket = new byte[OPERACE_EDT_INIC];
                         usbC1.ReadBuf(responsPacket, ref iREsp);
                         if (! iREsp.Equals(0))
                         {
@@ -564,13 +566,13 @@ namespace Testovani
                 frm.Uloz_do_table(parametr, d2.ToString(), 3);
                 frm.Uloz_do_table("IZ200_MAX", d2.ToString(), 3);
                 #endregion
-                parametr = "U+BATZ_MIN";
+                parametr = "U+UBATZ_MIN";
                 MUXNastav(MUX0.GND, MUX1.GND, MUX2.MonBATPSTabsv, MUX3.GND, MUX4.GND, MUX5.GND, MUX6.SpinacPRTS, MUX7.GND);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 1, 0);
                 wait.ms(200);
                 Testy.CekejNaIntervalPrumerMin(parametr, out d, 3, 100, 2000, 300);
                 frm.Uloz_do_table(parametr, d.ToString(), 3);
-                frm.Uloz_do_table("U+BATZ_MAX", d.ToString(), 3);
+                frm.Uloz_do_table("U+UBATZ_MAX", d.ToString(), 3);
             }
         }
         #endregion
