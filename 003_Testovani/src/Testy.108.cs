@@ -306,8 +306,8 @@ namespace Testovani
                 // fall to about 0 V.
                 BINNastav(0x882);
                 CekejNaInterval(nazev, out mereno, 3, 100, 5000, 300);
-                frm.Uloz_do_table(nazev, mereno.ToString(), 0);
-                frm.Uloz_do_table(nazev + "_MAX", mereno.ToString(), 0);
+                frm.Uloz_do_table(nazev, mereno.ToString(), 3);
+                frm.Uloz_do_table(nazev + "_MAX", mereno.ToString(), 3);
 
             }
 
