@@ -227,9 +227,7 @@ namespace Testovani
                 parametr = "U_ETAL";
                 frm.Blikej_gridem(parametr);
 
-                // The register address is the OPERACE_TEST_PRISTROJE value, not
-                // regMSP.napaj_napeti.
-                Modbus.CtiRegModbus(usbC1, out _reg, AdrModul, (ushort)OPERACE_TEST_PRISTROJE, 1, 2);
+                Modbus.CtiRegModbus(usbC1, out _reg, AdrModul, regMSP.napaj_napeti, 1, 2);
                 // 0.015616 V per count, so 576 counts give about 8.995 V.
                 double U_ETAL = 0.015616 * (ushort)_reg;
 
