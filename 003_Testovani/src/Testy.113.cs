@@ -113,9 +113,9 @@ namespace Testovani
                 // Deviation from one second in microseconds. For example, a mean of 0.9999873 s
                 // gives (1 - 0.9999873) * 1e6 = 12.7, which rounds to 13.
                 gainCorr = ((1 - prumer) * 1000000);
-                // Adds or subtracts 0.5 depending on sign, moving the value away from zero before
-                // conversion.
-                gainCorr += ((gainCorr < 0) ? -0.5 : 0.5);
+                // Adds or subtracts 0.5 depending on sign and truncates, rounding half away from
+                // zero before conversion.
+                gainCorr = Math.Truncate(gainCorr + ((gainCorr < 0) ? -0.5 : 0.5));
 
                 // Convert.ToInt16 throws OverflowException if the correction falls outside
                 // -32768..32767 us.
