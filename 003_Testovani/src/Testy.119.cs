@@ -364,8 +364,8 @@ namespace Testovani
                 byte[] tmpBuffer = new byte[1];
                 byte[] rd = PELMELIO.Pelmelio.ProtPelmelio(usbC0, PELMELIO.Pelmelio.Packets.AUTENTIZACE_UZIVATELE_2, HESLO_ELG.Uplne, tmpBuffer, 3500, 3);
                 // If either of the first two reply bytes is 0xFF, the bus is reported ERR. The
-                // reply must hold at least three bytes, or indexing throws.
-                frm.Uloz_do_table(txt, rd[1] == 0xFF || rd[2] == 0xFF ? "ERR" : "OK");
+                // reply shorter than three bytes is also reported ERR.
+                frm.Uloz_do_table(txt, rd == null || rd.Length < 3 || rd[1] == 0xFF || rd[2] == 0xFF ? "ERR" : "OK");
 
                 txt = "I2C_SDA/SCL_1";
                 byte[] vysl=PELMELIO.Pelmelio.Protokol5Toshiba(usbC0,VYROBNI_PRIKAZ.BOOT_MENU);
