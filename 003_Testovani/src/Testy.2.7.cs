@@ -348,9 +348,8 @@ namespace Testovani
                 MUXNastav(MUX0.General0, MUX1.General0, MUX2.General0, MUX3.General0, MUX4.General0, MUX5.General0, MUX6.General0, MUX7.AIN1);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0b100);
 
-                // ini must already be loaded here; FLASH_FW does not check for null the way
-                // KOMUNIKACE_MODEM does.
-                wait.s(ini.GetUInt("CONFIG", "CAS_ZAP", 1));
+                // When ini is not loaded yet, the default CAS_ZAP value is used.
+                wait.s(ini?.GetUInt("CONFIG", "CAS_ZAP", 1) ?? 1);
                 // Flashing is done by hand while the picture is shown. OK is recorded regardless
                 // of the outcome.
                 InfoObrazek("ELS62_flash_FW.png");
