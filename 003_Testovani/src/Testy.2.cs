@@ -38,9 +38,9 @@ namespace Testovani
             for (citac = 0; citac < pocetMereni; citac++)
             {
                 MCti(out n_namereno);
-                // The raw reading is divided by delitel before the limit check; delitHodnotu is
-                // not used in the shown code.
-                n_namereno /= delitel;
+                // The raw reading is divided by delitel before the limit check when delitHodnotu
+                // is true.
+                if (delitHodnotu) n_namereno /= delitel;
                 dr["NAMERENO"] = GenDB.DB.PrevodDleJednotky(n_namereno.ToString(), jednotkaMIN, pocetMist);
 
                 // Each limit row gets the value in its own unit and its own pass state, and the
@@ -339,6 +339,7 @@ namespace Testovani
             bool ok = false;
             double n_namereno = double.NaN;
             double sumnamereno = 0;
+            long pocet_cteni = 0;
             namereno = double.NaN;
             DataTable dt = (DataTable)frm.grid.DataSource;
             DataRow dr = GenDB.DB.FindDataRowDlePARAMETRU(dt, parametr);
@@ -353,7 +354,7 @@ namespace Testovani
                 sumnamereno += n_namereno;
                 // Running mean of all readings so far, for example readings 2, 4 and 6 give 2, 3
                 // and 4; the state is judged on the mean, not on the last reading.
-                namereno = sumnamereno / (cislo_mereni + 1);
+                namereno = sumnamereno / ++pocet_cteni;
                 dr["NAMERENO"] = GenDB.DB.PrevodDleJednotky(namereno.ToString(), jednotka, pocetMist);
                 dr["STAV"] = GenDB.DB.Stav(dt, dr);
                 ok = (bool)dr["STAV"];
@@ -365,9 +366,8 @@ namespace Testovani
                         {
                             pocetMereni = jesteMer_ms / takt_ms;
                             jesteMer_ms = 0;
-                            // Resetting the counter skews the denominator: the mean divides by
-                            // cislo_mereni + 1, which restarts while the sum keeps earlier
-                            // readings.
+                            // The loop counter restarts here, while the mean divides by its own
+                            // count of all readings added to the sum.
                             cislo_mereni = 0;
                         }
                     }
