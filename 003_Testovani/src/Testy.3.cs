@@ -683,6 +683,7 @@ namespace Testovani
                     if (((byte)time & 0x0F).Equals(0))
                     {
                         wait.ms(700);
+                        MODBUS.Modbus.CtiRegModbusTunel(usb, out time, AdrModul, 72, 1, false);
                         if (((byte)time & 0x0F).Equals(0))
                         {
                             DB.Zahraj(DB.TypHlasky.OK);
@@ -709,6 +710,7 @@ namespace Testovani
                     if (((byte)time & 0x0F).Equals(0x0F))
                     {
                         wait.ms(700);
+                        MODBUS.Modbus.CtiRegModbusTunel(usb, out time, AdrModul, 72, 1, false);
                         if (((byte)time & 0x0F).Equals(0x0F))
                         {
                             DB.Zahraj(DB.TypHlasky.OK);
