@@ -360,7 +360,7 @@ namespace Testovani {
                 // Stops at the first line without OK; later lines are not sent.
                 foreach (string line in File.ReadAllLines(path)) {
                     if (!ModemAnswer(usbC0, usbC1, line, OK, repeatRead)) {
-                        answer = line; break;
+                        answer = line.Length > 0 ? line : "\"\""; break;
                     }
                 }
                 // IMEI is read only when the whole file was accepted, and is stored against the
