@@ -538,10 +538,11 @@ namespace Testovani
             out_buff[3] = (ushort)((starAdrWrite << 8) | byteWrite[0]);
             int offset = 1;
             ushort[] in_buff;
-            for (int i = 4; i < (out_buff.Length - 1); i++, offset += 2)
+            for (int i = 4; i < (out_buff.Length - 1 + (byteWrite.Length % 2)); i++, offset += 2)
                 out_buff[i] = Myarray.MyArray.BuffToUInt16Otoc(byteWrite, offset);
-            // The last data byte goes alone in the high half of the final word.
-            out_buff[out_buff.Length - 1] = (ushort)(byteWrite[byteWrite.Length - 1] << 8);
+            // For an even length, the last data byte goes alone in the high half of the final word.
+            if (byteWrite.Length % 2 == 0)
+                out_buff[out_buff.Length - 1] = (ushort)(byteWrite[byteWrite.Length - 1] << 8);
             if (monitor != null)
             {
                 offset = 0;
