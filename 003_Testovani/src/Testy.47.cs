@@ -239,7 +239,11 @@ namespace Testovani
                         {
                             wm24c01.moduleInfo.Deserialize(bRetData, ref i);
                             frm.Uloz_do_table(item.ToString().ToUpper(), wm24c01.moduleInfo.serialNo.ToString("0000000000"));
-                            if (wm24c01.moduleInfo.AdrModul != 0) frm.UlozPath(item.ToString().ToUpper(), READ_HWID(wm24c01.moduleInfo.AdrModul).ToString("X4"));
+                            if (wm24c01.moduleInfo.AdrModul != 0)
+                            {
+                                GetPort(wm24c01.moduleInfo.AdrModul);
+                                frm.UlozPath(item.ToString().ToUpper(), READ_HWID(wm24c01.moduleInfo.AdrModul).ToString("X4"));
+                            }
                         }
                     }
 
