@@ -404,9 +404,8 @@ namespace Testovani
 
         /// <summary>
         /// Layout is 50 slots of 8 bytes for IDs 801–850, giving 400 bytes. Each slot holds a
-        /// 2-byte little-endian ID followed by the password. The password also starts at offset+2
-        /// with up to 8 bytes, so it spills into the next slot and its last 2 bytes are overwritten
-        /// by the next ID; the final slot would overrun, since 392+2+8 &gt; 400.
+        /// 2-byte little-endian ID followed by the password. The password starts at offset+2 and
+        /// is cut to 6 bytes, so it stays within its own slot.
         /// </summary>
         private static byte[] CollectHesla(IniReaderModem ini)
         {
@@ -416,7 +415,7 @@ namespace Testovani
             {
                 byte[] heslo = Encoding.ASCII.GetBytes(ini.GetValue("Hesla", id.ToString("D")));
                 Buffer.BlockCopy(BitConverter.GetBytes(id), 0, data, offset, 2);
-                Buffer.BlockCopy(heslo, 0, data, offset + 2, Math.Min(heslo.Length, 8));
+                Buffer.BlockCopy(heslo, 0, data, offset + 2, Math.Min(heslo.Length, 6));
                 offset += 8;
             }
             return data;
