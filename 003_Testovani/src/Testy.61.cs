@@ -291,10 +291,10 @@ namespace Testovani
                     MUX4.AGND___FV3V3, MUX5.AGND___R47,
                     MUX6.AGND___NAP_6, MUX7.AGND___R49);
                 Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
-                Testy.MNastav(MERVST.ODPOR, 0);
+                Testy.MNastav(MERVST.NAPETI_DC, 0);
                 wait.ms(100);
                 Testy.MCti(out KalibZ0P);
-                // The result is a resistance reading divided by the load current. For example, a
+                // The result is a voltage reading divided by the load current. For example, a
                 // reading of 500 with a current of 0.005 gives 100000. A zero current reading here
                 // gives infinity or NaN and not an exception.
                 KalibZ0P = KalibZ0P / tmp0;
@@ -323,7 +323,7 @@ namespace Testovani
                     MUX4.AGND___FV3V3, MUX5.AGND___R47,
                     MUX6.AGND___NAP_6, MUX7.AGND___R49);
                 Testy.DMUXNastav(0, 7, 0, 7, 0, 0, 0, 0);
-                Testy.MNastav(MERVST.ODPOR, 0);
+                Testy.MNastav(MERVST.NAPETI_DC, 0);
                 wait.ms(100);
                 Testy.MCti(out KalibZ0P);
                 frm.Uloz_do_table(parametr, KalibZ0P.ToString(), 2);
