@@ -234,7 +234,7 @@ namespace Testovani
 
             /// <summary>
             /// The tolerance here is ±0.005 V around 7.3 V, tighter than the 9 V tests. The second
-            /// point uses the calibrated setpoint plus 0.77, so the calibration offset carries over
+            /// point uses the calibrated setpoint plus 0.4, so the calibration offset carries over
             /// to it.
             /// </summary>
             static void U_MB7_73_77()
@@ -265,7 +265,7 @@ namespace Testovani
                 frm.Uloz_do_table("U_MB7_7,3_MAX", namereno.ToString(), 3);
 
                 nazev1 = "U_MB7_7,7_MIN";
-                ZNastav(UBe7 + 0.77, 0);
+                ZNastav(UBe7 + 0.4, 0);
                 wait.ms(300);
                 CtiPrumer(out namereno, takt_ms, timeOut);
                 frm.Uloz_do_table(nazev1, namereno.ToString(), 3);
