@@ -246,6 +246,7 @@ namespace Testovani
 
                 PARAMETR = "PTLAK_MIN";
                 frm.Blikej_gridem(PARAMETR);
+                wait.ms(2000);
 
                 // The same single reading fills both the MIN and MAX cells, so the grid limits
                 // alone decide pass or fail.
