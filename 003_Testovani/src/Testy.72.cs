@@ -294,9 +294,9 @@ namespace Testovani
                     if (string.IsNullOrEmpty(Hodnota(TestPointName)))
                         continue;
 
-                    // Note that the DMUX selection is the same for every i, unlike in DO14_0 where
-                    // it is i + 3.
-                    Testy.DMUXNastav((ushort) 3, (ushort) 7, (ushort) 7, (ushort) 7, (ushort) 7, (ushort) 7, (ushort) 2, (ushort) 7);
+                    // The DMUX selection is i + 3, the same as in DO14_0, so each output is
+                    // routed to the meter in turn.
+                    Testy.DMUXNastav((ushort) (i + 3), (ushort) 7, (ushort) 7, (ushort) 7, (ushort) 7, (ushort) 7, (ushort) 2, (ushort) 7);
                     wait.ms(100);
                     // The pass/fail result of the interval wait is ignored here. The measured
                     // value is stored and judged against the table limits.
