@@ -341,7 +341,7 @@ namespace Testovani
                 string Parametr = "TTL_C1_C0";
 
                 ZNastav(3.3, 3.3);
-                MUXNastav(MUX0.C1, MUX1.DA1, MUX2.D, MUX3.D, MUX4.Z, MUX5.D, MUX6.E, MUX7.R);
+                MUXNastav(MUX0.C1, MUX1.DA1, MUX2.D, MUX3.D, MUX4.Z, MUX5.D, MUX6.D, MUX7.R);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
                 wait.ms(300);
 
