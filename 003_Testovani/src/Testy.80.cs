@@ -246,7 +246,7 @@ namespace Testovani
                                 if (test_s_baterkou) throw new Exception("Nelze měřit s bateriemi");
                                 UJ6(); break;
                             case "UJ11-9_OFF_MIN": case "UJ11-9_OFF_MAX": case "UJ10_OFF_MIN": case "UJ10_OFF_MAX":
-                            case "UJ11_ON_MIN": case "UJ11_ON_MAX": case "UJ10_ON_MIN": case "UJ10_ON_MAX":
+                            case "UJ11-9_ON_MIN": case "UJ11-9_ON_MAX": case "UJ10_ON_MIN": case "UJ10_ON_MAX":
                                 if (test_s_baterkou) throw new Exception("Nelze měřit s bateriemi");
                                 UJ10_11_OFF_ON(); break;
                             case "UBAT_MIN": case "UBAT_MAX": case "IZ1W20_ETAL": case "IZ1W20_MIN": case "IZ1W20_MAX":
