@@ -711,6 +711,7 @@ namespace Testovani
                 DMUXNastav(5, 0, 0, 0, 0, 0, 0, 0);
                 MNastav(MERVST.UBAT, 0);
 
+                wait.ms(200);
                 MCti(out ubat_na_baterkach);
 
                 // Below -2 V the cable is taken as reversed and the run stops. Between -2 V and 2
