@@ -569,9 +569,9 @@ namespace Testovani
 				Testy.CteniI2C(EEPROM_I2C_address, EEPROM_ADDR_T_MODULE_INFO, ref rawbytes, READ_M24C01_I2CEEPROM.moduleInfo.GetStructSize(), 4);              // cteni HW info + Batt Conts
 				READ_M24C01_I2CEEPROM.moduleInfo.Deserialize(rawbytes);
 				string VYR_C = READ_M24C01_I2CEEPROM.moduleInfo.serialNo.ToString();
-				// The check compares text, so a serial entered with leading zeros, such as 0123
-				// against a stored 123, gives ERR; KONT_VYR_CISLA compares the numbers instead.
-				Testy.frm.Uloz_do_table(TestName, (VYR_C.Equals(Testy.frm.txtVyrC.Text)) ? "OK" : "ERR");
+				// The entered serial is parsed the same way as when it is written, so leading zeros
+				// or surrounding spaces, such as 0123 against a stored 123, still give OK.
+				Testy.frm.Uloz_do_table(TestName, (VYR_C.Equals(Convert.ToUInt32(Testy.frm.txtVyrC.Text).ToString())) ? "OK" : "ERR");
 
 				// A wrong serial number stops the whole run. In that case the exception is thrown
 				// before OdpojSignal, so the fixture is not released here.
