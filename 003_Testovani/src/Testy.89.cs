@@ -79,7 +79,7 @@ internal static partial class Testy
              MUXNastav(MUX0.VG, MUX1.VG, MUX2.U_OUT, MUX3.VG, MUX4.PWREN, MUX5.BAT, MUX6.VG, MUX7.VG);
              DMUXNastav(0, 0, 5, 0, 6, 1, 0, 0);
              MNastav(MERVST.napeti, 0);
-             wait.ms(500); CtiPrumer(out Amp, 100, 500); frm.Uloz_do_table("U_PWRMIN_LOW_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_PWRMIN_LOW_MAX", Amp.ToString(), 2);
+             wait.ms(500); CtiPrumer(out Amp, 100, 500); Amp *= 1.33; frm.Uloz_do_table("U_PWRMIN_LOW_MIN", Amp.ToString(), 2); frm.Uloz_do_table("U_PWRMIN_LOW_MAX", Amp.ToString(), 2);
              OdpojSignal();
          }
 
