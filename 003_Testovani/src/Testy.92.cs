@@ -422,6 +422,7 @@ namespace Testovani
                 Testy.BINNastav(0x21);
 
                 Testy.MNastav(Tester.MERVST.Z, 0);
+                Testy.wait.ms(100);
                 Testy.MCti(out hodnota);      //vycteni hodnot
 
                 frm.Uloz_do_table(rr, hodnota.ToString(), 3);       //mim
@@ -478,6 +479,7 @@ namespace Testovani
                 // over from the UTP1_1 step.
                 Testy.MUXNastav(Tester.MUX0.P0S0, Tester.MUX1.P0S8, Tester.MUX2.P0S8, Tester.MUX3.P3S3, Tester.MUX4.P0S8, Tester.MUX5.P0S8, Tester.MUX6.P3S2, Tester.MUX7.P0S8);
                 Testy.BINNastav(0x21);
+                Testy.wait.ms(100);
                 Testy.MCti(out hodnota);      //vycteni hodnot
 
                 frm.Uloz_do_table(rr, hodnota.ToString(), 3);       //mim
