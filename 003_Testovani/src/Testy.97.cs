@@ -325,6 +325,7 @@ namespace Testovani
                 value = ((bat - bat2) * 3.6) / (t2 - t1).TotalMilliseconds;
                 frm.Uloz_do_table(testName, value.ToString(), 2);
                 frm.Uloz_do_table(testName.Replace("MIN", "MAX"), value.ToString(), 2);
+                BINNastav(Tester.BINPIN.VPP_EN, false, ModbusPPZ.ADDR.PPZ_PC55);
                 BINNastav(Tester.BINPIN.OPERACE_TEST_PRISTROJE, false, ModbusPPZ.ADDR.PPZ_IO148);
                 BINNastav(Tester.BINPIN.RDC3, true, ModbusPPZ.ADDR.PPZ_PC55);
                 BINNastav(Tester.BINPIN.SW, false, ModbusPPZ.ADDR.PPZ_IO148);
