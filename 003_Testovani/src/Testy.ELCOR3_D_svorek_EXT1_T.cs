@@ -403,6 +403,7 @@ namespace Testovani
                 CtiPrumer(out casjedne, 100, 200);
 
                 frm.Uloz_do_table(paramMIN, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
+                frm.Uloz_do_table("RDI3_GND_MAX", casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 
                 // mereni rezistor RDI4
                 const string paramMIN4 = "RDI4_GND_MIN";
@@ -411,6 +412,7 @@ namespace Testovani
 
                 CtiPrumer(out casjedne, 100, 200);
                 frm.Uloz_do_table(paramMIN4, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
+                frm.Uloz_do_table("RDI4_GND_MAX", casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 
                 // mereni rezistor RDI5
                 const string paramMIN5 = "RDI5_GND_MIN";
@@ -420,6 +422,7 @@ namespace Testovani
                 CtiPrumer(out casjedne, 100, 200);
 
                 frm.Uloz_do_table(paramMIN5, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
+                frm.Uloz_do_table("RDI5_GND_MAX", casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 
                 // mereni rezistor RDI6
                 const string paramMIN6 = "RDI6_GND_MIN";
@@ -429,6 +432,7 @@ namespace Testovani
                 CtiPrumer(out casjedne, 100, 200);
 
                 frm.Uloz_do_table(paramMIN6, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
+                frm.Uloz_do_table("RDI6_GND_MAX", casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 
 
                 // mereni rezistor RDI7
@@ -439,6 +443,7 @@ namespace Testovani
                 CtiPrumer(out casjedne, 100, 200);
 
                 frm.Uloz_do_table(paramMIN7, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
+                frm.Uloz_do_table("RDI7_GND_MAX", casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 
 
                 // mereni rezistor RDI8
@@ -449,6 +454,7 @@ namespace Testovani
                 CtiPrumer(out casjedne, 100, 200);
 
                 frm.Uloz_do_table(paramMIN8, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
+                frm.Uloz_do_table("RDI8_GND_MAX", casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 
 
                 // mereni rezistor RDM
@@ -463,6 +469,7 @@ namespace Testovani
                 CtiPrumer(out casjedne, 100, 200);
 
                 frm.Uloz_do_table(paramMINM, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
+                frm.Uloz_do_table("RDM_GND_MAX", casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 
                 // mereni rezistor RDP
                 const string paramMINP = "RDP_GND_MIN";
@@ -472,6 +479,7 @@ namespace Testovani
                 CtiPrumer(out casjedne, 100, 200);
 
                 frm.Uloz_do_table(paramMINP, casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
+                frm.Uloz_do_table("RDP_GND_MAX", casjedne == Double.PositiveInfinity ? "+infinity" : casjedne.ToString(), 2);
 
                 //odpojeni napajeni
                 OdpojSignal();
