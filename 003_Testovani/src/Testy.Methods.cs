@@ -290,15 +290,15 @@ namespace Testovani
          {
             string par = "U_TP9_11_1_MIN";
 
-            BINNastav(0x00);
+            BINNastav(0x120);
 
             MUXNastav(Tester.MUX0.ZADNY, Tester.MUX1.ZADNY, Tester.MUX2.TP3, Tester.MUX3.ZADNY, Tester.MUX4.ZADNY, Tester.MUX5.ZADNY, Tester.MUX6.ZADNY, Tester.MUX7.TP2);
             DMUXNastav(0, 0, 3, 0, 0, 0, 0, 1);
 
             MNastav(Tester.MERVST.PLUS1V_PLUS1V, 0);
-            // Unlike the other Z1 measurements, this one sets 0.09 V on the first supply argument
-            // and leaves the second at 0.
-            ZNastav(0.09, 0);
+            // Like the other Z1 measurements, this one sets 0.09 V on the second supply argument
+            // and leaves the first at 0.
+            ZNastav(0, 0.09);
             wait.ms(500);
             double _hodn;
             MCti(out _hodn);
@@ -341,9 +341,9 @@ namespace Testovani
             DMUXNastav(0, 0, 3, 0, 0, 0, 0, 1);
 
             MNastav(Tester.MERVST.PLUS1V_PLUS1V, 0);
-            // This sets 0.84 V, which is not the 0.54 V that the KALIBZ1_9V54 calibration used
+            // This sets 0.54 V, the level that the KALIBZ1_9V54 calibration used
             // just before it.
-            ZNastav(0, 0.84);
+            ZNastav(0, 0.54);
             wait.ms(500);
             double _hodn;
             MCti(out _hodn);
