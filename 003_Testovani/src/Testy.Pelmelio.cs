@@ -238,6 +238,7 @@ namespace Testovani
         if (reader.GetBool("Parametry", "PrepnoutNaDLMS")) param.SystemData.Protokol_IRHlavice = global::Telves.Comms.Core.Enums.PROTOCOLS.DLMS;
         #region//Nastav hesla a kluce
         //Zapis puvodnich hesiel a klucov (Pouzit puvodni heslá a kluče)
+        string chybaHesel = null;
         if (reader.GetBool("PrikazyStart", "ZapisPuvodnichHeselKlicu"))
         {
           var SQLAHO = new SQLAHOConnector(0, "");
@@ -258,24 +259,28 @@ namespace Testovani
               for (int i = 0; i < data.passwords.Password.Count && i < cfg.Password.Count; i++)
                 cfg.Password[i] = new Password_ID(data.passwords[i], (ushort)(801 + i));
               rd = VanillaExecuteAsync(COMMAND.SetConfig, SUB_COMMAND.NO_DATA, cfg);
+              chybaHesel = chybaHesel ?? rd.error?.Message;
             }
             else
             {
               heslaOld[0] = data.passwords.Password_read;
               heslaOld[1] = data.passwords.Password_write;
               // Older devices take only a read and a read/write password, sent as two separate
-              // commands; only the result of the second is kept in rd.
+              // commands; the first error of either is kept in chybaHesel.
               rd = VanillaExecuteAsync(COMMAND.SET_DEFAULT_PASSWORD, SUB_COMMAND.NO_DATA, heslaOld[0]);
+              chybaHesel = chybaHesel ?? rd.error?.Message;
               rd = VanillaExecuteAsync(COMMAND.SET_DEFAULT_PASSWORD_RW, SUB_COMMAND.NO_DATA, heslaOld[1]);
+              chybaHesel = chybaHesel ?? rd.error?.Message;
             }
             // The crypto keys are written for both device families, after the passwords.
             rd = VanillaExecuteAsync(COMMAND.SET_CRYPTO_KEY, SUB_COMMAND.NO_DATA, data.keys.Serialize().ToArray());
+            chybaHesel = chybaHesel ?? rd.error?.Message;
           }
         }
         #endregion
         #region//parametre pristroja
         rd = VanillaExecuteAsync(COMMAND.SET_DATA, SUB_COMMAND.NO_DATA, param);
-        frm.Uloz_do_table(parametr, rd.error?.Message ?? "OK");
+        frm.Uloz_do_table(parametr, chybaHesel ?? rd.error?.Message ?? "OK");
         // The driver is broken off and cleared before InitSerial so no operation is left running
         // on the link at the old speed.
         driver.Break_Operation(null);
