@@ -372,7 +372,7 @@ namespace Testovani
                 {
                     if (frm.StopTest)
                     {
-                        break;
+                        return;
                     }
                     try
                     {
@@ -386,7 +386,7 @@ namespace Testovani
                     }//vše v pořádku
                     break;
                 }
-                // OK is stored only after a read succeeds or the loop ends without a throw.
+                // OK is stored only after a read succeeds; a stop request returns without storing.
                 Testy.frm.Uloz_do_table(paramDesc, "OK");
             }
             private static void IKL_OFF()
