@@ -242,10 +242,10 @@ namespace Testovani
 				MonitorPrint("\r\n==========\r\nčtení HWEUI");
 				for(int i = 0; i < repeatWakeup; i++)
 				{
-					// The query is sent without waiting for a reply, then the next call only
-					// reads. A valid HWEUI is the last received line with exactly 16 characters.
-					ModemAnswer(usbC0, usbC0, HWEUI, "", 1);
-					if(ModemAnswer(usbC0, usbC0, "", t, 1))
+					// The query is sent and the reply is read into t. A valid HWEUI is the last
+					// received line with exactly 16 characters.
+					ModemAnswer(usbC0, usbC0, HWEUI, "", ref t, 1, 1000);
+					if(!string.IsNullOrEmpty(t))
 					{
 						hweui = MyArray.StringLine(t, -1).Trim();
 						if(hweui.Length.Equals(16))
@@ -278,13 +278,13 @@ namespace Testovani
 						{
 							ModemAnswer(usbC0, usbC0, line, "", ref t, 1, 1000);
 							t = MyArray.StringLine(t, -1).Trim();
-							// "off" is accepted as well as "ok" for a file line. The error set
-							// inside the loop stays set even when a later retry or line succeeds.
+							// "off" is accepted as well as "ok" for a file line. The error is set
+							// only when every retry for a line fails.
 							if(MyArray.CompareString(t, OK_LORA) || MyArray.CompareString(t, OFF_LORA))
 							{
 								break;
 							}
-							error = "(zápis ze souboru " + line + " na 57600Bd)";
+							if(i == repeatWakeup - 1) error = "(zápis ze souboru " + line + " na 57600Bd)";
 						}
 					}
 				}
