@@ -607,8 +607,8 @@ namespace Testovani
                 }
 
                 // testName keeps the name of whichever EEPROM write branch ran. If none of the
-                // three rows exists, this "OK" is written under "U_TP39_6V5_MIN".
-                frm.Uloz_do_table(testName, "OK", 2);
+                // three rows exists, no "OK" is written.
+                if (testName != "U_TP39_6V5_MIN") frm.Uloz_do_table(testName, "OK", 2);
 
                 testName = "INA_RD_U_MIN";
                 // INA readings are taken only after the EEPROM write and with the ZNastav(6.5,
