@@ -474,6 +474,7 @@ namespace Testovani
 
                 frm.Uloz_do_table(parametr, ret);
                 frm.Uloz_do_table("BAT_TYP", unqRet.StopMod.ToString());
+                frm.Uloz_do_table("Repase", unqRet.PocetRepasi.ToString());
 
             }
 
