@@ -416,7 +416,7 @@ namespace Testovani
                     wait.ms(500);
                 }
                 // After a success the prompt is cleared, but only if it was actually shown.
-                if (i.Equals(OPERACE_KONFIGURACE_MODEMU)) throw new Exception("hlavička nepřiložena(timeOut=" + maxPokusu + "sec)");
+                if (i > maxPokusu) throw new Exception("hlavička nepřiložena(timeOut=" + maxPokusu + "sec)");
                 else if (frm.pictureBoxVysledek.Visible)
                 {
                     GenDB.DB.Zahraj(GenDB.DB.TypHlasky.OVERUJI);
