@@ -96,10 +96,11 @@ namespace Testovani
                     rd = VanillaExecuteAsync(COMMAND.PACKET_OPERATION_STORE_PASSWORDS, SUB_COMMAND.NONE, hesla);
                 else
                 {
-                    // Older devices take two separate commands. Only the second command's result
-                    // is kept in rd, so a failure of the first is not recorded.
-                    rd = VanillaExecuteAsync(COMMAND.PACKET_OPERATION_STORE_PASSWORD, SUB_COMMAND.NONE, heslaOld[0]);
+                    // Older devices take two separate commands. If the first command fails, its
+                    // result is kept in rd; otherwise the second command's result is kept.
+                    var rdHeslo = VanillaExecuteAsync(COMMAND.PACKET_OPERATION_STORE_PASSWORD, SUB_COMMAND.NONE, heslaOld[0]);
                     rd = VanillaExecuteAsync(COMMAND.PACKET_OPERATION_STORE_ACCESS_CODE, SUB_COMMAND.NONE, heslaOld[1]);
+                    if (rdHeslo.error != null) rd = rdHeslo;
                 }
 
                 frm.Uloz_do_table(parametr, rd.error == null ? "OK" : rd.error.Message);
