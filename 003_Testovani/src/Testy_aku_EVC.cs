@@ -250,12 +250,12 @@ namespace Testovani {
             MCti(out Umereno);
             frm.Uloz_do_table(p, Umereno.ToString(), 2);
             frm.Uloz_do_table("U_Q1_MAX", Umereno.ToString(), 2);
-            // The load is switched off before the TP9 and TP13 readings at lower supply voltages.
+            // The load is switched off before the TP9 and TP13 readings at several supply voltages.
             BINNastav(BINPIN.PIN3, false);
             p = "U_TP9_3V_MIN";
             MUXNastav(MUX0.NC, MUX1.NC, MUX2.CH3, MUX3.NC, MUX4.NC, MUX5.NC, MUX6.CH3, MUX7.NC);
             DMUXNastav(0, 0, 1, 0, 0, 0, 3, 0);
-            ZNastav(2, 2);
+            ZNastav(3, 3);
             MNastav(MERVST.CTENI_NAPETI_V, 0);
             wait.ms(200);
             MCti(out Umereno);
