@@ -398,6 +398,7 @@ namespace Testovani
                 if (!par2.IsEqual(par2_cist)) Status = string.Empty;
 
                 frm.Uloz_do_table(nazevveliciny, Status);
+                frm.Uloz_do_table("BAT_TYP", par1_cist.StopMod.ToString());
             }
             #endregion
 
