@@ -256,6 +256,9 @@ namespace Testovani
 					ZNastav(3.6, 3.55);
 					wait.s(1);
 					const string nazev17 = "PWR_IBAT31_2_MIN";
+					DMUXEnable(ADDR.BIN1, false);
+					DMUXEnable(ADDR.BIN2, false);
+					MUXNastav(MUX0.ADC_CH7, MUX1.LEDY_SIG_CH7, MUX2.ADC_CH7, MUX3.VZDUCHOVY_SNIMAC_ED, MUX4.CH7_KONDENZAM_REFERENCE, MUX5.ADC_CH7, MUX6.ADC_CH7, MUX7.CH7_RH_NAPETI);
 					MNastav(MERVST.ProudMikroA, 0);
 					CekejNaInterval(nazev17, out vys, 3, 100, 3000, 0);
 					CtiPrumer(out vys, 100, 300);
