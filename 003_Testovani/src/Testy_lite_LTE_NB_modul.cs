@@ -616,9 +616,8 @@ namespace Testovani
             private static void KONT_VYR_CISLA_LTE_NB1_E()
             {
                 string p = "KONT_VYR_CISLA_LTE_NB1_E";
-                // This reads the same battery EEPROM address as the A-cell check and differs only
-                // in the module-info layout, so both checks depend on the two structures sharing
-                // the offset of serialNo.
+                // This reads the module info at the same address as the A-cell check, but from the
+                // modem EEPROM, where the LTE write step stores it.
                 WRITE_M24C01 write_M24C01 = new WRITE_M24C01(TYP_MODULE_INFO.TYPE_MODULE_IS_LTE_NBv1_MODEM);
                 byte[] bytes = new byte[write_M24C01.moduleInfo.GetStructSize()];
                 MUXNastav(MUX0.AD_NC, MUX1.AD_NC, MUX2.AD_NC_DMUX24, MUX3.AD_NC_DMUX24, MUX4.AD_NC, MUX5.AD_NC, MUX6.AD_NC_DMUX24, MUX7.AD_NC); // 7 out je odpojeno
@@ -629,7 +628,7 @@ namespace Testovani
                 BINNastav(BINPIN.ZATEZ_RELE, true);                           // zapojeno zátěžné relé
                 wait.ms(1000);
 
-                CteniI2C(EEPROM_I2C_BATT_address, EEPROM_ADDR_T_MODULE_INFO, ref bytes, bytes.Length, 4);
+                CteniI2C(EEPROM_I2C_MODEM_address, EEPROM_ADDR_T_MODULE_INFO, ref bytes, bytes.Length, 4);
                 write_M24C01.moduleInfo.Deserialize(bytes);
                 if (write_M24C01.moduleInfo.serialNo == Convert.ToUInt32(frm.txtVyrC.Text))
                 {
