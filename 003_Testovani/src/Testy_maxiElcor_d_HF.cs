@@ -187,9 +187,8 @@ namespace Testovani
             }
 
             /// <summary>
-            /// Erases the EFM32 and writes two images. The loader path comes from the current grid
-            /// row and the application path from the row after it, so PROG_SW must sit directly
-            /// below PROG_LOADER.
+            /// Erases the EFM32 and writes two images. The loader and application paths are taken
+            /// from the grid rows PROG_LOADER and PROG_SW.
             /// </summary>
             static void PROG()
             {
@@ -204,14 +203,21 @@ namespace Testovani
 
                 USBFlashProEFM.Inic("EFM32LG230F128", true);
                 USBFlashProEFM.ErasePages();
-                USBFlashProEFM.Prog_file_s32(Application.StartupPath + frm.grid.Rows[frm.idRowGrid].Cells["PATH"].Value.ToString());
-                USBFlashProEFM.Prog_file_s32(Application.StartupPath + frm.grid.Rows[frm.idRowGrid + 1].Cells["PATH"].Value.ToString());
+                USBFlashProEFM.Prog_file_s32(Application.StartupPath + CestaParametru("PROG_LOADER"));
+                USBFlashProEFM.Prog_file_s32(Application.StartupPath + CestaParametru("PROG_SW"));
                 USBFlashProEFM.Run();
 
                 // Both rows get the same flash result because the two images are written in one
                 // session.
                 frm.Uloz_do_table(parName, USBFlashProEFM.OK());
                 frm.Uloz_do_table("PROG_SW", USBFlashProEFM.OK());
+            }
+
+            static string CestaParametru(string parametr)
+            {
+                foreach (DataGridViewRow r in frm.grid.Rows)
+                    if (parametr.Equals(Convert.ToString(r.Cells["PARAMETR"].Value))) return r.Cells["PATH"].Value.ToString();
+                throw new Exception("Parametr " + parametr + " nenalezen");
             }
 
             static void INIC_CPU()
