@@ -332,8 +332,8 @@ namespace Testovani
                     frm.UlozNamereno(nazevTestu, nameraHodnota.ToString());
                     frm.UlozNamereno("dU_2.5_MAX", nameraHodnota.ToString());
 
-                    // The value is scaled by 1000 only for the limit comparison, while the
-                    // unscaled value is what gets stored.
+                    // The value is scaled by 1000 for the limit comparison, and the scaled
+                    // value is what gets stored in the table.
                     nmeze = nameraHodnota * 1000;
 
                     // Both comparisons are strict, so a reading exactly on a limit counts as a
@@ -343,8 +343,8 @@ namespace Testovani
                     wait.ms(500);
                 }
 
-                frm.Uloz_do_table(nazevTestu, nameraHodnota.ToString());
-                frm.Uloz_do_table("dU_2.5_MAX", nameraHodnota.ToString());
+                frm.Uloz_do_table(nazevTestu, nmeze.ToString());
+                frm.Uloz_do_table("dU_2.5_MAX", nmeze.ToString());
 
                 nazevTestu = "dU_3.7_MIN";                
 
@@ -387,8 +387,8 @@ namespace Testovani
                     wait.ms(500);
                 }
 
-                frm.Uloz_do_table(nazevTestu, nameraHodnota.ToString());
-                frm.Uloz_do_table("dU_3.7_MAX", nameraHodnota.ToString());
+                frm.Uloz_do_table(nazevTestu, nmeze.ToString());
+                frm.Uloz_do_table("dU_3.7_MAX", nmeze.ToString());
             }
 
             private static void U_MP19()
