@@ -123,6 +123,7 @@ namespace Testovani
                 Modbus.PovolZapisModbus(usbC0, AdrModul, regCPU.heslo, MODBUS.SECTION.Servisni);
                 Modbus.FSCoilModbus(usbC0, (byte)AdrModul, MODBUS.CA.ZapVypTestMod, true);
                 Modbus.FSCoilModbus(usbC0, (byte)AdrModul, MODBUS.CA.ZapVypLED, true);
+                wait.ms(300);
                 // The LEDs are switched on only for the averaging window. Coils are then switched
                 // off in reverse order, LED before test mode, so the module leaves test mode with
                 // the LEDs dark.
