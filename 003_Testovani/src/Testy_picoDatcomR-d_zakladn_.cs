@@ -366,14 +366,14 @@ namespace Testovani
                     prumer /= (odmery.Length - 2);
 
                     // The correction is the deviation from 1 s in ppm, rounded half away from
-                    // zero. Example: mean 0.9999873 s gives 12.7, plus 0.5 gives 13.2, and the
-                    // conversion rounds it to 13. A mean of 1.0000126 s gives -12.6, minus 0.5
+                    // zero. Example: mean 0.9999873 s gives 12.7, plus 0.5 gives 13.2, and
+                    // truncation toward zero gives 13. A mean of 1.0000126 s gives -12.6, minus 0.5
                     // gives -13.1, then -13.
                     pomoc = (1d - prumer) * 1e6;
                     pomoc += ((pomoc < 0) ? (-0.5) : 0.5);
                     // Convert.ToInt16 throws OverflowException when the deviation is beyond about
                     // +-32767 ppm, so a grossly wrong clock fails here instead of being written.
-                    korekceRTC = Convert.ToInt16(pomoc);
+                    korekceRTC = Convert.ToInt16(Math.Truncate(pomoc));
                     // The correction is sent with the SUMMER_TIME command code; the value is cast
                     // to ushort, so negative corrections go out in two's complement.
                     Pelmelio.Protokol5Toshiba(usbC0, VYROBNI_PRIKAZ.SUMMER_TIME, (ushort)korekceRTC);
