@@ -559,6 +559,7 @@ namespace Testovani
 
                 if (file != "")
                 {
+                    bool nalezeno = false;
                     foreach (var line in KliceHeslaZoSuboruMIDAFEN(file))
                     {
                         // A row matches when its serial number is "ELS2yA" followed by the serial
@@ -573,8 +574,11 @@ namespace Testovani
                             klice[4] = line["Key_61"];
                             klice[5] = line["Key_71"];
                             klice[6] = line["Key_81"];
+                            nalezeno = true;
                         }
                     }
+                    if (!nalezeno)
+                        throw new Exception("Nemohu nalézt klíče pro výrobní číslo " + frm.txtVyrC.Text);
 
                 }
                 else
