@@ -321,8 +321,14 @@ namespace Testovani
 							// probe, or the link and the device may run at different rates.
 							if (Bluetooth.Contains(port)) BluetoothBaudrate(comm.BaudRate);
 							channelHIE.Connect();
-							rd = VanillaExecuteAsync(COMMAND.DIAGNOSTIC_SHORT, SUB_COMMAND.READ, null);
-							channelHIE.Disconnect();
+							try
+							{
+								rd = VanillaExecuteAsync(COMMAND.DIAGNOSTIC_SHORT, SUB_COMMAND.READ, null);
+							}
+							finally
+							{
+								channelHIE.Disconnect();
+							}
 							if (rd.error == null)
 							{
 								// A short pause after a good probe and disconnect, before the
