@@ -243,7 +243,7 @@ namespace Testovani
 
                 outPack[1] = 0x6C;              // Zapis EEPROM 
                 outPack[2] = 0x33;              // regZastaven(3Adr), 
-                outPack[3] = (byte)(Math.Ceiling(proud1Wx / 0.015625) * -1); //(proud.simula.1xC + proud.mer.1xC)/2
+                outPack[3] = (byte)(int)(Math.Ceiling(proud1Wx / 0.015625) * -1); //(proud.simula.1xC + proud.mer.1xC)/2
 
                 SProved(Tester.SFUNKCE.RW_1_WIRE, 4, 0, outPack, out recPack);
 
