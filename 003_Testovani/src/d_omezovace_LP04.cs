@@ -216,7 +216,7 @@ namespace Testovani
                 // Writes the negated measured current in steps of 0.015625 A to cancel the offset.
                 // For example, 0.05 A / 0.015625 = 3.2, rounded up to 4 and negated to -4, stored
                 // as 0xFC.
-                zapis[3] = (byte)(Math.Ceiling(proudDS2756 / 0.015625) * -1);
+                zapis[3] = (byte)(int)(Math.Ceiling(proudDS2756 / 0.015625) * -1);
 
                 SProved(Tester.SFUNKCE._1W_Write, 4, 0, zapis,
                             out data);
