@@ -82,15 +82,15 @@ namespace Testovani
                         MODBUS.Modbus.FSCoilModbus(usbC0, (Byte)AdrModul, MODBUS.CA.SCR_ODMER, true, 1);    //Asynchr. zprava
                         wait.ms(2000);
 
-                        // Up to 7 polls wait for bit 8 to clear, and then check that error bit 2
-                        // is clear.
+                        // Up to 7 polls wait for bit 8 (ready) to be set, and then check that error
+                        // bit 2 is clear.
                         for (Int32 pEE1 = 0; pEE1 < 7; pEE1++)   //cekej na ukonceni komunikace master-SW a SCR-HW    **2DSP-cca 1,5sec; 2sec/7=285msec
                         {
                             MODBUS.Modbus.CtiRegModbus(usbC0, out status, (Byte)AdrModul, (UInt16)regCPU.status, 1, 1);
                             wait.ms(500);
                             // Only bit 2 is tested for an error, although the register layout
                             // gives error bits 0 to 4.
-                            if ((status & 0x100) == 0)
+                            if ((status & 0x100) != 0)
                             {
                                 if ((status & 0x4) == 0)   //Ready je 1 a  Error je 0 => neni chyba
                                 {
@@ -107,7 +107,7 @@ namespace Testovani
                                         break;
                                     }//end if (regPole_synch[0] != 0)
                                 }
-                            }//endif ((status & 0x100) == 0)
+                            }//endif ((status & 0x100) != 0)
                             wait.ms(1000);
                         }//end for v2
                         // Returns after the inner loop whether or not a message arrived, so the
