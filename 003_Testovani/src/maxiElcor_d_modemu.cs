@@ -177,8 +177,9 @@ namespace Testovani
                 // sets the supply to 3.9 V. A reading above 8 would give a negative setpoint.
                 Testy.ZNastav(8 - temp, 0);
                 Testy.DMUXNastav(0, 0, 0, 2, 0, 0, 0, 0);
-                // This reading follows the DMUX change with no wait, unlike the other measurements
-                // in this file.
+                // This reading follows the DMUX change after a settling wait, like the other
+                // measurements in this file.
+                Testy.wait.ms(500);
                 Testy.MCti(out temp);
 
                 Testy.frm.Uloz_do_table(param, temp.ToString(), 3); 
