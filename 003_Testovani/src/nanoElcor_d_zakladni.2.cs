@@ -411,6 +411,9 @@ namespace Testovani
 
                 nazev_radku = "U_MP13_OFF_MIN";
                 frm.Blikej_gridem(nazev_radku);
+                Testy.MUXNastav(Tester.MUX0.S6, Tester.MUX1.S5, Tester.MUX2.S7, Tester.MUX3.S3, Tester.MUX4.S7, Tester.MUX5.S7, Tester.MUX6.S2, Tester.MUX7.S7);
+                Testy.DMUXNastav(0, 0, 0, 4, 0, 0, 4, 0);
+                Testy.MNastav(Tester.MERVST.URMS, 0);
                 Testy.CekejNaIntervalPrumerMin(nazev_radku, out value1, 3, 200, 5000, 1000);
                 frm.Uloz_do_table(nazev_radku, value1.ToString(), 3);
                 frm.Uloz_do_table("U_MP13_OFF_MAX", value1.ToString(), 3);
