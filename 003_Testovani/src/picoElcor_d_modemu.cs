@@ -194,7 +194,7 @@ namespace Testovani
                         MonitorPrint("\r\n==========\r\nIMEI: " + imeiHex + "\r\npro VYR_C: " + frm.txtVyrC.Text + "\r\nzapsán do tabulky dbo.IMEI\r\n==========");
                         frm.Uloz_do_table("IMEI", imeiHex);
                     }
-                    frm.Uloz_do_table(key, !string.IsNullOrEmpty(imeiHex) ? imeiHex : "(čtení IMEI na 38400Bd)");
+                    frm.Uloz_do_table(key, !string.IsNullOrEmpty(imeiHex) ? imeiHex : "ERR (čtení IMEI na 38400Bd)");
                 }
                 // The supply is removed and allowed to settle for 300 ms so the next step starts
                 // from an unpowered modem.
