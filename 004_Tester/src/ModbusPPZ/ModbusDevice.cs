@@ -954,7 +954,14 @@ namespace ModbusPPZ
             else
             {
                 serialPort1.ReadTimeout = (int)InterFrameTimeout;
-                retVal = serialPort1.Read(byteBuff, 0, PocetZnaku);
+                try
+                {
+                    retVal = serialPort1.Read(byteBuff, 0, PocetZnaku);
+                }
+                catch (TimeoutException)
+                {
+                    retVal = 0;
+                }
             }
 
            
@@ -1540,8 +1547,8 @@ namespace ModbusPPZ
             }
             else
             {
-                Data = new byte[(int)abc[2]];
-                for (int i = 0; i < (int)abc[2]; i++) Data[i] = (byte)abc[i + 3];
+                Data = new byte[Math.Min((int)abc[2], abc.Length - 3)];
+                for (int i = 0; i < Data.Length; i++) Data[i] = (byte)abc[i + 3];
             }
 
             return Stav;
