@@ -126,13 +126,13 @@ namespace Tester
             {
                 // The serial number for the report file name is taken from the actual-value cell
                 // of row IDN.1; if that row is missing the name stays "Neznamy".
-                if (dataGridViewVysledek.Rows[i].Cells[0].Value.ToString() == "IDN.1")
-                    VyrCislo = dataGridViewVysledek.Rows[i].Cells[3].Value.ToString().Trim();
-                s += TruncateString(dataGridViewVysledek.Rows[i].Cells[0].Value.ToString(), 10) + " ";
-                s += TruncateString(dataGridViewVysledek.Rows[i].Cells[1].Value.ToString(), 60) + " ";
-                s += TruncateString(dataGridViewVysledek.Rows[i].Cells[2].Value.ToString(), 30) + " ";
-                s += TruncateString(dataGridViewVysledek.Rows[i].Cells[3].Value.ToString(), 30) + " ";
-                s += TruncateString(dataGridViewVysledek.Rows[i].Cells[4].Value.ToString(), 10);
+                if (System.Convert.ToString(dataGridViewVysledek.Rows[i].Cells[0].Value) == "IDN.1")
+                    VyrCislo = System.Convert.ToString(dataGridViewVysledek.Rows[i].Cells[3].Value).Trim();
+                s += TruncateString(System.Convert.ToString(dataGridViewVysledek.Rows[i].Cells[0].Value), 10) + " ";
+                s += TruncateString(System.Convert.ToString(dataGridViewVysledek.Rows[i].Cells[1].Value), 60) + " ";
+                s += TruncateString(System.Convert.ToString(dataGridViewVysledek.Rows[i].Cells[2].Value), 30) + " ";
+                s += TruncateString(System.Convert.ToString(dataGridViewVysledek.Rows[i].Cells[3].Value), 30) + " ";
+                s += TruncateString(System.Convert.ToString(dataGridViewVysledek.Rows[i].Cells[4].Value), 10);
                 s += "\r\n";
             }
             Vysledky = s;
@@ -762,6 +762,8 @@ namespace Tester
 				String fileCSV = "TestResults.csv";
 				// The header is written only when the file is created; later runs just append
 				// rows.
+                try
+                {
 				if (File.Exists(fileCSV) == false)
 				{
 					File.WriteAllText(fileCSV, "Cas;VyrCislo;VerzeFW;Parametrizace;KorekceTeploty;Ikl;Um4V;Um6V;Tepl;I10mA;I100mA;I1000mA;Jas10mA;Jas100mA;Jas1000mA;Otepleni\n");
@@ -790,6 +792,12 @@ namespace Tester
                 sTest += vysledekCSV.Otepleni.ToString("F1", nfi) + ";";
 
                 File.AppendAllText(fileCSV, sTest + "\n");
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Chyba při ukládání výsledků testu do souboru:\n" + fileCSV +
+                    "\n" + ex.Message, "Pozor", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
             }
 			this.Cursor = Cursors.Default;
 		}
