@@ -743,9 +743,8 @@ namespace Tester
             ZNastav(Uc, 0);
 
             double odchylka = 0;
-            // Six MCti readings are averaged. A failed read gives NaN, which makes the average and
-            // the coefficient NaN; the Abs comparison with NaN is false, so no exception is
-            // thrown.
+            // Six MCti readings are averaged. A failed read gives NaN, which makes the average
+            // NaN; such an average throws before the coefficient is stored.
             for (int i = 0; i < 6; i++)
             {
                 MCti(out Avg, out Min, out Max);
@@ -753,6 +752,8 @@ namespace Tester
             }
 
             odchylka = odchylka / 6;
+            if (double.IsNaN(odchylka))
+                throw new Exception("Chyba KalibraceU(kU=" + U.ToString("0.###") + ") - chyba měření");
             // Z0Kalib is stored first, then checked. On an exception it stays set and ZNastav
             // keeps using it. Example: U 10, average 9.8 gives (10 - 9.8) / 10 = 0.02.
             Z0Kalib = (U - odchylka) / U;
@@ -1006,8 +1007,9 @@ namespace Tester
         {
             modbusDevice1.SlaveAddress = ADDR.A1;
             Status = modbusDevice1.WriteHoldingReg(0x8c, DataIn);
-            // The read status is not stored, so Status reflects only the write.
-            modbusDevice1.ReadHoldingReg(0x8c, 17, out DataOut);
+            // The read status is stored only when the write succeeded.
+            int StatusCteni = modbusDevice1.ReadHoldingReg(0x8c, 17, out DataOut);
+            if (Status >= 0) Status = StatusCteni;
         }
 
         public override void SProved(SFUNKCE funkce, int ZapsatBytu, int CistBytu, byte[] DataIn, out byte[] DataOut)
@@ -1047,7 +1049,7 @@ namespace Tester
 
             SProved(usIn, out usOut);
 
-            if (Status < 0)
+            if (Status < 0 || usOut == null || usOut.Length < (CistBytu + 1) / 2)
             {
                 DataOut = new byte[0];
             }
@@ -1096,7 +1098,7 @@ namespace Tester
 
             SProved(usIn, out usOut);
 
-            if (Status < 0)
+            if (Status < 0 || usOut == null || usOut.Length < (CistBytu + 5) / 2)
             {
                 DataOut = new byte[0];
             }
