@@ -257,6 +257,73 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void Excel_ExportsIntoWorkbookWithItsOwnStylesAndSheetIdGap()
+        {
+            // A workbook saved by another program: its own stylesheet with one cell format, and sheet id 2 alone
+            // (sheet 1 was deleted).
+            string soubor = Path.Combine(Path.GetTempPath(), "GenDBTestsCizi.xlsx");
+            File.Delete(soubor);
+            using (SpreadsheetDocument x = SpreadsheetDocument.Create(soubor, DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook))
+            {
+                WorkbookPart wb = x.AddWorkbookPart();
+                wb.Workbook = new Workbook();
+                wb.AddNewPart<WorkbookStylesPart>().Stylesheet = new Stylesheet(new Fonts(new DocumentFormat.OpenXml.Spreadsheet.Font()),
+                    new Fills(new Fill()), new Borders(new Border()), new CellFormats(new CellFormat()));
+                WorksheetPart ws = wb.AddNewPart<WorksheetPart>();
+                ws.Worksheet = new Worksheet(new SheetData());
+                wb.Workbook.AppendChild(new Sheets(new Sheet { Id = wb.GetIdOfPart(ws), SheetId = 2, Name = "Data" }));
+            }
+            DataTable t = new DataTable();
+            t.Columns.Add("VYR_C", typeof(uint));
+            t.Rows.Add(12345u);
+            using (Form f = new Form())
+            using (Timer dialogy = new Timer { Interval = 100 })
+            {
+                DataGridView grid = new DataGridView { AllowUserToAddRows = false, DataSource = t };
+                f.Controls.Add(grid);
+                f.Show();
+                dialogy.Tick += (s, e) =>
+                {
+                    foreach (Form d in Application.OpenForms.Cast<Form>().Where(o => o != f).ToList())
+                    {
+                        Control[] vse = Vsechny(d).ToArray();
+                        Button ulozit = vse.OfType<Button>().FirstOrDefault(c => c.Text.Replace("&", "") == "Save");
+                        if (ulozit != null)
+                        {
+                            vse.OfType<ComboBox>().First(c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = soubor;
+                            ulozit.PerformClick();
+                        }
+                        else d.Close();
+                    }
+                };
+                dialogy.Start();
+                EXCEL.Excel.ExcelInit(grid, "");
+                f.Close();
+            }
+
+            try
+            {
+                using (SpreadsheetDocument x = SpreadsheetDocument.Open(soubor, false))
+                {
+                    WorkbookPart wb = x.WorkbookPart;
+                    Sheet[] listy = wb.Workbook.Descendants<Sheet>().ToArray();
+                    Assert.Equal(new uint[] { 2, 3 }, listy.Select(l => l.SheetId.Value));
+                    Stylesheet styly = wb.WorkbookStylesPart.Stylesheet;
+                    Cell[] bunky = ((WorksheetPart)wb.GetPartById(listy[1].Id)).Worksheet.Descendants<Cell>().ToArray();
+                    CellFormat Format(Cell c) => styly.CellFormats.Elements<CellFormat>().ElementAt((int)c.StyleIndex.Value);
+                    // the header is bold, the VYR_C value has the 10-digit format
+                    Assert.NotNull(styly.Fonts.Elements<DocumentFormat.OpenXml.Spreadsheet.Font>().ElementAt((int)Format(bunky[0]).FontId.Value).Bold);
+                    Assert.Equal("0000000000", styly.NumberingFormats.Elements<NumberingFormat>()
+                        .Single(n => n.NumberFormatId.Value == Format(bunky[1]).NumberFormatId.Value).FormatCode.Value);
+                }
+            }
+            finally
+            {
+                File.Delete(soubor);
+            }
+        }
+
         static System.Collections.Generic.IEnumerable<Control> Vsechny(Control c)
         {
             foreach (Control d in c.Controls)
