@@ -791,6 +791,8 @@ namespace Tester
             }
 
             odchylka = odchylka / 6;
+            if (double.IsNaN(odchylka))
+                throw new Exception("Chyba KalibraceU(kU=" + U.ToString("0.###") + ") - chyba měření");
 
             // Same as Z0, applied to source Z1: the relative gain error of the average against U.
             Z1Kalib = (U - odchylka) / U;
@@ -828,6 +830,8 @@ namespace Tester
             }
 
             odchylka = odchylka / 6;
+            if (double.IsNaN(odchylka))
+                throw new Exception("Chyba KalibraceU(qU=" + U.ToString("0.###") + ") - chyba měření");
             // Offset correction in volts: U 5, average 4.9 gives 0.1. Resetting Z0qKalib first
             // keeps ZNastav from adding an old offset to Uc.
             Z0qKalib = U - odchylka;
@@ -861,6 +865,8 @@ namespace Tester
             }
 
             odchylka = odchylka / 6;
+            if (double.IsNaN(odchylka))
+                throw new Exception("Chyba KalibraceU(qU=" + U.ToString("0.###") + ") - chyba měření");
             // Offset for Z1, calculated like Z0q, with Z1qKalib reset before the measurement.
             Z1qKalib = U - odchylka;
 
