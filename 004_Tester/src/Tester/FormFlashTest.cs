@@ -732,6 +732,16 @@ namespace Tester
             {
                 // Any exception ends the run early, but the overall row and the logs are still
                 // written below.
+                CelkovyVysledek = false;
+                try
+                {
+                    tester.ZNastav(0.0, 0.0);
+                    tester.MUXNastav(MUX0.NC, MUX1.NC, MUX2.NC, MUX3.NC, MUX4.NC, MUX5.NC, MUX6.NC, MUX7.NC);
+                    tester.DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
+                    tester.BINNastav(0, ADDR.A2);
+                    tester.MNastav(MERVST.M_U,0);
+                }
+                catch { }
                 modbusDevice.Close();
                 this.Cursor = Cursors.Default;
                 MessageBox.Show("Chyba při provádění testu. Test bude předčasně ukončen\n\n" + x.ToString(),
