@@ -152,6 +152,19 @@ namespace Tests
         }
 
         [Fact]
+        public void SProvedNova_ReadCountBeyondReply()
+        {
+            // 17 registers come back from 0x8C: two header words and 30 data bytes.
+            TesterPPZ148 t = new TesterPPZ148("PPZ14801A");
+            t.Open();
+            t.SProvedNova(SFUNKCE.I2CWriteRead, 1, 30, new byte[] { 0x41 }, out byte[] data);
+            Assert.Equal(30, data.Length);
+            t.SProvedNova(SFUNKCE.I2CWriteRead, 1, 31, new byte[] { 0x41 }, out data);
+            Assert.Empty(data);
+            t.Close();
+        }
+
+        [Fact]
         public void Emulator_SProvedNovaShortRead()
         {
             new TesterEmulator().SProvedNova(SFUNKCE.I2CWriteRead, 1, 3, new byte[] { 0x41 }, out byte[] data);
