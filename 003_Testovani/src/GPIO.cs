@@ -432,8 +432,9 @@ namespace Testovani
                     targetValue = 0;
                     break;
             }
-            // The whole register is overwritten, so the other seven pins in it get mode 0. Only
-            // the last SetMode per register survives. A pin outside 0–15 writes 0 to MODEH.
+            // The other seven pins in the register keep their modes (read back first). A pin
+            // outside 0–15 writes 0 to MODEH.
+            if (pin >= 0 && pin <= 15) targetValue |= ReadReg(port, targetRegister - port) & ~(0xFu << ((pin % 8) * 4));
             AddCommand(targetRegister, targetValue);
         }
 
