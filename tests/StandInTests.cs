@@ -115,5 +115,27 @@ namespace Tests
                 for (int i = 0; i < nastaveni.Length; i++) nastaveni[i].SetValue(null, puvodni[i]);
             }
         }
+
+        [Fact]
+        public void JLink_SetMode_KeepsTheOtherPinsOfTheModeRegister()
+        {
+            string tmp = TestCfg.TmpDir;
+            TcpListener volny = new TcpListener(IPAddress.Parse(adresa), 0);
+            volny.Start();
+            int port = ((IPEndPoint)volny.LocalEndpoint).Port;
+            volny.Stop();
+            try
+            {
+                TestCfg.TmpDir = Path.GetTempPath();
+                JLink jlink = new JLink(Testy.elcorLite_d_zakladni_modA.cpuType, ELCORTYP.ELCOR_ALFA2_0, "000000000", port);
+                jlink.SetMode("PC", 3, "Input_PUP");
+                jlink.SetMode("PC", 5, "PushPull");     // MODEL of PC (0x40088000 + 2 * 8 words + 4): pin 3 keeps Input_PUP
+                Assert.Contains("Writing 0x00403000 @ address 0x40088044", File.ReadAllText(Path.Combine(TestCfg.TmpDir, "GDB_Log_" + port + ".txt")));
+            }
+            finally
+            {
+                TestCfg.TmpDir = tmp;
+            }
+        }
     }
 }
