@@ -173,7 +173,9 @@ namespace Testovani
                     break;
                 }
 
-                // Bit 1 of status register 39 must be clear for OK.
+                // Bit 1 of status register 39 must be clear for OK. If StopTest ends the retry loop
+                // early, x is still Int64.MinValue and nothing is stored.
+                if (x == Int64.MinValue) { return; }
                 if ((((byte)x&BYT.BIT1)==0) ){ podminka = "OK"; }
                 frm.Uloz_do_table(metoda, podminka);
             }
@@ -285,7 +287,9 @@ namespace Testovani
                     break;
                 }
 
-                // Bit 2 of status register 39 must be clear for OK.
+                // Bit 2 of status register 39 must be clear for OK; nothing is stored when no
+                // reading was made.
+                if (x == Int64.MinValue) { return; }
                 if (((byte)x & BYT.BIT2) == 0) { podminka = "OK"; }
                 frm.Uloz_do_table(metoda, podminka);
             }
