@@ -515,7 +515,8 @@ namespace Testovani
                     break;
                 }
                 // This reads the same RTC_STAT register as RTC_STATUS but checks BIT2, and a clear
-                // bit means OK.
+                // bit means OK. If StopTest ends the loop early, nothing is stored.
+                if (num == Int64.MinValue) return;
                 if ((((byte)num) & BYT.BIT2) == 0) rez = "OK";
                 frm.Uloz_do_table(testname, rez);
             }
