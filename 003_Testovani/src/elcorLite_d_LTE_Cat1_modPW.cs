@@ -38,7 +38,7 @@ namespace Testovani
 
                     // Communication and modem-firmware operations use a different tester and reset
                     // the modem ini state, so FLASH_FW reached after this branch finds ini null
-                    // unless it is set elsewhere.
+                    // and waits the default CAS_ZAP.
                     if (frm.id_operace_input == OPERACE_TEST_KOMUNIKACE_PRISTROJE || frm.id_operace_input == OPERACE_PREHRAVANI_FW_MODEMU)
                     {
                         Tester_Open("PPZ395", 10);
@@ -396,8 +396,8 @@ namespace Testovani
                 MUXNastav(MUX0.mux_A, MUX1.mux_A, MUX2.mux_A, MUX3.mux_A, MUX4.mux_A, MUX5.mux_A, MUX6.mux_A, MUX7.mux_B); //RXD0, TXD0, MonitorPrint
                 DMUXNastav(0x0, 0x0, 0x0, 0x0, 0x0, 0x0, 0x0, 0x4);
                 // Waits the number of seconds set under CONFIG/CAS_ZAP in the modem ini, default
-                // 1, while the firmware is flashed externally.
-                wait.s(ini.GetUInt("CONFIG", "CAS_ZAP", 1));
+                // 1 (also when ini is not loaded yet), while the firmware is flashed externally.
+                wait.s(ini?.GetUInt("CONFIG", "CAS_ZAP", 1) ?? 1);
                 InfoObrazek("ELS62_flash_FW.png");
                 frm.Uloz_do_table(param, "OK");
                 OdpojSignal();
