@@ -566,8 +566,8 @@ namespace Testovani
                     4); //D7
 
                 // The wait time is read in seconds from the CAS_ZAP key in the CONFIG section,
-                // with a default of 1.
-                wait.s(ini.GetUInt("CONFIG", "CAS_ZAP", 1));
+                // with a default of 1, also used when ini is not loaded yet.
+                wait.s(ini?.GetUInt("CONFIG", "CAS_ZAP", 1) ?? 1);
                 InfoObrazek("ELS62_flash_FW.png", "");
                 frm.Uloz_do_table(test, "OK");
 
