@@ -628,8 +628,8 @@ namespace Testovani
                     if (((byte)time & 0x0F).Equals(0))
                     {
                         wait.ms(700);
-                        // This repeats the check on the same value after 700 ms without reading
-                        // again, so it does not confirm that the switches have settled.
+                        // Read again after 700 ms to confirm that the switches have settled.
+                        MODBUS.Modbus.CtiRegModbusTunel(usb, out time, AdrModul, 72, 1, false);
                         if (((byte)time & 0x0F).Equals(0))
                         {
                             DB.Zahraj(OK);
