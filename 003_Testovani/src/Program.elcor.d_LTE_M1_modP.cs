@@ -409,7 +409,7 @@ namespace Testovani
                     // run. An empty zapsano therefore means every line was answered OK.
                     if (!ModemAnswer(usbC1, usbC1, line, OK, repeatRead))
                     {
-                        zapsano = line;
+                        zapsano = line.Length > 0 ? line : "\"\"";
                         break;
                     }
                     // The port is reopened only after the modem has answered OK to the rate
