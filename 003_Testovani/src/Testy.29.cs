@@ -389,7 +389,7 @@ namespace Testovani
                 {
                     if (!ModemAnswer(usbC1, usbC1, temp, OK, repeatRead))
                     {
-                        doFwChyba = temp;
+                        doFwChyba = temp.Length > 0 ? temp : "\"\"";
                         break;
                     }
                     //pokud se zapisuje do modemu rychlost 57600Bd, je třeba přepnout přenosovou rychlost na PC na 57600 Bd
