@@ -492,7 +492,7 @@ namespace Testovani
                 {
                     if (!Testy.ModemAnswer(usbC1, usbC1, line, OK, repeatRead))
                     {
-                        file_intel_hex_Err = line;
+                        file_intel_hex_Err = line.Length > 0 ? line : "\"\"";
                         break;
                     }
                 }
