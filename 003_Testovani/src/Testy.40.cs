@@ -733,7 +733,7 @@ namespace Testovani
                         usbC1.Open_Desc("PPZ148C1", 115200);
                         if (!ModemAnswer(usbC1, usbC1, checkFile, OK, repeatRead))
                         {
-                            ERR = checkFile;
+                            ERR = checkFile.Length > 0 ? checkFile : "\"\"";
                             break;//pro zamezení nekonečné smyčky v případě špatné komunikace nebo SIM karty
                         }
 
