@@ -436,7 +436,7 @@ namespace Testovani
                 {
                     if (!ModemAnswer(usbC1, usbC1, line, OK, 7))
                     {
-                        j2 = line;
+                        j2 = line.Length > 0 ? line : "\"\"";
                         break;
                     }
                 }
