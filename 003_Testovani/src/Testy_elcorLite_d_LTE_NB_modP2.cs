@@ -567,7 +567,7 @@ namespace Testovani
                 {
                     if (!ModemAnswer(usbC1, usbC1, s, OK, 7))
                     {
-                        DPS_error = s;
+                        DPS_error = s.Length > 0 ? s : "\"\"";
                         break;
                     }
                 }
