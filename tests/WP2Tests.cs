@@ -27,6 +27,16 @@ namespace Tests
             Assert.Contains("Sejměte", zprava);
         }
 
+        /// <summary> LP04S_OTK (needle bed PPZ281): IZ200 and U+UBATZ read the stand-in's 0 into their own rows and pass. </summary>
+        [Fact]
+        public void Lp04sOtk_IZ200AndUplusUBATZ_RowsJudged()
+        {
+            string[] radky = Spust("LP04S_OTK", "PPZ281", "PPZ281", out bool ok, out string zprava,
+                new[] { "IZ200_MIN", "0" }, new[] { "IZ200_MAX", "0" }, new[] { "U+UBATZ_MIN", "0" }, new[] { "U+UBATZ_MAX", "0" });
+            Assert.True(ok, zprava);
+            Assert.Equal(new[] { "1|OK|0", "2|OK|0", "3|OK|0", "4|OK|0", "5|OK|PPZ281", "6|OK|0000014801", "7|OK|0000014801" }, radky);
+        }
+
         /// <summary> Barometer: MS5607 compensation of the raw readings with the PROM words C1..C6 (datasheet example: 1100.02 mbar). </summary>
         [Fact]
         public void Barometr_RawReadings_PressureInMbar()
