@@ -516,9 +516,9 @@ namespace Testovani
 
                 string txtTmp = tbl.moduleInfo.serialNo.ToString();
 
-                // The serial number is compared as text. Leading zeros or spaces in the text box
-                // therefore give ERR even when the number is the same.
-                frm.Uloz_do_table(parametr, txtTmp.Equals(frm.txtVyrC.Text) ? "OK" : "ERR");
+                // The entered serial is parsed the same way as when it is written, so leading zeros
+                // or surrounding spaces in the text box still give OK for the same number.
+                frm.Uloz_do_table(parametr, txtTmp.Equals(Convert.ToUInt32(frm.txtVyrC.Text).ToString()) ? "OK" : "ERR");
 
                 // A mismatch stops the whole run, because the later steps would be recorded
                 // against the wrong module.
