@@ -188,7 +188,7 @@ namespace Testovani {
                 CteniI2C(EEPROM_I2C_address, EEPROM_ADDR_T_MODULE_INFO, ref ppole, wmem.moduleInfo.GetStructSize(), 4);
                 wmem.moduleInfo.Deserialize(ppole);
                 string moduleCode = wmem.moduleInfo.serialNo.ToString();
-                frm.Uloz_do_table(p, moduleCode.Equals(frm.txtVyrC.Text) ? "OK" : "ERR");
+                frm.Uloz_do_table(p, moduleCode.Equals(Convert.ToUInt32(frm.txtVyrC.Text).ToString()) ? "OK" : "ERR");
                 // Throws instead of only recording ERR so no further tests run on a module with
                 // the wrong serial number.
                 if (!Stav(p)) throw new Exception("Nesouhlasí VYR_C, nelze pokračovat v testu");
