@@ -674,6 +674,7 @@ namespace Testovani
                 MUXNastav(MUX0.IZKRATa, MUX1.IGB2, MUX2.NC, MUX3.IZ20b, MUX4.NC, MUX5.NC, MUX6.IZKRATb, MUX7.IZ20a);
                 DMUXNastav(5, 0, 0, 0, 0, 0, 0, 0);
                 MNastav(Tester.MERVST.UM, 0);
+                wait.ms(200);
                 MCti(out U);
                 if (U < -2) throw new Exception("Záporné napětí, přepólovaný kabel");
                 return U > 2;
