@@ -202,6 +202,7 @@ namespace Testovani
                       MUX5.NC, MUX6.USB, MUX7.NC);
                 DMUXNastav(5, 0, 0, 0, 0, 0, 0, 0);        //DMUX1-4 neřešen
                 MNastav(MERVST.NAPETI, (int)MERRAN.VST);
+                wait.ms(200);
                 MCti(out napetiVST);
 
                 if (napetiVST < -2) throw new Exception("Záporné napětí, přepólovaný kabel");
