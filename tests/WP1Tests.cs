@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using Testovani;
 using Xunit;
@@ -75,6 +76,27 @@ namespace Tests
                 Assert.Equal(new[] { "U_MIN", "", "", "_#S" }, new[] { Z("U_MIN_#G_#1"), Z("U_MIN_#S"), Z("U_MIN_#G_#2"), Z("_#S") });
                 ((System.Windows.Forms.RadioButton)f.flowLayoutPanel1.Controls.Find("radioButtonSegmentVelky", true)[0]).Checked = true;
                 Assert.Equal(new[] { "U_MIN", "U_MIN", "", "" }, new[] { Z("U_MIN_#S"), Z("U_MIN_#S2"), Z("U_MIN_#S1"), (string)t.Invoke(null, new object[] { "U_MIN_#S" }) });
+            }
+        }
+
+        /// <summary>
+        /// elcor3_d_zakladni writes the passwords of the settings file (IDs 801..850) to the device as 50 slots of 8 bytes:
+        /// the ID, then the password cut to 6 bytes, so an 8-character password neither overwrites the next ID nor overruns
+        /// the last slot.
+        /// </summary>
+        [Fact]
+        public void Elcor3Zakladni_LongPasswords_StayInTheirSlots()
+        {
+            string ini = System.IO.Path.Combine(dir, "hesla_test.ini");
+            System.IO.File.WriteAllLines(ini, new[] { "[Hesla]" }.Concat(Enumerable.Range(801, 50).Select(id => id + "=ABCDEFGH")));
+            MethodInfo hesla = typeof(Testy).GetMethod("CollectHesla", BindingFlags.NonPublic | BindingFlags.Static);
+            byte[] data = (byte[])hesla.Invoke(null, new object[] { new IniReaderModem(ini) });
+            System.IO.File.Delete(ini);
+            Assert.Equal(400, data.Length);
+            for (int i = 0; i < 50; i++)
+            {
+                Assert.Equal(801 + i, System.BitConverter.ToUInt16(data, 8 * i));
+                Assert.Equal("ABCDEF", System.Text.Encoding.ASCII.GetString(data, 8 * i + 2, 6));
             }
         }
     }
