@@ -817,8 +817,7 @@ namespace Testovani
                 str.VyrobniCislo = Convert.ToUInt32(frm.txtVyrC.Text);
                 str.VerzeHW = HeliosVER_DPS();
                 str.DatCasInic = GenDB.DB.GetServerDateTime(GenDB.DB.Con);
-                // In this variant StopMod is always 0xcc. The value recorded for BAT_TYP is not
-                // used, and no BAT_TYP result is stored here.
+                // In this variant StopMod is always 0xcc; the value read back is stored as BAT_TYP.
                 str.StopMod = 0xcc;
                 str.Spotreba = 0;
                 str.PocetRepasi = 0;
@@ -869,6 +868,7 @@ namespace Testovani
                 // the first block.
                 if (!str2.IsEqual(str_cti2)) vys = "";
                 frm.Uloz_do_table(param, vys);
+                frm.Uloz_do_table("BAT_TYP", str_cti.StopMod.ToString());
             }
         }
 
