@@ -253,7 +253,7 @@ namespace Testovani
             
 
             /// <summary>
-            /// Flashes the two firmware files given in PATH of the current grid row and the row
+            /// Flashes the two firmware files given in PATH of the PROG_LOADER grid row and the row
             /// after it. It then writes factory data built from the PCB version and serial number
             /// into a temporary file. The serial text must parse as UInt32, or Convert throws
             /// before any flashing.
@@ -277,6 +277,7 @@ namespace Testovani
 
                 USBFlashProEFM.Inic("EFM32LG230F256", true);
                 USBFlashProEFM.ErasePages();
+                frm.Blikej_gridem(nazev_parametru);
                 USBFlashProEFM.Prog_file_s32(System.Windows.Forms.Application.StartupPath + frm.grid.Rows[frm.idRowGrid].Cells["PATH"].Value.ToString());
                 USBFlashProEFM.Prog_file_s32(System.Windows.Forms.Application.StartupPath + frm.grid.Rows[frm.idRowGrid + 1].Cells["PATH"].Value.ToString());
                 USBFlashProEFM.Prog_file(name, m.GetFlashAddr());
