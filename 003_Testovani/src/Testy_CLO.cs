@@ -379,8 +379,9 @@ namespace Testovani
                 Testy.wait.ms(1000);
                 USBFlashProEFM.Inic("EFM32JG1B100F128GM32", true);
                 USBFlashProEFM.ErasePages();
-                // Takes the firmware files from the current grid row and the one after it, so
+                // Takes the firmware files from the PROG_LOADER grid row and the one after it, so
                 // those two rows must stay next to each other, in this order.
+                frm.Blikej_gridem(param);
                 USBFlashProEFM.Prog_file_s32(Application.StartupPath + frm.grid.Rows[frm.idRowGrid].Cells["PATH"].Value.ToString());
                 USBFlashProEFM.Prog_file_s32(Application.StartupPath + frm.grid.Rows[frm.idRowGrid + 1].Cells["PATH"].Value.ToString());
                 // The constants file is written last, at the address given by the module.
