@@ -380,7 +380,7 @@ namespace Testovani
                 // The measured offset current is divided by 0.015625 A per step and negated, so
                 // the written register value cancels the offset. Example: a reading of 0.05 A
                 // gives Ceiling(3.2) = 4, negated to -4, cast to byte as 252.
-                zprava[3] = (byte)(Math.Ceiling(proudDS2756 / 0.015625)*-1);  // mkConv 20kohm 1mR resistor, constant 0.009765625 default 
+                zprava[3] = (byte)(int)(Math.Ceiling(proudDS2756 / 0.015625)*-1);  // mkConv 20kohm 1mR resistor, constant 0.009765625 default 
                 Testy.SProved(Tester.SFUNKCE.Skip_ROM, 4, 0, zprava, out odpoved);
 
                 zprava[1] = 0x6C;
