@@ -427,7 +427,7 @@ namespace Testovani
                 // The measured offset is turned into whole correction steps of 0.015625 A, rounded
                 // up and negated. For example, 0.05 A gives 3.2, which rounds to 4 and is written
                 // as -4 before the byte cast.
-                data[3] = (byte)(Math.Ceiling(proudDS2756 / 0.015625) * -1);//zapis do ram
+                data[3] = (byte)(int)(Math.Ceiling(proudDS2756 / 0.015625) * -1);//zapis do ram
                 SProved(SFUNKCE.SPI_1W, 3 + 1, 0, data, out response);//zprava pro "new Wire(SPI-1W rozhrani)", request length, response length, request, response
                 #endregion
                 #region zapis LOCK do eeprom
