@@ -346,7 +346,7 @@ namespace Testovani {
                 // The current register is reset by writing a signed step count: the decoded
                 // current divided by the 0.015625 step, rounded up and negated. Example: 0.05 A
                 // gives Ceiling(3.2) = 4, negated to -4, which the byte cast stores as 0xFC.
-                cmd[1] = 108; cmd[2] = 51; cmd[3] = (byte)(Math.Ceiling(proud / 0.015625) * (-1));              // resetuj proud. registr v DS2756, pres ktery usporujeme pristroj
+                cmd[1] = 108; cmd[2] = 51; cmd[3] = (byte)(int)(Math.Ceiling(proud / 0.015625) * (-1));              // resetuj proud. registr v DS2756, pres ktery usporujeme pristroj
                 Testy.SProved(SFUNKCE.SPEC, 4, 0, cmd, out rec);
 
                 cmd[1] = 108; cmd[2] = 7; cmd[3] = 0x7C;                                                          // LOCK bit = 1
