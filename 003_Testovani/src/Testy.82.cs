@@ -58,7 +58,7 @@ namespace Testovani
                 // Offset in steps of 0.015625 A, rounded up and negated so it cancels the measured
                 // current. Example: -0.05 A gives 0.05/0.015625 = 3.2, ceil 4, stored as 4. A
                 // positive reading gives a negative value that wraps to a two's-complement byte.
-                cmd_out[3] = (byte)(System.Math.Ceiling(proud / 0.015625) * -1);
+                cmd_out[3] = (byte)(int)(System.Math.Ceiling(proud / 0.015625) * -1);
                 SProved(SFUNKCE.sf_2WireCom, 4, 0, cmd_out, out pData);
 
                 // Writes 0x7C to register 0x07, then reads it back. The check below requires the
