@@ -715,7 +715,7 @@ namespace Testovani
                 double curr = Curr_decodeDS2756(sf4_res_1[9], 1);
                 // The offset is in steps of 0.015625, negated and rounded up. For example, a
                 // current of 0.05 gives ceil(3.2) = 4, and then -4 is written as the byte 252.
-                Write_LOCK[1] = 0x6C; Write_LOCK[2] = 0x33; Write_LOCK[3] = (byte)(Math.Ceiling(curr / 0.015625) * -1); //proud v DS2756 nulovat
+                Write_LOCK[1] = 0x6C; Write_LOCK[2] = 0x33; Write_LOCK[3] = (byte)(int)(Math.Ceiling(curr / 0.015625) * -1); //proud v DS2756 nulovat
                 SProved(Tester.SFUNKCE.DSHID, 4, 0, Write_LOCK, out data);
 
                 Write_LOCK[1] = 0x6C; Write_LOCK[2] = 0x07; Write_LOCK[3] = 0x7C; //Write WPR 0,64V na HW 
