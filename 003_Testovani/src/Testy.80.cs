@@ -319,9 +319,9 @@ namespace Testovani
                 double proudDS2756 = Curr_decodeDS2756(vratitko[9], 1.0);
                 // Sets the current-offset byte of the chip to the negative of the measured current
                 // in 0.015625 A steps, rounded up before negation. For example, 0.05 A gives
-                // 0.05/0.015625 = 3.2, ceiling 4, so the value is -4. The double-to-byte cast of a
-                // negative value is unchecked, so the byte holds the low bits.
-                helpSend[1] = 0x6C; helpSend[2] = 0x33; helpSend[3] = (byte)(Math.Ceiling(proudDS2756 / 0.015625) * -1.0);
+                // 0.05/0.015625 = 3.2, ceiling 4, so the value is -4. The value is cast to byte through
+                // int, so the byte holds its low bits (two's complement, 0xFC).
+                helpSend[1] = 0x6C; helpSend[2] = 0x33; helpSend[3] = (byte)(int)(Math.Ceiling(proudDS2756 / 0.015625) * -1.0);
                 SProved(SFUNKCE.ONEWIRE, 4, 0, helpSend, out helpReceive);
                 #endregion
 
