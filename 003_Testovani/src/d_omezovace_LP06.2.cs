@@ -419,7 +419,7 @@ namespace Testovani
                 hex[2] = 0x33;
                 // Offsets the register by the reading in steps of 0.015625 A (1/64 A), rounded up
                 // and negated. For example, 0.05 A gives 3.2, rounded up to 4, stored as -4.
-                hex[3] = (byte)(Math.Ceiling(proudDS2756 / 0.015625) * -1);
+                hex[3] = (byte)(int)(Math.Ceiling(proudDS2756 / 0.015625) * -1);
                 SProved(SFUNKCE.ID03n_citVys, 0x04, 0x00, hex, out B);
 
                 //----------------------------------------------
