@@ -1,7 +1,7 @@
 namespace Testovani
 {
     /// <summary>
-    /// Konstanty přístrojů (Testy.5.cs: identifikace DCO modulu ve slotu A_Slot0 podle "nazev").
+    /// Konstanty přístrojů (Testy.Podsestavy_SehrajFW.cs: identifikace DCO modulu ve slotu A_Slot0 podle "nazev").
     /// </summary>
     public static class Konstant
     {

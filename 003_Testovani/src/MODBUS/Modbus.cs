@@ -22,7 +22,7 @@ namespace MODBUS
         public static Monitor monitor;
 
         /// <summary>
-        /// Spolecne registry MSP cteni tunelem (regMSP v Testy.9.cs: c_revize = 1, stav_bin = 38,
+        /// Spolecne registry MSP cteni tunelem (regMSP v AMR02.Tunel_KorekceRTC.cs: c_revize = 1, stav_bin = 38,
         /// status_okam = 39).
         /// </summary>
         public static class COM_REG_MSP
