@@ -17,7 +17,7 @@ namespace Testovani
         {
             /// <summary>
             /// Binární výstupy přípravku PPZ248 (BINNastav); jedno jméno = jeden bit. nulovani je bit 0x10,
-            /// který AMR03 přidává k napájení při nahrávání MSP a kalibraci RTC (Testy_AMR03.cs, Testy.2.2.cs).
+            /// který AMR03 přidává k napájení při nahrávání MSP a kalibraci RTC (Testy_AMR03.cs, AMR03.Parametry.cs).
             /// </summary>
             internal static class BIN
             {

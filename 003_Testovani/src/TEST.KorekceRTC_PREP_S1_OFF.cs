@@ -17,7 +17,7 @@ namespace Testovani
     {
     public static partial class TEST
         {
-        // DMUX desky přípravku: stejné kroky v elcor3_d_zakladni.PREP_S1_OFF (Testy.94.cs) vypínají DMUX1, DMUX2 a piny DI nastavují na DMUX2
+        // DMUX desky přípravku: stejné kroky v elcor3_d_zakladni.PREP_S1_OFF (elcor3_d_zakladni.PREP_S1_OFF.cs) vypínají DMUX1, DMUX2 a piny DI nastavují na DMUX2
         private static class DMUXAdr { internal const ModbusPPZ.ADDR HOTOVO = ModbusPPZ.ADDR.DMUX1, DI = ModbusPPZ.ADDR.DMUX2; }
 
         /// <summary>

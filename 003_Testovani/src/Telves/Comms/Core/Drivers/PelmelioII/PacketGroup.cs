@@ -2,7 +2,7 @@ namespace Telves.Comms.Core.Drivers.PelmelioII
 {
     /// <summary>
     /// Skupina paketu protokolu Pelmelio II (první bajt dat žádosti). ProcedureCommandsGroup je skupina 5
-    /// (výrobní příkazy, Testy.106 čeká "GROUP 0x05").
+    /// (výrobní příkazy, Testy.picoDatcom_OTK.cs čeká "GROUP 0x05").
     /// </summary>
     public enum PacketGroup
     {
