@@ -5,8 +5,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary> WP1 (elcor3 boards, converters, CLO) procedures run by FormTest against the PPZ148 tester stand-in, and their rules. </summary>
-    public class WP1Tests : ProcedureRun
+    /// <summary> CLO, converter and elcor3 board procedures run by FormTest against the PPZ148 tester stand-in, and their rules. </summary>
+    public class CloPrevodnikyElcor3Tests : ProcedureRun
     {
         [Fact]
         public void Clo_IdentifiesFixtureAndTester_RowsJudged()
