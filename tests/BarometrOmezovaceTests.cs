@@ -4,8 +4,8 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary> WP2 (elcor3 modems, batteries, limiters) procedures run by FormTest against the PPZ148 tester stand-in. </summary>
-    public class WP2Tests : ProcedureRun
+    /// <summary> elcor3 barometer and limiter (LP03, LP04S, LP05) procedures run by FormTest against the PPZ148 tester stand-in. </summary>
+    public class BarometrOmezovaceTests : ProcedureRun
     {
         [Fact]
         public void Barometr_IdentifiesFixtureAndTester_RowsJudged()
