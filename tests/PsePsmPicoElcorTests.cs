@@ -7,14 +7,14 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// WP4 and WP5 procedures run by FormTest from a serial number against the PPZ148 tester stand-in: Testy.xml names
+    /// PSE, PSM and picoElcor procedures run by FormTest from a serial number against the PPZ148 tester stand-in: Testy.xml names
     /// the procedure for the serial; its plan identifies the needle bed and the tester.
     /// </summary>
-    public class WP45Tests : ProcedureRun
+    public class PsePsmPicoElcorTests : ProcedureRun
     {
         [Theory]
-        [InlineData("PSE_DZ", "PPZ321")]                        // WP4: opens the tester only
-        [InlineData("picoElcorLite_d_komunikace", "PPZ253")]    // WP5: opens the tester and both device ports
+        [InlineData("PSE_DZ", "PPZ321")]                        // opens the tester only
+        [InlineData("picoElcorLite_d_komunikace", "PPZ253")]    // opens the tester and both device ports
         public void Procedure_IdentifiesFixtureAndTester_RowsJudged(string procedura, string idn)
         {
             Assert.Equal(new[] { "1|OK|" + idn, "2|OK|0000014801", "3|OK|0000014801" }, Spust(procedura, idn));
