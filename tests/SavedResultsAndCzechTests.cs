@@ -15,15 +15,15 @@ using Timer = System.Windows.Forms.Timer;
 namespace Tests
 {
     /// <summary>
-    /// Issue 21: the modem test saves its result, a refused serial number saves nothing, the Czech texts.
+    /// The modem test saves its result, a refused serial number saves nothing, the Czech texts.
     /// </summary>
-    public class Issue21Tests
+    public class SavedResultsAndCzechTests
     {
         static readonly string dir = Application.StartupPath;
 
-        public Issue21Tests()
+        public SavedResultsAndCzechTests()
         {
-            RWReg.ParentKey = "Issue21Tests";
+            RWReg.ParentKey = "SavedResultsAndCzechTests";
             Directory.CreateDirectory(Path.Combine(dir, "data"));
         }
 
