@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary> WP3 (elcorLite) procedures run by FormTest from a serial number against the PPZ148 tester stand-in. </summary>
+    /// <summary> elcorLite procedures run by FormTest from a serial number against the PPZ148 tester stand-in. </summary>
     public class ElcorLiteTests : ProcedureRun
     {
         [Fact]

@@ -3,7 +3,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// pico procedures that joined the build (issue 20) run by FormTest from a serial number against the PPZ148 tester
+    /// pico procedures run by FormTest from a serial number against the PPZ148 tester
     /// stand-in: Testy.xml names the procedure for the serial; its plan identifies the needle bed and the tester.
     /// </summary>
     public class PicoTests : ProcedureRun
