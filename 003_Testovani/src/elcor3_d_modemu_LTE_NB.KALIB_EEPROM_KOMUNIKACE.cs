@@ -92,7 +92,7 @@ namespace Testovani
 
                 string t = "KALIBZ0P_3V6_III";
                 Testy.MUXNastav(MUX0.U3V6_TO_ADC__38V_TO_ADC, MUX1.NIC, MUX2.NIC, MUX3.NIC, MUX4.NIC, MUX5.NIC, MUX6.MODEMUSBplus_TO_ADC, MUX7.NIC);
-                Testy.DMUXNastav((ushort)DMUX0.dmuxDEMUX_AB, (ushort)DMUX1.NIC, (ushort)DMUX2.NIC, (ushort)DMUX3.NIC, (ushort)DMUX4.NIC, (ushort)DMUX5.NIC, (ushort)DMUX6.NIC, (ushort)DMUX7.NIC);
+                Testy.DMUXNastav(DMUX0.dmuxDEMUX_AB, DMUX1.NIC, DMUX2.NIC, DMUX3.NIC, DMUX4.NIC, DMUX5.NIC, DMUX6.NIC, DMUX7.NIC);
 
                 Testy.ZNastav(3.6, 0);
 
@@ -108,7 +108,7 @@ namespace Testovani
 
                 t = "Uo_MODEM_2V8_MIN";
                 Testy.MUXNastav(MUX0.U3V6_TO_ADC__38V_TO_ADC, MUX1.NIC, MUX2.NIC, MUX3.NIC, MUX4.NIC, MUX5.NIC, MUX6.MODEMUSBplus_TO_ADC, MUX7.NIC);
-                Testy.DMUXNastav((ushort)DMUX0.dmuxDEMUX_38V_TO_CMP_1V8, (ushort)DMUX1.NIC, (ushort)DMUX2.NIC, (ushort)DMUX3.NIC, (ushort)DMUX4.NIC, (ushort)DMUX5.NIC, (ushort)DMUX6.NIC, (ushort)DMUX7.NIC);
+                Testy.DMUXNastav(DMUX0.dmuxDEMUX_38V_TO_CMP_1V8, DMUX1.NIC, DMUX2.NIC, DMUX3.NIC, DMUX4.NIC, DMUX5.NIC, DMUX6.NIC, DMUX7.NIC);
                 Testy.ZNastav(2.8, 0);
                 Testy.wait.ms(200);
                 // The modem supply is switched on only after the 2.8 V level is set and has
@@ -116,7 +116,7 @@ namespace Testovani
                 Testy.BINNastav(BINPIN.PWR, true); //zapnuti modemu
                 Testy.wait.ms(200);
                 Testy.MUXNastav(MUX0.U3V6_TO_ADC__38V_TO_ADC, MUX1.Uo_MODEM_3V3_TO_U_MODEM_TO_ADC, MUX2.NIC, MUX3.NIC, MUX4.NIC, MUX5.NIC, MUX6.MODEMUSBplus_TO_ADC, MUX7.NIC);
-                Testy.DMUXNastav((ushort)DMUX0.dmuxDEMUX_ALL, (ushort)DMUX1.dmuxDEMUX_ON_VREF_TO_CMP1, (ushort)DMUX2.NIC, (ushort)DMUX3.NIC, (ushort)DMUX4.NIC, (ushort)DMUX5.NIC, (ushort)DMUX6.NIC, (ushort)DMUX7.NIC);
+                Testy.DMUXNastav(DMUX0.dmuxDEMUX_ALL, DMUX1.dmuxDEMUX_ON_VREF_TO_CMP1, DMUX2.NIC, DMUX3.NIC, DMUX4.NIC, DMUX5.NIC, DMUX6.NIC, DMUX7.NIC);
                 Testy.MNastav(MERVST.Hi_V, 0);
                 Testy.wait.ms(100);
 
@@ -276,7 +276,7 @@ namespace Testovani
                 /////////////////////////
                 t = "U_TP15_MODEM_ON_MIN";
                 Testy.MUXNastav(MUX0.NIC, MUX1.NIC, MUX2.NIC, MUX3.NIC, MUX4.Modem_ON_TO_ADC, MUX5.NIC, MUX6.MODEMUSBplus_TO_ADC, MUX7.NIC);
-                Testy.DMUXNastav((ushort)DMUX0.dmuxDEMUX_NULY, (ushort)DMUX1.dmuxDEMUX_NULY, (ushort)DMUX2.dmuxDEMUX_NULY, (ushort)DMUX3.dmuxDEMUX_NULY, (ushort)DMUX4.dmuxDEMUX_AB, (ushort)DMUX5.NIC, (ushort)DMUX6.NIC, (ushort)DMUX7.NIC);
+                Testy.DMUXNastav(DMUX0.dmuxDEMUX_NULY, DMUX1.dmuxDEMUX_NULY, DMUX2.dmuxDEMUX_NULY, DMUX3.dmuxDEMUX_NULY, DMUX4.dmuxDEMUX_AB, DMUX5.NIC, DMUX6.NIC, DMUX7.NIC);
 
                 Testy.MNastav(MERVST.Hi_V, 0);
                 Testy.wait.ms(100);
@@ -299,7 +299,7 @@ namespace Testovani
                 string t = "KALIBZ0P_3V3";
 
                 Testy.MUXNastav(MUX0.U3V6_TO_ADC__38V_TO_ADC, MUX1.NIC, MUX2.NIC, MUX3.NIC, MUX4.NIC, MUX5.NIC, MUX6.MODEMUSBplus_TO_ADC, MUX7.NIC);
-                Testy.DMUXNastav((ushort)DMUX0.dmuxDEMUX_AB, (ushort)DMUX1.NIC, (ushort)DMUX2.NIC, (ushort)DMUX3.NIC, (ushort)DMUX4.NIC, (ushort)DMUX5.NIC, (ushort)DMUX6.NIC, (ushort)DMUX7.NIC);
+                Testy.DMUXNastav(DMUX0.dmuxDEMUX_AB, DMUX1.NIC, DMUX2.NIC, DMUX3.NIC, DMUX4.NIC, DMUX5.NIC, DMUX6.NIC, DMUX7.NIC);
 
                 Testy.ZNastav(3.3, 0);
 
@@ -314,7 +314,7 @@ namespace Testovani
                 Testy.ZNastav(3.3, 0);
                 t = "U_TP15_OFF_MIN";
                 Testy.MUXNastav(MUX0.NIC, MUX1.NIC, MUX2.NIC, MUX3.NIC, MUX4.Modem_ON_TO_ADC, MUX5.NIC, MUX6.MODEMUSBplus_TO_ADC, MUX7.NIC);
-                Testy.DMUXNastav((ushort)DMUX0.dmuxDEMUX_NULY, (ushort)DMUX1.dmuxDEMUX_NULY, (ushort)DMUX2.dmuxDEMUX_NULY, (ushort)DMUX3.dmuxDEMUX_NULY, (ushort)DMUX4.dmuxDEMUX_AB, (ushort)DMUX5.NIC, (ushort)DMUX6.NIC, (ushort)DMUX7.NIC);
+                Testy.DMUXNastav(DMUX0.dmuxDEMUX_NULY, DMUX1.dmuxDEMUX_NULY, DMUX2.dmuxDEMUX_NULY, DMUX3.dmuxDEMUX_NULY, DMUX4.dmuxDEMUX_AB, DMUX5.NIC, DMUX6.NIC, DMUX7.NIC);
 
                 Testy.MNastav(MERVST.Hi_V, 0);
                 Testy.wait.ms(100);
@@ -354,7 +354,7 @@ namespace Testovani
                 byte[] data = new byte[eeprom.moduleInfo.GetStructSize()];
 
                 Testy.MUXNastav(MUX0.NIC, MUX1.NIC, MUX2.V3V6_TO_ABCD, MUX3.V3V6_TO_ABCD, MUX4.NIC, MUX5.NIC, MUX6.V3V6_TO_ABCD, MUX7.NIC);
-                Testy.DMUXNastav((ushort)DMUX0.dmuxDEMUX_NULY, (ushort)DMUX1.dmuxDEMUX_NULY, (ushort)DMUX2.dmuxDEMUX_CD, (ushort)DMUX3.dmuxDEMUX_AB, (ushort)DMUX4.dmuxDEMUX_NULY, (ushort)DMUX5.dmuxDEMUX_NULY, (ushort)DMUX6.dmuxDEMUX_CD, (ushort)DMUX7.NIC);
+                Testy.DMUXNastav(DMUX0.dmuxDEMUX_NULY, DMUX1.dmuxDEMUX_NULY, DMUX2.dmuxDEMUX_CD, DMUX3.dmuxDEMUX_AB, DMUX4.dmuxDEMUX_NULY, DMUX5.dmuxDEMUX_NULY, DMUX6.dmuxDEMUX_CD, DMUX7.NIC);
 
                 // Both supplies at 3.6 V and the memory powered before any bus traffic; the 100 ms
                 // wait lets the memory start before the first write.
@@ -399,7 +399,7 @@ namespace Testovani
                 byte[] data = new byte[eepromTemp.moduleInfo.GetStructSize()];
 
                 Testy.MUXNastav(MUX0.NIC, MUX1.NIC, MUX2.V3V6_TO_ABCD, MUX3.V3V6_TO_ABCD, MUX4.NIC, MUX5.NIC, MUX6.V3V6_TO_ABCD, MUX7.NIC);
-                Testy.DMUXNastav((ushort)DMUX0.dmuxDEMUX_NULY, (ushort)DMUX1.dmuxDEMUX_NULY, (ushort)DMUX2.dmuxDEMUX_CD, (ushort)DMUX3.dmuxDEMUX_AB, (ushort)DMUX4.dmuxDEMUX_NULY, (ushort)DMUX5.dmuxDEMUX_NULY, (ushort)DMUX6.dmuxDEMUX_CD, (ushort)DMUX7.NIC);
+                Testy.DMUXNastav(DMUX0.dmuxDEMUX_NULY, DMUX1.dmuxDEMUX_NULY, DMUX2.dmuxDEMUX_CD, DMUX3.dmuxDEMUX_AB, DMUX4.dmuxDEMUX_NULY, DMUX5.dmuxDEMUX_NULY, DMUX6.dmuxDEMUX_CD, DMUX7.NIC);
 
                 Testy.ZNastav(3.6, 3.6);
                 Testy.BINNastav(BINPIN.PWR, true);
@@ -468,15 +468,15 @@ namespace Testovani
                 // The routing is changed in three stages with waits between them; this sequence
                 // switches the modem on, and the 3 s after the last stage lets it start before the
                 // first command.
-                Testy.DMUXNastav((ushort)DMUX0.NIC, (ushort)DMUX1.dmuxDEMUX_CP_CPP3_WEC, (ushort)DMUX2.NIC, (ushort)DMUX3.dmuxCP_CPP2_A, (ushort)DMUX4.dmuxCP_CPP_VTG_SPLIT_CPP0, (ushort)DMUX5.dmuxCP_CPP1_B, (ushort)DMUX6.NIC, (ushort)DMUX7.dmuxCP_CPP_VTG_SPLIT_AB);
+                Testy.DMUXNastav(DMUX0.NIC, DMUX1.dmuxDEMUX_CP_CPP3_WEC, DMUX2.NIC, DMUX3.dmuxCP_CPP2_A, DMUX4.dmuxCP_CPP_VTG_SPLIT_CPP0, DMUX5.dmuxCP_CPP1_B, DMUX6.NIC, DMUX7.dmuxCP_CPP_VTG_SPLIT_AB);
                 Testy.wait.ms(500);
 
                 Testy.MUXNastav(MUX0.NIC, MUX1.USBCPP1, MUX2.NIC, MUX3.NIC, MUX4.NIC, MUX5.NIC, MUX6.NIC, MUX7.BTNL);
-                Testy.DMUXNastav((ushort)DMUX0.NIC, (ushort)DMUX1.dmuxDEMUX_CP_CPP3_WEC, (ushort)DMUX2.NIC, (ushort)DMUX3.dmuxCP_CPP2_A, (ushort)DMUX4.dmuxCP_CPP_VTG_SPLIT_CPP0, (ushort)DMUX5.dmuxCP_CPP1_B, (ushort)DMUX6.NIC, (ushort)DMUX7.dmuxCP_CPP_VTG_SPLIT_AB);
+                Testy.DMUXNastav(DMUX0.NIC, DMUX1.dmuxDEMUX_CP_CPP3_WEC, DMUX2.NIC, DMUX3.dmuxCP_CPP2_A, DMUX4.dmuxCP_CPP_VTG_SPLIT_CPP0, DMUX5.dmuxCP_CPP1_B, DMUX6.NIC, DMUX7.dmuxCP_CPP_VTG_SPLIT_AB);
                 Testy.wait.ms(1000);
 
                 Testy.MUXNastav(MUX0.NIC, MUX1.USBCPP1, MUX2.NIC, MUX3.NIC, MUX4.PWRKEY_u_DPS_WEC, MUX5.RESET_DPS_WEC, MUX6.NIC, MUX7.IO_REG_FTDI_MODEM);
-                Testy.DMUXNastav((ushort)DMUX0.NIC, (ushort)DMUX1.dmuxDEMUX_CP_CPP3_WEC, (ushort)DMUX2.NIC, (ushort)DMUX3.dmuxCP_CPP2_A, (ushort)DMUX4.dmuxCP_CPP_VTG_SPLIT_CPP0, (ushort)DMUX5.dmuxCP_CPP1_B, (ushort)DMUX6.NIC, (ushort)DMUX7.dmuxCP_CPP_VTG_SPLIT_AB);
+                Testy.DMUXNastav(DMUX0.NIC, DMUX1.dmuxDEMUX_CP_CPP3_WEC, DMUX2.NIC, DMUX3.dmuxCP_CPP2_A, DMUX4.dmuxCP_CPP_VTG_SPLIT_CPP0, DMUX5.dmuxCP_CPP1_B, DMUX6.NIC, DMUX7.dmuxCP_CPP_VTG_SPLIT_AB);
                 Testy.wait.s(3);
 
                 // No ready SIM within the retries stops the whole step with an error.
@@ -527,7 +527,7 @@ namespace Testovani
 
                 t = "VDD_EXT_ON_1V8_MIN";
                 Testy.MUXNastav(MUX0.NIC, MUX1.USBCPP1, MUX2.NIC, MUX3.NIC, MUX4.NIC, MUX5.VDD_EXT_9_AND_0, MUX6.MODEMUSBplus_TO_ADC, MUX7.NIC);
-                Testy.DMUXNastav((ushort)DMUX0.NIC, (ushort)DMUX1.dmuxDEMUX_CP_CPP3_WEC, (ushort)DMUX2.NIC, (ushort)DMUX3.NIC, (ushort)DMUX4.NIC, (ushort)DMUX5.dmuxZEM_AB_VDD_EXT_9_AND_0, (ushort)DMUX6.NIC, (ushort)DMUX7.NIC);
+                Testy.DMUXNastav(DMUX0.NIC, DMUX1.dmuxDEMUX_CP_CPP3_WEC, DMUX2.NIC, DMUX3.NIC, DMUX4.NIC, DMUX5.dmuxZEM_AB_VDD_EXT_9_AND_0, DMUX6.NIC, DMUX7.NIC);
 
                 Testy.MNastav(MERVST.Hi_V, 0);
                 Testy.wait.ms(100);
@@ -538,7 +538,7 @@ namespace Testovani
 
                 // TELIT OFF
                 Testy.MUXNastav(MUX0.NIC, MUX1.USBCPP1, MUX2.NIC, MUX3.NIC, MUX4.PWRKEY_u_DPS_WEC, MUX5.RESET_DPS_WEC, MUX6.NIC, MUX7.IO_REG_FTDI_MODEM);
-                Testy.DMUXNastav((ushort)DMUX0.NIC, (ushort)DMUX1.dmuxDEMUX_CP_CPP3_WEC, (ushort)DMUX2.NIC, (ushort)DMUX3.dmuxCP_CPP2_A, (ushort)DMUX4.dmuxCP_CPP_VTG_SPLIT_CPP0, (ushort)DMUX5.dmuxCP_CPP1_B, (ushort)DMUX6.NIC, (ushort)DMUX7.dmuxCP_CPP_VTG_SPLIT_AB);
+                Testy.DMUXNastav(DMUX0.NIC, DMUX1.dmuxDEMUX_CP_CPP3_WEC, DMUX2.NIC, DMUX3.dmuxCP_CPP2_A, DMUX4.dmuxCP_CPP_VTG_SPLIT_CPP0, DMUX5.dmuxCP_CPP1_B, DMUX6.NIC, DMUX7.dmuxCP_CPP_VTG_SPLIT_AB);
                 // Switches the modem off by command; the 2 s wait lets it shut down before the off
                 // readings.
                 ModemAnswer(usbC1, usbC1, POWER_DOWN, POWER_DOWN_OK, 1);
@@ -546,7 +546,7 @@ namespace Testovani
 
                 t = "VDD_EXT_OFF_1V8_MIN";
                 Testy.MUXNastav(MUX0.NIC, MUX1.USBCPP1, MUX2.NIC, MUX3.NIC, MUX4.NIC, MUX5.VDD_EXT_9_AND_0, MUX6.MODEMUSBplus_TO_ADC, MUX7.NIC);
-                Testy.DMUXNastav((ushort)DMUX0.NIC, (ushort)DMUX1.dmuxDEMUX_CP_CPP3_WEC, (ushort)DMUX2.NIC, (ushort)DMUX3.NIC, (ushort)DMUX4.NIC, (ushort)DMUX5.dmuxZEM_AB_VDD_EXT_9_AND_0, (ushort)DMUX6.NIC, (ushort)DMUX7.NIC);
+                Testy.DMUXNastav(DMUX0.NIC, DMUX1.dmuxDEMUX_CP_CPP3_WEC, DMUX2.NIC, DMUX3.NIC, DMUX4.NIC, DMUX5.dmuxZEM_AB_VDD_EXT_9_AND_0, DMUX6.NIC, DMUX7.NIC);
 
                 Testy.MNastav(MERVST.Hi_V, 0);
                 Testy.wait.ms(100);
@@ -567,7 +567,7 @@ namespace Testovani
 
                 t = "I_KLID_MOD_OFF_MIN";
                 Testy.MUXNastav(MUX0.NIC, MUX1.ZemPadlo, MUX2.NIC, MUX3.NIC, MUX4.NIC, MUX5.NIC, MUX6.NIC, MUX7.NIC);
-                Testy.DMUXNastav((ushort)DMUX0.NIC, (ushort)DMUX1.dmuxDEMUX_CP_CPP3_WEC, (ushort)DMUX2.NIC, (ushort)DMUX3.NIC, (ushort)DMUX4.NIC, (ushort)DMUX5.NIC, (ushort)DMUX6.NIC, (ushort)DMUX7.NIC);
+                Testy.DMUXNastav(DMUX0.NIC, DMUX1.dmuxDEMUX_CP_CPP3_WEC, DMUX2.NIC, DMUX3.NIC, DMUX4.NIC, DMUX5.NIC, DMUX6.NIC, DMUX7.NIC);
                 Testy.MNastav(MERVST.Io_U_MODEM_3V3_LO_DPS, 0);
                 Testy.wait.ms(100);
                 Testy.CekejNaInterval(t, out m, 1, 100, 5000, 1000);
@@ -589,7 +589,7 @@ namespace Testovani
                 byte[] data = new byte[eeprom.moduleInfo.GetStructSize()];
 
                 Testy.MUXNastav(MUX0.NIC, MUX1.NIC, MUX2.V3V6_TO_ABCD, MUX3.V3V6_TO_ABCD, MUX4.NIC, MUX5.NIC, MUX6.V3V6_TO_ABCD, MUX7.NIC);
-                Testy.DMUXNastav((ushort)DMUX0.dmuxDEMUX_NULY, (ushort)DMUX1.dmuxDEMUX_NULY, (ushort)DMUX2.dmuxDEMUX_CD, (ushort)DMUX3.dmuxDEMUX_AB, (ushort)DMUX4.dmuxDEMUX_NULY, (ushort)DMUX5.dmuxDEMUX_NULY, (ushort)DMUX6.dmuxDEMUX_CD, (ushort)DMUX7.NIC);
+                Testy.DMUXNastav(DMUX0.dmuxDEMUX_NULY, DMUX1.dmuxDEMUX_NULY, DMUX2.dmuxDEMUX_CD, DMUX3.dmuxDEMUX_AB, DMUX4.dmuxDEMUX_NULY, DMUX5.dmuxDEMUX_NULY, DMUX6.dmuxDEMUX_CD, DMUX7.NIC);
 
                 Testy.ZNastav(3.6, 3.6);
                 Testy.BINNastav(BINPIN.PWR, true);
@@ -621,7 +621,7 @@ namespace Testovani
                 byte[] data = new byte[eeprom.moduleInfo.GetStructSize()];
 
                 Testy.MUXNastav(MUX0.ZemPadlo, MUX1.NIC, MUX2.V3V6_TO_ABCD, MUX3.V3V6_TO_ABCD, MUX4.NIC, MUX5.NIC, MUX6.V3V6_TO_ABCD, MUX7.NIC);
-                Testy.DMUXNastav((ushort)DMUX0.dmuxDEMUX_CD, (ushort)DMUX1.NIC, (ushort)DMUX2.dmuxDEMUX_CD, (ushort)DMUX3.dmuxDEMUX_AB, (ushort)DMUX4.dmuxDEMUX_NULY, (ushort)DMUX5.dmuxDEMUX_NULY, (ushort)DMUX6.dmuxDEMUX_CD, (ushort)DMUX7.NIC);
+                Testy.DMUXNastav(DMUX0.dmuxDEMUX_CD, DMUX1.NIC, DMUX2.dmuxDEMUX_CD, DMUX3.dmuxDEMUX_AB, DMUX4.dmuxDEMUX_NULY, DMUX5.dmuxDEMUX_NULY, DMUX6.dmuxDEMUX_CD, DMUX7.NIC);
 
                 // Only the second supply is on here, with a 2 s start-up wait before reading.
                 Testy.ZNastav(0, 3.6);
@@ -681,16 +681,16 @@ namespace Testovani
                 
                 //.Porizeni zavilani TELIT...
                 Testy.MUXNastav(MUX0.ZemPadlo_OFF, MUX1.NIC, MUX2.NIC, MUX3.NIC, MUX4.PWRKEY_u_DPS_WEC, MUX5.RESET_DPS_WEC, MUX6.NIC, MUX7.BTNL);
-                Testy.DMUXNastav((ushort)DMUX0.dmuxDEMUX_ALL, (ushort)DMUX1.NIC, (ushort)DMUX2.NIC, (ushort)DMUX3.NIC, (ushort)DMUX4.dmuxCP_CPP_VTG_SPLIT_CPP0, (ushort)DMUX5.dmuxCP_CPP1_B, (ushort)DMUX6.NIC, (ushort)DMUX7.dmuxOE_75V_5V_WEC_CPP);
+                Testy.DMUXNastav(DMUX0.dmuxDEMUX_ALL, DMUX1.NIC, DMUX2.NIC, DMUX3.NIC, DMUX4.dmuxCP_CPP_VTG_SPLIT_CPP0, DMUX5.dmuxCP_CPP1_B, DMUX6.NIC, DMUX7.dmuxOE_75V_5V_WEC_CPP);
                 
             
                 // Ground routing on for 1 s between two off states forms the switch-on pulse.
                 Testy.MUXNastav(MUX0.ZemPadlo, MUX1.NIC, MUX2.NIC, MUX3.NIC, MUX4.PWRKEY_u_DPS_WEC, MUX5.RESET_DPS_WEC, MUX6.NIC, MUX7.BTNL);
-                Testy.DMUXNastav((ushort)DMUX0.dmuxDEMUX_ALL, (ushort)DMUX1.NIC, (ushort)DMUX2.NIC, (ushort)DMUX3.NIC, (ushort)DMUX4.dmuxCP_CPP_VTG_SPLIT_CPP0, (ushort)DMUX5.dmuxCP_CPP1_B, (ushort)DMUX6.NIC, (ushort)DMUX7.dmuxOE_75V_5V_WEC_CPP);
+                Testy.DMUXNastav(DMUX0.dmuxDEMUX_ALL, DMUX1.NIC, DMUX2.NIC, DMUX3.NIC, DMUX4.dmuxCP_CPP_VTG_SPLIT_CPP0, DMUX5.dmuxCP_CPP1_B, DMUX6.NIC, DMUX7.dmuxOE_75V_5V_WEC_CPP);
                 Testy.wait.ms(1000);
                     
                 Testy.MUXNastav(MUX0.ZemPadlo_OFF, MUX1.NIC, MUX2.NIC, MUX3.NIC, MUX4.PWRKEY_u_DPS_WEC, MUX5.RESET_DPS_WEC, MUX6.NIC, MUX7.BTNL);
-                Testy.DMUXNastav((ushort)DMUX0.dmuxDEMUX_ALL, (ushort)DMUX1.NIC, (ushort)DMUX2.NIC, (ushort)DMUX3.NIC, (ushort)DMUX4.dmuxCP_CPP_VTG_SPLIT_CPP0, (ushort)DMUX5.dmuxCP_CPP1_B, (ushort)DMUX6.NIC, (ushort)DMUX7.dmuxOE_75V_5V_WEC_CPP);
+                Testy.DMUXNastav(DMUX0.dmuxDEMUX_ALL, DMUX1.NIC, DMUX2.NIC, DMUX3.NIC, DMUX4.dmuxCP_CPP_VTG_SPLIT_CPP0, DMUX5.dmuxCP_CPP1_B, DMUX6.NIC, DMUX7.dmuxOE_75V_5V_WEC_CPP);
                 
                 usbC1.Open_Desc("PPZ148C1", ini.GetUInt("CONFIG", "RYCHLOST_PORT", 57600));
                 // Start-up wait in seconds from the settings file, 1 s if unset.
