@@ -205,7 +205,7 @@ namespace Testovani
                 byte stav = (byte)Pelmelio.Protokol5Toshiba1(usbC0, 2u);
                 // Either the ERR_MPD bit or the CTR_AND_LED_OFF bit in the low status byte means
                 // at least one switch is not ON.
-                if (!((stav & (uint)(STATUSBITS.ERR_MPD + STATUSBITS.CTR_AND_LED_OFF)).Equals(0))) throw new Exception("Přepínače nejsou v ON");
+                if (!((stav & (STATUSBITS.ERR_MPD + STATUSBITS.CTR_AND_LED_OFF)).Equals(0))) throw new Exception("Přepínače nejsou v ON");
             }
             /// <summary>
             /// Powers the board at 3.6 V, routes the multiplexers to the battery input and waits
@@ -347,7 +347,7 @@ namespace Testovani
 
                 frm.Blikej_gridem(testname);
                 //nastavim multiplexor pro cteni
-                BINNastav((ushort)BIN0.OFF);
+                BINNastav(BIN0.OFF);
                 ZNastav(0, 0);
                 MUXNastav(Tester.MUX0.OD, MUX1.ZD3, Tester.MUX2.OD, Tester.MUX3.OD, Tester.MUX4.OD, Tester.MUX5.OD, Tester.MUX6.VSTUP, Tester.MUX7.OD);
                 DMUXNastav(DMUX0.OD, DMUX1.VYSTUP_2_8kHz, DMUX2.OD, DMUX3.OD, DMUX4.OD, DMUX5.OD, DMUX6.OD, DMUX7.OD);
@@ -363,13 +363,13 @@ namespace Testovani
 
                 testname = "REED_KONTAKT";
                 frm.Blikej_gridem(testname);
-                BINNastav((ushort)BIN0.OFF);
+                BINNastav(BIN0.OFF);
                 //nastavim multiplexor pro cteni
                 MUXNastav(Tester.MUX0.OD, Tester.MUX1.OD, Tester.MUX2.OD, Tester.MUX3.OD, Tester.MUX4.OD, Tester.MUX5.ZD4, Tester.MUX6.VSTUP, Tester.MUX7.OD);
                 DMUXNastav(DMUX0.OD, DMUX1.OD, DMUX2.OD, DMUX3.OD, DMUX4.OD, DMUX5.VYSTUP_2_8kHz, DMUX6.OD, DMUX7.OD);
                 MNastav(MERVST.OSCILOSKOP, 0);
                 ZNastav(3.6, 0.0);
-                BINNastav((ushort)BIN2.ON);
+                BINNastav(BIN2.ON);
                 wait.ms(300);
                 //prvni cteni
                 for (int i = 0; i < pocetPokusuPrepinace; i++)
@@ -400,7 +400,7 @@ namespace Testovani
                 }
                 if (neuspech)
                 {
-                    BINNastav((ushort)BIN2.ON);
+                    BINNastav(BIN2.ON);
                     wait.ms(300);
                     for (int i = 0; i < pocetPokusuPrepinace; i++)
                     {
@@ -510,9 +510,9 @@ namespace Testovani
                 // S4 and S3 are only tested if their bits are clear at rest, and S5 only if
                 // SABOTAZ is set at rest. A bit already in the pressed state at the start means
                 // the button fails without any prompt.
-                ok_S4 = !((stav & (uint)(STATUSBITS.OPERACE_EDT_INIC)).Equals((uint)(STATUSBITS.OPERACE_EDT_INIC)));
-                ok_S3 = !((stav & (uint)(STATUSBITS.INVENTURNI)).Equals((uint)(STATUSBITS.INVENTURNI)));
-                ok_S5 = (stav & (uint)(STATUSBITS.SABOTAZ)).Equals((uint)(STATUSBITS.SABOTAZ));
+                ok_S4 = !((stav & STATUSBITS.OPERACE_EDT_INIC).Equals(STATUSBITS.OPERACE_EDT_INIC));
+                ok_S3 = !((stav & STATUSBITS.INVENTURNI).Equals(STATUSBITS.INVENTURNI));
+                ok_S5 = (stav & STATUSBITS.SABOTAZ).Equals(STATUSBITS.SABOTAZ);
                 DB.Zahraj(DB.TypHlasky.Alert);
                 if (ok_S4)
                 {
@@ -528,11 +528,11 @@ namespace Testovani
                         frm.CyklujImage("TL_S3_4.jpg", "TL_S4_red.jpg");
                         wait.ms(200);
                         stav = (byte)Pelmelio.Protokol5Toshiba1(usbC0, (UInt16)OPERACE_TYP.PLOMBOVANI);
-                        if ((stav & (uint)STATUSBITS.OPERACE_EDT_INIC).Equals((uint)STATUSBITS.OPERACE_EDT_INIC))
+                        if ((stav & STATUSBITS.OPERACE_EDT_INIC).Equals(STATUSBITS.OPERACE_EDT_INIC))
                         {
                             wait.ms(700);
                             stav = (byte)Pelmelio.Protokol5Toshiba1(usbC0, (UInt16)OPERACE_TYP.PLOMBOVANI);
-                            if ((stav & (uint)STATUSBITS.OPERACE_EDT_INIC).Equals((uint)STATUSBITS.OPERACE_EDT_INIC))
+                            if ((stav & STATUSBITS.OPERACE_EDT_INIC).Equals(STATUSBITS.OPERACE_EDT_INIC))
                             {
                                 DB.Zahraj(DB.TypHlasky.OK);
                                 break;
@@ -557,11 +557,11 @@ namespace Testovani
                         frm.CyklujImage("TL_S3_4.jpg", "TL_S3_red.jpg");
                         wait.ms(200);
                         stav = (byte)Pelmelio.Protokol5Toshiba1(usbC0, (UInt16)OPERACE_TYP.PLOMBOVANI);
-                        if ((stav & (uint)STATUSBITS.INVENTURNI).Equals((uint)STATUSBITS.INVENTURNI))
+                        if ((stav & STATUSBITS.INVENTURNI).Equals(STATUSBITS.INVENTURNI))
                         {
                             wait.ms(700);
                             stav = (byte)Pelmelio.Protokol5Toshiba1(usbC0, (UInt16)OPERACE_TYP.PLOMBOVANI);
-                            if ((stav & (uint)STATUSBITS.INVENTURNI).Equals((uint)STATUSBITS.INVENTURNI))
+                            if ((stav & STATUSBITS.INVENTURNI).Equals(STATUSBITS.INVENTURNI))
                             {
                                 DB.Zahraj(DB.TypHlasky.OK);
                                 break;
@@ -587,11 +587,11 @@ namespace Testovani
                         stav = (byte)Pelmelio.Protokol5Toshiba1(usbC0, (UInt16)OPERACE_TYP.PLOMBOVANI);
                         // S5 works the other way round from the others: pressing it clears the
                         // SABOTAZ bit.
-                        if (!(stav & (uint)STATUSBITS.SABOTAZ).Equals((uint)STATUSBITS.SABOTAZ))
+                        if (!(stav & STATUSBITS.SABOTAZ).Equals(STATUSBITS.SABOTAZ))
                         {
                             wait.ms(700);
                             stav = (byte)Pelmelio.Protokol5Toshiba1(usbC0, (UInt16)OPERACE_TYP.PLOMBOVANI);
-                            if (!(stav & (uint)STATUSBITS.SABOTAZ).Equals((uint)STATUSBITS.SABOTAZ))
+                            if (!(stav & STATUSBITS.SABOTAZ).Equals(STATUSBITS.SABOTAZ))
                             {
                                 DB.Zahraj(DB.TypHlasky.OK);
                                 break;
@@ -715,7 +715,7 @@ namespace Testovani
             {
                 string testname = "U_BAT_Z_00";
                 double hodnota = 0;
-                BINNastav((ushort)BIN0.OFF);
+                BINNastav(BIN0.OFF);
                 ZNastav(0, 0);
                 MUXNastav(Tester.MUX0.OD, MUX1.ZD3, Tester.MUX2.OD, Tester.MUX3.OD, Tester.MUX4.OD, Tester.MUX5.OD, Tester.MUX6.VSTUP, Tester.MUX7.OD);
                 DMUXNastav(DMUX0.OD, DMUX1.VYSTUP_2_8kHz, DMUX2.OD, DMUX3.OD, DMUX4.OD, DMUX5.OD, DMUX6.OD, DMUX7.OD);
@@ -730,7 +730,7 @@ namespace Testovani
                 DMUXNastav(DMUX0.OD, DMUX1.OD, DMUX2.ZESILOVAC_1__X20, DMUX3.OD, DMUX4.OD, DMUX5.OD, DMUX6.VYSTUP_ZDROJ_IKL, DMUX7.OD);
                 MNastav(MERVST.PRUDOMER, 0);
                 ZNastav(3.6, 0);
-                BINNastav((ushort)BIN2.ON);
+                BINNastav(BIN2.ON);
 
                 // Waits 3 s after power-up, and 10 s after power-off below, so that inrush and
                 // decay have settled before averaging.
@@ -743,7 +743,7 @@ namespace Testovani
 
                 testname = "IKL_BAT_Z_00_MIN";
                 frm.Blikej_gridem(testname);
-                BINNastav((ushort)BIN0.OFF);
+                BINNastav(BIN0.OFF);
                 ZNastav(0, 0);
                 wait.ms(10000);
                 CtiPrumer(out hodnota, 100, 1000);
