@@ -603,7 +603,7 @@ namespace Testovani
             {
                 // z databáze
                 var sCon = new SQLAHOConnector(0, "");
-                sCon.ParseNastaveni((uint)Convert.ToUInt32(frm.txtVyrC.Text), ""); // to je VC pro funkci dotažení parametrizace pro parametrizaci digitálního čidla
+                sCon.ParseNastaveni(Convert.ToUInt32(frm.txtVyrC.Text), ""); // to je VC pro funkci dotažení parametrizace pro parametrizaci digitálního čidla
                 if (sCon.Devices.Count != 0)
                 {
                     // Only the newest record by Datum is used. The keys are replaced only if that

@@ -276,7 +276,7 @@ namespace Testovani
                 ushort[] sf4 = { 3, 794, 52329, 0 };
                 ushort[] sf4_res;
                 SProved(sf4, out sf4_res);
-                double UDS2756 = Volts_decodeDS2756((ushort)sf4_res[8]);
+                double UDS2756 = Volts_decodeDS2756(sf4_res[8]);
                 frm.Uloz_do_table(en, UDS2756.ToString(), 3);
                 frm.Uloz_do_table("UBAT_MAX", UDS2756.ToString(), 3);
                 #endregion
@@ -359,7 +359,7 @@ namespace Testovani
                 ushort[] sf4 = { 3, 794, 52329, 0 };
                 ushort[] sf4_res;
                 SProved(sf4, out sf4_res);
-                double UBAT = Volts_decodeDS2756((ushort)sf4_res[8]);
+                double UBAT = Volts_decodeDS2756(sf4_res[8]);
                 frm.Uloz_do_table(en, UBAT.ToString(), 3);
                 frm.Uloz_do_table("UBAT_B_MAX", UBAT.ToString(), 3);
                 #endregion

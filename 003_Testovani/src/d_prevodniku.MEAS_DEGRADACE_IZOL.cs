@@ -407,7 +407,7 @@ namespace Testovani
                 // Converts the trim register from raw counts to pressure units using the same A..B
                 // scaling as the pressure value, so it can be corrected by prumer0, which is also
                 // in pressure units.
-                D = ((double)D / (double)65535) * (B - A) + A;
+                D = (D / (double)65535) * (B - A) + A;
 
                 // Trimming happens only when the operator ticked the trim box and the reference
                 // error failed its limits. The `?.` makes a missing checkbox count as unticked.
@@ -417,7 +417,7 @@ namespace Testovani
                     D -= prumer0;
                     // Inverse of the scaling above: turns the corrected trim back into raw counts
                     // before writing. For example, with A=0, B=10 and D=5 it gives 32767.5.
-                    C = (D - A) * ((double)65535 / (double)(B - A));
+                    C = (D - A) * ((double)65535 / (B - A));
                     Modbus.ZapisRegModbusVeris(usbC0, C, OPERACE_DEGRADACE, AdrModul, (ushort)regMSP.dostaveni, SECTION.Servisni, 4);
                     Modbus.FSCoilModbus(usbC0, (byte)AdrModul, CA.WriteEEPROM, true, 1);
                     wait.ms(500);

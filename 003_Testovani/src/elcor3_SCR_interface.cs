@@ -97,7 +97,7 @@ namespace Testovani
                                     // synch is set as soon as the status is clean, even when the
                                     // message register later reads 0.
                                     synch = true;
-                                    MODBUS.Modbus.CtiRegModbus(usbC0, out regPole_synch, (Byte)AdrModul, (UInt16)regCPU.asyncMsg, 1, false, 1);
+                                    MODBUS.Modbus.CtiRegModbus(usbC0, out regPole_synch, (Byte)AdrModul, regCPU.asyncMsg, 1, false, 1);
                                     wait.ms(500);
                                     // A nonzero first byte of the asynchronous message register
                                     // counts as a received message.

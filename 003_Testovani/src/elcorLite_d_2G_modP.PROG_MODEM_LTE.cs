@@ -177,7 +177,7 @@ namespace Testovani
                     // 2.5e-6 V per count and divided by a 0.068 ohm shunt, gives current in
                     // amperes. Example: 0x0640 = 1600 counts gives 1600 * 2.5e-6 / 0.068, about
                     // 0.0588 A.
-                    hodnota = (double)(((double)(Myarray.MyArray.BuffToUInt16Otoc(j_pole, 0))) * 2.5e-06 / 0.068);
+                    hodnota = ((double)(Myarray.MyArray.BuffToUInt16Otoc(j_pole, 0))) * 2.5e-06 / 0.068;
 
                     // Limits in the table are in milliamperes and are divided by 1000 to compare
                     // with the ampere reading. Both bounds are exclusive, so a value equal to a

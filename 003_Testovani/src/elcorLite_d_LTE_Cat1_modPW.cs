@@ -380,7 +380,7 @@ namespace Testovani
                 MUXNastav(MUX0.mux_C, MUX1.mux_A, MUX2.mux_A, MUX3.mux_A, MUX4.mux_A, MUX5.mux_A, MUX6.mux_B, MUX7.mux_A); //napětí 3,3V а proud 5V
                 DMUXNastav(0x2, 0x0, 0x0, 0x0, 0x0, 0x0, 0x0, 0x0);
                 MNastav(INA_NAPETI, 0); //napětí z přístroje
-                ZNastav(AIN0, (double)4.5);
+                ZNastav(AIN0, 4.5);
                 wait.ms(200);
                 double I = KalibZ1q(4.5, 0.2);
                 frm.Uloz_do_table(param, I.ToString(), 2);

@@ -110,13 +110,13 @@ namespace Testovani
 
                     // Removes tests that do not apply to the detected module list and display
                     // type; it relies on moduly and segmentovyDisplej read just above.
-                    OcistiTesty(GenDB.DB.GetParametrTable((int)frm.id_operace_por_cislo), moduly, segmentovyDisplej);
+                    OcistiTesty(GenDB.DB.GetParametrTable(frm.id_operace_por_cislo), moduly, segmentovyDisplej);
                     VYPNI_EXT_NAPAJENI_MODEM();
                     ReplaceOEM(frm.txtVyrC.Text);
                     frm.SpocitajPercentoSum("GG_I_PER_BAT");
                     // When the TESTUJ column is hidden, the checkpoint result is used as the row
                     // filter instead of the TESTUJ = 1 selection.
-                    string nazevCheckpointu = LoadCheckpoint(frm.txtVyrC.Text, (int)frm.id_operace_por_cislo);
+                    string nazevCheckpointu = LoadCheckpoint(frm.txtVyrC.Text, frm.id_operace_por_cislo);
                     DataRow[] testy = ((DataTable)frm.grid.DataSource).Select(frm.grid.Columns["TESTUJ"].Visible ? "TESTUJ = 1" : nazevCheckpointu);
 
                     foreach (DataRow r in testy ) 

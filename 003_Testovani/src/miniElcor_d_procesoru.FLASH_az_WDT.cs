@@ -759,7 +759,7 @@ namespace Testovani
                     PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, (VYROBNI_PRIKAZ)90, 0);
                     wait.ms(200);
                     value = tester.TCti();
-                    if (value >= 0.000005 && value <= 0.000006) result = "OK"; else result += "(perioda=" + ((double)(value * 1000000)).ToString("0.##") + " us)";
+                    if (value >= 0.000005 && value <= 0.000006) result = "OK"; else result += "(perioda=" + (value * 1000000).ToString("0.##") + " us)";
                 }
                 frm.Uloz_do_table(name, result);
 
@@ -781,7 +781,7 @@ namespace Testovani
                     PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, (VYROBNI_PRIKAZ)90, 0);
                     wait.ms(200);
                     value = tester.TCti();
-                    if (value >= 0.000005 && value <= 0.000006) result = "OK"; else result += "(perioda=" + ((double)(value * 1000000)).ToString("0.##") + " us)";
+                    if (value >= 0.000005 && value <= 0.000006) result = "OK"; else result += "(perioda=" + (value * 1000000).ToString("0.##") + " us)";
                 }
                 frm.Uloz_do_table(name, result);
 
@@ -801,7 +801,7 @@ namespace Testovani
                     PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, (VYROBNI_PRIKAZ)90, 0);
                     wait.ms(200);
                     value = tester.TCti();
-                    if (value >= 0.000005 && value <= 0.000006) result = "OK"; else result += "(perioda=" + ((double)(value * 1000000)).ToString("0.##") + " us)";
+                    if (value >= 0.000005 && value <= 0.000006) result = "OK"; else result += "(perioda=" + (value * 1000000).ToString("0.##") + " us)";
                 }
                 frm.Uloz_do_table(name, result);
 
@@ -821,7 +821,7 @@ namespace Testovani
                     PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, (VYROBNI_PRIKAZ)90, 0);
                     wait.ms(200);
                     value = tester.TCti();
-                    if (value >= 0.000005 && value <= 0.000006) result = "OK"; else result += "(perioda=" + ((double)(value * 1000000)).ToString("0.##") + " us)";
+                    if (value >= 0.000005 && value <= 0.000006) result = "OK"; else result += "(perioda=" + (value * 1000000).ToString("0.##") + " us)";
                 }
                 frm.Uloz_do_table(name, result);
 
@@ -841,7 +841,7 @@ namespace Testovani
                     PELMELIO.Pelmelio.Protokol5Toshiba(usbC0, (VYROBNI_PRIKAZ)90, 0);
                     wait.ms(200);
                     value = tester.TCti();
-                    if (value >= 0.000005 && value <= 0.000006) result = "OK"; else result += "(perioda=" + ((double)(value * 1000000)).ToString("0.##") + " us)";
+                    if (value >= 0.000005 && value <= 0.000006) result = "OK"; else result += "(perioda=" + (value * 1000000).ToString("0.##") + " us)";
                 }
                 frm.Uloz_do_table(name, result);
             }
