@@ -103,8 +103,8 @@ namespace Testovani
             private static void Partner_param()
             {
                 string nameTest = "PARTNER_PARAM_INI";
-                VyrobniInformaceFabric medicalinformation500 = new VyrobniInformaceFabric();
-                VyrobniInformaceFabric medicalinformation500_2 = new VyrobniInformaceFabric();
+                VyrobniInformaceFabric vyrInfo = new VyrobniInformaceFabric();
+                VyrobniInformaceFabric vyrInfoPartner = new VyrobniInformaceFabric();
 
                 string pathPartnerParam = frm.grid.Rows[frm.idRowGrid].Cells["PATH"].Value.ToString();
                 // A grid path that is not found as given is taken as relative to the application
@@ -125,8 +125,8 @@ namespace Testovani
                 NastavKomunikaciHIE();
 
                 PELMELIO.Pelmelio.WriteDatCas(usbC1, DATETIMEFabric.Now);
-                medicalinformation500_2 = PELMELIO.Pelmelio.ReadVyrInfo(usbC1, PacketGroup.B1);
-                medicalinformation500 = PELMELIO.Pelmelio.ReadVyrInfo(usbC1, PacketGroup.ID);
+                vyrInfoPartner = PELMELIO.Pelmelio.ReadVyrInfo(usbC1, PacketGroup.B1);
+                vyrInfo = PELMELIO.Pelmelio.ReadVyrInfo(usbC1, PacketGroup.ID);
 
                 // A parameter file is written only when the ini names one. An empty value skips
                 // it.
@@ -135,38 +135,38 @@ namespace Testovani
 
                 // Each ini value falls back to what the device already reports. A missing key
                 // therefore keeps the current field value instead of zeroing it.
-                medicalinformation500.VyrobniCisloPristroje = Convert.ToUInt32(w_ini1.GetValue("Parametry", "VyrobniCisloPristroje", medicalinformation500.VyrobniCisloPristroje.ToString()));
-                medicalinformation500.DeviceID = Convert.ToByte(w_ini1.GetValue("Parametry", "IdPristroje", medicalinformation500.DeviceID.ToString()));
-                medicalinformation500.Varianta = Convert.ToByte(w_ini1.GetValue("Parametry", "VariantaPristroje", medicalinformation500.Varianta .ToString()));
-                medicalinformation500.Display = Convert.ToByte(w_ini1.GetValue("Parametry", "TypDispleje", medicalinformation500.Display.ToString()));
-                medicalinformation500.DispDailyChrg = Convert.ToSingle(w_ini1.GetValue("Parametry", "DenniSpotrebaDispleje", medicalinformation500.DispDailyChrg.ToString()));
-                medicalinformation500.Periferie= Convert.ToByte(w_ini1.GetValue("Parametry", "Periferie", medicalinformation500.Periferie.ToString()));
-                medicalinformation500.OutOfFactoryAssembly = Convert.ToByte(w_ini1.GetValue("Parametry", "PovolenoSestaveniPartnerem", medicalinformation500.OutOfFactoryAssembly.ToString()));
-                medicalinformation500.VerzeHW = Convert.ToByte(w_ini1.GetValue("Parametry", "VerzeZakladniDesky", medicalinformation500.VerzeHW.ToString()));
-                medicalinformation500.MainBoardDailyChrg = Convert.ToSingle(w_ini1.GetValue("Parametry", "DenniSpotrebaZakladniDesky", medicalinformation500.MainBoardDailyChrg.ToString()));
+                vyrInfo.VyrobniCisloPristroje = Convert.ToUInt32(w_ini1.GetValue("Parametry", "VyrobniCisloPristroje", vyrInfo.VyrobniCisloPristroje.ToString()));
+                vyrInfo.DeviceID = Convert.ToByte(w_ini1.GetValue("Parametry", "IdPristroje", vyrInfo.DeviceID.ToString()));
+                vyrInfo.Varianta = Convert.ToByte(w_ini1.GetValue("Parametry", "VariantaPristroje", vyrInfo.Varianta .ToString()));
+                vyrInfo.Display = Convert.ToByte(w_ini1.GetValue("Parametry", "TypDispleje", vyrInfo.Display.ToString()));
+                vyrInfo.DispDailyChrg = Convert.ToSingle(w_ini1.GetValue("Parametry", "DenniSpotrebaDispleje", vyrInfo.DispDailyChrg.ToString()));
+                vyrInfo.Periferie= Convert.ToByte(w_ini1.GetValue("Parametry", "Periferie", vyrInfo.Periferie.ToString()));
+                vyrInfo.OutOfFactoryAssembly = Convert.ToByte(w_ini1.GetValue("Parametry", "PovolenoSestaveniPartnerem", vyrInfo.OutOfFactoryAssembly.ToString()));
+                vyrInfo.VerzeHW = Convert.ToByte(w_ini1.GetValue("Parametry", "VerzeZakladniDesky", vyrInfo.VerzeHW.ToString()));
+                vyrInfo.MainBoardDailyChrg = Convert.ToSingle(w_ini1.GetValue("Parametry", "DenniSpotrebaZakladniDesky", vyrInfo.MainBoardDailyChrg.ToString()));
 
                 // The same ini value is read four times and split on commas. It must contain at
                 // least four comma-separated bytes, otherwise indexing throws. When the key is
                 // missing, the default "0,0,0,0" gives four zero entries.
-                medicalinformation500.MCCRestriction[0] = Convert.ToByte(w_ini1.GetValue("Parametry", "RestrikceZemiModemu", "0,0,0,0").Split(',')[0]);
-                medicalinformation500.MCCRestriction[1] = Convert.ToByte(w_ini1.GetValue("Parametry", "RestrikceZemiModemu", "0,0,0,0").Split(',')[1]);
-                medicalinformation500.MCCRestriction[2] = Convert.ToByte(w_ini1.GetValue("Parametry", "RestrikceZemiModemu", "0,0,0,0").Split(',')[2]);
-                medicalinformation500.MCCRestriction[3] = Convert.ToByte(w_ini1.GetValue("Parametry", "RestrikceZemiModemu", "0,0,0,0").Split(',')[3]);
+                vyrInfo.MCCRestriction[0] = Convert.ToByte(w_ini1.GetValue("Parametry", "RestrikceZemiModemu", "0,0,0,0").Split(',')[0]);
+                vyrInfo.MCCRestriction[1] = Convert.ToByte(w_ini1.GetValue("Parametry", "RestrikceZemiModemu", "0,0,0,0").Split(',')[1]);
+                vyrInfo.MCCRestriction[2] = Convert.ToByte(w_ini1.GetValue("Parametry", "RestrikceZemiModemu", "0,0,0,0").Split(',')[2]);
+                vyrInfo.MCCRestriction[3] = Convert.ToByte(w_ini1.GetValue("Parametry", "RestrikceZemiModemu", "0,0,0,0").Split(',')[3]);
 
-                medicalinformation500.oem = PELMELIO.Pelmelio.getOEM(w_ini1.GetValue("Parametry", "NazevPristroje", "Pelmelio").ToUpper());
+                vyrInfo.oem = PELMELIO.Pelmelio.getOEM(w_ini1.GetValue("Parametry", "NazevPristroje", "Pelmelio").ToUpper());
                 // Only the first character of VariantaZakladniDesky is used. If the value is
                 // empty, indexing throws.
-                medicalinformation500.Modifikace = w_ini1.GetValue("Parametry", "VariantaZakladniDesky", "A")[0];
-                medicalinformation500.IdentifikacniCislo = w_ini1.GetValue("Parametry", "IdentifikacniCislo");
+                vyrInfo.Modifikace = w_ini1.GetValue("Parametry", "VariantaZakladniDesky", "A")[0];
+                vyrInfo.IdentifikacniCislo = w_ini1.GetValue("Parametry", "IdentifikacniCislo");
 
                 // parametry partnerského komunikačního modulu
-                medicalinformation500_2 = (VyrobniInformaceFabric)((EntityFabric)medicalinformation500).Clone();
-                medicalinformation500_2.VyrobniCisloPristroje = Convert.ToUInt32(w_ini1.GetValue("Parametry", "VyrobniCisloPristrojePartner", medicalinformation500_2.VyrobniCisloPristroje.ToString()));
-                medicalinformation500_2.Varianta = (byte)w_ini1.GetUInt("Parametry", "VariantaPristrojePartner", medicalinformation500_2.Varianta );
-                medicalinformation500_2.DeviceID = Convert.ToByte(w_ini1.GetValue("Parametry", "IdPristrojePartner", medicalinformation500_2.DeviceID.ToString()));
-                medicalinformation500_2.Display = Convert.ToByte(w_ini1.GetValue("Parametry", "TypDisplejePartner", medicalinformation500_2.Display.ToString()));
-                medicalinformation500_2.DispDailyChrg = Convert.ToSingle(w_ini1.GetValue("Parametry", "DenniSpotrebaDisplejePartner", medicalinformation500_2.DispDailyChrg.ToString()));
-                medicalinformation500_2.IdentifikacniCislo = w_ini1.GetValue("Parametry", "IdentifikacniCisloPartner");
+                vyrInfoPartner = (VyrobniInformaceFabric)((EntityFabric)vyrInfo).Clone();
+                vyrInfoPartner.VyrobniCisloPristroje = Convert.ToUInt32(w_ini1.GetValue("Parametry", "VyrobniCisloPristrojePartner", vyrInfoPartner.VyrobniCisloPristroje.ToString()));
+                vyrInfoPartner.Varianta = (byte)w_ini1.GetUInt("Parametry", "VariantaPristrojePartner", vyrInfoPartner.Varianta );
+                vyrInfoPartner.DeviceID = Convert.ToByte(w_ini1.GetValue("Parametry", "IdPristrojePartner", vyrInfoPartner.DeviceID.ToString()));
+                vyrInfoPartner.Display = Convert.ToByte(w_ini1.GetValue("Parametry", "TypDisplejePartner", vyrInfoPartner.Display.ToString()));
+                vyrInfoPartner.DispDailyChrg = Convert.ToSingle(w_ini1.GetValue("Parametry", "DenniSpotrebaDisplejePartner", vyrInfoPartner.DispDailyChrg.ToString()));
+                vyrInfoPartner.IdentifikacniCislo = w_ini1.GetValue("Parametry", "IdentifikacniCisloPartner");
 
                 // Writing production information is tried up to 30 times. After each failed
                 // attempt the operator gets a chance to stop the test. Only the final failure, at
@@ -176,8 +176,8 @@ namespace Testovani
                     frm.DotazStopTest();
                     try
                     {
-                        PELMELIO.Pelmelio.WriteVyrInfo(usbC1, medicalinformation500_2, PacketGroup.B8);
-                        PELMELIO.Pelmelio.WriteVyrInfo(usbC1, medicalinformation500, PacketGroup.B6);
+                        PELMELIO.Pelmelio.WriteVyrInfo(usbC1, vyrInfoPartner, PacketGroup.B8);
+                        PELMELIO.Pelmelio.WriteVyrInfo(usbC1, vyrInfo, PacketGroup.B6);
                     }
                     catch (Exception ex)
                     {
