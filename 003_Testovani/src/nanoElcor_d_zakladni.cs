@@ -283,7 +283,7 @@ namespace Testovani
                 if (!DB.IsNumeric(Typ)) throw new Exception("Parametr TYP_MODULU nenalezen");
                 byte Typ2 = Convert.ToByte(Typ);
                 // The module type goes in the high byte and the board HW version in the low byte.
-                // For example, type 3 and version 2 give 0x0302 = 770. Step 284 reads the type
+                // For example, type 3 and version 2 give 0x0302 = 770. The read-back below takes the type
                 // back from the high byte.
                 ushort value = (ushort)((Typ2 << 8) + Testy.HeliosVER_DPS()); //typ+verze_hw_dps_cislo
                 Modbus.ZapisRegModbusTunel(usbC0, value, 0x0077, AdrModul, 0x0000, 1, SECTION.Tovarni);
@@ -324,7 +324,7 @@ namespace Testovani
                 nameKONST = "TYP_MODULU";
                 Testy.frm.Blikej_gridem(nameKONST);
                 Modbus.CtiRegModbusTunel(usbC0, out regValue, (byte)AdrModul, 0x0000, 0x0001, false);
-                // Only the high byte, the type written at step 258, is compared. The HW version in
+                // Only the high byte, the type written above, is compared. The HW version in
                 // the low byte is not checked.
                 byte verDPS = (byte)(regValue >> 8);
                 if (!verDPS.Equals(Typ2)) throw new Exception("Vyčtená hodnota TYP_MODULU=" + verDPS + ", se neshoduje s požadovanou");
