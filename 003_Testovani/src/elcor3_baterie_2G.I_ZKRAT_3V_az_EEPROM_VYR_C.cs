@@ -559,7 +559,7 @@ namespace Testovani
                         frm.Blikej_gridem(state_name);
 
                         // Several MIN and MAX names point to one method, which records all of its
-                        // values at once. After that, the check on line 501 skips the rows that
+                        // values at once. After that, the check above skips the rows that
                         // are already filled.
                         switch (state_name)
                         {

@@ -568,8 +568,8 @@ namespace Testovani
                 DMUXNastav(2, 0, 0, 0, 0, 0, 0, 0);
                 MNastav(MERVST.UM, 0);
                 wait.ms(200);
-                // Calibrates the tester's 3.8 V output, which is the same level applied later at
-                // line 462.
+                // Calibrates the tester's 3.8 V output, which is the same level applied further
+                // down in this method.
                 KalibZ1q(3.8, 0.2);
                 ZNastav(UBAT_EVC, 0);
                 BINNastav(BINPIN.UBat_FIX, true);

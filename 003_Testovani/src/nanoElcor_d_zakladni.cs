@@ -85,8 +85,8 @@ namespace Testovani
 
                 Testy.PrepON(usbC0);
 
-                // Zero for the device serial and display is written and then expected back at
-                // steps 88 and 90.
+                // Zero for the device serial and display is written and then expected back by
+                // the checks after the reset below.
                 dataVyr.VyrobniCisloPristroje = 0; //jen pomoci CE200
                 dataVyr.Display = 0;
                 dataVyr.oem = default(OEM_Version);
