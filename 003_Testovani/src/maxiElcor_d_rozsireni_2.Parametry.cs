@@ -79,7 +79,7 @@ namespace Testovani
                         if (frm.StopTest) { break; }
                         // Register 23 is written in the service section to configure the service
                         // interface input before the interrupt is tested.
-                        Modbus.ZapisRegModbus(usbC0, 5L, 0x0077, AdrModul, 23, 1, SECTION.Servisni, 1);
+                        Modbus.ZapisRegModbus(usbC0, 5L, regMSP.heslo, AdrModul, regMSP.per_probuzeni_outputs, 1, SECTION.Servisni, 1);
                         break;
                     }
                     catch (Exception)
@@ -92,7 +92,7 @@ namespace Testovani
                 }
 
                 //OFF-int_temp (hardwerové přerušení vypnut)
-                Modbus.FSCoilModbus(usbC0, AdrModul, CA.INTMspZapVyp, 119, SECTION.Tovarni, false, 2);
+                Modbus.FSCoilModbus(usbC0, AdrModul, CA.INTMspZapVyp, regMSP.heslo, SECTION.Tovarni, false, 2);
 
                 Testy.MUXNastav(Tester.MUX0.GNDA, Tester.MUX1.GNDA,
                                 Tester.MUX2.GNDA, Tester.MUX3.GNDA,
@@ -115,7 +115,7 @@ namespace Testovani
 
 
                 //ON-int_temp
-                Modbus.FSCoilModbus(usbC0, AdrModul, CA.INTMspZapVyp, 119, SECTION.Tovarni, true, 2);
+                Modbus.FSCoilModbus(usbC0, AdrModul, CA.INTMspZapVyp, regMSP.heslo, SECTION.Tovarni, true, 2);
                 Testy.MUXNastav(Tester.MUX0.GNDA, Tester.MUX1.GNDA,
                                 Tester.MUX2.GNDA, Tester.MUX3.GNDA,
                                 Tester.MUX4.GNDA, Tester.MUX5.GNDA,
@@ -146,7 +146,7 @@ namespace Testovani
 
                 // The coefficient is first reset to 1, saved and reloaded so the following reading
                 // is raw and the new factor is not applied on top of an old one.
-                Modbus.ZapisRegModbusAlronor(usbC0, 1, 119, AdrModul, regMSP.kor_t_pt1000, SECTION.Tovarni);
+                Modbus.ZapisRegModbusAlronor(usbC0, 1, regMSP.heslo, AdrModul, regMSP.kor_t_pt1000, SECTION.Tovarni);
                 Modbus.FSCoilModbus(usbC0, AdrModul, CA.WriteEEPROM, true);
                 wait.ms(300);
                 Modbus.FSCoilModbus(usbC0, AdrModul, CA.Reset_nacti_koef_MS, true);
@@ -163,7 +163,7 @@ namespace Testovani
 
                 if (EtalVal > 1.0 && EtalVal < 1.004)
                 {
-                    Modbus.ZapisRegModbusAlronor(usbC0, EtalVal, 119, AdrModul, regMSP.kor_t_pt1000, SECTION.Tovarni);
+                    Modbus.ZapisRegModbusAlronor(usbC0, EtalVal, regMSP.heslo, AdrModul, regMSP.kor_t_pt1000, SECTION.Tovarni);
                     frm.Uloz_do_table(PARAMETR, EtalVal.ToString(), 5);
                 }
                 else frm.Uloz_do_table(PARAMETR, string.Empty, 5);
@@ -200,8 +200,8 @@ namespace Testovani
 
                 // Both pressure corrections are reset to 1 together so Up and Ut are computed from
                 // uncorrected readings after a single save and reload.
-                Modbus.ZapisRegModbusAlronor(usbC0, 1, 119, AdrModul, regMSP.kor_tlak_Up, SECTION.Tovarni);
-                Modbus.ZapisRegModbusAlronor(usbC0, 1, 119, AdrModul, regMSP.kor_tlak_Ut, SECTION.Tovarni);
+                Modbus.ZapisRegModbusAlronor(usbC0, 1, regMSP.heslo, AdrModul, regMSP.kor_tlak_Up, SECTION.Tovarni);
+                Modbus.ZapisRegModbusAlronor(usbC0, 1, regMSP.heslo, AdrModul, regMSP.kor_tlak_Ut, SECTION.Tovarni);
                 Modbus.FSCoilModbus(usbC0, AdrModul, CA.WriteEEPROM, true);
                 wait.ms(300);
                 Modbus.FSCoilModbus(usbC0, AdrModul, CA.Reset_nacti_koef_MS, true);
@@ -215,7 +215,7 @@ namespace Testovani
 
                 if (EtalVal > 0.996 && EtalVal < 1.004)
                 {
-                    Modbus.ZapisRegModbusAlronor(usbC0, EtalVal, 119, AdrModul, regMSP.kor_tlak_Up, SECTION.Tovarni);
+                    Modbus.ZapisRegModbusAlronor(usbC0, EtalVal, regMSP.heslo, AdrModul, regMSP.kor_tlak_Up, SECTION.Tovarni);
                     frm.Uloz_do_table(PARAMETR,EtalVal.ToString(), 5);
                 }
                 else frm.Uloz_do_table(PARAMETR, string.Empty, 5);
@@ -231,7 +231,7 @@ namespace Testovani
 
                 if (EtalVal > 0.996 && EtalVal < 1.004)
                 {
-                    Modbus.ZapisRegModbusAlronor(usbC0, EtalVal, 119, AdrModul, regMSP.kor_tlak_Ut, SECTION.Tovarni);
+                    Modbus.ZapisRegModbusAlronor(usbC0, EtalVal, regMSP.heslo, AdrModul, regMSP.kor_tlak_Ut, SECTION.Tovarni);
                     frm.Uloz_do_table(PARAMETR,EtalVal.ToString(), 5);
                 }
                 else frm.Uloz_do_table(PARAMETR, string.Empty, 5);
@@ -279,7 +279,7 @@ namespace Testovani
                         if (frm.StopTest) { break; }
                         // Register 44 holds the analogue configuration; the retries work as in
                         // INT_MSP, and only the fifth failure throws.
-                        Modbus.ZapisRegModbus(usbC0, data, 0x0077, AdrModul, 44, 1, SECTION.Servisni, 1);
+                        Modbus.ZapisRegModbus(usbC0, data, regMSP.heslo, AdrModul, regMSP.konfig_anal_per, 1, SECTION.Servisni, 1);
                         break;
                     }
                     catch (Exception)
@@ -524,29 +524,29 @@ namespace Testovani
                 
 
                 //-------------------HESLO---------------------------------
-                Modbus.InicHeselMsp(usbC0, 119, AdrModul);
+                Modbus.InicHeselMsp(usbC0, regMSP.heslo, AdrModul);
 
                 frm.DotazStopTest();
                 //----inic 5,6,---------------------------------
-                Modbus.ZapisRegModbusAlronor(usbC0, 0, 119, AdrModul, 0x05, SECTION.Tovarni);
-                Modbus.ZapisRegModbusAlronor(usbC0, 0, 119, AdrModul, 0x06, SECTION.Tovarni);
+                Modbus.ZapisRegModbusAlronor(usbC0, 0, regMSP.heslo, AdrModul, regMSP.offset_int_t, SECTION.Tovarni);
+                Modbus.ZapisRegModbusAlronor(usbC0, 0, regMSP.heslo, AdrModul, regMSP.kor_casu, SECTION.Tovarni);
 
 
                 //PRIPOJENI SNIMACU NULOVAT
-                Modbus.ZapisRegModbusAlronor(usbC0, 1, 119, AdrModul, 15, SECTION.Tovarni);
-                Modbus.ZapisRegModbusAlronor(usbC0, 1, 119, AdrModul, 17, SECTION.Tovarni);
+                Modbus.ZapisRegModbusAlronor(usbC0, 1, regMSP.heslo, AdrModul, regMSP.kor_tlak_Ut, SECTION.Tovarni);
+                Modbus.ZapisRegModbusAlronor(usbC0, 1, regMSP.heslo, AdrModul, regMSP.kor_barom_tlak, SECTION.Tovarni);
 
 
                 //------------VYR_C DPS a VER_DPS --------------
 
-                Modbus.ZapisRegModbus(usbC0, Convert.ToInt64(frm.txtVyrC.Text), 0x0077, AdrModul, 0x0002, 2, SECTION.Tovarni);
+                Modbus.ZapisRegModbus(usbC0, Convert.ToInt64(frm.txtVyrC.Text), regMSP.heslo, AdrModul, regMSP.vyr_c, 2, SECTION.Tovarni);
 
 
                 // The module ident packs 14 above bit 10 plus the PCB version; with version 3 this
                 // is 14 * 1024 + 3 = 14339, and it fits in 16 bits only while the version stays
                 // below 1024.
                 UInt16 val = (UInt16)(14 * 1024 + HeliosVER_DPS());
-                Modbus.ZapisRegModbus(usbC0, val, 0x0077, AdrModul, 0x0000, 1, SECTION.Tovarni);
+                Modbus.ZapisRegModbus(usbC0, val, regMSP.heslo, AdrModul, regMSP.ident_modulu, 1, SECTION.Tovarni);
 
 
                 Modbus.FSCoilModbus(usbC0, AdrModul, CA.WriteEEPROM, true);
@@ -763,13 +763,13 @@ namespace Testovani
                 Testy.ConfigRegMSP(AdrBin, ref AdrBinPtr, MODBUS.CONFIG_MSP.IN_BIN);
                 // The configured bytes are written as 16-bit registers, so the register count is
                 // half the byte count.
-                Modbus.ZapisRegModbus(usbC0, AdrBin, 0x0077, AdrModul, 23, (byte)(AdrBinPtr / 2), SECTION.Servisni, 2);
+                Modbus.ZapisRegModbus(usbC0, AdrBin, regMSP.heslo, AdrModul, regMSP.per_probuzeni_outputs, (byte)(AdrBinPtr / 2), SECTION.Servisni, 2);
 
                 
                 // Registers 43 and 45 are cleared so the inputs read as plain binary inputs and
                 // not as pulse counters.
-                Modbus.ZapisRegModbus(usbC0, (long)(0), 0x0077, AdrModul, 43, 1, SECTION.Servisni, 2);
-                Modbus.ZapisRegModbus(usbC0, (long)(0), 0x0077, AdrModul, 45, 1, SECTION.Servisni, 2);
+                Modbus.ZapisRegModbus(usbC0, (long)(0), regMSP.heslo, AdrModul, regMSP.IMP_NF, 1, SECTION.Servisni, 2);
+                Modbus.ZapisRegModbus(usbC0, (long)(0), regMSP.heslo, AdrModul, regMSP.SF_imp_vstup, 1, SECTION.Servisni, 2);
                 
                 //ČEKÁNÍ NA USTÁLENÍ BUŠKU
                 Modbus.FSCoilModbus(usbC0, AdrModul, CA.WriteEEPROM, true);
