@@ -32,33 +32,33 @@ namespace Testovani
 				// The calibration result is saved to the table as its own value. Z is then set
 				// again to the same 0 V / 3 V target, so later steps start from the set point and
 				// not from whatever the calibration left.
-				double num = Testy.KalibZ1q(3.0, 0.2);
+				double value = Testy.KalibZ1q(3.0, 0.2);
 				Testy.ZNastav(0.0, 3.0);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 3);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 3);
 				name = "I_IN_OFF_3V_MIN";
 				// This reads the input current without switching the multiplexer, so it still goes
 				// through the Z1P routing from the calibration step.
 				Testy.MNastav(MERVST.MERENI_I, 0);
 				Testy.wait.ms(100L);
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("I_IN_OFF_3V_MAX", num.ToString(), 2);
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("I_IN_OFF_3V_MAX", value.ToString(), 2);
 				name = "U_TP21_3V_MIN";
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.not_connected, Tester.MUX2.TP21, Tester.MUX3.not_connected, Tester.MUX4.not_connected, Tester.MUX5.not_connected, Tester.MUX6.MUX0, Tester.MUX7.not_connected);
 				Testy.DMUXNastav(0, 0, 5, 0, 0, 0, 0, 0);
 				Testy.MNastav(MERVST.MERENI_U, 0);
 				Testy.wait.ms(100L);
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("U_TP21_3V_MAX", num.ToString(), 2);
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("U_TP21_3V_MAX", value.ToString(), 2);
 				name = "U_TP16_3V_MIN";
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.not_connected, Tester.MUX2.not_connected, Tester.MUX3.not_connected, Tester.MUX4.not_connected, Tester.MUX5.TP16, Tester.MUX6.MUX0, Tester.MUX7.not_connected);
 				Testy.DMUXNastav(0, 0, 0, 0, 0, 4, 0, 0);
 				Testy.MNastav(MERVST.MERENI_U, 0);
 				Testy.wait.ms(100L);
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("U_TP16_3V_MAX", num.ToString(), 2);
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("U_TP16_3V_MAX", value.ToString(), 2);
 				name = "U_TP17_3V_MIN";
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.not_connected, Tester.MUX2.not_connected, Tester.MUX3.TP17, Tester.MUX4.not_connected, Tester.MUX5.not_connected, Tester.MUX6.MUX0, Tester.MUX7.not_connected);
 				// The TP17 step applies the 5 V Z output and PIN4 together. That is why it waits
@@ -68,17 +68,17 @@ namespace Testovani
 				Testy.BINNastav(BINPIN.PIN4, true);
 				Testy.MNastav(MERVST.MERENI_U, 0);
 				Testy.wait.ms(1000L);
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("U_TP17_3V_MAX", num.ToString(), 2);
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("U_TP17_3V_MAX", value.ToString(), 2);
 				name = "I_IN_ON_3V_MIN";
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.not_connected, Tester.MUX2.not_connected, Tester.MUX3.not_connected, Tester.MUX4.not_connected, Tester.MUX5.not_connected, Tester.MUX6.not_connected, Tester.MUX7.I);
 				Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 0, 1);
 				Testy.MNastav(MERVST.MERENI_I, 0);
 				Testy.wait.ms(1000L);
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("I_IN_ON_3V_MAX", num.ToString(), 2);
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("I_IN_ON_3V_MAX", value.ToString(), 2);
 				name = "U_TP17_3V_ON_MIN";
 				// This is the same TP17 point read with MUX7 still on I, so the module stays
 				// powered as in the current step just before it.
@@ -86,9 +86,9 @@ namespace Testovani
 				Testy.DMUXNastav(0, 0, 0, 3, 0, 0, 7, 1);
 				Testy.MNastav(MERVST.MERENI_U, 0);
 				Testy.wait.ms(100L);
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("U_TP17_3V_ON_MAX", num.ToString(), 2);
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("U_TP17_3V_ON_MAX", value.ToString(), 2);
 				OdpojSignal();
 			}
 
@@ -106,39 +106,39 @@ namespace Testovani
 				Testy.BINNastav(BINPIN.PIN7, true);
 				Testy.MNastav(MERVST.MERENI_U, 0);
 				Testy.wait.ms(2000L);
-				double num = Testy.KalibZ1q(14.8, 0.2);
+				double value = Testy.KalibZ1q(14.8, 0.2);
 				Testy.ZNastav(0.0, 14.8);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 3);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 3);
 				name = "I_IN_OFF_15V_MIN";
 				Testy.MNastav(MERVST.MERENI_I, 0);
 				Testy.wait.ms(100L);
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("I_IN_OFF_15V_MAX", num.ToString(), 2);
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("I_IN_OFF_15V_MAX", value.ToString(), 2);
 				name = "I_IN_ON_15V_MIN";
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.not_connected, Tester.MUX2.not_connected, Tester.MUX3.not_connected, Tester.MUX4.not_connected, Tester.MUX5.not_connected, Tester.MUX6.not_connected, Tester.MUX7.I);
 				Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 0, 1);
 				Testy.MNastav(MERVST.MERENI_I, 0);
 				Testy.wait.ms(100L);
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("I_IN_ON_15V_MAX", num.ToString(), 2);
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("I_IN_ON_15V_MAX", value.ToString(), 2);
 				name = "U_TP21_15V_MIN";
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.not_connected, Tester.MUX2.TP21, Tester.MUX3.not_connected, Tester.MUX4.not_connected, Tester.MUX5.not_connected, Tester.MUX6.MUX0, Tester.MUX7.I);
 				Testy.DMUXNastav(0, 0, 5, 0, 0, 0, 0, 1);
 				Testy.MNastav(MERVST.MERENI_U, 0);
 				Testy.wait.ms(100L);
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("U_TP21_15V_MAX", num.ToString(), 2);
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("U_TP21_15V_MAX", value.ToString(), 2);
 				name = "U_TP16_15V_MIN";
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.not_connected, Tester.MUX2.not_connected, Tester.MUX3.not_connected, Tester.MUX4.not_connected, Tester.MUX5.TP16, Tester.MUX6.MUX0, Tester.MUX7.not_connected);
 				Testy.DMUXNastav(0, 0, 0, 0, 0, 4, 0, 0);
 				Testy.MNastav(MERVST.MERENI_U, 0);
 				Testy.wait.ms(100L);
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("U_TP16_15V_MAX", num.ToString(), 2);
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("U_TP16_15V_MAX", value.ToString(), 2);
 				OdpojSignal();
 			}
 
@@ -154,10 +154,10 @@ namespace Testovani
 				Testy.BINNastav(BINPIN.PIN7, true);
 				Testy.MNastav(MERVST.MERENI_I, 0);
 				Testy.wait.ms(1000L);
-				double num;
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("I_Z2N_15V_MAX", num.ToString(), 2);
+				double value;
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("I_Z2N_15V_MAX", value.ToString(), 2);
 				OdpojSignal();
 			}
 
@@ -180,18 +180,18 @@ namespace Testovani
 				Testy.BINNastav(BINPIN.PIN8, true);
 				Testy.MNastav(MERVST.MERENI_I_FUJI, 0);
 				Testy.wait.ms(2000L);
-				double num;
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("I_L20_40V_MAX", num.ToString(), 2);
+				double value;
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("I_L20_40V_MAX", value.ToString(), 2);
 				name = "U_TP1_MIN";
 				Testy.MUXNastav(Tester.MUX0.TP1, Tester.MUX1.not_connected, Tester.MUX2.not_connected, Tester.MUX3.not_connected, Tester.MUX4.not_connected, Tester.MUX5.not_connected, Tester.MUX6.MUX0, Tester.MUX7.not_connected);
 				Testy.DMUXNastav(2, 0, 0, 0, 0, 0, 7, 0);
 				Testy.MNastav(MERVST.MERENI_U, 0);
 				Testy.wait.ms(2000L);
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("U_TP1_MAX", num.ToString(), 2);
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("U_TP1_MAX", value.ToString(), 2);
 				OdpojSignal();
 			}
 
@@ -208,18 +208,18 @@ namespace Testovani
 				Testy.BINNastav(BINPIN.PIN4, true);
 				Testy.MNastav(MERVST.MERENI_U, 0);
 				Testy.wait.ms(1000L);
-				double num;
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("U_LED_ERROR_MAX", num.ToString(), 2);
+				double value;
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("U_LED_ERROR_MAX", value.ToString(), 2);
 				name = "U_LED_DATA_MIN";
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.not_connected, Tester.MUX2.not_connected, Tester.MUX3.not_connected, Tester.MUX4.not_connected, Tester.MUX5.P, Tester.MUX6.MUX0, Tester.MUX7.not_connected);
 				Testy.DMUXNastav(0, 0, 0, 0, 0, 3, 7, 0);
 				Testy.MNastav(MERVST.MERENI_U, 0);
 				Testy.wait.ms(100L);
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("U_LED_DATA_MAX", num.ToString(), 2);
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("U_LED_DATA_MAX", value.ToString(), 2);
 				OdpojSignal();
 			}
 
@@ -230,12 +230,12 @@ namespace Testovani
 				Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 0, 3);
 				Testy.MNastav(MERVST.MERENI_R, 0);
 				Testy.wait.ms(500L);
-				double num;
+				double value;
 				// The resistance is polled until it falls inside the interval for this parameter,
 				// with a 5000 ms timeout. The last value read is stored whether or not it settled.
-				Testy.CekejNaInterval(name, out num, 2, 100L, 5000L, 200L);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("R16_MAX", num.ToString(), 2);
+				Testy.CekejNaInterval(name, out value, 2, 100L, 5000L, 200L);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("R16_MAX", value.ToString(), 2);
 				OdpojSignal();
 			}
 
@@ -253,16 +253,16 @@ namespace Testovani
 				// the reading. The 20 mA step leaves MUX3 on MERENI.
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.LINE20, Tester.MUX2.not_connected, Tester.MUX3.MERENI2, Tester.MUX4.not_connected, Tester.MUX5.not_connected, Tester.MUX6.not_connected, Tester.MUX7.not_connected);
 				Testy.DMUXNastav(0, 7, 0, 7, 0, 7, 0, 0);
-				double num;
-				Testy.CekejNaInterval(name, out num, 2, 100L, 5000L, 500L);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("I_L20_10mA_MAX", num.ToString(), 2);
+				double value;
+				Testy.CekejNaInterval(name, out value, 2, 100L, 5000L, 500L);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("I_L20_10mA_MAX", value.ToString(), 2);
 				name = "I_L20_20mA_MIN";
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.LINE20_2, Tester.MUX2.not_connected, Tester.MUX3.MERENI, Tester.MUX4.not_connected, Tester.MUX5.ZATIZE, Tester.MUX6.not_connected, Tester.MUX7.not_connected);
 				Testy.DMUXNastav(0, 7, 0, 7, 0, 7, 0, 0);
-				Testy.CekejNaInterval(name, out num, 2, 100L, 5000L, 500L);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("I_L20_20mA_MAX", num.ToString(), 2);
+				Testy.CekejNaInterval(name, out value, 2, 100L, 5000L, 500L);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("I_L20_20mA_MAX", value.ToString(), 2);
 				OdpojSignal();
 			}
 
@@ -275,49 +275,49 @@ namespace Testovani
 				Testy.wait.ms(100L);
 				Testy.MNastav(MERVST.REKNI, 0);
 				Testy.wait.ms(2000L);
-				double num;
+				double value;
 				// This overload of CekejNaInterval takes an extra 10.0 and a true flag. Keep them
 				// the same across the three CLO interval reads.
-				Testy.CekejNaInterval(name, out num, 10.0, 2, 100L, 5000L, 500L, true);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("CLO_I_klid_L20_MAX", num.ToString(), 2);
+				Testy.CekejNaInterval(name, out value, 10.0, 2, 100L, 5000L, 500L, true);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("CLO_I_klid_L20_MAX", value.ToString(), 2);
 				name = "CLO_I_IN_MIN";
 				Testy.ZNastav(5.0, 12.0);
 				Testy.wait.ms(100L);
 				Testy.MNastav(MERVST.MERENI_I_FUJI, 0);
 				Testy.wait.ms(2000L);
-				Testy.MCti(out num);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("CLO_I_IN_MAX", num.ToString(), 2);
+				Testy.MCti(out value);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("CLO_I_IN_MAX", value.ToString(), 2);
 				name = "CLO_L20_5mA_MIN";
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.LINE20, Tester.MUX2.DV, Tester.MUX3.MERENI, Tester.MUX4.DV_CLO, Tester.MUX5.TEST, Tester.MUX6.not_connected, Tester.MUX7.not_connected);
 				Testy.DMUXNastav(0, 7, 2, 7, 5, 7, 0, 0);
 				Testy.MNastav(MERVST.REKNI, 0);
 				Testy.wait.ms(1000L);
-				Testy.CekejNaInterval(name, out num, 10.0, 2, 100L, 5000L, 500L, true);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("CLO_L20_5mA_MAX", num.ToString(), 2);
+				Testy.CekejNaInterval(name, out value, 10.0, 2, 100L, 5000L, 500L, true);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("CLO_L20_5mA_MAX", value.ToString(), 2);
 				name = "CLO_L20_15mA_MIN";
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.LINE20, Tester.MUX2.DV, Tester.MUX3.MERENI2, Tester.MUX4.DV_CLO, Tester.MUX5.TEST, Tester.MUX6.not_connected, Tester.MUX7.not_connected);
 				Testy.DMUXNastav(0, 7, 2, 7, 5, 7, 0, 0);
 				Testy.MNastav(MERVST.REKNI, 0);
 				Testy.wait.ms(1000L);
-				Testy.CekejNaInterval(name, out num, 10.0, 2, 100L, 5000L, 500L, true);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("CLO_L20_15mA_MAX", num.ToString(), 2);
+				Testy.CekejNaInterval(name, out value, 10.0, 2, 100L, 5000L, 500L, true);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("CLO_L20_15mA_MAX", value.ToString(), 2);
 				name = "CLO_TEST_LED";
 				// The countdown runs from 15 down to 0, which is 16 passes of 2 s each, so the LED
 				// test lasts about 32 s unless the operator closes the form first. Even values
 				// show LED1 and route through MERENI, odd values show LED2 and route through
 				// MERENI2.
-				double num2 = 15.0;
+				double remaining = 15.0;
 				FormTestObrazek formTestObrazek = new FormTestObrazek();
 				formTestObrazek.btnOK.Focus();
-				while (num2 >= 0.0)
+				while (remaining >= 0.0)
 				{
-					// Exact comparison works here because num2 only holds whole numbers stepped by
+					// Exact comparison works here because remaining only holds whole numbers stepped by
 					// 1.0.
-					if (num2 % 2.0 == 0.0)
+					if (remaining % 2.0 == 0.0)
 					{
 						formTestObrazek.pictureBox2.Image = Image.FromFile(Application.StartupPath + "\\Images\\CLO_LED1.png");
 						Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.LINE20, Tester.MUX2.DVLED, Tester.MUX3.MERENI, Tester.MUX4.DV_CLO, Tester.MUX5.TEST, Tester.MUX6.not_connected, Tester.MUX7.not_connected);
@@ -332,7 +332,7 @@ namespace Testovani
 						Testy.wait.ms(2000L);
 					}
 					formTestObrazek.Show();
-					num2 -= 1.0;
+					remaining -= 1.0;
 					formTestObrazek.pictureBox2.Refresh();
 					// The loop ends early when the form sets hide or the run is stopped. The
 					// result comes from the form's stav flag, not from whether the count ran out.
@@ -443,11 +443,11 @@ namespace Testovani
 			private static void TS_ID()
 			{
 				string name = "TS_ID";
-				double num = 0.0;
+				double value = 0.0;
 				// The sensor ID is built little-endian: the three received bytes are reversed into
 				// the low bytes and the upper five are zero. For example, received 0x12 0x34 0x56
 				// gives the ID 0x123456.
-				byte[] array = new byte[8];
+				byte[] sensorId = new byte[8];
 				byte[] bytes;
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.not_connected, Tester.MUX2.DVTS, Tester.MUX3.DVTS, Tester.MUX4.not_connected, Tester.MUX5.not_connected, Tester.MUX6.DVTS, Tester.MUX7.not_connected);
 				Testy.DMUXNastav(0, 0, 7, 7, 0, 0, 7, 0);
@@ -468,19 +468,19 @@ namespace Testovani
 				// data and 1 CRC.
 				if (bytes.Length.Equals(0))
 					throw new System.Exception("Chyba komunikace!");
-				array[7] = 0; array[6] = 0; array[5] = 0; array[4] = 0; array[3] = 0;
-				array[2] = bytes[0]; array[1] = bytes[1]; array[0] = bytes[2];
-				bool flag = CRC(new byte[]
+				sensorId[7] = 0; sensorId[6] = 0; sensorId[5] = 0; sensorId[4] = 0; sensorId[3] = 0;
+				sensorId[2] = bytes[0]; sensorId[1] = bytes[1]; sensorId[0] = bytes[2];
+				bool idCrcOk = CRC(new byte[]
 				{
 					bytes[0],
 					bytes[1],
 					bytes[2]
 				}, bytes[3]);
-				if (!flag)
+				if (!idCrcOk)
 					throw new System.Exception("Nesouhlasi CRC zprav!");
 				// The ID read here is kept in a static field for INI_PARAM and EEPROM_CHCK. That
 				// is why TS_ID must run first in the same session, or INI_PARAM throws on zero.
-				TempSensorID = System.BitConverter.ToUInt64(array, 0);
+				TempSensorID = System.BitConverter.ToUInt64(sensorId, 0);
 				frm.Uloz_do_table(name, TempSensorID.ToString("X"));
 				
 				Testy.wait.ms(100L);
@@ -502,22 +502,22 @@ namespace Testovani
 				{
 					129
 				}, out bytes);
-				bool flag2 = CRC(new byte[]
+				bool tempCrcOk = CRC(new byte[]
 				{
 					bytes[0],
 					bytes[1]
 				}, bytes[2]);
-				if (!flag2)
+				if (!tempCrcOk)
 					throw new System.Exception("Nesouhlasi CRC zprav!");
 				// The two temperature bytes arrive most-significant first. They are swapped before
 				// BitConverter on a little-endian host, so 0x6A 0x3C becomes 0x6A3C.
-				num = CalcTemp(System.BitConverter.ToUInt16(new byte[]
+				value = CalcTemp(System.BitConverter.ToUInt16(new byte[]
 				{
 					bytes[1],
 					bytes[0]
 				}, 0));
-				frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("T_MAX", num.ToString(), 2);
+				frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("T_MAX", value.ToString(), 2);
 				name = "IKL_MIN";
 				// For the quiescent current every multiplexer is disconnected, MUX6 included. The
 				// reading is averaged after a 2 s wait.
@@ -527,16 +527,16 @@ namespace Testovani
 				Testy.MNastav(MERVST.MERENI_I_FUJI, 0);
 				Testy.ZNastav(3.6, 0.0);
 				Testy.MCtiWait(2000L);
-				Testy.CtiPrumer(out num, 100L, 300L);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
-				Testy.frm.Uloz_do_table("IKL_MAX", num.ToString(), 2);
+				Testy.CtiPrumer(out value, 100L, 300L);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
+				Testy.frm.Uloz_do_table("IKL_MAX", value.ToString(), 2);
 				OdpojSignal();
 			}
 
 			private static void INI_PARAM()
 			{
 				string name = "INI_PARAM";
-				double num = 0.0;
+				double value = 0.0;
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.not_connected, Tester.MUX2.DVTS, Tester.MUX3.DVTS, Tester.MUX4.not_connected, Tester.MUX5.not_connected, Tester.MUX6.DVTS, Tester.MUX7.not_connected);
 				Testy.DMUXNastav(0, 0, 7, 7, 0, 0, 7, 0);
 				Testy.BINNastav(1);
@@ -548,14 +548,14 @@ namespace Testovani
 				// The EEPROM image carries the production number, the board version and the sensor
 				// ID. It is written at I2C address 0xA6, offset 0, with 16 as the last argument.
 				// The check then reads back exactly size bytes and compares all of them.
-				EEPROM.EEPROM_EDT124_TSYS03 eepromEdt12403Tsys03 = new EEPROM.EEPROM_EDT124_TSYS03(vyrC, System.Convert.ToByte(Testy.UserVER_DPS()), TempSensorID);
-				Testy.ZapisI2C(0xA6, 0, eepromEdt12403Tsys03.Serialize(), 16);
-				Testy.frm.Uloz_do_table(name, num.ToString(), 2);
+				EEPROM.EEPROM_EDT124_TSYS03 eeprom = new EEPROM.EEPROM_EDT124_TSYS03(vyrC, System.Convert.ToByte(Testy.UserVER_DPS()), TempSensorID);
+				Testy.ZapisI2C(0xA6, 0, eeprom.Serialize(), 16);
+				Testy.frm.Uloz_do_table(name, value.ToString(), 2);
 				Testy.wait.ms(100L);
 				name = "INI_PARAM_CHCK";
-				byte[] numArray1 = new byte[eepromEdt12403Tsys03.size];
-				Testy.CteniI2C(0xA6, 0, ref numArray1, numArray1.Length, 16);
-				Testy.frm.Uloz_do_table(name, Enumerable.SequenceEqual<byte>((IEnumerable<byte>)numArray1, (IEnumerable<byte>)eepromEdt12403Tsys03.Serialize()) ? "OK" : "ERR", 2);
+				byte[] readBack = new byte[eeprom.size];
+				Testy.CteniI2C(0xA6, 0, ref readBack, readBack.Length, 16);
+				Testy.frm.Uloz_do_table(name, Enumerable.SequenceEqual<byte>(readBack, eeprom.Serialize()) ? "OK" : "ERR", 2);
 				OdpojSignal();
 			}
 
@@ -570,13 +570,13 @@ namespace Testovani
 				string name = "EEPROM_CHCK";
 				// Only the serial number and sensor ID are compared. The expected image is built
 				// with board version 0, so the stored version does not affect the result.
-				EEPROM.EEPROM_EDT124_TSYS03 eepromEdt12403Tsys03_1 = new EEPROM.EEPROM_EDT124_TSYS03(vyrC, 0, TempSensorID);
-				EEPROM.EEPROM_EDT124_TSYS03 eepromEdt12403Tsys03_2 = new EEPROM.EEPROM_EDT124_TSYS03(0U, 0, 0UL);
-				byte[] Data = new byte[eepromEdt12403Tsys03_2.size];
+				EEPROM.EEPROM_EDT124_TSYS03 expected = new EEPROM.EEPROM_EDT124_TSYS03(vyrC, 0, TempSensorID);
+				EEPROM.EEPROM_EDT124_TSYS03 stored = new EEPROM.EEPROM_EDT124_TSYS03(0U, 0, 0UL);
+				byte[] Data = new byte[stored.size];
 				Testy.CteniI2C(0xA6, 0, ref Data, Data.Length, 16);
-				eepromEdt12403Tsys03_2.Deserialize(Data);
-				bool flag = eepromEdt12403Tsys03_1.factory.Regs.SerialNumber.Equals(eepromEdt12403Tsys03_2.factory.Regs.SerialNumber) && Enumerable.SequenceEqual<byte>((IEnumerable<byte>)eepromEdt12403Tsys03_1.factory.TempSensorID, (IEnumerable<byte>)eepromEdt12403Tsys03_2.factory.TempSensorID);
-				Testy.frm.Uloz_do_table(name, flag ? "OK" : "ERR", 2);
+				stored.Deserialize(Data);
+				bool matches = expected.factory.Regs.SerialNumber.Equals(stored.factory.Regs.SerialNumber) && Enumerable.SequenceEqual<byte>(expected.factory.TempSensorID, stored.factory.TempSensorID);
+				Testy.frm.Uloz_do_table(name, matches ? "OK" : "ERR", 2);
 				OdpojSignal();
 			}
         }
