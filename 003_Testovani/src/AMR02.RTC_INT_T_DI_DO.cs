@@ -363,7 +363,7 @@ namespace Testovani
                 byte[] configuration = new byte[OPERACE_EDT_INIC];
                 int length = 0;
                 Komunikace();
-                Int64 num;
+                Int64 reg;
                 // This loop only waits until the MSP answers a register read. The value read is
                 // discarded before the parameters are written.
                 for (int i = 0; i < repeatCom; i++)
@@ -374,7 +374,7 @@ namespace Testovani
                     }
                     try
                     {
-                        Modbus.CtiRegModbusTunel(usbC0, out num, AdrModul, 6, 1, false);
+                        Modbus.CtiRegModbusTunel(usbC0, out reg, AdrModul, regMSP.kor_casu, 1, false);
                     }
                     catch (Exception ee)
                     {
@@ -406,21 +406,21 @@ namespace Testovani
 
                 frm.DotazStopTest();
                 // The serial number is read back after the reset and must equal the one written.
-                Modbus.CtiRegModbusTunel(usbC0, out num, AdrModul, Verze_programu.Cislo_desky_plosneho_spoje_m, 2, false);
+                Modbus.CtiRegModbusTunel(usbC0, out reg, AdrModul, Verze_programu.Cislo_desky_plosneho_spoje_m, 2, false);
 
-                UInt32 rez = Convert.ToUInt32(num);
+                UInt32 rez = Convert.ToUInt32(reg);
                 if (!rez.Equals(Convert.ToUInt32(frm.txtVyrC.Text))) throw new Exception("VYR_C DPS(" + rez.ToString("0000000000") + ")");
 
-                Modbus.CtiRegModbusTunel(usbC0, out num, AdrModul, 6, 1, false);
+                Modbus.CtiRegModbusTunel(usbC0, out reg, AdrModul, regMSP.kor_casu, 1, false);
                 // Register 6 is recorded as a signed 16-bit value, so a register of 0xFFFE is
                 // stored as -2.
-                frm.Uloz_do_table(testname, ((Int16)num).ToString());
+                frm.Uloz_do_table(testname, ((Int16)reg).ToString());
             }
 
             static void RTC_STATUS()
             {
                 string testname = "RTC_STATUS";
-                Int64 num = Int64.MinValue;
+                Int64 status = Int64.MinValue;
                 string rez = "ERR";
                 Komunikace();
                 for (int i = 0; i < repeatCom; i++)
@@ -431,7 +431,7 @@ namespace Testovani
                     }
                     try
                     {
-                        Modbus.CtiRegModbusTunel(usbC0, out num, AdrModul, Modbus.COM_REG_MSP.RTC_STAT, 1, false);
+                        Modbus.CtiRegModbusTunel(usbC0, out status, AdrModul, Modbus.COM_REG_MSP.RTC_STAT, 1, false);
                     }
                     catch (Exception)
                     {
@@ -441,9 +441,9 @@ namespace Testovani
                     }
                     break;
                 }
-                // A clear BIT1 means OK. If the loop ends on StopTest, num stays Int64.MinValue,
+                // A clear BIT1 means OK. If the loop ends on StopTest, status stays Int64.MinValue,
                 // whose low byte is 0.
-                if ((((byte)num) & BYT.BIT1) == 0) rez = "OK";
+                if ((((byte)status) & BYT.BIT1) == 0) rez = "OK";
                 frm.Uloz_do_table(testname, rez);
             }
 
@@ -454,7 +454,7 @@ namespace Testovani
             static void VER_SW_MSP()
             {
                 string testname = "VER_SW_MSP";
-                byte[] num = new byte[2];
+                byte[] version = new byte[2];
                 Komunikace();
                 double db;
                 for (int i = 0; i < repeatCom; i++)
@@ -465,7 +465,7 @@ namespace Testovani
                     }
                     try
                     {
-                        Modbus.CtiRegModbusTunel(usbC0, out num, AdrModul, Modbus.COM_REG_MSP.UzivVerzeFW, 1, false);
+                        Modbus.CtiRegModbusTunel(usbC0, out version, AdrModul, Modbus.COM_REG_MSP.UzivVerzeFW, 1, false);
                     }
                     catch (Exception)
                     {
@@ -478,7 +478,7 @@ namespace Testovani
                 // The two bytes are formatted as major.minor with two minor digits, so bytes 3 and
                 // 7 give "3.07". The dot is swapped for a comma before parsing, so the result
                 // depends on the current culture using a decimal comma.
-                db = Convert.ToDouble(String.Format("{0}.{1:00}", num[0], num[1]).Replace(".", ","));
+                db = Convert.ToDouble(String.Format("{0}.{1:00}", version[0], version[1]).Replace(".", ","));
                 frm.Uloz_do_table(testname, db.ToString());
             }
 
@@ -493,7 +493,7 @@ namespace Testovani
             static void INT_T_STATUS()
             {
                 string testname = "INT_T_STATUS";
-                Int64 num = Int64.MinValue;
+                Int64 status = Int64.MinValue;
                 string rez = "ERR";
                 Komunikace();
                 for (int i = 0; i < repeatCom; i++)
@@ -504,7 +504,7 @@ namespace Testovani
                     }
                     try
                     {
-                        Modbus.CtiRegModbusTunel(usbC0, out num, AdrModul, Modbus.COM_REG_MSP.RTC_STAT, 1, false);
+                        Modbus.CtiRegModbusTunel(usbC0, out status, AdrModul, Modbus.COM_REG_MSP.RTC_STAT, 1, false);
                     }
                     catch (Exception)
                     {
@@ -516,8 +516,8 @@ namespace Testovani
                 }
                 // This reads the same RTC_STAT register as RTC_STATUS but checks BIT2, and a clear
                 // bit means OK. If StopTest ends the loop early, nothing is stored.
-                if (num == Int64.MinValue) return;
-                if ((((byte)num) & BYT.BIT2) == 0) rez = "OK";
+                if (status == Int64.MinValue) return;
+                if ((((byte)status) & BYT.BIT2) == 0) rez = "OK";
                 frm.Uloz_do_table(testname, rez);
             }
 
@@ -664,14 +664,14 @@ namespace Testovani
             static void DI16_1()
             {
                 string testname = "DI16_1";
-                long num = 0; string out_s = string.Empty;
+                long inputs = 0; string out_s = string.Empty;
                 Komunikace();
                 for (int i = 0; i < repeatCom; i++)
                 {
                     frm.DotazStopTest();
                     try
                     {
-                        Modbus.CtiRegModbusTunel(usbC0, out num, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
+                        Modbus.CtiRegModbusTunel(usbC0, out inputs, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
                     }
                     catch (Exception)
                     {
@@ -680,15 +680,15 @@ namespace Testovani
                     }
                     break;
                 }
-                // Bits 0 to 5 are written lowest first, so num = 0b000101 becomes "101000".
-                for (int j = 0; j < 6; j++) out_s += Convert.ToString((num >> j) & 1);
+                // Bits 0 to 5 are written lowest first, so inputs = 0b000101 becomes "101000".
+                for (int j = 0; j < 6; j++) out_s += Convert.ToString((inputs >> j) & 1);
                 frm.Uloz_do_table(testname, out_s);
             }
 
             static void DI16_0()
             {
                 string testname = "DI16_0";
-                long num = 0;
+                long inputs = 0;
                 byte rez = 0;
                 string out_s = String.Empty;
                 // DI16_0 sets up its own routing instead of calling Komunikace, so each input can
@@ -702,7 +702,7 @@ namespace Testovani
                     frm.DotazStopTest();
                     try
                     {
-                        Modbus.CtiRegModbusTunel(usbC0, out num, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
+                        Modbus.CtiRegModbusTunel(usbC0, out inputs, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
                     }
                     catch (Exception)
                     {
@@ -713,29 +713,29 @@ namespace Testovani
                 }
                 // Each routing step below drives a single input, and only that input's bit is
                 // taken from the reading and merged into rez. Only the first read is retried.
-                rez |= (byte)(num & 1);
+                rez |= (byte)(inputs & 1);
 
                 DMUXNastav(0, 0, 7, 3, 0, 0, 0, 0);
-                Modbus.CtiRegModbusTunel(usbC0, out num, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
-                rez |= (byte)((((num >> 1) & 1) << 1));
+                Modbus.CtiRegModbusTunel(usbC0, out inputs, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
+                rez |= (byte)((((inputs >> 1) & 1) << 1));
 
                 MUXNastav(MUX0.K6, MUX1.K6, MUX2.K1, MUX3.K1, MUX4.K3, MUX5.K1, MUX6.K5, MUX7.K1);
                 DMUXNastav(0, 0, 0, 0, 2, 0, 6, 0);
-                Modbus.CtiRegModbusTunel(usbC0, out num, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
-                rez |= (byte)((((num >> 2) & 1) << 2));
+                Modbus.CtiRegModbusTunel(usbC0, out inputs, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
+                rez |= (byte)((((inputs >> 2) & 1) << 2));
 
                 DMUXNastav(0, 0, 0, 0, 3, 0, 7, 0);
-                Modbus.CtiRegModbusTunel(usbC0, out num, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
-                rez |= (byte)((((num >> 3) & 1) << 3));
+                Modbus.CtiRegModbusTunel(usbC0, out inputs, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
+                rez |= (byte)((((inputs >> 3) & 1) << 3));
 
                 MUXNastav(MUX0.K6, MUX1.K6, MUX2.K1, MUX3.K1, MUX4.K1, MUX5.K3, MUX6.K1, MUX7.K2);
                 DMUXNastav(0, 0, 0, 0, 0, 2, 0, 1);
-                Modbus.CtiRegModbusTunel(usbC0, out num, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
-                rez |= (byte)((((num >> 4) & 1) << 4));
+                Modbus.CtiRegModbusTunel(usbC0, out inputs, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
+                rez |= (byte)((((inputs >> 4) & 1) << 4));
 
                 DMUXNastav(0, 0, 0, 0, 0, 3, 0, 2);
-                Modbus.CtiRegModbusTunel(usbC0, out num, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
-                rez |= (byte)((((num >> 5) & 1) << 5));
+                Modbus.CtiRegModbusTunel(usbC0, out inputs, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
+                rez |= (byte)((((inputs >> 5) & 1) << 5));
                 // The string is built with bit 0 first, in the same order as DI16_1.
                 for (int j = 0; j < 6; j++) out_s += Convert.ToString((rez >> j) & 1);
                 frm.Uloz_do_table(testname, out_s);
