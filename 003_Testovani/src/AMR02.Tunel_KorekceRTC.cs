@@ -236,9 +236,8 @@ namespace Testovani
 					if (frm.StopTest) break;
 					try
 					{
-						// Writes value 4 to the register numbered repeatCom, which is 10 here.
-						// Changing the retry count therefore also changes the register written.
-						Modbus.ZapisRegModbusTunel(usbC0, 4, (int)OPERACE_PARAMETRIZACE2, AdrModul, repeatCom, 1, SECTION.Tovarni); //Start_10s_periode =10
+						// Writes value 4 to register 10 (per_probuzeni_outputs).
+						Modbus.ZapisRegModbusTunel(usbC0, 4, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.per_probuzeni_outputs, 1, SECTION.Tovarni); //Start_10s_periode =10
 						break;
 					}
 					catch (Exception)
@@ -277,7 +276,7 @@ namespace Testovani
 					if (frm.StopTest) break;
 					try
 					{
-						Modbus.ZapisRegModbusTunel(usbC0, 0, (int)OPERACE_PARAMETRIZACE2, AdrModul, 11, 1, SECTION.Servisni); //odstranění korekce RTC
+						Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, AdrModul, 11, 1, SECTION.Servisni); //odstranění korekce RTC
 						break;
 					}
 					catch (Exception)
@@ -290,11 +289,11 @@ namespace Testovani
 				frm.DotazStopTest();
 				// Zeroes register 6 and the four counters (43, 49, 55, 61) before the EEPROM
 				// write, so the measurement runs without the old correction.
-				Modbus.ZapisRegModbusTunel(usbC0, 0, (int)OPERACE_PARAMETRIZACE2, AdrModul, 6, 1, SECTION.Tovarni); //0x06
-				Modbus.ZapisRegModbusTunel(usbC0, 0, (int)OPERACE_PARAMETRIZACE2, AdrModul, 43, 2, SECTION.Servisni); //0x34- Pocitadlo 0
-				Modbus.ZapisRegModbusTunel(usbC0, 0, (int)OPERACE_PARAMETRIZACE2, AdrModul, 49, 2, SECTION.Servisni); //0x37- Pocitadlo 1
-				Modbus.ZapisRegModbusTunel(usbC0, 0, (int)OPERACE_PARAMETRIZACE2, AdrModul, 55, 2, SECTION.Servisni); //0x3A- Pocitadlo 2
-				Modbus.ZapisRegModbusTunel(usbC0, 0, (int)OPERACE_PARAMETRIZACE2, AdrModul, 61, 2, SECTION.Servisni); //0x3D- Pocitadlo 3
+				Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.kor_casu, 1, SECTION.Tovarni); //0x06
+				Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.pocitadlo1, 2, SECTION.Servisni); //0x34- Pocitadlo 0
+				Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.pocitadlo2, 2, SECTION.Servisni); //0x37- Pocitadlo 1
+				Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.pocitadlo3, 2, SECTION.Servisni); //0x3A- Pocitadlo 2
+				Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.pocitadlo4, 2, SECTION.Servisni); //0x3D- Pocitadlo 3
 
 				// Only after WriteEEPROM and the reset that reloads coefficients do the new values
 				// take effect. Each step gets a 300 ms pause.
@@ -307,9 +306,9 @@ namespace Testovani
 				#endregion
 				frm.DotazStopTest();
 				#region Start první periody v Modbus reg0x03
-				// Writes value 1 to register repeatCom (10) to start the period. The same register
-				// number coupling applies as in Mer10s_periodu.
-				Modbus.ZapisRegModbusTunel(usbC0, 1, (int)OPERACE_PARAMETRIZACE2, AdrModul, repeatCom, 1, SECTION.Tovarni); //Start_periode v Modbus reg -nastavení periody 10
+				// Writes value 1 to register 10 (per_probuzeni_outputs) to start the period, the
+				// same register as in Mer10s_periodu.
+				Modbus.ZapisRegModbusTunel(usbC0, 1, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.per_probuzeni_outputs, 1, SECTION.Tovarni); //Start_periode v Modbus reg -nastavení periody 10
 				frm.DotazStopTest();
 				#endregion
 				wait.ms(5000);
@@ -374,7 +373,7 @@ namespace Testovani
 				wait.ms(500);
 				ZNastav();
 				#endregion
-				Modbus.ZapisRegModbusTunel(usbC0, (long)RozdelenD2, (int)OPERACE_PARAMETRIZACE2, AdrModul, 6, 1, SECTION.Tovarni);
+				Modbus.ZapisRegModbusTunel(usbC0, (long)RozdelenD2, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.kor_casu, 1, SECTION.Tovarni);
 				korekceRTC = (short)RozdelenD2;
 				frm.DotazStopTest();
 				MonitorPrint("\r\nDo reg. 0x06 zapsána hodnota=" + ((long)RozdelenD2).ToString());
@@ -383,7 +382,7 @@ namespace Testovani
 				frm.DotazStopTest();
 				long result_long;
 				// Register 39 is status_okam. Bit 1 set after the EEPROM write fails calibration.
-				Modbus.CtiRegModbusTunel(usbC0, out result_long, AdrModul, 39, 1);
+				Modbus.CtiRegModbusTunel(usbC0, out result_long, AdrModul, regMSP.status_okam, 1);
 				if ((byte)(result_long & BYT.BIT1) == BYT.BIT1)
 				{
 					MonitorPrint("\r\nStatus Bit1 = 1 ERR");
@@ -393,8 +392,7 @@ namespace Testovani
 			}
 
 			/// <summary>
-			/// These are the MSP register numbers used through the tunnel. Some calls use the same
-			/// numbers as literals (71, 5).
+			/// These are the MSP register numbers used through the tunnel.
 			/// </summary>
 			private struct regMSP
 			{
@@ -441,7 +439,7 @@ namespace Testovani
 					if (frm.StopTest) break;
 					try
 					{
-						Modbus.ZapisRegModbusTunel(usbC0, 0, (int)OPERACE_PARAMETRIZACE2, AdrModul, (int)regMSP.offset_int_t, 1, SECTION.Tovarni); //naber hodnotu z registru C000+5
+						Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, AdrModul, (int)regMSP.offset_int_t, 1, SECTION.Tovarni); //naber hodnotu z registru C000+5
 						break;
 					}
 					catch (Exception)
@@ -458,7 +456,7 @@ namespace Testovani
 				#endregion
 				// This count comes from register 71 (int_t), read after the offset was zeroed and
 				// coefficients reloaded, so it is the uncorrected value.
-				Modbus.CtiRegModbusTunel(usbC0, out tempL, AdrModul, 71, 1, false);
+				Modbus.CtiRegModbusTunel(usbC0, out tempL, AdrModul, regMSP.int_t, 1, false);
 				korekce_MSP = (UInt16)tempL;
 				#region čtení teploty teploměru Lutron
 				dt_etalon = tester.TeplCti();
@@ -472,19 +470,19 @@ namespace Testovani
 				// register 5 and reloaded before reading back.
 				ofset_into_MSP = (Int16)(MSP_CT_0 - korekce_MSP);
 				#region zápis offset_int_T
-				Modbus.ZapisRegModbusTunel(usbC0, ofset_into_MSP, (int)OPERACE_PARAMETRIZACE2, AdrModul, (int)regMSP.offset_int_t, 1, SECTION.Tovarni); //0x05
+				Modbus.ZapisRegModbusTunel(usbC0, ofset_into_MSP, OPERACE_PARAMETRIZACE2, AdrModul, (int)regMSP.offset_int_t, 1, SECTION.Tovarni); //0x05
 				Modbus.FSCoilModbusTunel(usbC0, AdrModul, CA.WriteEEPROM);
 				wait.ms(200);
 				Modbus.FSCoilModbusTunel(usbC0, AdrModul, CA.Reset_nacti_koef_MS);
 				wait.ms(2000);
 				#endregion
 				#region výpočet offsetu
-				Modbus.CtiRegModbusTunel(usbC0, out tempL, AdrModul, 71, 1, false);
+				Modbus.CtiRegModbusTunel(usbC0, out tempL, AdrModul, regMSP.int_t, 1, false);
 				korekce_MSP = (UInt16)tempL;
 				// This is the same scale used in reverse. The logged temperature should be close
 				// to the reference after correction.
 				ofset_int_T = 0.012895 * korekce_MSP - 277.75;
-				Modbus.CtiRegModbusTunel(usbC0, out tempL, AdrModul, 5, 1, false);
+				Modbus.CtiRegModbusTunel(usbC0, out tempL, AdrModul, regMSP.offset_int_t, 1, false);
 				#endregion
 				MonitorPrint("\r\nvyčtena teplota etalon (" + dt_etalon.ToString("0.00") + ") °C");
 				MonitorPrint("\r\nzapsáno do reg. 0x05 MSP430 (" + ofset_into_MSP.ToString() + ")");

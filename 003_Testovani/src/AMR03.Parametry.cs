@@ -19,10 +19,6 @@ namespace Testovani
 	{
 		public static partial class AMR03
 		{
-			/// <summary>
-			/// repeatCom is also used as a register number in AMR02 (register 10), not only as a
-			/// retry count.
-			/// </summary>
 			const int repeatCom = 10;
 			const int AdrModul = 240;
 			static byte verDPS;

@@ -283,7 +283,7 @@ namespace Testovani {
                     for (int i = 0; i < repeatCom; i++) {
                         frm.DotazStopTest();
                         try {
-                            Modbus.CtiRegModbusTunel(usbC0, out value, AdrModul, 38, 1, false);
+                            Modbus.CtiRegModbusTunel(usbC0, out value, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
                         } catch (Exception) {
                             if (i == 9)
                                 throw new Exception("Toshiba na usbC0 nekomunikuje");
@@ -315,7 +315,7 @@ namespace Testovani {
                     for (int i = 0; i < repeatCom; i++) {
                         frm.DotazStopTest();
                         try {
-                            Modbus.CtiRegModbusTunel(usbC0, out value, AdrModul, 38, 1, false);
+                            Modbus.CtiRegModbusTunel(usbC0, out value, AdrModul, Modbus.COM_REG_MSP.Digital_IN, 1, false);
                         } catch (Exception) {
                             if (i == 9)
                                 throw new Exception("Toshiba na usbC0 nekomunikuje");
@@ -612,7 +612,7 @@ namespace Testovani {
 
                 frm.DotazStopTest();
                 long status;
-                Modbus.CtiRegModbusTunel(usbC0, out status, AdrModul, 39, 1);
+                Modbus.CtiRegModbusTunel(usbC0, out status, AdrModul, Modbus.COM_REG_MSP.RTC_STAT, 1);
 
                 if (((byte)status & BYT.BIT1) == BYT.BIT1) { // cteni BIT1 stavoveho slova
                     MonitorPrint("\r\nStatus Bit1 = 1 ERR");
