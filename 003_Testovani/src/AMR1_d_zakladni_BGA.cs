@@ -14,7 +14,7 @@ namespace Testovani
             /// </summary>
             private static double KorekceZdroje(double U)
             {
-                double num = 0.0;
+                double measured = 0.0;
                 ZNastav(U, 0.0);
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CA2, Tester.MUX3.CA0, Tester.MUX4.CA2, Tester.MUX5.CY0, Tester.MUX6.CX2, Tester.MUX7.CI0);
                 DMUXNastav(0, 0, 1, 0, 3, 1, 1, 0);
@@ -22,12 +22,12 @@ namespace Testovani
                 // The 3 s wait lets the supply and the 200 V range settle, so the correction does
                 // not use a transient value.
                 wait.ms(0xbb8L);
-                MCti(out num);
-                // Mirroring the reading around U gives the corrected setpoint: U + (U - num).
-                double num2 = (2.0 * U) - num;
-                ZNastav(num2, 0.0);
-                MonitorPrint("\r\nKorekce zdroje k=" + (U - num) + "V, U=" + U + "V, Uk=" + num2 + "V");
-                return (U - num);
+                MCti(out measured);
+                // Mirroring the reading around U gives the corrected setpoint: U + (U - measured).
+                double setpoint = (2.0 * U) - measured;
+                ZNastav(setpoint, 0.0);
+                MonitorPrint("\r\nKorekce zdroje k=" + (U - measured) + "V, U=" + U + "V, Uk=" + setpoint + "V");
+                return (U - measured);
             }
 
             /// <summary>
@@ -37,53 +37,53 @@ namespace Testovani
             private static void dU4()
             {
                 string key = "dU4_MIN";
-                double num = 0.0;
-                double num2 = 0.0;
+                double first = 0.0;
+                double second = 0.0;
                 ZNastav(4.1, 0.0);
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CA2, Tester.MUX3.CA0, Tester.MUX4.CA2, Tester.MUX5.CY0, Tester.MUX6.CX2, Tester.MUX7.CI0);
                 DMUXNastav(0, 0, 2, 0, 3, 1, 1, 0);
                 MNastav(Tester.MERVST.UDa200, 0);
                 wait.ms(0xbb8L);
-                MCti(out num);
+                MCti(out first);
                 // Same correction as KorekceZdroje but aimed at 4.0 V while first setting 4.1 V. A
                 // reading of 3.9 V gives a new setpoint of 4.1 V.
-                double num3 = 8.0 - num;
-                ZNastav(num3, 0.0);
+                double setpoint = 8.0 - first;
+                ZNastav(setpoint, 0.0);
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CA2, Tester.MUX3.CA0, Tester.MUX4.CA2, Tester.MUX5.CY0, Tester.MUX6.CX2, Tester.MUX7.CI0);
                 DMUXNastav(0, 0, 2, 0, 6, 0, 1, 0);
                 MNastav(Tester.MERVST.UDa200, 0);
                 // This longer 4 s wait follows the supply change and the mux change, before the
                 // averaged reads.
                 wait.ms(0xfa0L);
-                CtiPrumer(out num, 200L, 0x7d0L);
+                CtiPrumer(out first, 200L, 0x7d0L);
                 DMUXNastav(0, 0, 2, 0, 7, 0, 1, 0);
-                CtiPrumer(out num2, 200L, 0x7d0L);
+                CtiPrumer(out second, 200L, 0x7d0L);
                 // Abs is taken only on the first reading, so its sign does not matter but the
                 // second one's does. For example, -9.75 and 9.75 give (9.75 + 9.75) / 19.5 = 1.0.
-                double num4 = (Math.Abs(num) + num2) / 19.5;
-                frm.Uloz_do_table(key, Convert.ToString(num4), 3);
-                frm.Uloz_do_table("dU4_MAX", Convert.ToString(num4), 3);
+                double result = (Math.Abs(first) + second) / 19.5;
+                frm.Uloz_do_table(key, Convert.ToString(result), 3);
+                frm.Uloz_do_table("dU4_MAX", Convert.ToString(result), 3);
             }
 
             private static void VCC()
             {
                 string key = "VCC_MIN";
-                double num = 0.0;
+                double value = 0.0;
                 ZNastav(7.0, 0.0);
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CI0, Tester.MUX3.CI0, Tester.MUX4.CI0, Tester.MUX5.CI0, Tester.MUX6.CX2, Tester.MUX7.CX3);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 1, 2);
                 MNastav(Tester.MERVST.UDa200, 0);
                 // The same measured value is written under both _MIN and _MAX, so the table checks
                 // it against both limits.
-                CekejNaIntervalPrumerMin(key, out num, 3, 200L, 0x1388L, 0x3e8L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
-                frm.Uloz_do_table("VCC_MAX", Convert.ToString(num), 3);
+                CekejNaIntervalPrumerMin(key, out value, 3, 200L, 0x1388L, 0x3e8L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
+                frm.Uloz_do_table("VCC_MAX", Convert.ToString(value), 3);
             }
 
             private static void U_plus()
             {
                 string key = "U+_MIN";
-                double num = 0.0;
+                double value = 0.0;
                 ZNastav(7.0, 0.0);
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CI0, Tester.MUX3.CI0, Tester.MUX4.CI0, Tester.MUX5.CI0, Tester.MUX6.CX2, Tester.MUX7.CX3);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 1, 1);
@@ -91,16 +91,16 @@ namespace Testovani
                 // wait call skips that reset.
                 BINNastav(4);
                 MNastav(Tester.MERVST.UDa200, 0);
-                CekejNaIntervalPrumerMin(key, out num, 3, 200L, 0x1388L, 0x3e8L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
-                frm.Uloz_do_table("U+_MAX", Convert.ToString(num), 3);
+                CekejNaIntervalPrumerMin(key, out value, 3, 200L, 0x1388L, 0x3e8L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
+                frm.Uloz_do_table("U+_MAX", Convert.ToString(value), 3);
                 BINNastav(0);
             }
 
             private static void U1_plus()
             {
                 string key = "U1+OFF";
-                double num = 0.0;
+                double value = 0.0;
                 ZNastav(7.0, 0.0);
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CI0, Tester.MUX3.CI0, Tester.MUX4.CI0, Tester.MUX5.CI0, Tester.MUX6.CX2, Tester.MUX7.CX3);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 1, 0);
@@ -108,33 +108,33 @@ namespace Testovani
                 MNastav(Tester.MERVST.UDa200, 0);
                 // The first read is the off state, with MUX3 still at CI0. Only the mux change
                 // below switches to the on state, and the supply and BIN setting stay as they are.
-                CekejNaIntervalPrumer(key, out num, -0.3, 3, 200L, 0x1388L, 400L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
+                CekejNaIntervalPrumer(key, out value, -0.3, 3, 200L, 0x1388L, 400L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
                 key = "U1+ON_MIN";
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CI0, Tester.MUX3.CA0, Tester.MUX4.CI0, Tester.MUX5.CI0, Tester.MUX6.CX2, Tester.MUX7.CX3);
-                CekejNaIntervalPrumerMin(key, out num, 3, 200L, 0x1388L, 0x3e8L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
-                frm.Uloz_do_table("U1+ON_MAX", Convert.ToString(num), 3);
+                CekejNaIntervalPrumerMin(key, out value, 3, 200L, 0x1388L, 0x3e8L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
+                frm.Uloz_do_table("U1+ON_MAX", Convert.ToString(value), 3);
                 BINNastav(0);
             }
 
             private static void UNAP18()
             {
                 string key = "UNAP18_MIN";
-                double num = 0.0;
+                double value = 0.0;
                 ZNastav(7.0, 0.0);
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CI0, Tester.MUX3.CA0, Tester.MUX4.CI0, Tester.MUX5.CI0, Tester.MUX6.CX3, Tester.MUX7.CX2);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 3, 7);
                 MNastav(Tester.MERVST.UDa200, 0);
-                CekejNaIntervalPrumerMin(key, out num, 3, 200L, 0x1388L, 0x3e8L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
-                frm.Uloz_do_table("UNAP18_MAX", Convert.ToString(num), 3);
+                CekejNaIntervalPrumerMin(key, out value, 3, 200L, 0x1388L, 0x3e8L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
+                frm.Uloz_do_table("UNAP18_MAX", Convert.ToString(value), 3);
             }
 
             private static void U12_RESET()
             {
                 string key = "U12_RESET_0";
-                double num = 0.0;
+                double value = 0.0;
                 // The mux is routed before the supply comes up, and the 2 s wait follows power-on.
                 // The first reading then catches the reset line in its state right after power-on.
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CI0, Tester.MUX3.CI0, Tester.MUX4.CI0, Tester.MUX5.CX3, Tester.MUX6.CX2, Tester.MUX7.CI0);
@@ -143,48 +143,48 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CI0, Tester.MUX3.CA0, Tester.MUX4.CI0, Tester.MUX5.CX3, Tester.MUX6.CX2, Tester.MUX7.CI0);
                 DMUXNastav(0, 0, 0, 0, 0, 1, 1, 0);
                 MNastav(Tester.MERVST.UDa200, 0);
-                CekejNaIntervalPrumer(key, out num, -1.0, 3, 200L, 0x1388L, 0x3e8L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
+                CekejNaIntervalPrumer(key, out value, -1.0, 3, 200L, 0x1388L, 0x3e8L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
                 key = "U12_RESET_1";
                 // This is a second wait on the same routing. The reading is expected to move from
                 // the -1.0 target to the 1.0 target without any other stimulus.
-                CekejNaIntervalPrumer(key, out num, 1.0, 3, 200L, 0x1388L, 0x3e8L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
+                CekejNaIntervalPrumer(key, out value, 1.0, 3, 200L, 0x1388L, 0x3e8L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
             }
 
             private static void U16()
             {
                 string key = "U16_MIN";
-                double num = 0.0;
+                double value = 0.0;
                 ZNastav(7.0, 12.0);
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CI0, Tester.MUX3.CI0, Tester.MUX4.CI0, Tester.MUX5.CI0, Tester.MUX6.CX2, Tester.MUX7.CX3);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 1, 5);
                 MNastav(Tester.MERVST.UDa200, 0);
-                CekejNaIntervalPrumerMin(key, out num, 3, 200L, 0x1388L, 0x3e8L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
-                frm.Uloz_do_table("U16_MAX", Convert.ToString(num), 3);
+                CekejNaIntervalPrumerMin(key, out value, 3, 200L, 0x1388L, 0x3e8L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
+                frm.Uloz_do_table("U16_MAX", Convert.ToString(value), 3);
             }
 
             private static void DO2()
             {
                 string key = "DO2_1";
-                double num = 0.0;
+                double value = 0.0;
                 ZNastav(7.0, 12.0);
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CA2, Tester.MUX3.CI0, Tester.MUX4.CI0, Tester.MUX5.CI0, Tester.MUX6.CX2, Tester.MUX7.CX3);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 1, 4);
                 MNastav(Tester.MERVST.UDa200, 0);
-                CekejNaIntervalPrumer(key, out num, 1.0, 3, 200L, 0x1388L, 0x3e8L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
+                CekejNaIntervalPrumer(key, out value, 1.0, 3, 200L, 0x1388L, 0x3e8L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
                 key = "DO2_0";
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CX0, Tester.MUX3.CI0, Tester.MUX4.CI0, Tester.MUX5.CI0, Tester.MUX6.CX2, Tester.MUX7.CX3);
-                CekejNaIntervalPrumer(key, out num, 0.1, 3, 200L, 0x1388L, 0x3e8L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
+                CekejNaIntervalPrumer(key, out value, 0.1, 3, 200L, 0x1388L, 0x3e8L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
             }
 
             private static void DO1()
             {
                 string key = "DO1_1";
-                double num = 0.0;
+                double value = 0.0;
                 ZNastav(7.0, 12.0);
                 // 0x9600 is 38400 Bd. DTR is low here, unlike the modem links, which raise DTR.
                 usbC1.SetBaud(0x9600);
@@ -198,14 +198,14 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CI0, Tester.MUX3.CA0, Tester.MUX4.CI0, Tester.MUX5.CI0, Tester.MUX6.CX2, Tester.MUX7.CX3);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 1, 3);
                 MNastav(Tester.MERVST.UDa200, 0);
-                CekejNaIntervalPrumer(key, out num, 1.0, 3, 200L, 0x1388L, 0x3e8L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
+                CekejNaIntervalPrumer(key, out value, 1.0, 3, 200L, 0x1388L, 0x3e8L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
                 key = "DO1_0";
                 // Only the supply drops, to 4.9 V. The routing stays, so DO1_0 shows the output's
                 // response to the lower voltage.
                 ZNastav(4.9, 12.0);
-                CekejNaIntervalPrumer(key, out num, 0.1, 3, 200L, 0x1388L, 0x3e8L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
+                CekejNaIntervalPrumer(key, out value, 0.1, 3, 200L, 0x1388L, 0x3e8L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
             }
 
             /// <summary>
@@ -215,16 +215,16 @@ namespace Testovani
             private static void BAT_ERR()
             {
                 string key = "BAT_ERR_0_1";
-                double num = 0.0;
-                string str2 = string.Empty;
+                double value = 0.0;
+                string errors = string.Empty;
                 ZNastav(5.1, 0.0);
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CI0, Tester.MUX3.CA0, Tester.MUX4.CA2, Tester.MUX5.CI0, Tester.MUX6.CX2, Tester.MUX7.CI0);
                 DMUXNastav(0, 0, 0, 0, 5, 0, 1, 0);
                 MNastav(Tester.MERVST.UDa200, 0);
-                int num2 = 0;
+                int polls = 0;
                 // Polls up to 7 times, 1 s apart, for the output to rise above 2.8 V. A counter
                 // that reaches 7 means it never did.
-                while (num2 < 7)
+                while (polls < 7)
                 {
                     // A stop request leaves the loop with a count below 7, so it is not logged as
                     // an error.
@@ -232,61 +232,61 @@ namespace Testovani
                     {
                         break;
                     }
-                    MCti(out num);
-                    if (num > 2.8)
+                    MCti(out value);
+                    if (value > 2.8)
                     {
                         break;
                     }
                     wait.ms(0x3e8L);
-                    num2++;
+                    polls++;
                 }
-                // num holds the last reading, which is the value shown in the error text.
-                if (num2.Equals(7))
+                // value holds the last reading, which is the value shown in the error text.
+                if (polls.Equals(7))
                 {
-                    str2 = str2 + "log1(" + num.ToString("0.###") + "V)";
+                    errors = errors + "log1(" + value.ToString("0.###") + "V)";
                 }
                 ZNastav(4.9, 0.0);
-                num2 = 0;
+                polls = 0;
                 // The low side gets only 5 polls, about 5 s, to fall below 0.1 V.
-                while (num2 < 5)
+                while (polls < 5)
                 {
                     if (frm.StopTest)
                     {
                         break;
                     }
-                    MCti(out num);
-                    if (num < 0.1)
+                    MCti(out value);
+                    if (value < 0.1)
                     {
                         break;
                     }
                     wait.ms(0x3e8L);
-                    num2++;
+                    polls++;
                 }
-                if (num2.Equals(5))
+                if (polls.Equals(5))
                 {
-                    str2 = str2 + "log0(" + num.ToString("0.###") + "V)";
+                    errors = errors + "log0(" + value.ToString("0.###") + "V)";
                 }
-                str2 = str2.TrimEnd(new char[] { ';' });
-                frm.Uloz_do_table(key, string.IsNullOrEmpty(str2) ? "OK" : ("ERR " + str2));
+                errors = errors.TrimEnd(new char[] { ';' });
+                frm.Uloz_do_table(key, string.IsNullOrEmpty(errors) ? "OK" : ("ERR " + errors));
             }
 
             private static void ULED_PWR()
             {
                 string key = "ULED_PWR_MIN";
-                double num = 0.0;
+                double value = 0.0;
                 ZNastav(7.0, 12.0);
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CI0, Tester.MUX3.CI0, Tester.MUX4.CI0, Tester.MUX5.CI0, Tester.MUX6.CX3, Tester.MUX7.CX2);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 5, 7);
                 MNastav(Tester.MERVST.UDa200, 0);
-                CekejNaIntervalPrumerMin(key, out num, 3, 200L, 0x1388L, 0x3e8L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
-                frm.Uloz_do_table("ULED_PWR_MAX", Convert.ToString(num), 3);
+                CekejNaIntervalPrumerMin(key, out value, 3, 200L, 0x1388L, 0x3e8L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
+                frm.Uloz_do_table("ULED_PWR_MAX", Convert.ToString(value), 3);
             }
 
             private static void ULED_COM()
             {
                 string key = "ULED_COM_1";
-                double num = 0.0;
+                double value = 0.0;
                 // 0x4b0 is 1200 Bd. At this rate the 100-byte burst below lasts about 100 × 10
                 // bits / 1200 ≈ 0.83 s.
                 usbC0.SetBaud(0x4b0);
@@ -296,8 +296,8 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 0, 0, 0, 6, 7);
                 MNastav(Tester.MERVST.UDa200, 0);
                 // ULED_COM_1 is measured while the line is idle, before anything is sent.
-                CekejNaInterval(key, out num, 2.0, 3, 200L, 0x1388L, 0x3e8L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
+                CekejNaInterval(key, out value, 2.0, 3, 200L, 0x1388L, 0x3e8L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
                 key = "ULED_COM_0";
                 byte[] buf = new byte[100];
                 for (int i = 0; i < 100; i++)
@@ -309,8 +309,8 @@ namespace Testovani
                 // while data is still being transmitted. A higher baud rate or a shorter buffer
                 // would end the burst before the reading.
                 wait.ms(200L);
-                MCti(out num);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
+                MCti(out value);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
             }
 
             private static void RXD_ALL()
@@ -324,10 +324,10 @@ namespace Testovani
                 ZNastav(7.0, 0.0);
                 MUXNastav(Tester.MUX0.CK0, Tester.MUX1.CK2, Tester.MUX2.CI0, Tester.MUX3.CI0, Tester.MUX4.CK2, Tester.MUX5.CY1, Tester.MUX6.CX2, Tester.MUX7.CI0);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 7, 0);
-                int num = 0;
-                // Up to 5 attempts, 1 s apart. num stays below 5 only when an attempt succeeded,
+                int attempt = 0;
+                // Up to 5 attempts, 1 s apart. attempt stays below 5 only when an attempt succeeded,
                 // which the result check relies on.
-                for (num = 0; num < 5; num++)
+                for (attempt = 0; attempt < 5; attempt++)
                 {
                     frm.DotazStopTest();
                     if (TestKomunikace(usbC0, usbC1, 50L))
@@ -336,7 +336,7 @@ namespace Testovani
                     }
                     wait.ms(0x3e8L);
                 }
-                frm.Uloz_do_table(key, (num < 5) ? "OK" : "ERR");
+                frm.Uloz_do_table(key, (attempt < 5) ? "OK" : "ERR");
             }
 
             private static void U12_TXD()
@@ -349,10 +349,10 @@ namespace Testovani
                 ZNastav(7.0, 0.0);
                 MUXNastav(Tester.MUX0.CK0, Tester.MUX1.CK2, Tester.MUX2.CI0, Tester.MUX3.CA0, Tester.MUX4.CK2, Tester.MUX5.CY1, Tester.MUX6.CX2, Tester.MUX7.CI0);
                 DMUXNastav(0, 0, 0, 0, 0, 2, 7, 0);
-                int num = 0;
-                // Same retry scheme as RXD_ALL: after 5 failures num equals 5 and the result is
+                int attempt = 0;
+                // Same retry scheme as RXD_ALL: after 5 failures attempt equals 5 and the result is
                 // ERR.
-                for (num = 0; num < 5; num++)
+                for (attempt = 0; attempt < 5; attempt++)
                 {
                     frm.DotazStopTest();
                     if (TestKomunikace(usbC0, usbC1, 50L))
@@ -361,13 +361,13 @@ namespace Testovani
                     }
                     wait.ms(0x3e8L);
                 }
-                frm.Uloz_do_table(key, (num < 5) ? "OK" : "ERR");
+                frm.Uloz_do_table(key, (attempt < 5) ? "OK" : "ERR");
             }
 
             private static void U12_RXD()
             {
                 string key = "U12_RXD";
-                string str2 = string.Empty;
+                string error = string.Empty;
                 // The command file path comes from the PATH cell of the current grid row and is
                 // appended to the startup folder. A missing file aborts the test with an exception
                 // instead of recording ERR.
@@ -391,16 +391,16 @@ namespace Testovani
                 MonitorPrint("\r\n==========\r\nzápis ze souboru");
                 // Each line of the file is sent as a command and must get OK within the retry
                 // count. The first failure stops the rest and is recorded with that line.
-                foreach (string str3 in System.IO.File.ReadAllLines(path))
+                foreach (string line in System.IO.File.ReadAllLines(path))
                 {
-                    if (!ModemAnswer(usbC0, usbC1, str3, OK, 10))
+                    if (!ModemAnswer(usbC0, usbC1, line, OK, 10))
                     {
-                        str2 = "(zápis ze souboru " + str3 + " na 38400Bd)";
+                        error = "(zápis ze souboru " + line + " na 38400Bd)";
                         break;
                     }
                 }
                 // The IMEI is read only after the whole file was accepted.
-                if (string.IsNullOrEmpty(str2))
+                if (string.IsNullOrEmpty(error))
                 {
                     string iMEI = string.Empty;
                     string Dat = string.Empty;
@@ -415,16 +415,16 @@ namespace Testovani
                     }
                     else
                     {
-                        str2 = "(čtení IMEI na 38400Bd)";
+                        error = "(čtení IMEI na 38400Bd)";
                     }
                 }
-                frm.Uloz_do_table(key, string.IsNullOrEmpty(str2) ? "OK" : ("ERR" + str2));
+                frm.Uloz_do_table(key, string.IsNullOrEmpty(error) ? "OK" : ("ERR" + error));
             }
 
             private static void VER_SW_MODEM()
             {
                 string key = "VER_SW_MODEM";
-                string str2 = string.Empty;
+                string version = string.Empty;
                 string Dat = string.Empty;
                 // The candidate order here starts with 38400, unlike U12_RXD. The target is again
                 // 38400.
@@ -443,24 +443,24 @@ namespace Testovani
                 {
                     // The version is the text after the "S/W v" marker on the reply line that
                     // holds it. An empty result is recorded as ERR.
-                    str2 = FindLine(Dat, FWVER).Replace(FWVER, "").Trim();
+                    version = FindLine(Dat, FWVER).Replace(FWVER, "").Trim();
                 }
-                frm.Uloz_do_table(key, !string.IsNullOrEmpty(str2) ? str2 : "ERR (čtení VER FW na 38400Bd)");
+                frm.Uloz_do_table(key, !string.IsNullOrEmpty(version) ? version : "ERR (čtení VER FW na 38400Bd)");
             }
 
             private static void IKL_ON()
             {
                 string key = "IKL_ON_MIN";
-                double num = 0.0;
+                double value = 0.0;
                 ZNastav(7.0, 0.0);
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CI0, Tester.MUX3.CA0, Tester.MUX4.CI0, Tester.MUX5.CI0, Tester.MUX6.CX2, Tester.MUX7.CI0);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 1, 0);
                 MNastav(Tester.MERVST.IDa60, 0);
                 // The current range uses a longer averaging of 500 and a 60 s limit (0xea60), with
                 // 2 s steps.
-                CekejNaIntervalPrumerMin(key, out num, 3, 500L, 0xea60L, 0x7d0L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
-                frm.Uloz_do_table("IKL_ON_MAX", Convert.ToString(num), 3);
+                CekejNaIntervalPrumerMin(key, out value, 3, 500L, 0xea60L, 0x7d0L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
+                frm.Uloz_do_table("IKL_ON_MAX", Convert.ToString(value), 3);
             }
 
             private static void TXD_MODEM()
@@ -477,14 +477,14 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.CK0, Tester.MUX1.CK2, Tester.MUX2.CI0, Tester.MUX3.CA0, Tester.MUX4.CK2, Tester.MUX5.CY1, Tester.MUX6.CX2, Tester.MUX7.CI0);
                 DMUXNastav(0, 0, 0, 0, 0, 4, 7, 0);
                 MonitorPrint("\r\n==========\r\ntest komunikace 38400");
-                bool flag = ModemAnswer(usbC0, usbC1, ATE0, OK, 10);
-                frm.Uloz_do_table(key, flag ? "OK" : "ERR");
+                bool answered = ModemAnswer(usbC0, usbC1, ATE0, OK, 10);
+                frm.Uloz_do_table(key, answered ? "OK" : "ERR");
             }
 
             private static void RS485()
             {
                 string key = "RS485";
-                string str2 = string.Empty;
+                string error = string.Empty;
                 // The modem is first switched to 4800 Bd (0x12c0), and the link is then checked at
                 // that rate.
                 if (!AMR1_d_zakladni_MOLEX.PrepModemBd(usbC1, 0x12c0, new uint[] { 0x9600, 0x12c0, 0x1c200 }))
@@ -504,7 +504,7 @@ namespace Testovani
                 // on the same port.
                 if (!ModemAnswer(usbC0, usbC0, ATE0, OK, 5))
                 {
-                    str2 = "(4800Bd)";
+                    error = "(4800Bd)";
                 }
                 // The second pass repeats the check at 38400 Bd. The failure texts from both
                 // passes are concatenated.
@@ -521,17 +521,17 @@ namespace Testovani
                 usbC0.PurgeTxRx();
                 if (!ModemAnswer(usbC0, usbC0, ATE0, OK, 5))
                 {
-                    str2 = str2 + "(38400Bd)";
+                    error = error + "(38400Bd)";
                 }
-                frm.Uloz_do_table(key, string.IsNullOrEmpty(str2) ? "OK" : ("ERR" + str2));
+                frm.Uloz_do_table(key, string.IsNullOrEmpty(error) ? "OK" : ("ERR" + error));
             }
 
             private static void _1WIRE()
             {
                 string key = "I_1W";
-                double num = 0.0;
-                long num3 = 0L;
-                double num9 = 0.0;
+                double value = 0.0;
+                long reg = 0L;
+                double voltage = 0.0;
                 usbC1.SetBaud(0x9600);
                 usbC1.SetDtr(false);
                 ZNastav(7.0, 0.0);
@@ -562,21 +562,21 @@ namespace Testovani
                         wait.ms(300L);
                     }
                 }
-                MODBUS.Modbus.CtiRegModbus(usbC1, out num3, 250, 0x22, 1, 2);
+                MODBUS.Modbus.CtiRegModbus(usbC1, out reg, 250, regMSP.okam_proud, 1, 2);
                 // The cast keeps the low 16 bits of the register as an unsigned value. A raw value
                 // of 1000 gives 0.13298.
-                double num5 = 0.00013298000000000002 * ((ushort) num3);
-                frm.Uloz_do_table(key, Convert.ToString(num5), 3);
+                double current = 0.00013298000000000002 * ((ushort) reg);
+                frm.Uloz_do_table(key, Convert.ToString(current), 3);
                 key = "I_ETAL_Z";
                 ZNastav(7.0, 3.5);
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CI2, Tester.MUX3.CI0, Tester.MUX4.CK2, Tester.MUX5.CY1, Tester.MUX6.CX2, Tester.MUX7.CI0);
                 DMUXNastav(0, 0, 3, 0, 0, 5, 7, 0);
                 MNastav(Tester.MERVST.U3WIR, 0);
                 wait.ms(0x3e8L);
-                CtiPrumer(out num, 200L, 0x7d0L);
+                CtiPrumer(out value, 200L, 0x7d0L);
                 // The reading is negated before it is stored, so the value goes into the table
                 // with the opposite sign.
-                frm.Uloz_do_table(key, Convert.ToString(num * -1.0), 3);
+                frm.Uloz_do_table(key, Convert.ToString(value * -1.0), 3);
                 key = "I_1W_Z";
                 // The device is reset again after the supply and mux change, with the same retry
                 // and throw rules.
@@ -601,31 +601,31 @@ namespace Testovani
                         wait.ms(300L);
                     }
                 }
-                MODBUS.Modbus.CtiRegModbus(usbC1, out num3, 250, 0x22, 1, 2);
-                num5 = 0.00013298000000000002 * ((ushort) num3);
-                frm.Uloz_do_table(key, "I_ETAL_Z", Convert.ToString(num5), 3);
+                MODBUS.Modbus.CtiRegModbus(usbC1, out reg, 250, regMSP.okam_proud, 1, 2);
+                current = 0.00013298000000000002 * ((ushort) reg);
+                frm.Uloz_do_table(key, "I_ETAL_Z", Convert.ToString(current), 3);
                 key = "T_ETAL";
-                double num6 = tester.TeplCti();
+                double etalonT = tester.TeplCti();
                 // ChybaTester follows TeplCti, so a tester fault surfaces before the temperature
                 // is stored.
                 ChybaTester();
-                frm.Uloz_do_table(key, Convert.ToString(num6), 2);
+                frm.Uloz_do_table(key, Convert.ToString(etalonT), 2);
                 key = "T_1W";
-                MODBUS.Modbus.CtiRegModbus(usbC1, out num3, 250, 0x21, 1, 2);
+                MODBUS.Modbus.CtiRegModbus(usbC1, out reg, 250, regMSP.teplota, 1, 2);
                 // 0.125 per count. A raw value of 200 gives 25.0.
-                double num7 = 0.125 * ((ushort) num3);
-                frm.Uloz_do_table(key, "T_ETAL", Convert.ToString(num7), 2);
+                double temperature = 0.125 * ((ushort) reg);
+                frm.Uloz_do_table(key, "T_ETAL", Convert.ToString(temperature), 2);
                 key = "U_ETAL";
-                MODBUS.Modbus.CtiRegModbus(usbC1, out num3, 250, (ushort) OPERACE_TEST_PRISTROJE, 1, 2);
+                MODBUS.Modbus.CtiRegModbus(usbC1, out reg, 250, regMSP.napaj_napeti, 1, 2);
                 // 0.015616 per count. A raw value of 320 gives about 4.997.
-                num9 = 0.015616 * ((ushort) num3);
+                voltage = 0.015616 * ((ushort) reg);
                 MUXNastav(Tester.MUX0.CI0, Tester.MUX1.CI0, Tester.MUX2.CI0, Tester.MUX3.CI0, Tester.MUX4.CA2, Tester.MUX5.CI0, Tester.MUX6.CX2, Tester.MUX7.CI0);
                 DMUXNastav(0, 0, 0, 0, 3, 0, 1, 0);
                 MNastav(Tester.MERVST.UDa200, 0);
                 wait.ms(0x3e8L);
-                CtiPrumer(out num, 200L, 0x7d0L);
-                frm.Uloz_do_table(key, Convert.ToString(num), 3);
-                frm.Uloz_do_table("U_1W", "U_ETAL", Convert.ToString(num9), 3);
+                CtiPrumer(out value, 200L, 0x7d0L);
+                frm.Uloz_do_table(key, Convert.ToString(value), 3);
+                frm.Uloz_do_table("U_1W", "U_ETAL", Convert.ToString(voltage), 3);
             }
 
 
