@@ -47,10 +47,6 @@ namespace Testovani
 
                 public const byte status_DS2756 = 38;
 
-                /// <summary>
-                /// The same value 49 is passed as the second argument to the password-initialising
-                /// and register-write calls in the MOLEX tests.
-                /// </summary>
                 public const byte heslo = 49;
 
                 public const byte adresa = 51;

@@ -75,8 +75,7 @@ namespace Testovani
             private struct regMSP
             {
                 /// <summary>
-                /// Register numbers of the module read over Modbus; okam_proud, teplota and
-                /// napaj_napeti are used below.
+                /// Register numbers of the module read and written over Modbus.
                 /// </summary>
                 public const byte ident_modulu = 0;
                 public const byte c_revize = 1;

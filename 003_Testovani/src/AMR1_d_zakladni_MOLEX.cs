@@ -395,7 +395,7 @@ namespace Testovani
                     if (frm.StopTest) break;
                     try
                     {
-                        MODBUS.Modbus.CtiRegModbus(usbC1, out read, AdrModul, 0, 1, 1);
+                        MODBUS.Modbus.CtiRegModbus(usbC1, out read, AdrModul, regMSP.ident_modulu, 1, 1);
                     }
                     catch (Exception)
                     {
@@ -406,7 +406,7 @@ namespace Testovani
                     break;
                 }
 
-                MODBUS.Modbus.InicHeselMsp(usbC1, 49, AdrModul, 2);
+                MODBUS.Modbus.InicHeselMsp(usbC1, regMSP.heslo, AdrModul, 2);
 
                 frm.DotazStopTest();
 
@@ -414,23 +414,23 @@ namespace Testovani
                 // example, version 6 gives 0x3F06.
                 UInt16 ver_DPS = (UInt16)(0x3F00 + HeliosVER_DPS());                            //ulozeni verze DPS
 
-                MODBUS.Modbus.ZapisRegModbus(usbC1, ver_DPS, 49, AdrModul, 0, 1, MODBUS.SECTION.Tovarni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC1, ver_DPS, regMSP.heslo, AdrModul, regMSP.ident_modulu, 1, MODBUS.SECTION.Tovarni, 2);
                 // The serial number takes two registers from register 2. A non-numeric txtVyrC
                 // throws a FormatException here.
-                MODBUS.Modbus.ZapisRegModbus(usbC1, Convert.ToInt64(frm.txtVyrC.Text), 49, AdrModul, 2, 2, MODBUS.SECTION.Tovarni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC1, Convert.ToInt64(frm.txtVyrC.Text), regMSP.heslo, AdrModul, regMSP.vyr_c, 2, MODBUS.SECTION.Tovarni, 2);
 
                 //typ baterie
-                MODBUS.Modbus.ZapisRegModbus(usbC1, 1, 49, AdrModul, 10, 1, MODBUS.SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC1, 1, regMSP.heslo, AdrModul, regMSP.typ_bat, 1, MODBUS.SECTION.Servisni, 2);
                 //max kapacita baterie typ 1
-                MODBUS.Modbus.ZapisRegModbus(usbC1, 216200, 49, AdrModul, 11, 2, MODBUS.SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC1, 216200, regMSP.heslo, AdrModul, regMSP.max_kapac_typ1, 2, MODBUS.SECTION.Servisni, 2);
                 //max kapacita baterie typ 2
-                MODBUS.Modbus.ZapisRegModbus(usbC1, 319600, 49, AdrModul, 13, 2, MODBUS.SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC1, 319600, regMSP.heslo, AdrModul, regMSP.max_kapac_typ2, 2, MODBUS.SECTION.Servisni, 2);
                 //min kapacita baterie
-                MODBUS.Modbus.ZapisRegModbus(usbC1, 18800, 49, AdrModul, 15, 2, MODBUS.SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC1, 18800, regMSP.heslo, AdrModul, regMSP.min_kapac, 2, MODBUS.SECTION.Servisni, 2);
                 //samovybijeni typ 1
-                MODBUS.Modbus.ZapisRegModbus(usbC1, 0x2D, 49, AdrModul, 17, 1, MODBUS.SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC1, 0x2D, regMSP.heslo, AdrModul, regMSP.samovybijeni_typ1, 1, MODBUS.SECTION.Servisni, 2);
                 //samovybijeni typ 2
-                MODBUS.Modbus.ZapisRegModbus(usbC1, 0x19, 49, AdrModul, 18, 1, MODBUS.SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC1, 0x19, regMSP.heslo, AdrModul, regMSP.samovybijeni_typ2, 1, MODBUS.SECTION.Servisni, 2);
 
                 //zapis EEPROM parametru
                 MODBUS.Modbus.FSCoilModbus(usbC1, AdrModul, MODBUS.CA.WriteEEPROM, true, 2);
@@ -443,7 +443,7 @@ namespace Testovani
 
                 // Reading back the serial number after the reset checks that the value really
                 // persisted in EEPROM.
-                MODBUS.Modbus.CtiRegModbus(usbC1, out read, AdrModul, 2, 2, 2);
+                MODBUS.Modbus.CtiRegModbus(usbC1, out read, AdrModul, regMSP.vyr_c, 2, 2);
 
                 UInt32 vyr_c = Convert.ToUInt32(read);
 
@@ -473,7 +473,7 @@ namespace Testovani
                     try
                     {
                         // Register 30 holds the battery capacity in percent.
-                        MODBUS.Modbus.CtiRegModbusVilda(usbC1, out value, AdrModul, 30, 1);
+                        MODBUS.Modbus.CtiRegModbusVilda(usbC1, out value, AdrModul, regMSP.kapac_bat_procenta_cteni, 1);
                     }
                     catch (Exception)
                     {
@@ -508,7 +508,7 @@ namespace Testovani
                     {
                         // Register 1 returns two bytes, shown as major.minor with a two-digit
                         // minor. For example, bytes 2 and 5 give "2.05".
-                        MODBUS.Modbus.CtiRegModbus(usbC1, out b, AdrModul, 1, 1, false, 1);
+                        MODBUS.Modbus.CtiRegModbus(usbC1, out b, AdrModul, regMSP.c_revize, 1, false, 1);
                     }
                     catch (Exception)
                     {
@@ -543,7 +543,7 @@ namespace Testovani
                     if (frm.StopTest) break;
                     try
                     {
-                        MODBUS.Modbus.CtiRegModbus(usbC1, out read, AdrModul, 0, 1, 1);
+                        MODBUS.Modbus.CtiRegModbus(usbC1, out read, AdrModul, regMSP.ident_modulu, 1, 1);
                     }
                     catch (Exception)
                     {
@@ -568,7 +568,7 @@ namespace Testovani
                     frm.CyklujImage("TLSW1black.JPG", "TLSW1red.JPG");
 
                     wait.ms(300);
-                    MODBUS.Modbus.CtiRegModbus(usbC1, out read, AdrModul, 29, 1, 1);
+                    MODBUS.Modbus.CtiRegModbus(usbC1, out read, AdrModul, regMSP.status_okam, 1, 1);
 
                     // The button is bit 0 of the high byte of register 29.
                     if (!(read >> 8 & BYT.BIT0).Equals(0))
@@ -576,7 +576,7 @@ namespace Testovani
                         // A second read 100 ms later must also show the bit set, so a short
                         // contact does not pass.
                         wait.ms(100);
-                        MODBUS.Modbus.CtiRegModbus(usbC1, out read, AdrModul, 29, 1, 1);
+                        MODBUS.Modbus.CtiRegModbus(usbC1, out read, AdrModul, regMSP.status_okam, 1, 1);
 
                         if (!(read >> 8 & BYT.BIT0).Equals(0))
                         {
