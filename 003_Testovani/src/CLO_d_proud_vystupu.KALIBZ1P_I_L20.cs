@@ -363,14 +363,14 @@ namespace Testovani
             /// </summary>
             public static void Parametry()
             {
-                DataTable dataSource = (DataTable)frm.grid.DataSource;
+                DataTable tableTest = (DataTable)frm.grid.DataSource;
 
                 try
                 {
-                    DataRow[] dataRowArray = dataSource.Select(frm.grid.Columns["TESTUJ"].Visible ? "TESTUJ = 1" : "");
+                    DataRow[] radky = tableTest.Select(frm.grid.Columns["TESTUJ"].Visible ? "TESTUJ = 1" : "");
                     // If no rows are selected, the method returns before any device is opened. The
                     // finally block still calls Tester_Close.
-                    if (dataRowArray == null || dataRowArray.Length.Equals(0))
+                    if (radky == null || radky.Length.Equals(0))
                         return;
                     Testy.Tester_Open("PPZ369", 10);
                     Testy.usbC0.Open_Desc("PPZ148C0", 38400u);
@@ -378,13 +378,13 @@ namespace Testovani
                     // INI_PARAM and EEPROM_CHCK write and compare it.
                     if (!uint.TryParse(frm.txtVyrC.Text, out vyrC))
                         throw new System.Exception("VYR_C mimo rozsah!");
-                    foreach (DataRow dataRow in dataRowArray)
+                    foreach (DataRow dataRow in radky)
                     {
-                        string str = dataRow["PARAMETR"].ToString();
-                        if (string.IsNullOrEmpty(str) || !string.IsNullOrEmpty(Testy.Namereno(str)))
+                        string parametr = dataRow["PARAMETR"].ToString();
+                        if (string.IsNullOrEmpty(parametr) || !string.IsNullOrEmpty(Testy.Namereno(parametr)))
                             continue;
-                        frm.Blikej_gridem(str);
-                        switch (str)
+                        frm.Blikej_gridem(parametr);
+                        switch (parametr)
                         {
                             case "POLE":
                             case "POLE_D_VYR_C":
