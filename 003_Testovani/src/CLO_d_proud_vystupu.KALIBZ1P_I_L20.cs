@@ -25,7 +25,7 @@ namespace Testovani
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.not_connected, Tester.MUX2.not_connected, Tester.MUX3.not_connected, Tester.MUX4.Z1P, Tester.MUX5.not_connected, Tester.MUX6.MUX0, Tester.MUX7.not_connected);
 				Testy.DMUXNastav(0, 0, 0, 0, 5, 0, 0, 0);
 				Testy.ZNastav(0.0, 3.0);
-				Testy.BINNastav((BINPIN)Testy.OPERACE_TEST_PRISTROJE, true);
+				Testy.BINNastav(BINPIN.BIN5, true);
 				Testy.BINNastav(BINPIN.PIN7, true);
 				Testy.MNastav(MERVST.MERENI_U, 0);
 				Testy.wait.ms(2000L);
@@ -102,7 +102,7 @@ namespace Testovani
 				Testy.MUXNastav(Tester.MUX0.not_connected, Tester.MUX1.not_connected, Tester.MUX2.not_connected, Tester.MUX3.not_connected, Tester.MUX4.Z1P, Tester.MUX5.not_connected, Tester.MUX6.MUX0, Tester.MUX7.not_connected);
 				Testy.DMUXNastav(0, 0, 0, 0, 5, 0, 0, 0);
 				Testy.ZNastav(0.0, 14.8);
-				Testy.BINNastav((BINPIN)Testy.OPERACE_TEST_PRISTROJE, true);
+				Testy.BINNastav(BINPIN.BIN5, true);
 				Testy.BINNastav(BINPIN.PIN7, true);
 				Testy.MNastav(MERVST.MERENI_U, 0);
 				Testy.wait.ms(2000L);
@@ -246,7 +246,7 @@ namespace Testovani
 				Testy.DMUXNastav(0, 7, 0, 7, 0, 7, 0, 0);
 				Testy.ZNastav(12.0, 5.0);
 				Testy.BINNastav(BINPIN.PIN4, true);
-				Testy.BINNastav((BINPIN)Testy.OPERACE_TEST_PRISTROJE, true);
+				Testy.BINNastav(BINPIN.BIN5, true);
 				Testy.MNastav(MERVST.MERENI_I_FUJI, 0);
 				Testy.wait.ms(1000L);
 				// After 1 s of settling through MERENI, the meter path is switched to MERENI2 for

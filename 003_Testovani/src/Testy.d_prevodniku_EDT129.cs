@@ -35,7 +35,7 @@ namespace Testovani
                 };//CisZar
                 Dictionary<int, string> UNIT = new Dictionary<int, string>() 
                 {
-                    {0,"nezname"},{3,"kPa"},{(int)OPERACE_TEST_PRISTROJE,"°C"},
+                    {0,"nezname"},{3,"kPa"},{32,"°C"},
                 };//CisZar
 
                 // Relative pressure error in percent of the reference. A reference of 0 makes this
@@ -78,7 +78,7 @@ namespace Testovani
                 };
                 Dictionary<int, string> UNIT = new Dictionary<int, string>()
                 {
-                    {0,"nezname"},{3,"kPa"},{(int)OPERACE_TEST_PRISTROJE,"°C"},
+                    {0,"nezname"},{3,"kPa"},{32,"°C"},
                 };
 
                 double PER_TLAK = 100 * (Convert.ToDouble(Namereno("MEAS_TLAK")) - Convert.ToDouble(Namereno("ETALON_HW"))) / Convert.ToDouble(Namereno("ETALON_HW"));
