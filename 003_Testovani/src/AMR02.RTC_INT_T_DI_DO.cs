@@ -388,14 +388,14 @@ namespace Testovani
                 frm.DotazStopTest();
 
                 // Passwords are initialised before the writes to the factory and service sections.
-                Modbus.InicHeselMspTunel(usbC0, OPERACE_PARAMETRIZACE2, AdrModul);
+                Modbus.InicHeselMspTunel(usbC0, regMSP.heslo, AdrModul);
                 frm.DotazStopTest();
 
                 // The board serial number from the form is written as 2 registers.
-                Modbus.ZapisRegModbusTunel(usbC0, Convert.ToInt64(frm.txtVyrC.Text), OPERACE_PARAMETRIZACE2, AdrModul, Verze_programu.Cislo_desky_plosneho_spoje_m, 2, SECTION.Tovarni);
+                Modbus.ZapisRegModbusTunel(usbC0, Convert.ToInt64(frm.txtVyrC.Text), regMSP.heslo, AdrModul, Verze_programu.Cislo_desky_plosneho_spoje_m, 2, SECTION.Tovarni);
                 ConfigRegMSP(configuration, ref length, CONFIG_MSP.AMR2_TEST);
-                Modbus.ZapisRegModbusTunel(usbC0, configuration, OPERACE_PARAMETRIZACE2, AdrModul, Port.ZNC, (byte)(length / 2), SECTION.Servisni);
-                Modbus.ZapisRegModbusTunel(usbC0, 0x0000, OPERACE_PARAMETRIZACE2, AdrModul, 30, 2, SECTION.Servisni);
+                Modbus.ZapisRegModbusTunel(usbC0, configuration, regMSP.heslo, AdrModul, Port.ZNC, (byte)(length / 2), SECTION.Servisni);
+                Modbus.ZapisRegModbusTunel(usbC0, 0x0000, regMSP.heslo, AdrModul, 30, 2, SECTION.Servisni);
                 // The EEPROM is written first, then a reset reloads the coefficients. The 300 ms
                 // waits give the MSP time for each step.
                 Modbus.FSCoilModbusTunel(usbC0, AdrModul, CA.WriteEEPROM, true);

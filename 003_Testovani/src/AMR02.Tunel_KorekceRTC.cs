@@ -237,7 +237,7 @@ namespace Testovani
 					try
 					{
 						// Writes value 4 to register 10 (per_probuzeni_outputs).
-						Modbus.ZapisRegModbusTunel(usbC0, 4, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.per_probuzeni_outputs, 1, SECTION.Tovarni); //Start_10s_periode =10
+						Modbus.ZapisRegModbusTunel(usbC0, 4, regMSP.heslo, AdrModul, regMSP.per_probuzeni_outputs, 1, SECTION.Tovarni); //Start_10s_periode =10
 						break;
 					}
 					catch (Exception)
@@ -276,7 +276,7 @@ namespace Testovani
 					if (frm.StopTest) break;
 					try
 					{
-						Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, AdrModul, 11, 1, SECTION.Servisni); //odstranění korekce RTC
+						Modbus.ZapisRegModbusTunel(usbC0, 0, regMSP.heslo, AdrModul, 11, 1, SECTION.Servisni); //odstranění korekce RTC
 						break;
 					}
 					catch (Exception)
@@ -289,11 +289,11 @@ namespace Testovani
 				frm.DotazStopTest();
 				// Zeroes register 6 and the four counters (43, 49, 55, 61) before the EEPROM
 				// write, so the measurement runs without the old correction.
-				Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.kor_casu, 1, SECTION.Tovarni); //0x06
-				Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.pocitadlo1, 2, SECTION.Servisni); //0x34- Pocitadlo 0
-				Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.pocitadlo2, 2, SECTION.Servisni); //0x37- Pocitadlo 1
-				Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.pocitadlo3, 2, SECTION.Servisni); //0x3A- Pocitadlo 2
-				Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.pocitadlo4, 2, SECTION.Servisni); //0x3D- Pocitadlo 3
+				Modbus.ZapisRegModbusTunel(usbC0, 0, regMSP.heslo, AdrModul, regMSP.kor_casu, 1, SECTION.Tovarni); //0x06
+				Modbus.ZapisRegModbusTunel(usbC0, 0, regMSP.heslo, AdrModul, regMSP.pocitadlo1, 2, SECTION.Servisni); //0x34- Pocitadlo 0
+				Modbus.ZapisRegModbusTunel(usbC0, 0, regMSP.heslo, AdrModul, regMSP.pocitadlo2, 2, SECTION.Servisni); //0x37- Pocitadlo 1
+				Modbus.ZapisRegModbusTunel(usbC0, 0, regMSP.heslo, AdrModul, regMSP.pocitadlo3, 2, SECTION.Servisni); //0x3A- Pocitadlo 2
+				Modbus.ZapisRegModbusTunel(usbC0, 0, regMSP.heslo, AdrModul, regMSP.pocitadlo4, 2, SECTION.Servisni); //0x3D- Pocitadlo 3
 
 				// Only after WriteEEPROM and the reset that reloads coefficients do the new values
 				// take effect. Each step gets a 300 ms pause.
@@ -302,13 +302,13 @@ namespace Testovani
 				Modbus.FSCoilModbusTunel(usbC0, AdrModul, CA.Reset_nacti_koef_MS);
 				wait.ms(300);
 
-				Modbus.InicHeselMspTunel(usbC0, OPERACE_PARAMETRIZACE2, AdrModul);
+				Modbus.InicHeselMspTunel(usbC0, regMSP.heslo, AdrModul);
 				#endregion
 				frm.DotazStopTest();
 				#region Start první periody v Modbus reg0x03
 				// Writes value 1 to register 10 (per_probuzeni_outputs) to start the period, the
 				// same register as in Mer10s_periodu.
-				Modbus.ZapisRegModbusTunel(usbC0, 1, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.per_probuzeni_outputs, 1, SECTION.Tovarni); //Start_periode v Modbus reg -nastavení periody 10
+				Modbus.ZapisRegModbusTunel(usbC0, 1, regMSP.heslo, AdrModul, regMSP.per_probuzeni_outputs, 1, SECTION.Tovarni); //Start_periode v Modbus reg -nastavení periody 10
 				frm.DotazStopTest();
 				#endregion
 				wait.ms(5000);
@@ -373,7 +373,7 @@ namespace Testovani
 				wait.ms(500);
 				ZNastav();
 				#endregion
-				Modbus.ZapisRegModbusTunel(usbC0, (long)RozdelenD2, OPERACE_PARAMETRIZACE2, AdrModul, regMSP.kor_casu, 1, SECTION.Tovarni);
+				Modbus.ZapisRegModbusTunel(usbC0, (long)RozdelenD2, regMSP.heslo, AdrModul, regMSP.kor_casu, 1, SECTION.Tovarni);
 				korekceRTC = (short)RozdelenD2;
 				frm.DotazStopTest();
 				MonitorPrint("\r\nDo reg. 0x06 zapsána hodnota=" + ((long)RozdelenD2).ToString());
@@ -439,7 +439,7 @@ namespace Testovani
 					if (frm.StopTest) break;
 					try
 					{
-						Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, AdrModul, (int)regMSP.offset_int_t, 1, SECTION.Tovarni); //naber hodnotu z registru C000+5
+						Modbus.ZapisRegModbusTunel(usbC0, 0, regMSP.heslo, AdrModul, (int)regMSP.offset_int_t, 1, SECTION.Tovarni); //naber hodnotu z registru C000+5
 						break;
 					}
 					catch (Exception)
@@ -470,7 +470,7 @@ namespace Testovani
 				// register 5 and reloaded before reading back.
 				ofset_into_MSP = (Int16)(MSP_CT_0 - korekce_MSP);
 				#region zápis offset_int_T
-				Modbus.ZapisRegModbusTunel(usbC0, ofset_into_MSP, OPERACE_PARAMETRIZACE2, AdrModul, (int)regMSP.offset_int_t, 1, SECTION.Tovarni); //0x05
+				Modbus.ZapisRegModbusTunel(usbC0, ofset_into_MSP, regMSP.heslo, AdrModul, (int)regMSP.offset_int_t, 1, SECTION.Tovarni); //0x05
 				Modbus.FSCoilModbusTunel(usbC0, AdrModul, CA.WriteEEPROM);
 				wait.ms(200);
 				Modbus.FSCoilModbusTunel(usbC0, AdrModul, CA.Reset_nacti_koef_MS);
