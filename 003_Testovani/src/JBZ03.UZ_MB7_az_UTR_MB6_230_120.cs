@@ -247,9 +247,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 2, 0, 3, 0, 0, 0);
                 MNastav(MERVST.R, 0); //nastavení rozsahu param PEL
                 ZNastav(UBe7, 0);
-                // Uses the named OPERACE_TEST_PRISTROJE word instead of a literal. It is cast to
-                // ushort, so its value must fit in 16 bits.
-                BINNastav((ushort)OPERACE_TEST_PRISTROJE); //zapneme zdroj
+                BINNastav(32); //zapneme zdroj
                 wait.ms(1000);
                 CtiPrumer(out namereno, takt_ms, timeOut);
                 if ((namereno < (UBe7 - 0.005)) || (namereno > (UBe7 + 0.005)))

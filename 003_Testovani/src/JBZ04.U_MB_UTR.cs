@@ -42,7 +42,7 @@ namespace Testovani
                 // The supply is set before the test operation bits are applied, so the board
                 // powers up at the target voltage.
                 Testy.ZNastav(Uz, 0);
-                Testy.BINNastav((ushort)OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
 
                 // One second of settling before the first averaged read, so the calibration check
                 // does not see a transient.
@@ -98,7 +98,7 @@ namespace Testovani
                 Testy.MNastav(MERVST.U_1k, 0);
 
                 Testy.ZNastav(Uz, 0);
-                Testy.BINNastav((ushort)OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
 
                 wait.ms(1000);
 

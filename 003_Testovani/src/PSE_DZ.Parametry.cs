@@ -284,9 +284,7 @@ namespace Testovani
                 MUXNastav(MUX0._X, MUX1._X, MUX2._X, MUX3.Z1, MUX4._X, MUX5._X, MUX6.PS_OUT, MUX7._X);
                 DMUXNastav(0, 0, 0, 2, 0, 0, 2, 0);
                 MNastav(MERVST.AV_dc, 0);   //Rozsah prevodu
-                // The pattern comes from OPERACE_EDT_INIC and is cast to ushort, so it must fit in
-                // 16 bits.
-                BINNastav((ushort)OPERACE_EDT_INIC);
+                BINNastav(64);
                 wait.ms(200);
                 MCti(out vysl);
                 frm.Uloz_do_table(testName, vysl.ToString(), 3);

@@ -22,7 +22,7 @@ namespace Testovani
                 MNastav(Tester.MERVST.SNIMACE_NAPETI, 0);
                 // The mode word is applied once here. The later steps only change the
                 // multiplexers, so they all run in this same mode.
-                BINNastav((ushort)OPERACE_TEST_KOMUNIKACE_PRISTROJE);
+                BINNastav(68);
                 wait.ms(100);
                 MCti(out value);
                 frm.Uloz_do_table(meritko, value.ToString(), 3);
@@ -85,7 +85,7 @@ namespace Testovani
                 // intermediate state.
                 BINNastav(80);
                 wait.ms(200);
-                BINNastav((ushort)OPERACE_PARAMETRIZACE1);
+                BINNastav(82);
                 wait.ms(200);
                 MCti(out value);
                 frm.Uloz_do_table(meritko, value.ToString(), 3);

@@ -408,7 +408,7 @@ namespace Testovani
                 Testy.ZNastav(3.6, 3.3);//napájení HIE, napájení UIE (HIE>UIE), 
                 Testy.frm.Blikej_gridem(paramDesc);
 
-                Testy.BINNastav((ushort)OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
 
                 Testy.wait.ms(1000);
 

@@ -157,7 +157,7 @@ namespace Testovani
 				try
 				{
 					NastavKomunikaci();
-					BINNastav((int)OPERACE_EDT_INIC);
+					BINNastav(64);
 					// A visible TESTUJ column also means the protection fuse is blown during
 					// programming.
 					var pojistkuPalit = frm.grid.Columns["TESTUJ"].Visible;
@@ -370,7 +370,7 @@ namespace Testovani
 				Vyp_nap();
 				// The second reading keeps the routing of the first and only switches the board
 				// into test-operation mode.
-				BINNastav((int)OPERACE_TEST_PRISTROJE);
+				BINNastav(32);
 				ZNastav(3.6, 0.0d);
 				CekejNaIntervalPrumerMin(parameterName, out value, 3, 100, 3000, 300);
 				frm.Uloz_do_table(parameterName, value.ToString(), 3);
@@ -382,7 +382,7 @@ namespace Testovani
 				var parameterName = "U_MP7_0_MIN";
 				var value = 0.0d;
 				Vyp_nap();
-				BINNastav((int)OPERACE_TEST_PRISTROJE);
+				BINNastav(32);
 				MUXNastav(Tester.MUX0.BUS09, Tester.MUX1.BUS09, Tester.MUX2.BUS11, Tester.MUX3.BUS09, Tester.MUX4.BUS09, Tester.MUX5.BUS12, Tester.MUX6.BUS03, Tester.MUX7.BUS09);
 				DMUXNastav(0, 0, 0, 0, 0, 2, 0, 0);
 				MNastav(Tester.MERVST.VDC, 0);
@@ -393,7 +393,7 @@ namespace Testovani
 
 				parameterName = "U_MP7_1_MIN";
 				frm.Blikej_gridem(parameterName);
-				// The power cycle keeps OPERACE_TEST_PRISTROJE set from the first reading, because
+				// The power cycle keeps BIN 32 set from the first reading, because
 				// Vyp_nap clears only BIN, not the routing, and no BIN is set again before this
 				// reading.
 				Vyp_nap();
@@ -425,7 +425,7 @@ namespace Testovani
 				MUXNastav(Tester.MUX0.BUS09, Tester.MUX1.BUS09, Tester.MUX2.BUS11, Tester.MUX3.BUS03, Tester.MUX4.BUS09, Tester.MUX5.BUS09, Tester.MUX6.BUS09, Tester.MUX7.BUS12);
 				DMUXNastav(0, 0, 0, 2, 0, 0, 0, 0);
 				MNastav(Tester.MERVST.VDC, 0);
-				BINNastav((int)OPERACE_TEST_PRISTROJE);
+				BINNastav(32);
 				ZNastav(3.6, 0.0d);
 				// Waits 3 s for the supply to settle, then averages 100 readings. Dividing by 100
 				// scales the voltage into the stored unit, e.g. 0.25 V gives 0.0025.

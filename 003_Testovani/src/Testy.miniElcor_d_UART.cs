@@ -209,7 +209,7 @@ namespace Testovani
 				DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
 				MNastav(Tester.MERVST.VDIC, 0);
 				ZNastav(0, 8.0);
-				BINNastav((int)OPERACE_TEST_PRISTROJE);
+				BINNastav(32);
 				CekejNaHodnotu(parameterName, out value, 3, 100, 2000, 300);
 				frm.Uloz_do_table(parameterName, value.ToString(), 3);
 				frm.Uloz_do_table("I_Z2_MAX", value.ToString(), 3);

@@ -353,7 +353,7 @@ namespace Testovani
                 // for 300 ms before each attempt.
                 for (int pokus = 0; pokus < maxPokusu; pokus++)
                 {
-                    BINNastav((ushort)OPERACE_EDT_INIC);
+                    BINNastav(64);
                     wait.ms(300);
 
                     BINNastav((ushort)0);
@@ -382,7 +382,7 @@ namespace Testovani
 
                 for (int pokus = 0; pokus < maxPokusu; pokus++)
                 {
-                    BINNastav((ushort)OPERACE_EDT_INIC);
+                    BINNastav(64);
                     wait.ms(300);
 
                     BINNastav((ushort)0);

@@ -93,7 +93,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 1, 0, 0, 0, 0, 0);
 
                 // nastaveni Bin //
-                BINNastav((ushort)OPERACE_TEST_PRISTROJE);                        //UCP1
+                BINNastav(32);                        //UCP1
                 wait.ms(100);
 
                 //ctenu namerene na USB (z DMUX3)
@@ -146,7 +146,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 1, 0, 0, 0, 0, 0);
                 
                 // nastaveni Bin //
-                BINNastav((ushort)OPERACE_TEST_PRISTROJE);                        //UCP1
+                BINNastav(32);                        //UCP1
                 wait.ms(100);
 
                 //ctenu namerene na USB (z DMUX3)

@@ -82,7 +82,7 @@ namespace Testovani
                 // This step differs from IZKR_MB22 only in the BIN word. Here it is the
                 // OPERACE_PARAMETRIZACE1 constant, cast to ushort to match BINNastav. If the
                 // constant ever exceeds 65535, the cast silently drops the high bits.
-                Testy.BINNastav((ushort)OPERACE_PARAMETRIZACE1);
+                Testy.BINNastav(82);
                 Testy.wait.ms(1000);
                 Testy.CtiPrumer(out OUT, takt_ms, timeOut);
                 OUT = OUT / 10;
