@@ -312,7 +312,7 @@ namespace Testovani
                 nazev = "I_VST_ON_MIN";
 
                 BINNastav(Tester.BINPIN.BI12_TI9, true);
-                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(Tester.BINPIN.BIN5, true);
                 wait.ms(100);
                 BINNastav(Tester.BINPIN.OUT0, true);
                 BINNastav(Tester.BINPIN.OUT1, true);

@@ -35,9 +35,7 @@ namespace Testovani
 
                 #region I_klid_NJB_MIN
                 del_name = "I_klid_NJB_MIN";
-                // OPERACE_TEST_PRISTROJE is cast to a BINPIN value, so its numeric value must
-                // match a member of that enum.
-                Testy.BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
+                Testy.BINNastav(Tester.BINPIN.BIN5, true);
                 // The current range is selected after the BIN pin is set, and the 1000 ms wait
                 // comes after both. The reading is therefore taken only once both changes have
                 // settled.
@@ -164,7 +162,7 @@ namespace Testovani
 
                 #region I_NJB_MIN
                 del_name = "I_NJB_MIN";
-                Testy.BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
+                Testy.BINNastav(Tester.BINPIN.BIN5, true);
                 Testy.MNastav(Tester.MERVST._PROUDNJB, 0);
                 Testy.wait.ms(1000);
                 Testy.MCti(out KALIBZ1P_12V_hodnota);

@@ -462,7 +462,7 @@ namespace Testovani
                 ZNastav(4.5, 12);
                 BINNastav(Tester.BINPIN.KALIBZ1P_9V, true);
                 BINNastav(Tester.BINPIN.BIN9, true);
-                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(Tester.BINPIN.BIN5, true);
                 wait.ms(1000);
                 usbC0.Open_Desc("PPZ148C0", 1200);
                 usbC1.Open_Desc("PPZ148C1", 1200);

@@ -154,9 +154,7 @@ namespace Testovani
                 polozka = "U_TP33_MIN";
                 Testy.MUXNastav(MUX0.nulxx, MUX1.nulxx, MUX2.nulxx, MUX3.nulxx, MUX4.selu_20_sv, MUX5.nulxx, MUX6.sela_20_sv, MUX7.nulxx);
                 Testy.DMUXNastav(0, 0, 0, 0, 1, 0, 7, 0);
-                // The pin is chosen at run time from OPERACE_TEST_PRISTROJE cast to BINPIN, so
-                // which output this switches depends on that value.
-                Testy.BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                Testy.BINNastav(BINPIN.BIN5, true);
                 Testy.MNastav(MERVST.U_DC, 0);
                 Testy.wait.ms(500);
                 Testy.MCti(out hodnota);
@@ -298,7 +296,7 @@ namespace Testovani
                 Testy.ZNastav(5, 12);
                 Testy.BINNastav(BINPIN.LP2, true);
                 Testy.BINNastav(BINPIN.BKA, true);
-                Testy.BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                Testy.BINNastav(BINPIN.BIN5, true);
                 Testy.MUXNastav(MUX0.nulxx, MUX1.nulxx, MUX2.selub_20_sv, MUX3.selc_20_sv, MUX4.nulxx, MUX5.nulxx, MUX6.nulxx, MUX7.nulxx);
                 Testy.DMUXNastav(0, 0, 0, 5, 0, 0, 0, 0);
                 Testy.wait.ms(1000);

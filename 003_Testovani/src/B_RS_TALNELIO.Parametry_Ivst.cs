@@ -407,9 +407,7 @@ namespace Testovani
                 nazev = "Ivst_MIN";
                 // Sets the supply again after calibration, before the input current is read.
                 ZNastav(14.5, 0);
-                // OPERACE_TEST_PRISTROJE is cast to BINPIN, so it has to hold a valid output
-                // number.
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 MNastav(MERVST.Ip_Z_DC_A, 0);
                 wait.ms(100);
                 double Data;
@@ -487,7 +485,7 @@ namespace Testovani
 
                 nazev = "Ivst_zat_MIN";
                 ZNastav(10, 0);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 // 500 ms pass between switching the unit on and adding the ZAT load. The load
                 // stays on for all readings in this routine until OdpojSignal.
                 wait.ms(500);

@@ -150,7 +150,7 @@ namespace Testovani
 			{
 				string name = "I_Z2N_15V_MIN";
 				Testy.ZNastav(0.0, 15.0);
-				Testy.BINNastav((BINPIN)Testy.OPERACE_EDT_INIC, true);
+				Testy.BINNastav(BINPIN.BIN6, true);
 				Testy.BINNastav(BINPIN.PIN7, true);
 				Testy.MNastav(MERVST.MERENI_I, 0);
 				Testy.wait.ms(1000L);

@@ -647,7 +647,7 @@ namespace Testovani
 
                 // An operation code is cast to a pin and set, to put the board into its active
                 // state. The 3 s wait lets the current settle before it is read.
-                Testy.BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, ZAP);
+                Testy.BINNastav(Tester.BINPIN.BIN6, ZAP);
                 Testy.MNastav(Tester.MERVST.MEE_V, 0);
                 Testy.wait.ms(3000);
 
@@ -741,7 +741,7 @@ namespace Testovani
 
                 Testy.wait.ms(100);
 
-                Testy.BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, ZAP);
+                Testy.BINNastav(Tester.BINPIN.BIN6, ZAP);
                 Testy.MNastav(Tester.MERVST.MEE_V, 0);
                 Testy.wait.ms(3000);
 

@@ -218,7 +218,7 @@ namespace Testovani
                 MNastav(MERVST.LINK_ON, 0);
                 ZNastav(3.3, 0);
                 // The operation code is cast to a single pin and set to true.
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 wait.ms(1000);
                 double temp;
 

@@ -242,7 +242,7 @@ namespace Testovani
                 Testy.MUXNastav(MUX0.X7, MUX1.X7, MUX2.X6, MUX3.X6, MUX4.X7, MUX5.X7, MUX6.X6, MUX7.X7);
                 Testy.DMUXNastav(6, 0, 6, 4, 0, 0, 6, 0);
                 Testy.ZNastav(3.3, 0);
-                Testy.BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                Testy.BINNastav(BINPIN.BIN5, true);
                 Testy.wait.ms(1000);
 
                 // Convert.ToUInt32 throws on an empty or non-numeric text and on values above
@@ -271,7 +271,7 @@ namespace Testovani
                 Testy.MUXNastav(MUX0.X7, MUX1.X7, MUX2.X6, MUX3.X6, MUX4.X7, MUX5.X7, MUX6.X6, MUX7.X7);
                 Testy.DMUXNastav(6, 0, 6, 4, 0, 0, 6, 0);
                 Testy.ZNastav(3.3, 0);
-                Testy.BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                Testy.BINNastav(BINPIN.BIN5, true);
                 Testy.wait.ms(1000);
 
                 writeModuleInfo.moduleInfo.serialNo = Convert.ToUInt32(frm.txtVyrC.Text);
@@ -297,7 +297,7 @@ namespace Testovani
                 Testy.DMUXNastav(6, 0, 0, 0, 0, 0, 0, 0);
                 Testy.MNastav(MERVST.DC_mA, 0);
                 Testy.ZNastav(3.3, 0);
-                Testy.BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                Testy.BINNastav(BINPIN.BIN5, true);
 
                 // The fixed wait lets the board's current settle before the meter starts polling.
                 Testy.wait.ms(2000);    //pokud chceme přemostit kondenzátory ve VP, pak stačí 1s. Pokud nikoli, pak troufnu si tvrdit, že je nutná doba nápětí cca 20s.
@@ -325,7 +325,7 @@ namespace Testovani
                 Testy.DMUXNastav(6, 0, 0, 0, 0, 2, 0, 0);
                 Testy.ZNastav(3.3, 5);
                 Testy.BINNastav(BINPIN.IN4, true);
-                Testy.BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                Testy.BINNastav(BINPIN.BIN5, true);
 
                 // Each Open_Desc call reopens the port at the given rate, and DTR is lowered again
                 // after every reopen, as at start-up.

@@ -342,9 +342,7 @@ namespace Testovani
                 MUXNastav(MUX0._1, MUX1._3, MUX2._7, MUX3._7, MUX4._7, MUX5._7, MUX6._2, MUX7._7);
                 DMUXNastav((UInt16)0x03, (UInt16)0x07, (UInt16)0x00, (UInt16)0x00, (UInt16)0x00, (UInt16)0x00, (UInt16)0x00, (UInt16)0x00);
                 ZNastav(3.5, 0);
-                // OPERACE_EDT_INIC is cast to a pin number, so its value selects which binary
-                // output is driven.
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN6, true);
                 MNastav(MERVST.SRV1, 0);
                 wait.ms(1000);
                 double hod;
@@ -396,7 +394,7 @@ namespace Testovani
                 MUXNastav(MUX0._1, MUX1._3, MUX2._7, MUX3._7, MUX4._7, MUX5._7, MUX6._2, MUX7._7);
                 DMUXNastav((UInt16)0x03, (UInt16)0x00, (UInt16)0x00, (UInt16)0x00, (UInt16)0x00, (UInt16)0x00, (UInt16)0x00, (UInt16)0x00);
                 ZNastav(3.5, 0);
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN6, true);
                 MNastav(MERVST.SRV1, 0);
                 wait.ms(1000);
                 double hod;

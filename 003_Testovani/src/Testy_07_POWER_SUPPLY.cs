@@ -446,7 +446,7 @@ namespace Testovani
             {
                 BINNastav(0x0000);
                 ZNastav(0, 0);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 BINNastav(BINPIN.RESET, true);
                 MUXNastav(MUX0._1, MUX1._8, MUX2._8, MUX3._8, MUX4._8, MUX5._8, MUX6._3, MUX7._1);
                 DMUXNastav(5, 0, 0, 0, 0, 0, 0, 4);
@@ -630,7 +630,7 @@ namespace Testovani
                 testName = "INA_RD_I_MIN";
                 // The test-operation pin is switched on before the current register is read, and
                 // the one-second wait lets the load current settle first.
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 wait.ms(1000);
                 CteniI2C(0x80, 0x01, ref readBytes, readBytes.Length, 4);
                 Naměřeno = Myarray.MyArray.BuffToUInt16Otoc(readBytes, 0);

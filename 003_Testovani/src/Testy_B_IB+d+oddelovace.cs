@@ -221,8 +221,7 @@ namespace Testovani
                 // The supply and the initialisation input are set before the meter and the 1000 ms
                 // wait, so the calibration below sees a powered, initialised board.
                 ZNastav(10, 0); //Nastaveni Zdroje Z1
-                // OPERACE_EDT_INIC is cast to a BINPIN and used here as an output pin.
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true); //Inicializuje napajení systému
+                BINNastav(BINPIN.BIN6, true); //Inicializuje napajení systému
                 MNastav(MERVST.Um50_20, 0);
                 wait.ms(1000);
                 // KalibZ0q is given the 10 V setpoint and 0.200. Its result is stored with 3
@@ -427,9 +426,7 @@ namespace Testovani
                 ZNastav(0, 15);
                 MUXNastav(MUX0.Z3, MUX1.Odpojit, MUX2.Odpojit, MUX3.Odpojit, MUX4.Odpojit, MUX5.Odpojit, MUX6.Zem, MUX7.Odpojit);
                 DMUXNastav(DMUX0.TP20, DMUX1.Odpojit, DMUX2.Odpojit, DMUX3.Odpojit, DMUX4.Odpojit, DMUX5.Odpojit, DMUX6.Odpojit, DMUX7.Odpojit);
-                // OPERACE_TEST_PRISTROJE is cast to a BINPIN here, the same constant that chooses
-                // the tester identifier in Parametry.
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 MNastav(MERVST.Um50_1_STEJ, 0);
                 wait.ms(1000);
 

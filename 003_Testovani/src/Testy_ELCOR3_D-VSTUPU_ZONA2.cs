@@ -409,8 +409,8 @@ namespace Testovani
                 // These four BIN pins are cleared before calibration and the quiescent current
                 // reading, and set again only for the I_PWDN reading. Setting them earlier would
                 // change what I_VCC_KLID measures.
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, false);
-                BINNastav((BINPIN)OPERACE_EDT_INIC, false);
+                BINNastav(BINPIN.BIN5, false);
+                BINNastav(BINPIN.BIN6, false);
                 BINNastav(BINPIN.BIT4096, false);
                 BINNastav(BINPIN.BIT8192, false);
                 MNastav(MERVST.UDC, 0);
@@ -461,8 +461,8 @@ namespace Testovani
                 // Current mode is selected before the BIN pins change, and the 500 ms wait covers
                 // both the mode change and the pin switching.
                 MNastav(MERVST.IDC, 0);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN5, true);
+                BINNastav(BINPIN.BIN6, true);
                 BINNastav(BINPIN.BIT4096, true);
                 BINNastav(BINPIN.BIT8192, true);
                 wait.ms(500);

@@ -124,9 +124,9 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 3, 0, 1, 0, 0);
 
                 ZNastav(5d, 0);
-                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(Tester.BINPIN.BIN5, true);
                 wait.ms(500);
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(Tester.BINPIN.BIN6, true);
                 MNastav(Tester.MERVST.MVOLT_DIF, 0);
                 wait.ms(500);
                 double valMin;
@@ -155,9 +155,9 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 1, 0, 4, 0, 0);
 
                 ZNastav(5d, 0);
-                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(Tester.BINPIN.BIN5, true);
                 wait.ms(500);
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(Tester.BINPIN.BIN6, true);
                 MNastav(Tester.MERVST.MVOLT_DIF, 0);
                 wait.ms(500);
                 double valMin;

@@ -455,7 +455,7 @@ namespace Testovani
                 BINNastav(BINPIN.IN2, true);
                 // The constant is cast to a binary pin and switched on together with IN2. The 100
                 // ms pause comes before OUT0 and OUT1 follow.
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 wait.ms(100);
                 BINNastav(BINPIN.OUT0, true);
                 BINNastav(BINPIN.OUT1, true);

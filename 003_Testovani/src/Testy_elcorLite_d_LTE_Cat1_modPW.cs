@@ -60,7 +60,7 @@ namespace Testovani
                 ZNastav(0.0, 4.1);
                 // The instrument switch must be on before the wait and read, otherwise the meter
                 // sees the unpowered output.
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 wait.ms(500);
                 MCti(out double hodnota);
                 frm.Uloz_do_table(varName, hodnota.ToString(), 2);
@@ -118,7 +118,7 @@ namespace Testovani
                 ZNastav(5.0, 4.5);
                 // Gates are disconnected to gate_gnd and the circuits are fed from U_OUT; the 1 s
                 // wait lets them settle before the first reading.
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);    // hradla odpojena gate_gnd, napájení na obvody z U_OUT
+                BINNastav(BINPIN.BIN6, true);    // hradla odpojena gate_gnd, napájení na obvody z U_OUT
                 wait.ms(1000);
                 string varName = "UNAP38_Q6_ON_MIN";
                 // Enabling with false connects USB from the MCU to the PC, as the comment says; it
@@ -193,7 +193,7 @@ namespace Testovani
             static void Prepeti_D7_U11_Q8()  // typ 2
             {
                 ZNastav(5.0, 4.5);
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);    // hradla odpojena gate_gnd, napájení na obvody z U_OUT
+                BINNastav(BINPIN.BIN6, true);    // hradla odpojena gate_gnd, napájení na obvody z U_OUT
                 wait.ms(1000);
                 string varName = "UNAP38_Q8_ON_MIN";
                 DMUXEnable(ADDR.A_Usb, false);            // USB připojit - z MCU - PC
@@ -274,7 +274,7 @@ namespace Testovani
                 MUXNastav(MUX0.Open, MUX1.Open, MUX2.TP7, MUX3.TP9, MUX4.Open, MUX5.Open, MUX6.TP7, MUX7.Open);
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
                 ZNastav(0.0, (double)6);                    // U out 6V
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 BINNastav(BINPIN.O_IN_BAT, true);                   // napájení z pomocného zdroje
                 // 2 s for the module to power up from the auxiliary 6 V source before I2C access.
                 wait.ms(2000);
@@ -302,7 +302,7 @@ namespace Testovani
             {
                 string varName = "KOM_I_KLID_MIN";
                 ZNastav(0.0, (double)6);                    // U out 6V
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 BINNastav(BINPIN.O_IN_BAT, true);                   // napájení z pomocného zdroje
                 wait.ms(2000);
                 MNastav(MERVST.IGH1, 0);                 // nastavit měřák
@@ -322,7 +322,7 @@ namespace Testovani
                 // Fails with the path in the message if KOM_KONT_VYR_CISLA has not loaded an INI.
                 if (ini == null) throw new System.Exception("Soubor neexistuje! " + path_ini);
                 ZNastav(0.0, (double)6);                    // U out 6V
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 BINNastav(BINPIN.O_IN_BAT, true);                   // napájení z pomocného zdroje
                 wait.ms(2000);
                 MUXNastav(MUX0.RXD, MUX1.Open, MUX2.Open, MUX3.Open, MUX4.U_H3, MUX5.A_KAM, MUX6.Open, MUX7.TXD);

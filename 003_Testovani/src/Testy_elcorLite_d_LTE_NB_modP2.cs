@@ -144,9 +144,7 @@ namespace Testovani
                 MUXNastav(MUX0.Y3, MUX1.X0, MUX2.X0, MUX3.X0, MUX4.Y2, MUX5.X0, MUX6.X0, MUX7.X0);
                 DMUXNastav(DMUX0.OUT7, DMUX1.OUT0, DMUX2.OUT0, DMUX3.OUT0, DMUX4.OUT1, DMUX5.OUT0, DMUX6.OUT0, DMUX7.OUT0);
 
-                // The pin number comes from an operation setting cast to BINPIN, so which fixture
-                // output is driven here depends on configuration.
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN6, true);
 
                 wait.ms(100);
 
