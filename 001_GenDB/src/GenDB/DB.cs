@@ -457,16 +457,16 @@ namespace GenDB
             // fills only the three declared columns, and it needs matching element names.
             if (System.IO.File.Exists(xmlSetup)) xml.ReadXml(xmlSetup);
 
-            string[,] array = new string[xml.Rows.Count, 3];
-            int xInt = 0;
+            string[,] setup = new string[xml.Rows.Count, 3];
+            int i = 0;
             foreach (DataRow xmlRow in xml.Rows)
             {
-                array[xInt, 0] = xmlRow["VYR_C_MASK"].ToString();
-                array[xInt, 1] = xmlRow["XML_FILE"].ToString();
-                array[xInt, 2] = xmlRow["TEST_PROCEDURA"].ToString();
-                xInt++;
+                setup[i, 0] = xmlRow["VYR_C_MASK"].ToString();
+                setup[i, 1] = xmlRow["XML_FILE"].ToString();
+                setup[i, 2] = xmlRow["TEST_PROCEDURA"].ToString();
+                i++;
             }
-            return array;
+            return setup;
         }
         public static DataTable GetXMLKomunikace(uint vyr_c, int pozice)
         {
@@ -509,11 +509,11 @@ namespace GenDB
         }
         public static string GetTestProcedura(int id_operace_por_cislo)
         {
-            string[,] array = GetXMLSetup();
+            string[,] setup = GetXMLSetup();
             // Indexes the setup table built from Testy.xml by row, so id_operace_por_cislo must be
             // a row index from 0 to row count minus 1; anything else throws
             // IndexOutOfRangeException.
-            return array[id_operace_por_cislo, 2];
+            return setup[id_operace_por_cislo, 2];
         }
 
         public static void ZapisVyrazeno(uint vyr_c, bool stav)
@@ -523,20 +523,20 @@ namespace GenDB
         #region TEST
         public static bool TestVyr_c(string vyr_c_str, out uint vyr_c, out int id_sestava, Hlaska hlaska)
         {
-            string[,] array = GetXMLSetup();
+            string[,] setup = GetXMLSetup();
             // Convert.ToInt64 accepts values beyond the uint range and the cast then wraps
             // silently without an exception, so 4294967297 becomes 1.
             vyr_c = (uint)Convert.ToInt64(vyr_c_str);
             // If no mask matches, the last row of Testy.xml is the default plan. With an empty or
             // missing Testy.xml this becomes -1, and later lookups that use it as an index will
             // throw.
-            id_sestava = array.GetLength(0) - 1;
+            id_sestava = setup.GetLength(0) - 1;
             #region TEST VYROBNI CISLO noveho modelu ID_SESTAVA
-            for (int i = 0; i < array.GetLength(0); i++)
+            for (int i = 0; i < setup.GetLength(0); i++)
             {
                 // Each VYR_C_MASK is a regular expression tried in file order, so the first
                 // matching row wins. Put specific masks above general ones.
-                if (System.Text.RegularExpressions.Regex.IsMatch(vyr_c_str, array[i, 0]))
+                if (System.Text.RegularExpressions.Regex.IsMatch(vyr_c_str, setup[i, 0]))
                 {
                     id_sestava = i;
                     break;
@@ -572,10 +572,10 @@ namespace GenDB
         public static DataTable GetParametrTable(int id_operace_por_cislo)
         {
             #region XML setup
-            string[,] array = GetXMLSetup();
+            string[,] setup = GetXMLSetup();
             // The XML_FILE value is appended straight to the startup path, so it must begin with a
             // backslash, for example "\Test1.xml".
-            string xmlTest = Application.StartupPath + array[id_operace_por_cislo, 1];
+            string xmlTest = Application.StartupPath + setup[id_operace_por_cislo, 1];
 
             System.Data.DataTable xml = new DataTable(@"XML");
 
@@ -605,8 +605,8 @@ namespace GenDB
         public static string NastavTextForm_OperSest(int id_operace_por_cislo, bool prohod)
         {
             #region XML setup
-            string[,] array = GetXMLSetup();
-            return Application.StartupPath + array[id_operace_por_cislo, 1];
+            string[,] setup = GetXMLSetup();
+            return Application.StartupPath + setup[id_operace_por_cislo, 1];
             #endregion
         }
         public static void OpenCisParametr(int id_operace_por_cislo)
