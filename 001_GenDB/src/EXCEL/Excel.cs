@@ -166,7 +166,7 @@ namespace EXCEL
                         {
                             var nadpisRow = new Row { RowIndex = currentRowIndex };
                             // The title goes only in A1 with the default style 0.
-                            var cell = ConstructCell(nadpis, CellValues.String, (uint)0, GetCellReference(1, currentRowIndex));
+                            var cell = ConstructCell(nadpis, CellValues.String, 0, GetCellReference(1, currentRowIndex));
                             nadpisRow.Append(cell);
                             sheetData.Append(nadpisRow);
                             currentRowIndex++;

@@ -219,7 +219,7 @@ namespace Myarray
             {
                 // Each multiplier is a power of 256, from 2^56 down to 2^8, so this reads
                 // little-endian.
-                return (ulong)((ulong)Buff[Offset + 7] * 72057594037927936 + (ulong)Buff[Offset + 6] * 281474976710656 + (ulong)Buff[Offset + 5] * 1099511627776 + (ulong)Buff[Offset + 4] * 4294967296 +
+                return ((ulong)Buff[Offset + 7] * 72057594037927936 + (ulong)Buff[Offset + 6] * 281474976710656 + (ulong)Buff[Offset + 5] * 1099511627776 + (ulong)Buff[Offset + 4] * 4294967296 +
                     (ulong)Buff[Offset + 3] * 16777216 + (ulong)Buff[Offset + 2] * 65536 + (ulong)Buff[Offset + 1] * 256 + (ulong)Buff[Offset]);
             }
         }
@@ -245,7 +245,7 @@ namespace Myarray
             if (Exp == 0xFF)// not a number or infinity
             {
                 if ((Wrd[1] & (0x7F)) == 0 && (Wrd[0] == 0))
-                { if (Sign < 0) { return ((double)Double.NegativeInfinity); } else { return ((double)Double.PositiveInfinity); } }
+                { if (Sign < 0) { return Double.NegativeInfinity; } else { return Double.PositiveInfinity; } }
                 else { return (Double.NaN); }
             }
             // Mantissa lies in [1, 2): the 8 high bits over 128 plus the low 16 bits over 2^23.
