@@ -471,10 +471,10 @@ namespace ModbusPPZ
 
                  // Status values from these setup calls are overwritten without being checked, so
                  // Init returns 0 even if one of them fails.
-                 ftStatus = ftdi.SetBaudRate((uint)Rychlost);
-                 ftStatus = ftdi.SetDataCharacteristics((byte)FTDI.FT_DATA_BITS.FT_BITS_8, (byte)FTDI.FT_STOP_BITS.FT_STOP_BITS_1, ParityBits);
+                 ftStatus = ftdi.SetBaudRate(Rychlost);
+                 ftStatus = ftdi.SetDataCharacteristics(FTDI.FT_DATA_BITS.FT_BITS_8, FTDI.FT_STOP_BITS.FT_STOP_BITS_1, ParityBits);
                  ftStatus = ftdi.SetLatency(2);
-                 ftStatus = ftdi.SetTimeouts((uint)InterFrameTimeout, (uint)0);
+                 ftStatus = ftdi.SetTimeouts((uint)InterFrameTimeout, 0);
                  ftdi.SetDTR(DtrEnable);
 
                  byte x;
@@ -1390,7 +1390,7 @@ namespace ModbusPPZ
             Data = new double[X.Length / 2];
 
             for (int i = 0; i < (X.Length / 2); i++)
-                Data[i] = (double)(Int2ToIEEEFloat(X[2 * i], X[2 * i + 1]));
+                Data[i] = Int2ToIEEEFloat(X[2 * i], X[2 * i + 1]);
 
             return Stav;
 

@@ -552,8 +552,8 @@ namespace Tester
             DataOut[7] = M7;
             // Beyond the DMUX, this sets enable 1, register 0x8B to 0 and the BIN word to register
             // 0x8C in a single write.
-            DataOut[8] = (byte)1;
-            DataOut[9] = (byte)0;
+            DataOut[8] = 1;
+            DataOut[9] = 0;
             DataOut[10] = Data;
 
             modbusDevice1.SlaveAddress = ADDR.A2;
@@ -682,7 +682,7 @@ namespace Tester
         /// </summary>
         public override ushort BINNastav(BINPIN Pin, bool Enable, ADDR Adresa = ADDR.A2)
         {
-            ushort Data = (ushort)BINCti(Adresa);
+            ushort Data = BINCti(Adresa);
             if (Enable)
             {
                 if ((Data & (ushort)Pin) != (ushort)Pin)
