@@ -652,8 +652,7 @@ namespace GenDB
             // Sets POR_CISLO as the primary key on the passed table each call; this throws if
             // POR_CISLO holds duplicates or nulls.
             tab.PrimaryKey = new DataColumn[] { tab.Columns["POR_CISLO"] };
-            DataRow result = tab.Rows.Find(por_cislo);
-            return result;
+            return tab.Rows.Find(por_cislo);
         }
         /// <summary>
         /// Hledání testu na soupisce C_OPERACE_POR_CISLO dle ID_OP_POR_CIS
