@@ -360,7 +360,7 @@ namespace Testovani
                 string testname = "RTC_REG";
                 // ConfigRegMSP fills this buffer and sets length in bytes. The write below sends
                 // length / 2 registers, so 10 bytes become 5 registers.
-                byte[] configuration = new byte[OPERACE_EDT_INIC];
+                byte[] configuration = new byte[64];
                 int length = 0;
                 Komunikace();
                 Int64 reg;

@@ -305,7 +305,7 @@ namespace Testovani
             /// </summary>
             private static void StartDownloadFW_EDT1()
             {
-                DATETIMEFabric dttm; byte[] heslo_generic = new byte[OPERACE_EDT_INIC];
+                DATETIMEFabric dttm; byte[] heslo_generic = new byte[64];
                 int pw_Lenn = 0;
                 byte[] bbuf_start_download_fw6 = new byte[]
                 {

@@ -22,7 +22,7 @@ namespace Testovani
                 string parametr = "KOM3_1_4";
                 PelmelioIIRequestBase request = new PelmelioIIRequestBase(null, PacketGroup.TOSHIBA_DEBUG);
                 byte[] requestPacket = new byte[] { };
-                byte[] responsPacket = new byte[OPERACE_EDT_INIC];
+                byte[] responsPacket = new byte[64];
                 int iREsp = 0;
                 int err_c0 = 0;
                 int err_c1 = 0;
@@ -55,7 +55,7 @@ namespace Testovani
                     for (int j = 0; j < 5; j++)
                     {
                         wait.ms(100);
-                        responsPacket = new byte[OPERACE_EDT_INIC];
+                        responsPacket = new byte[64];
                         usbC0.ReadBuf(responsPacket, ref iREsp);
                         // The usbC0 direction accepts only a reply of exactly 0x10 bytes. The
                         // other direction accepts any non-empty reply.
@@ -80,7 +80,7 @@ namespace Testovani
                     for (int j = 0; j < 5; j++)
                     {
                         wait.ms(100);
-                        responsPacket = new byte[OPERACE_EDT_INIC];
+                        responsPacket = new byte[64];
                         usbC1.ReadBuf(responsPacket, ref iREsp);
                         if (! iREsp.Equals(0))
                         {

@@ -618,7 +618,7 @@ namespace Testovani
                 // board. It makes up to 5 rounds and stops at the first round where both
                 // directions match.
                 byte[] s = new byte[0];
-                byte[] edt = new byte[OPERACE_EDT_INIC];
+                byte[] edt = new byte[64];
                 int pocet = 0;
                 int kom2_0 = 0;
                 int kom0_2 = 0;
@@ -655,7 +655,7 @@ namespace Testovani
 
                     for (int ii = 0; ii < 5; ii++)
                     {
-                        edt = new byte[OPERACE_EDT_INIC];
+                        edt = new byte[64];
                         // At most 5 reads 100 ms apart, about 500 ms of waiting per direction.
                         wait.ms(100);//Max. 8 znaků za 18ms //Nutné
                         Testy.usbC1.ReadBuf(edt, ref pocet);
@@ -684,7 +684,7 @@ namespace Testovani
 
                     for (int ii = 0; ii < 5; ii++)
                     {
-                        edt = new byte[OPERACE_EDT_INIC];
+                        edt = new byte[64];
                         wait.ms(100);//Max. 8 znaků za 18ms //Nutné
                         Testy.usbC0.ReadBuf(edt, ref pocet);
                         // In the reverse direction, any non-zero count is accepted as the frame.
@@ -719,7 +719,7 @@ namespace Testovani
                 // reverse of the order in KOM2_0.
                 PelmelioIIRequestBase elg = new PelmelioIIRequestBase(null, global::Telves.Comms.Core.Drivers.PelmelioII.PacketGroup.OutputGroup);
                 byte[] s = new byte[0];
-                byte[] edt = new byte[OPERACE_EDT_INIC];
+                byte[] edt = new byte[64];
                 int pocet = 0;
                 int kom3_1_2 = 0;
                 int kom1_3_2 = 0;
@@ -750,7 +750,7 @@ namespace Testovani
 
                     for (int ii = 0; ii < 5; ii++)
                     {
-                        edt = new byte[OPERACE_EDT_INIC];
+                        edt = new byte[64];
                         wait.ms(100);//Max. 8 znaků za 18ms //Nutné
                         Testy.usbC0.ReadBuf(edt, ref pocet);
                         // As in KOM2_0, this first direction requires a full 16-byte frame, while
@@ -777,7 +777,7 @@ namespace Testovani
 
                     for (int ii = 0; ii < 5; ii++)
                     {
-                        edt = new byte[OPERACE_EDT_INIC];
+                        edt = new byte[64];
                         wait.ms(100);//Max. 8 znaků za 18ms //Nutné
                         Testy.usbC1.ReadBuf(edt, ref pocet);
                         if (!pocet.Equals(0))

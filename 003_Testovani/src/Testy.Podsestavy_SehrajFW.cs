@@ -189,7 +189,7 @@ namespace Testovani
         static bool TestKomunikace(Usb.USB send_usb, Usb.USB recv_usb, long cekacka = 50)
         {
             byte[] testDataOk = new byte[5] {0xAA, 0x00, 0xFF, 0x55, 0xAA};
-            byte[] DataIn = new byte[OPERACE_EDT_INIC];
+            byte[] DataIn = new byte[64];
             int pocetIn = 0;
             bool ret = false;
             /* vymazeni pole */
@@ -201,8 +201,7 @@ namespace Testovani
             wait.ms(cekacka);
 
             recv_usb.ReadBuf(DataIn, ref pocetIn);
-            // The match uses the echoed five-byte pattern. The read buffer is sized by the
-            // OPERACE_EDT_INIC constant.
+            // The match uses the echoed five-byte pattern. The read buffer holds 64 bytes.
             if (MyArray.CompareBuffPosuv(DataIn, ref pocetIn, testDataOk, testDataOk.Length, testDataOk.Length))
                 ret = true;
 

@@ -82,7 +82,7 @@ namespace Testovani
             static void RTC_REG()
             {
                 string metoda = MethodBase.GetCurrentMethod().Name;
-                byte[] arrInicIndell = new byte[OPERACE_EDT_INIC];
+                byte[] arrInicIndell = new byte[64];
                 int inicRozsah = 0;
                 Napajeni();
 

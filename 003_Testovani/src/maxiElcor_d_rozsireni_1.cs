@@ -449,7 +449,7 @@ namespace Testovani
 				string Test = "DI10_11_1";
 
 				string Vystup = string.Empty;
-                byte[] buffer = new byte[OPERACE_EDT_INIC];
+                byte[] buffer = new byte[64];
 				int index = 0;
 				long pom = 0;
 

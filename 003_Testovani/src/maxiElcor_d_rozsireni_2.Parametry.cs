@@ -753,7 +753,7 @@ namespace Testovani
 
                 string reportPasted = string.Empty;
              
-                Byte[] AdrBin = new byte[OPERACE_EDT_INIC];
+                Byte[] AdrBin = new byte[64];
                 Int32 AdrBinPtr = 0;
                 Int64 regVal = 0;
                 

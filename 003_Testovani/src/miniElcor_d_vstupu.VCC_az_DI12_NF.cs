@@ -339,9 +339,9 @@ namespace Testovani
             /// </summary>
             static private void KonfigDO()
             {
-                // The buffer size reuses the OPERACE_EDT_INIC constant. ConfigRegMSP returns the
+                // The buffer holds 64 bytes. ConfigRegMSP returns the
                 // byte count, and it is halved to give the register count.
-                byte[] COInfo = new byte[OPERACE_EDT_INIC];
+                byte[] COInfo = new byte[64];
                 int COInfoCount = 0;
 
                 Testy.ZNastav(3.6, 12.0);
@@ -378,7 +378,7 @@ namespace Testovani
             static private void DI14_1()
             {
                 string TestPointName = "DI14_1";
-                byte[] COInfo = new byte[OPERACE_EDT_INIC];
+                byte[] COInfo = new byte[64];
                 int COInfoCount = 0;
                 Int64 Vystup = 0;
                 String VV = string.Empty;
@@ -498,7 +498,7 @@ namespace Testovani
             /// </summary>
             static private void KonfigDI_VF()
             {
-                byte[] COInfo = new byte[OPERACE_EDT_INIC];
+                byte[] COInfo = new byte[64];
                 int COInfoCount = 0;
 
                 NastavKomunikaci();
@@ -568,7 +568,7 @@ namespace Testovani
             /// </summary>
             static private void KonfigDI_NF()
             {
-                byte[] COInfo = new byte[OPERACE_EDT_INIC];
+                byte[] COInfo = new byte[64];
                 var COInfoCount = 0;
 
                 NastavKomunikaci();

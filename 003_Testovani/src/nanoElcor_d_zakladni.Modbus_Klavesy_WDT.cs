@@ -15,7 +15,7 @@ namespace Testovani
             {
                 string nazev_radku = "DO1_0";
                 double value;
-                byte[] all_mba = new byte[OPERACE_EDT_INIC];
+                byte[] all_mba = new byte[64];
                 int mba_cnt = 0;
 
                 Testy.MUXNastav(Tester.MUX0.S6, Tester.MUX1.S5, Tester.MUX2.S3, Tester.MUX3.S7, Tester.MUX4.S7, Tester.MUX5.S7, Tester.MUX6.S2, Tester.MUX7.S7);

@@ -261,7 +261,7 @@ namespace Testovani
             {
                 string nameKONST = "RTC_REG";
 
-                byte[] CONFIG = new byte[global::Telves.Comms.Core.CommsConsts.OPERACE_EDT_INIC];
+                byte[] CONFIG = new byte[64];
                 int iConfig = 0;
 
                 NastavKomunikaci();
@@ -563,7 +563,7 @@ namespace Testovani
             static private void DI13_1()
             {
                 string nameKONST = "DI13_1";
-                byte[] CONFIG = new byte[global::Telves.Comms.Core.CommsConsts.OPERACE_EDT_INIC];
+                byte[] CONFIG = new byte[64];
                 int iConfig = 0;
                 long DIvysledek = 0;
                 string result = string.Empty;
