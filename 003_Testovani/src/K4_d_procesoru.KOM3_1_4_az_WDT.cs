@@ -451,7 +451,7 @@ namespace Testovani
                 data[4] = 0;//nulování na start
                 SProved(SFUNKCE.SPI_1W, 3 + 2, 0, data, out response);
                 data[1] = 0x69;//ctení
-                data[2] = OPERACE_TEST_PRISTROJE;
+                data[2] = 0x20;
                 SProved(SFUNKCE.SPI_1W, 3, 3 + 17, data, out response);
                 // Data starts after the three header bytes plus one more byte, so the structure is
                 // read from offset 4.
@@ -480,14 +480,14 @@ namespace Testovani
                 if ((response[3 + 1] >> 6) != 0x1) { throw new Exception("fce DatCasInic (LOCK!=1)"); }
 
                 data[1] = 0x6C;//zápis 
-                data[2] = OPERACE_TEST_PRISTROJE;//zapis EEPROM   
+                data[2] = 0x20;//zapis EEPROM   
                 origdps.Serialize(data, 3);
                 // This time the full buffer length is sent, so the header and the whole serialised
                 // structure go out in one transfer.
                 SProved(SFUNKCE.SPI_1W, data.Length, 0, data, out response);
                 //zápis EEPROM "ab_EEPROM.LOCK=0;updateDallasEEPROM(ab_EEPROM);" commandy v jednom paketu ("TI code" ....bez ACK)
                 data[1] = 0x48;
-                data[2] = OPERACE_TEST_PRISTROJE;//zapis EEPROM
+                data[2] = 0x20;//zapis EEPROM
                 SProved(SFUNKCE.SPI_1W, 3, 0, data, out response);
                 //nulování při korektním ukončení testu, tj.PROTO, abych neviděl spuštěný test
                 ZNastav(0, 0);
@@ -506,7 +506,7 @@ namespace Testovani
                 double pd = Math.Abs(proudDS2756); pd = System.Convert.ToDouble(pd.ToString("0.000"));
                 if (!pd.Equals(0.000)) throw new Exception("Nepodařilo se vynulovat proud. reg. v 1Wire(proudDS2756=" + proudDS2756.ToString("0.000") + ", a má být 0,000A)");
                 data[1] = 0x69;//ctení 
-                data[2] = OPERACE_TEST_PRISTROJE;
+                data[2] = 0x20;
                 SProved(SFUNKCE.SPI_1W, 3, 3 + 17, data, out response);
                 cmpdps.Deserialize(response, 3 + 1);
                 vysl = string.Empty;

@@ -31,9 +31,9 @@ namespace Testovani
                 Testy.DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
                 Testy.ZNastav(6.5, 3.3);
                 Testy.BINNastav(Tester.BINPIN.CT, ZAP);
-                // Sends the tester-operation command over I2C so the board enters the state whose
+                // Writes 0x41, 0x20 to I2C address 0x80 so the board enters the state whose
                 // sleep current is measured here.
-                Testy.ZapisI2C(0x80, 0, new byte[] { 0x41, OPERACE_TEST_PRISTROJE }, 4);
+                Testy.ZapisI2C(0x80, 0, new byte[] { 0x41, 0x20 }, 4);
 
                 Testy.MNastav(Tester.MERVST.MEE_V, 0);
 

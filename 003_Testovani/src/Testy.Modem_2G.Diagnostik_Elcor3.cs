@@ -862,7 +862,7 @@ namespace Testovani
                 wait.s(waitAfterSleep);
                 // Address 128 is the same 0x80 used above. The command is written between two
                 // waits so the board has settled before and after it.
-                ZapisI2C(128, 0x00, new byte[2] { 0x41, OPERACE_TEST_PRISTROJE }, 4);
+                ZapisI2C(128, 0x00, new byte[2] { 0x41, 0x20 }, 4);
                 wait.s(waitAfterSleep);
 
                 MNastav(Tester.MERVST.MERV_5, (byte)0);

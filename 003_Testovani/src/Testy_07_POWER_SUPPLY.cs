@@ -614,7 +614,7 @@ namespace Testovani
                 // INA readings are taken only after the EEPROM write and with the ZNastav(6.5,
                 // 3.3) supply set above, so moving this block earlier measures an unconfigured or
                 // unpowered chip.
-                ZapisI2C(0x80, 0xff, new byte[2] { 0x41, OPERACE_TEST_PRISTROJE }, 4);
+                ZapisI2C(0x80, 0xff, new byte[2] { 0x41, 0x20 }, 4);
                 wait.s(1);
                 CteniI2C(0x80, 0x02, ref readBytes, readBytes.Length, 4);
                 // The two bytes read back are combined by BuffToUInt16Otoc into one unsigned
