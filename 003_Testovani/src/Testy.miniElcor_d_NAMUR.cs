@@ -299,7 +299,7 @@ namespace Testovani
                 Modbus.ZapisRegModbus(Testy.usbC0, 5, 119, AdrModul, 23, 1, SECTION.Servisni, 5);	// reg 23	OP4		P23 = 5	ns_Delay	NS generator--servisni sekce se predava note: 'upraveny dodatecne parametry
                 Modbus.ZapisRegModbus(Testy.usbC0, 15, 119, AdrModul, 24, 1, SECTION.Servisni, 5);	// reg 24	OP5		P24 = 15	ns_Delay_Count	NS generator--servisni sekce se predava
                 Modbus.ZapisRegModbus(Testy.usbC0, 256, 119, AdrModul, 25, 1, SECTION.Servisni, 5);	// reg 25	OP6		P25 = 256	ns_IOBT			NS generator--servisni sekce se predava
-                Modbus.ZapisRegModbus(Testy.usbC0, 1280, 119, AdrModul, (ushort)OPERACE_PARAMETRIZACE2a, 1, SECTION.Servisni, 5);
+                Modbus.ZapisRegModbus(Testy.usbC0, 1280, 119, AdrModul, 46, 1, SECTION.Servisni, 5);
                 Modbus.ZapisRegModbus(Testy.usbC0, 0, 119, AdrModul, 43, 1, SECTION.Servisni, 5);
                 Modbus.ZapisRegModbus(Testy.usbC0, 0, 119, AdrModul, 44, 1, SECTION.Servisni, 5);
                 Modbus.ZapisRegModbus(Testy.usbC0, 0, 119, AdrModul, 45, 1, SECTION.Servisni, 5);

@@ -92,9 +92,9 @@ namespace Testovani
 				MODBUS.Modbus.ZapisRegModbus(usbC0, prazdne_koef, 131, AdrModul, 47, 10, MODBUS.SECTION.Tovarni, 2);//kal_koef
 				MODBUS.Modbus.ZapisRegModbus(usbC0, prazdne_koef, 131, AdrModul, 57, 10, MODBUS.SECTION.Tovarni, 2);//kal_koef
 				MODBUS.Modbus.ZapisRegModbus(usbC0, prazdne_koef, 131, AdrModul, 67, 10, MODBUS.SECTION.Tovarni, 2);//kal_koef
-				MODBUS.Modbus.ZapisRegModbus(usbC0, prazdne_koef, 131, AdrModul, (ushort)OPERACE_OZIVENI_PRISTROJE, 10, MODBUS.SECTION.Tovarni, 2);//kal_koef
+				MODBUS.Modbus.ZapisRegModbus(usbC0, prazdne_koef, 131, AdrModul, 77, 10, MODBUS.SECTION.Tovarni, 2);//kal_koef
 				frm.DotazStopTest();
-				MODBUS.Modbus.ZapisRegModbus(usbC0, 0, 131, AdrModul, (ushort)OPERACE_READ_SQL, 1, MODBUS.SECTION.Tovarni, 2);
+				MODBUS.Modbus.ZapisRegModbus(usbC0, 0, 131, AdrModul, regMSP.tepl_typ_vypoctu, 1, MODBUS.SECTION.Tovarni, 2);
 				MODBUS.Modbus.ZapisRegModbusVeris(usbC0, 0, 131, AdrModul, 88, MODBUS.SECTION.Tovarni, 2);
 				MODBUS.Modbus.ZapisRegModbusVeris(usbC0, 0, 131, AdrModul, 90, MODBUS.SECTION.Tovarni, 2);
 				MODBUS.Modbus.ZapisRegModbusVeris(usbC0, 0, 131, AdrModul, 92, MODBUS.SECTION.Tovarni, 2);
@@ -428,9 +428,9 @@ namespace Testovani
 				MODBUS.Modbus.ZapisRegModbusI2C(prazdne_koef, 131, AdrModul, 47, 10, MODBUS.SECTION.Tovarni, 2);//kal_koef
 				MODBUS.Modbus.ZapisRegModbusI2C(prazdne_koef, 131, AdrModul, 57, 10, MODBUS.SECTION.Tovarni, 2);//kal_koef
 				MODBUS.Modbus.ZapisRegModbusI2C(prazdne_koef, 131, AdrModul, 67, 10, MODBUS.SECTION.Tovarni, 2);//kal_koef
-				MODBUS.Modbus.ZapisRegModbusI2C(prazdne_koef, 131, AdrModul, (ushort)OPERACE_OZIVENI_PRISTROJE, 10, MODBUS.SECTION.Tovarni, 2);//kal_koef
+				MODBUS.Modbus.ZapisRegModbusI2C(prazdne_koef, 131, AdrModul, 77, 10, MODBUS.SECTION.Tovarni, 2);//kal_koef
 				frm.DotazStopTest();
-				MODBUS.Modbus.ZapisRegModbusI2C(6, 131, AdrModul, (ushort)OPERACE_READ_SQL, 1, MODBUS.SECTION.Tovarni, 2);
+				MODBUS.Modbus.ZapisRegModbusI2C(6, 131, AdrModul, regMSP.tepl_typ_vypoctu, 1, MODBUS.SECTION.Tovarni, 2);
 				MODBUS.Modbus.ZapisRegModbusVerisI2C(32000, 131, AdrModul, 88, MODBUS.SECTION.Tovarni, 2);
 				MODBUS.Modbus.ZapisRegModbusVerisI2C(0, 131, AdrModul, 90, MODBUS.SECTION.Tovarni, 2);
 				MODBUS.Modbus.ZapisRegModbusVerisI2C(0, 131, AdrModul, 92, MODBUS.SECTION.Tovarni, 2);
