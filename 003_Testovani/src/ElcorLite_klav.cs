@@ -74,7 +74,7 @@ namespace Testovani
                         new{ parametr="S1" ,Keyboard= 0x01, img= "ElcorLite_Klav1.png"}, 
                         new{ parametr="S4" ,Keyboard= 0x08, img= "ElcorLite_Klav4.png"}, 
                         new{ parametr="S3" ,Keyboard= 0x10, img= "ElcorLite_Klav3.png"},
-                        new{ parametr="S6" ,Keyboard= (int)OPERACE_TEST_PRISTROJE, img= "ElcorLite_Klav6.png"},
+                        new{ parametr="S6" ,Keyboard= 0x20, img= "ElcorLite_Klav6.png"},
                         new{ parametr="S5" ,Keyboard= 0x04, img= "ElcorLite_Klav5.png"}
                         ,new{ parametr="S2" ,Keyboard= 0x02, img= "ElcorLite_Klav2.png"}
                         };

@@ -326,7 +326,7 @@ namespace Testovani
                 else
                 {
                     par2.MaxCapacity = 16.8F;      //16630*0,573 //9540*0,573 = 5467 v konst. 16.8Ah   3AA
-                    par2.SelfDischargeCurrentDaily = (ushort)OPERACE_PO_LAKU; //16630/2/12 //9540/2/12 = 397 v konst 16.3Ah   //72 pro mikrotužku
+                    par2.SelfDischargeCurrentDaily = 52; //16630/2/12 //9540/2/12 = 397 v konst 16.3Ah   //72 pro mikrotužku
                 }
 
                 par2.batVoltageWarning = 2.2F; //4.3V je 1,44V
