@@ -22,7 +22,7 @@ namespace Testovani
             {
                 public const int EVC_ON = 96, GSM_ON = 80, PPZ_disle = 0x70, PPZ_disle_BAT = 0x170;
             }
-            const int OPERACE_PS_ON = OPERACE_EDT_INIC | 0x200;
+            const int OPERACE_PS_ON = 64 | 0x200;
 
             /// <summary>
             /// Measures the supply currents and voltages of the power board in one pass. Each
@@ -37,7 +37,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
                 MNastav(MERVST.LINK_ON, 0);
                 ZNastav(3, 4.2);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 wait.ms(1000);                  //cekani na ustaleni
                 BINNastav(OPERACE_PS_ON);       //za predpokladu ze je napajan pristroj nezapina se PS a tudiz neni nutna komunikace eEEPROM
                 MCtiWait(5000);        //cekani na odezvu od TP18
@@ -203,7 +203,7 @@ namespace Testovani
                 DMUXNastav(0, 3, 0, 0, 0, 0, 0, 0);
 
                 ZNastav(3, 0);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 MNastav(MERVST.LINE_OK, 0);
                 wait.ms(200);
                 double temp;
@@ -224,7 +224,7 @@ namespace Testovani
                 MUXNastav(MUX0.EXT_PWR_OFF, MUX1.PS_PI_EXT, MUX2.NO_SIGNAL, MUX3.EXT_PWR_OFF, MUX4.NO_SIGNAL, MUX5.NO_SIGNAL, MUX6.BAT_ON, MUX7.NO_SIGNAL);
                 DMUXNastav(0, 1, 0, 0, 0, 0, 0, 0);
 
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 MNastav(MERVST.LINE_OK, 0);
                 wait.ms(200);
                 MCti(out temp);
@@ -246,7 +246,7 @@ namespace Testovani
                 MUXNastav(MUX0.EXT_PWR_OFF, MUX1.NO_SIGNAL, MUX2.NO_SIGNAL, MUX3.EXT_PWR_ON, MUX4.NO_SIGNAL, MUX5.NO_SIGNAL, MUX6.BAT_ON, MUX7.NO_SIGNAL);
                 DMUXNastav(0, 0, 0, 3, 0, 0, 0, 0);
                 ZNastav(4, 5);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 MNastav(MERVST.LINE_OK, 0);
                 wait.ms(200);
                 BINNastav(KONT_OPERACE.PPZ_disle);
@@ -275,7 +275,7 @@ namespace Testovani
                 MUXNastav(MUX0.EXT_PWR_OFF, MUX1.NO_SIGNAL, MUX2.NO_SIGNAL, MUX3.EXT_PWR_OFF, MUX4.NO_SIGNAL, MUX5.MUX4, MUX6.BAT_ON, MUX7.SYSTEM_ON);   //RiZ/ZAT vystupuje z AP2 (MUX7), proto je potreba nechat vystup s MUX7.SYSTEM_ON, aby se vizualizoval logicky stav z APT
                 DMUXNastav(0, 0, 0, 0, 0, 4, 0, 0);
                 ZNastav(3, 0);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 MNastav(MERVST.LINE_OK, 0);
                 wait.ms(200);
                 BINNastav(KONT_OPERACE.PPZ_disle);
@@ -350,7 +350,7 @@ namespace Testovani
                 MUXNastav(MUX0.EXT_PWR_OFF, MUX1.NO_SIGNAL, MUX2.NO_SIGNAL, MUX3.EXT_PWR_OFF, MUX4.TXD_TEST, MUX5.RXD_TEST, MUX6.NO_SIGNAL, MUX7.NO_SIGNAL);
                 DMUXNastav(0, 0, 0, 0, 6, 1, 0, 0);
                 ZNastav(3, 0);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 wait.ms(200);
                 BINNastav(KONT_OPERACE.PPZ_disle);
                 wait.ms(1000);
