@@ -283,8 +283,8 @@ namespace Testovani
                 // The value is rounded to 5 decimals and stored as both MIN and MAX, so the table
                 // limits decide pass or fail.
                 double frequency = Math.Round(Mer10s_periodu(), 5);
-                frm.Uloz_do_table(testname, frequency.ToString(), repeatCom);
-                frm.Uloz_do_table("RTC_10s_MAX", frequency.ToString(), repeatCom); // Max = Min
+                frm.Uloz_do_table(testname, frequency.ToString(), 10);
+                frm.Uloz_do_table("RTC_10s_MAX", frequency.ToString(), 10); // Max = Min
             }
 
             // pali MSP430 

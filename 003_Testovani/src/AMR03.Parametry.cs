@@ -395,8 +395,8 @@ namespace Testovani
 				// One rounded measurement is stored as both MIN and MAX.
 				double tempdouble = Math.Round(Mer10s_periodu(), 5);
 
-				frm.Uloz_do_table(testName, tempdouble.ToString(), repeatCom);
-				frm.Uloz_do_table("RTC_10s_MAX", tempdouble.ToString(), repeatCom);
+				frm.Uloz_do_table(testName, tempdouble.ToString(), 10);
+				frm.Uloz_do_table("RTC_10s_MAX", tempdouble.ToString(), 10);
 			}
 		}
 	}

@@ -236,7 +236,7 @@ namespace Testovani
                     if (frm.StopTest) { break; }
                     try
                     {
-                        Modbus.ZapisRegModbusTunel(usbC0, 4, OPERACE_PARAMETRIZACE2, (byte)AdrModul, repeatCom, 1, SECTION.Tovarni);
+                        Modbus.ZapisRegModbusTunel(usbC0, 4, OPERACE_PARAMETRIZACE2, (byte)AdrModul, 10, 1, SECTION.Tovarni);
                     }
                     catch (Exception)
                     {
