@@ -275,7 +275,7 @@ namespace Testovani
                 ZNastav(0, 5);
 
                 // The test instrument is switched on only after the supply and routing are set.
-                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE)); // test pristroje on
+                BINNastav((ushort)BINPIN.BIN5); // test pristroje on
                 wait.ms(1000);
 
                 MCti(out double value);
@@ -293,7 +293,7 @@ namespace Testovani
                 DMUXNastav(4, 0, 0, 0, 0, 0, 0, 0);    // pracovní = BAT + DC_in
                 MNastav(MERVST.Napeti);
                 ZNastav(0, 4.1);
-                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE)); // test pristroje on
+                BINNastav((ushort)BINPIN.BIN5); // test pristroje on
                 wait.ms(500);
 
                 MCti(out double value);
@@ -335,7 +335,7 @@ namespace Testovani
                 ZNastav(5, 4.5);
                 // Both overvoltage routines start from the same supply and init state, so the ON
                 // readings can be compared.
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN6, true);
                 wait.ms(1000);
 
                 //napětí na Q6 - test prepeti D6
@@ -423,7 +423,7 @@ namespace Testovani
             private static void Prepeti_D7_U11_Q8()
             {
                 ZNastav(5, 4.5);
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN6, true);
                 wait.ms(1000);
 
                 //napětí na Q8 - test prepeti D7

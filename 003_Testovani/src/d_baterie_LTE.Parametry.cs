@@ -218,7 +218,7 @@ namespace Testovani
                 // DMUX channel 0 at 7, with the SNIMEJ_IZD input set, is the same setup every
                 // KALIBZ0P routine uses before KalibZ0q.
                 Testy.DMUXNastav(7, 0, 0, 0, 0, 0, 0, 0);
-                Testy.BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);
+                Testy.BINNastav(Tester.BINPIN.BIN6, true);
                 Testy.ZNastav(6.0, 0.0);
                 Testy.BINNastav(Tester.BINPIN.SNIMEJ_IZD, true);
                 Testy.MNastav(MERVST.NAPETI_DC, 0);
@@ -370,7 +370,7 @@ namespace Testovani
                     MUX4.AGND___FV3V3, MUX5.AGND___R47,
                     MUX6.NAP_6__AGND, MUX7.AGND___R49);
                 Testy.DMUXNastav(7, 0, 0, 0, 0, 0, 0, 0);
-                Testy.BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);
+                Testy.BINNastav(Tester.BINPIN.BIN6, true);
                 Testy.ZNastav(3.5, 0.0);
                 Testy.BINNastav(Tester.BINPIN.SNIMEJ_IZD, true);
                 Testy.MNastav(MERVST.NAPETI_DC, 0);
@@ -459,7 +459,7 @@ namespace Testovani
                     MUX4.AGND___FV3V3, MUX5.AGND___R47,
                     MUX6.NAP_6__AGND, MUX7.AGND___R49);
                 Testy.DMUXNastav(7, 0, 0, 0, 0, 0, 0, 0);
-                Testy.BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);
+                Testy.BINNastav(Tester.BINPIN.BIN6, true);
                 Testy.ZNastav(4.0, 0.0);
                 Testy.BINNastav(Tester.BINPIN.SNIMEJ_IZD, true); // to je pro kalibraci Z0
                 Testy.MNastav(MERVST.NAPETI_DC, 0);
@@ -520,7 +520,7 @@ namespace Testovani
                     MUX4.AGND___FV3V3, MUX5.AGND___R47,
                     MUX6.NAP_6__AGND, MUX7.AGND___R49);
                 Testy.DMUXNastav(7, 0, 0, 0, 0, 0, 0, 0);
-                Testy.BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);
+                Testy.BINNastav(Tester.BINPIN.BIN6, true);
                 Testy.ZNastav(6.5, 0.0);
                 Testy.BINNastav(Tester.BINPIN.SNIMEJ_IZD, true); // to je pro kalibraci Z0
                 Testy.MNastav(MERVST.NAPETI_DC, 0);

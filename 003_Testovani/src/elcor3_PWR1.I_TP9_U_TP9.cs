@@ -26,7 +26,7 @@ namespace Testovani
                 // which is the reverse of U_TP9_14V_MIN.
                 ZNastav(0, 10);              // I-max pro 5 ampérů (zatížení 2Ohm)
                 BINNastav(BINPIN.BATTERY_OFF, true);
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC,   true);
+                BINNastav(Tester.BINPIN.BIN6,   true);
 
                 MNastav(MERVST.R50, 0); //DC0.3
                 // The one-second wait lets the shorted output settle before the R50 range is read.

@@ -240,9 +240,9 @@ namespace Testovani
                 wait.ms(100);
                 // EDT_inic is set before Test_pristroje, with a short gap between them. The 1 s
                 // wait lets the board's test program start before current is read.
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true); // EDT_inic na 1
+                BINNastav(Tester.BINPIN.BIN6, true); // EDT_inic na 1
                 wait.ms(10);
-                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true); // Test_pristroje na 1
+                BINNastav(Tester.BINPIN.BIN5, true); // Test_pristroje na 1
                 wait.ms(1000); // cekani na spusteni testr programu v Helisovi
                 MNastav(MERICPRUD.I_ZATEZ_prud_I, 0);
                 wait.ms(100);
@@ -289,7 +289,7 @@ namespace Testovani
                 string nazev = "PWR3_U_TP6_MIN";
                 MUXNastav(MUX0.XXX, MUX1.XXX, MUX2.XXX, MUX3.XXX, MUX4.XXX, MUX5.XXX, MUX6.KALIBRACE2, MUX7.TP3);
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 2);
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true); // EDT_inic na 1
+                BINNastav(Tester.BINPIN.BIN6, true); // EDT_inic na 1
                 MNastav(MERICPRUD.vyp, 0);
                 wait.ms(1000);
 

@@ -219,9 +219,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
                 ZNastav(15, 0);
                 wait.ms(100);
-                // The pin comes from an integer constant cast to BINPIN, unlike the named pins
-                // used elsewhere.
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 MNastav(MERVST.I_10, 0);  wait.ms(1000);
 
                 double value;
@@ -264,7 +262,7 @@ namespace Testovani
                 MUXNastav(MUX0.NoConn, MUX1.NoConn, MUX2.BIT1, MUX3.BIT1, MUX4.NoConn, MUX5.NoConn, MUX6.BIT1, MUX7.NoConn);
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
                 ZNastav(12, 3.3);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true); wait.ms(1000);
+                BINNastav(BINPIN.BIN5, true); wait.ms(1000);
 
                 uint serialNumber = System.Convert.ToUInt32(frm.txtVyrC.Text);
                 ushort PCBverReal = HeliosVER_DPS();
@@ -291,7 +289,7 @@ namespace Testovani
                 double value = KalibZ0q(10, 0.2);
                 
                 ZNastav(10, 0);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 frm.Uloz_do_table(testName, value.ToString(), 2);
 
                 testName = "U_TP7_10V_MIN";
@@ -377,7 +375,7 @@ namespace Testovani
                 double value = KalibZ0q(12, 0.2);
 
                 ZNastav(12, 0);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 frm.Uloz_do_table(testName, value.ToString(), 2);
 
                 testName = "I_ZATEZ_12V_MIN";
@@ -424,7 +422,7 @@ namespace Testovani
                 MUXNastav(MUX0.NoConn, MUX1.NoConn, MUX2.BIT1, MUX3.BIT1, MUX4.NoConn, MUX5.NoConn, MUX6.BIT1, MUX7.NoConn);
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
                 ZNastav(12, 3.3);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true); wait.ms(1000);
+                BINNastav(BINPIN.BIN5, true); wait.ms(1000);
 
                 uint serialNumber = System.Convert.ToUInt32(frm.txtVyrC.Text);
                 ushort PCBverReal = HeliosVER_DPS();

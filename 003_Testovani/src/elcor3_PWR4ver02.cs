@@ -435,9 +435,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
 
                 ZNastav(5.0, 0);
-                // The pin number comes from OPERACE_TEST_PRISTROJE cast to BINPIN, not from a
-                // named pin.
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
 
                 wait.ms(1000);
                 BINNastav(BINPIN.PORT1_PIN0_99m2222, true);

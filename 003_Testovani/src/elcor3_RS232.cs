@@ -173,9 +173,7 @@ namespace Testovani
                 ZNastav(3.3, 5);
                 //nastaveni binarnich linek                              D10:RESERVED1:D0
                 BINNastav(BINPIN.B_RESERVED1, true);
-                // OPERACE_TEST_PRISTROJE is cast to BINPIN, so its value must match a valid binary
-                // line.
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 //otevreni komunikace
                 usbC0.Open_Desc("PPZ148C0", 9600);
                 // Both channels must run at the same baud rate, or the loopback fails.
@@ -315,7 +313,7 @@ namespace Testovani
                 ZNastav(3.3, 5);
                 BINNastav(BINPIN.B_RESERVED1, true);
                 //vypnutí UART pro mereni tester
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 //cekani na ustaleni
                 wait.ms(500);
 
@@ -370,7 +368,7 @@ namespace Testovani
                 MUXNastav(MUX0.M_MUX0_COM4, MUX1.M_MUX1_UREFEXT0, MUX2.M_MUX2_I2C_SCL, MUX3.M_MUX3_COM45, MUX4.M_MUX4_IGENEXT0, MUX5.M_MUX5_IGENEXT1, MUX6.M_MUX6_INNONC, MUX7.M_MUX7_TAUXEXT1);
                 DMUXNastav(DMUX_RLY_6, DMUX_RLY_0, DMUX_RLY_6, DMUX_RLY_4, DMUX_RLY_0, DMUX_RLY_0, DMUX_RLY_6, DMUX_RLY_0);
                 ZNastav(3.3, 0);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 wait.ms(1000);
 
 
@@ -398,7 +396,7 @@ namespace Testovani
                 MUXNastav(MUX0.M_MUX0_COM4, MUX1.M_MUX1_UREFEXT0, MUX2.M_MUX2_I2C_SCL, MUX3.M_MUX3_COM45, MUX4.M_MUX4_IGENEXT0, MUX5.M_MUX5_IGENEXT1, MUX6.M_MUX6_INNONC, MUX7.M_MUX7_TAUXEXT1);
                 DMUXNastav(DMUX_RLY_6, DMUX_RLY_0, DMUX_RLY_6, DMUX_RLY_4, DMUX_RLY_0, DMUX_RLY_0, DMUX_RLY_6, DMUX_RLY_0);
                 ZNastav(3.3, 0);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 wait.ms(1000);
 
                 jbzInf.moduleInfo.serialNo = Convert.ToUInt32(frm.txtVyrC.Text);
@@ -427,7 +425,7 @@ namespace Testovani
                 MUXNastav(MUX0.M_MUX0_COM4, MUX1.M_MUX1_UREFEXT0, MUX2.M_MUX2_I2C_SCL, MUX3.M_MUX3_COM45, MUX4.M_MUX4_IGENEXT0, MUX5.M_MUX5_IGENEXT1, MUX6.M_MUX6_INNONC, MUX7.M_MUX7_TAUXEXT1);
                 DMUXNastav(DMUX_RLY_6, DMUX_RLY_0, DMUX_RLY_6, DMUX_RLY_4, DMUX_RLY_0, DMUX_RLY_0, DMUX_RLY_6, DMUX_RLY_0);
                 ZNastav(3.3, 0);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 wait.ms(1000);
 
                 //rozparsovani dat

@@ -122,7 +122,7 @@ namespace Testovani
 				Testy.wait.ms(1000);
 				// This pin stays raised through the 2.5 V and Q1 to Q3 readings that follow, until
 				// OdpojSignal clears all pins.
-				Testy.BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
+				Testy.BINNastav(Tester.BINPIN.BIN5, true);
 
 				Testy.MCti(out CurrentI);
 				Testy.frm.Uloz_do_table(TestName, CurrentI.ToString(), 2);
@@ -213,7 +213,7 @@ namespace Testovani
 				Testy.ZNastav(3.6, 0.0);                          // Set source (VCC = 3.6V)
 				Testy.MNastav(MERVST.MERENI_ODBERU, 0);
 				Testy.wait.ms(500);
-				Testy.BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);				//  Tester inicializuje EDT -> zapojim zatezovy odpor
+				Testy.BINNastav(Tester.BINPIN.BIN6, true);				//  Tester inicializuje EDT -> zapojim zatezovy odpor
 				Testy.wait.ms(1000);
 
 				Testy.MCti(out CurrentI);
@@ -362,7 +362,7 @@ namespace Testovani
 				Testy.MUXNastav(MUX0.TESTPIN, MUX1.W_N01, MUX2.W_N01, MUX3.W_N01, MUX4.W_N01, MUX5.W_N01, MUX6.W_N08, MUX7.W_N01);
 				Testy.DMUXNastav(Tester.DMUX0.K_KALIBZ, 0, 0, 0, 0, 0, 2, 0);
 				Testy.BINNastav(Tester.BINPIN.LOAD_TOP, true);					// Aktivuj LOAD_TOP
-				Testy.BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);									// Cislicovy loader ON
+				Testy.BINNastav(Tester.BINPIN.BIN6, true);									// Cislicovy loader ON
 				Testy.MNastav(MERVST.MODE_MERENI_SVORKOVNICOVE, 0);
 				Testy.wait.ms(2000);
 
@@ -396,14 +396,14 @@ namespace Testovani
 				Testy.frm.Uloz_do_table("U_BAT2_J5_MAX", CurrentI.ToString(), 1);
 				// The EDT pin is dropped before the short-circuit step so the load and the short
 				// are not applied together.
-				Testy.BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, false);
+				Testy.BINNastav(Tester.BINPIN.BIN6, false);
 
 				// Testovani zkratem
 				TestName = "I_ZKRAT2_MIN";
 
 				Testy.MUXNastav(MUX0.TESTPIN, MUX1.W_N01, MUX2.W_N01, MUX3.W_N01, MUX4.W_N01, MUX5.W_N01, MUX6.W_N08, MUX7.W_N01);
 				Testy.DMUXNastav(Tester.DMUX0.K_KALIBZ, 0, 0, 0, 0, 0, 2, 0);
-				Testy.BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);                    // Test ZKRATEM zatez. odp
+				Testy.BINNastav(Tester.BINPIN.BIN5, true);                    // Test ZKRATEM zatez. odp
 				Testy.MNastav(MERVST.MODE_MERENI_SVORKOVNICOVE, 0);
 				Testy.wait.ms(1000);
 				Testy.MCti(out CurrentI);			// Testovani zkratem
@@ -449,7 +449,7 @@ namespace Testovani
 				Testy.MUXNastav(MUX0.TESTPIN, MUX1.W_N01, MUX2.W_N01, MUX3.W_N01, MUX4.W_N01, MUX5.W_N01, MUX6.W_N01, MUX7.W_N01);
 				Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
 				Testy.MNastav(MERVST.MODE_ZKRAT, 0);
-				Testy.BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);					//  Tester inicializuje EDT -> zapojim zatezovy odpor
+				Testy.BINNastav(Tester.BINPIN.BIN6, true);					//  Tester inicializuje EDT -> zapojim zatezovy odpor
 				Testy.wait.ms(1200);
 				Testy.MCti(out CurrentI);
 				Testy.frm.Uloz_do_table(TestName, CurrentI.ToString(), 2);
@@ -776,7 +776,7 @@ namespace Testovani
 				Testy.MUXNastav(MUX0.W_N01, MUX1.W_N01, MUX2.W_N07, MUX3.W_N07, MUX4.W_N01, MUX5.W_N01, MUX6.W_N07, MUX7.W_N01);
 				Testy.DMUXNastav(0, 0, Tester.DMUX2.I2C, Tester.DMUX3.CH3, 0, 0, Tester.DMUX6.I2C, 0);
 				Testy.ZNastav(3.3, 3.3);							// Set source (VCC = 3.3V)
-				Testy.BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
+				Testy.BINNastav(Tester.BINPIN.BIN5, true);
 				Testy.BINNastav(Tester.BINPIN.LOAD_I2C, true);									//  I2C ani spinaji externi loady
 				Testy.wait.ms(1000);
 

@@ -84,7 +84,7 @@ namespace Testovani
                 MUXNastav(MUX0.ZADNY, MUX1.ZADNY, MUX2.U, MUX3.U, MUX4.ZADNY, MUX5.ZADNY, MUX6.U, MUX7.ZADNY);
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
                 ZNastav(3.3, 3.3);
-                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
+                BINNastav((ushort)BINPIN.BIN5);
                 // CV_VZG must be on before the 1 s wait so the EEPROM is powered when the writes
                 // start.
                 BINNastav(BINPIN.CV_VZG, true);
@@ -117,7 +117,7 @@ namespace Testovani
                 byte[] nactena = new byte[write_M24C01.moduleInfo.GetStructSize()];
                 MUXNastav(MUX0.ZADNY, MUX1.ZADNY, MUX2.U, MUX3.U, MUX4.ZADNY, MUX5.ZADNY, MUX6.U, MUX7.ZADNY);
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
-                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
+                BINNastav((ushort)BINPIN.BIN5);
                 ZNastav(0, 3.3);
                 wait.ms(1000);
                 write_M24C01.moduleInfo.serialNo = Convert.ToUInt32(frm.txtVyrC.Text);
@@ -148,7 +148,7 @@ namespace Testovani
                 MUXNastav(MUX0.ZADNY, MUX1.ZADNY, MUX2.U, MUX3.U, MUX4.ZADNY, MUX5.ZADNY, MUX6.U, MUX7.ZADNY);
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
                 ZNastav(3.3, 3.3);
-                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
+                BINNastav((ushort)BINPIN.BIN5);
                 BINNastav(BINPIN.CV_VZG, true);
                 wait.ms(1000);
                 // Precondition for reading: if this probe of the EEPROM address fails, an ERR is
@@ -191,7 +191,7 @@ namespace Testovani
                 byte[] nactena = new byte[odczytywane.moduleInfo.GetStructSize()];
                 MUXNastav(MUX0.ZADNY, MUX1.ZADNY, MUX2.U, MUX3.U, MUX4.ZADNY, MUX5.ZADNY, MUX6.U, MUX7.ZADNY);
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
-                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
+                BINNastav((ushort)BINPIN.BIN5);
                 ZNastav(0, 3.3);
                 wait.ms(1000);
                 oczekiwane.moduleInfo.serialNo = Convert.ToUInt32(frm.txtVyrC.Text);
@@ -222,7 +222,7 @@ namespace Testovani
                 MUXNastav(MUX0.V, MUX1.ZADNY, MUX2.ZADNY, MUX3.ZADNY, MUX4.ZADNY, MUX5.ZADNY, MUX6.GND, MUX7.ZADNY);
                 DMUXNastav(7, 0, 0, 0, 0, 0, 0, 0);
                 ZNastav(3.3, 3.3);
-                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
+                BINNastav((ushort)BINPIN.BIN5);
                 BINNastav(BINPIN.CV_VZG, true);
                 MNastav(MERVST.U_CC, 0);
                 wait.ms(1000);
@@ -239,7 +239,7 @@ namespace Testovani
                 nazev = "IKL_VCC_MIN";
                 MUXNastav();
                 DMUXNastav();
-                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
+                BINNastav((ushort)BINPIN.BIN5);
                 ZNastav(3.3, 3.3);
                 wait.ms(1000);
                 // The load switch is turned on only after the supply has settled, so start-up
@@ -278,7 +278,7 @@ namespace Testovani
                 DMUXNastav();
                 // Only the first supply output is used here, and the second is held at 0 V.
                 ZNastav(3.6, 0);
-                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
+                BINNastav((ushort)BINPIN.BIN5);
                 BINNastav(BINPIN.CV_VZG, true);
                 wait.ms(1000);
                 // JINF stays set for all the following steps of this method. Only the supply
@@ -355,7 +355,7 @@ namespace Testovani
                 MUXNastav();
                 DMUXNastav();
                 ZNastav(3.3, 0);
-                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
+                BINNastav((ushort)BINPIN.BIN5);
                 BINNastav(BINPIN.CV_VZG, true);
                 wait.ms(1000);
                 BINNastav((ushort)BINPIN.CV_VZGR);
@@ -452,7 +452,7 @@ namespace Testovani
             private static void BAT_ZKRAT_MIN()
             {
                 String nazev = "BAT_ZKRAT_MIN";
-                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
+                BINNastav((ushort)BINPIN.BIN5);
                 MUXNastav(MUX0.V, MUX1.ZADNY, MUX2.ZADNY, MUX3.ZADNY, MUX4.ZADNY, MUX5.ZADNY, MUX6.GND, MUX7.ZADNY);
                 DMUXNastav(7, 0, 0, 0, 0, 0, 2, 0);
                 wait.ms(100);
@@ -472,7 +472,7 @@ namespace Testovani
             private static void BAT_U_OUT_MIN()
             {
                 String nazev = "BAT_U_OUT_MIN";
-                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
+                BINNastav((ushort)BINPIN.BIN5);
                 MUXNastav(MUX0.V, MUX1.ZADNY, MUX2.ZADNY, MUX3.ZADNY, MUX4.ZADNY, MUX5.ZADNY, MUX6.GND, MUX7.ZADNY);
                 DMUXNastav();
                 MNastav(MERVST.U_CC, 0);
@@ -487,7 +487,7 @@ namespace Testovani
             private static void BAT_I_ZAT_MIN()
             {
                 String nazev = "BAT_I_ZAT_MIN";
-                BINNastav((ushort)((BINPIN)OPERACE_TEST_PRISTROJE));
+                BINNastav((ushort)BINPIN.BIN5);
                 MUXNastav(MUX0.V, MUX1.ZADNY, MUX2.ZADNY, MUX3.ZADNY, MUX4.ZADNY, MUX5.ZADNY, MUX6.GND, MUX7.ZADNY);
                 DMUXNastav(7, 0, 0, 0, 0, 0, 2, 0);
                 wait.ms(100);

@@ -76,7 +76,7 @@ namespace Testovani
                 // Sets the first supply to 4.1 V before the init operation is switched on, so the
                 // corrector starts from external power.
                 ZNastav(4.1, 0);
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN6, true);
                 // Two seconds lets the device boot and notice the external power before it is
                 // polled.
                 wait.s(2);

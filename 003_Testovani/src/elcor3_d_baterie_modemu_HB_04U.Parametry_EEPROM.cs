@@ -297,7 +297,7 @@ namespace Testovani
                 DMUXNastav(7, 0, 7, 0, 0, 0, 0, 0);
                 ZNastav(5, 0);
                 BINNastav(OPERACE_X6, true);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 BINNastav(OPERACE_CAP_MODUL, true);
                 MNastav(MERVST.RESISTANCE, 0);
 

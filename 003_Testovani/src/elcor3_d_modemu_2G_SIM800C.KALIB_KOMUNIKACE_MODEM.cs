@@ -284,10 +284,10 @@ namespace Testovani
                 ZNastav(5.5, 0);
                 wait.ms(1000);
 
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);             //Operacni REZIM na DPS spotřebičem je test přístroje
+                BINNastav(BINPIN.BIN5, true);             //Operacni REZIM na DPS spotřebičem je test přístroje
 
                 nazevRadkuPoznamky = "U_NAP38_5V5_MIN";
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);         //EDT_INIT na DPS spotřebičem je test přístroje
+                BINNastav(BINPIN.BIN6, true);         //EDT_INIT na DPS spotřebičem je test přístroje
                 wait.ms(500);
                 BINNastav(BINPIN.OPERACE_PROVEDENA_OK, true);
                 //MUXNastav(NapPrip, Nap38V_Prip, TP8, TP9, TP10, TP11, TP12, NapUlozeni)
@@ -451,7 +451,7 @@ namespace Testovani
                 ZNastav(3.3, 0);
                 BINNastav(BINPIN.CTI_SN_ZPET, true);
                 wait.ms(500);
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN6, true);
                 wait.ms(100);
                 //MUXNastav(NapPrip, Nap38V_Prip, TP8, TP9, TP10, TP11, TP12, NapUlozeni)
                 MUXNastav(MUX0.x, MUX1.x, MUX2.x, MUX3._3, MUX4._2, MUX5.x, MUX6.x, MUX7._1);
@@ -541,7 +541,7 @@ namespace Testovani
                 //DMUXNastav(NapPrip, Nap38V_Prip, TP8, TP9, TP10, TP11, TP12, NapUlozeni)
                 DMUXNastav(0, 0, 0, 3, 0, 1, 0, 0);
                 ZNastav(3.3, 4.5);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 wait.ms(500);
                 BINNastav(BINPIN.PWR_ON_KEY, true);
                 // The power key is held for 10 ms only, giving a short pulse to the board.
@@ -580,7 +580,7 @@ namespace Testovani
                 //DMUXNastav(NapPrip, Nap38V_Prip, TP8, TP9, TP10, TP11, TP12, NapUlozeni)
                 DMUXNastav(0, 0, 0, 1, 0, 4, 0, 0);
                 ZNastav(3.3, 4.5);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 wait.ms(500);
                 // Same 10 ms power key pulse as the U1 test.
                 BINNastav(BINPIN.PWR_ON_KEY, true);

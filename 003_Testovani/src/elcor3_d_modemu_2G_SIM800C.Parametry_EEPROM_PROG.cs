@@ -81,7 +81,7 @@ namespace Testovani
                     DMUX.CH0DIS,
                     DMUX.CH0DIS);
                 MNastav(Tester.MERVST.U7_NAP_3p6, 0);
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, false);//OFF/ON
+                BINNastav(Tester.BINPIN.BIN6, false);//OFF/ON
                 wait.ms(500);
                 MCti(out d_V);
                 frm.Uloz_do_table(parametr, d_V.ToString(), 2);
@@ -105,7 +105,7 @@ namespace Testovani
                     DMUX.CH0DIS,
                     DMUX.CH0DIS);
                 MNastav(Tester.MERVST.U7_NAP_3p6, 0);
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);//OFF/ON
+                BINNastav(Tester.BINPIN.BIN6, true);//OFF/ON
                 wait.ms(500);
                 MCti(out d_V);
                 frm.Uloz_do_table(parametr, d_V.ToString(), 2);
@@ -154,7 +154,7 @@ namespace Testovani
                     DMUX.CH0DIS,
                     DMUX.CHIN_U5);
                 MNastav(Tester.MERVST.U7_NAP_3p6, 0);
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, false);//OFF/ON
+                BINNastav(Tester.BINPIN.BIN6, false);//OFF/ON
                 wait.ms(500);
                 MCti(out d_V);
                 frm.Uloz_do_table(parametr, d_V.ToString(), 2);
@@ -178,7 +178,7 @@ namespace Testovani
                     DMUX.CH0DIS,
                     DMUX.CHIN_U5);
                 MNastav(Tester.MERVST.U7_NAP_3p6, 0);
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);//OFF/ON
+                BINNastav(Tester.BINPIN.BIN6, true);//OFF/ON
                 wait.ms(500);
                 MCti(out d_V);
                 frm.Uloz_do_table(parametr, d_V.ToString(), 2);
@@ -229,7 +229,7 @@ namespace Testovani
                     DMUX.CHIN_U7_U5,
                     DMUX.CH0DIS,
                     DMUX.CH0DIS);
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, false);//OFF/ON
+                BINNastav(Tester.BINPIN.BIN6, false);//OFF/ON
                 wait.ms(500);
                 // For TP7 the meter range is set after the output has settled, with an extra 100
                 // ms so the meter itself can settle.
@@ -242,7 +242,7 @@ namespace Testovani
                 parametr = "U_TP7_ON_MIN";
                 // The path is the same as for the OFF reading just before, so only the output
                 // changes state.
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);//OFF/ON
+                BINNastav(Tester.BINPIN.BIN6, true);//OFF/ON
                 wait.ms(500);
                 MCti(out d_V);
                 frm.Uloz_do_table(parametr, d_V.ToString(), 2);

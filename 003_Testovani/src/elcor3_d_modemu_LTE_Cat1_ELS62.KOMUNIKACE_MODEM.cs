@@ -67,7 +67,7 @@ namespace Testovani
                 ZNastav(5.0, 4.5);
 
                 BINNastav(BIN_PIN.BIN7, true);          // BIN7 EXT PWR
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);      // BIN11 Spust
+                BINNastav(BINPIN.BIN6, true);      // BIN11 Spust
 
                 // The 1 s pause lets the board start after external power and the start signal
                 // before the first reading.
@@ -107,9 +107,9 @@ namespace Testovani
                 if (verDPS < 3)
                 {
                     wait.ms(200);
-                    BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);      // BIN10 Vyzvednuti modemu z dosedu - odpojeni napeti na T12
+                    BINNastav(BINPIN.BIN5, true);      // BIN10 Vyzvednuti modemu z dosedu - odpojeni napeti na T12
                     wait.ms(10);
-                    BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, false);      // BIN10 Vyzvednuti modemu z dosedu - odpojeni napeti na T12
+                    BINNastav(BINPIN.BIN5, false);      // BIN10 Vyzvednuti modemu z dosedu - odpojeni napeti na T12
                 }
                 else
                 {
@@ -192,7 +192,7 @@ namespace Testovani
                 // shortened.
                 wait.ms(1000); // musí mí 1000 
 
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);  // BIN11 Spust
+                BINNastav(BINPIN.BIN6, true);  // BIN11 Spust
                 wait.ms(1000);
 
                 par = "U_NAP38_5V5_MIN";

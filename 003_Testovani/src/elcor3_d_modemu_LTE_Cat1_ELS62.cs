@@ -533,7 +533,7 @@ namespace Testovani
       {
         ZNastav(5, 4.5);
         BINNastav(BINPIN.U33GPIO0_EDT, true);
-        BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+        BINNastav(BINPIN.BIN6, true);
         wait.ms(1000);
                 
         // 2.c -5 Ohm
@@ -571,9 +571,9 @@ namespace Testovani
           // zrušit pull-up, čímž se sám modem odpojí, pokud nemá napájecí proud
           // nastavit na obou stranách výstupní hodnoty, chceme na delší dobu izolaci modemu
           wait.ms(200);
-          BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+          BINNastav(BINPIN.BIN5, true);
           wait.ms(10);
-          BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, false);
+          BINNastav(BINPIN.BIN5, false);
         }
         else // verze DPS 2.1
         {

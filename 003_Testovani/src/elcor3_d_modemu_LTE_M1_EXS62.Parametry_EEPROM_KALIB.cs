@@ -547,10 +547,10 @@ namespace Testovani
                 // 5.5 V and then at 3 V.
                 ZNastav(5.5, 0);
                 wait.ms(1000);
-                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(Tester.BINPIN.BIN5, true);
 
                 param_name = "U_NAP38_5V5_MIN";
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(Tester.BINPIN.BIN6, true);
                 wait.ms(500);
                 BINNastav(Tester.BINPIN.ONU2, true);
                 MUXNastav(MUX0.nutne, MUX1.nejde, MUX2.nutne, MUX3.nutne, MUX4.nutne, MUX5.nutne, MUX6.UI1nap, MUX7.nutne);

@@ -296,7 +296,7 @@ namespace Testovani
                 // I_ZATEZ_MIN,MAX
                 par = "I_ZATEZ_MIN";
                 BINNastav(BIN_PIN.BIN4, true);             //BIN4 UVEN Solar - Napájení odpojit po ukončení testu
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);  // BIN11 Spust
+                BINNastav(BINPIN.BIN6, true);  // BIN11 Spust
                 BINNastav(BIN_PIN.BIN10, true);            //BIN10 Zap. bateria
                 wait.ms(100);
 

@@ -332,8 +332,8 @@ namespace Testovani
                 // The steps from here to the first reading must keep their order: the 12 V supply,
                 // then the test and initialisation modes, then output n8 and the EXTB input.
                 BINNastav(_A0_n1_PLUS_12V, true);
-                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(Tester.BINPIN.BIN5, true);
+                BINNastav(Tester.BINPIN.BIN6, true);
                 BINNastav(_A1_n8, true);
                 BINNastav(_A3_n1_Vstup_EXTB, true);
 
@@ -351,9 +351,9 @@ namespace Testovani
 
                 //zapojeni cidla
                 name = "CIDLO1_ON_MIN";
-                // Dropping OPERACE_EDT_INIC is the only change from the previous step. The ON
+                // Dropping BIN6 is the only change from the previous step. The ON
                 // reading therefore differs from the OFF reading only by that signal.
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, false);
+                BINNastav(Tester.BINPIN.BIN6, false);
 
                 MNastav(MERVST.U, 0);
                 wait.ms(500);
@@ -467,7 +467,7 @@ namespace Testovani
 
             /// <summary>
             /// Does for sensor 3 what the sensor 1 method does, with different channels. Here the
-            /// ON step switches off _A1_n8 instead of OPERACE_EDT_INIC.
+            /// ON step switches off _A1_n8 instead of BIN6.
             /// </summary>
             static void CIDLO3_OFF_MIN()
             {
@@ -479,8 +479,8 @@ namespace Testovani
                 DMUXNastav(0, Proud_5mA, 0, 0, 0, 0, 0, 0);  //I_PROUD_SET                    
                 ZNastav(3.3, 0.0); //Um_Vcc_ZTP81  PUP_VCC
                 BINNastav(_A0_n1_PLUS_12V, true);
-                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true);
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(Tester.BINPIN.BIN5, true);
+                BINNastav(Tester.BINPIN.BIN6, true);
                 BINNastav(_A1_n8, true);
                 BINNastav(_A3_n1_Vstup_EXTB, true);
                 MNastav(MERVST.U, 0);

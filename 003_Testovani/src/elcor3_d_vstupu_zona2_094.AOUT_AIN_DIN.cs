@@ -82,7 +82,7 @@ namespace Testovani
 
         // Releasing this output moves the module into backup supply. The 1000 ms wait lets the
         // changeover finish before the power-down signal is measured.
-        BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, false);
+        BINNastav(BINPIN.BIN5, false);
         wait.ms(1000);        
 
         // In backup mode the signal may take a while to settle, so this polls until the reading is
@@ -116,7 +116,7 @@ namespace Testovani
         // from the same supply level as the first part of the test.
         ZNastav(3.4, 3.6);
         // Restoring this output switches the module back from backup to normal supply.
-        BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+        BINNastav(BINPIN.BIN5, true);
         wait.ms(1000);
         MUXNastav(HW.MUX0_IN1, HW.MUX1_NC, HW.MUX2_U_BAT, HW.MUX3_NC, HW.MUX4_NC, HW.MUX5_NC, HW.MUX6_I_MOD, HW.MUX7_NC);
         DMUXNastav(2, 0, 4, 0, 0, 0, 0, 0);

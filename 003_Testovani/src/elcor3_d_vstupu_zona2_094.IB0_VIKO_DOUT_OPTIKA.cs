@@ -67,7 +67,7 @@ namespace Testovani
 
                 // From here on the same three points as the OFF block are measured again, with
                 // only this BIN output changed, so each ON reading pairs with its OFF reading.
-                BINNastav((BINPIN)OPERACE_EDT_INIC, false, ADDR.Konf);
+                BINNastav(BINPIN.BIN6, false, ADDR.Konf);
                 MNastav(MERVST.VDC, 0);
                 // The longer 500 ms wait after switching matches the settling time used for the
                 // first T1 reading; the later points in the block use 100 ms.
@@ -325,7 +325,7 @@ namespace Testovani
                 ZNastav(3.3, 10);
                 BINNastav(VST_ZAT, true, ADDR.Konf);
                 BINNastav(VST_ZAT, true, ADDR.IO0);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true, ADDR.IO0);
+                BINNastav(BINPIN.BIN5, true, ADDR.IO0);
                 MUXNastav(MUX0.X6, MUX1.X1, MUX2.X6, MUX3.X6, MUX4.X3, MUX5.X6, MUX6.X2, MUX7.X6);
                 DMUXNastav(0, Konst.INHIBIT, 0, 0, Konst.INHIBIT, 0, 0, 0, ADDR.IO0);
                 wait.ms(100);

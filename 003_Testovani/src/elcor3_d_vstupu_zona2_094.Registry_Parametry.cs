@@ -82,8 +82,7 @@ namespace Testovani
                 Parametr = "I_ZKRAT_6V0_MIN";
                 ZNastav(6.0, 0);
                 wait.ms(100);
-                // The pin number comes from OPERACE_EDT_INIC cast to the BINPIN type.
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(Tester.BINPIN.BIN6, true);
                 MNastav(Tester.MERVST.proud5, 0);
                 // The 500 ms wait gives time for charge to build up before the short-circuit
                 // current is read.

@@ -90,31 +90,31 @@ namespace Testovani
             }
             /// <summary>
             /// The three power-up variants differ in only two lines: DOUT3 is off in Zapni_VCC_CPU,
-            /// and OPERACE_TEST_PRISTROJE is off in Zapni_VCC. Keep the other lines identical
+            /// and BIN5 is off in Zapni_VCC. Keep the other lines identical
             /// across all three.
             /// </summary>
             static void Zapni_VCC_PWDN()//2013.4.2 - program se může spustit pomocí PWDN i když napájení testeru není přes PWR4_U_PWDN
             {
                 BINNastav(Tester.BINPIN.PWR4_PWDN, false, ModbusPPZ.ADDR.addr70);
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true, ModbusPPZ.ADDR.addr70);
+                BINNastav(Tester.BINPIN.BIN6, true, ModbusPPZ.ADDR.addr70);
                 BINNastav(Tester.BINPIN.DOUT3, true, ModbusPPZ.ADDR.addr70);
-                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true, ModbusPPZ.ADDR.addr70);
+                BINNastav(Tester.BINPIN.BIN5, true, ModbusPPZ.ADDR.addr70);
                 BINNastav(Tester.BINPIN.TEST_PS_ON_CPU, true, ModbusPPZ.ADDR.addr70);
             }
             static void Zapni_VCC_CPU()
             {
                 BINNastav(Tester.BINPIN.PWR4_PWDN, false, ModbusPPZ.ADDR.addr70);
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true, ModbusPPZ.ADDR.addr70);
+                BINNastav(Tester.BINPIN.BIN6, true, ModbusPPZ.ADDR.addr70);
                 BINNastav(Tester.BINPIN.DOUT3, false, ModbusPPZ.ADDR.addr70);
-                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, true, ModbusPPZ.ADDR.addr70);
+                BINNastav(Tester.BINPIN.BIN5, true, ModbusPPZ.ADDR.addr70);
                 BINNastav(Tester.BINPIN.TEST_PS_ON_CPU, true, ModbusPPZ.ADDR.addr70);
             }
             static void Zapni_VCC()
             {
                 BINNastav(Tester.BINPIN.PWR4_PWDN, false, ModbusPPZ.ADDR.addr70);
-                BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true, ModbusPPZ.ADDR.addr70);
+                BINNastav(Tester.BINPIN.BIN6, true, ModbusPPZ.ADDR.addr70);
                 BINNastav(Tester.BINPIN.DOUT3, true, ModbusPPZ.ADDR.addr70);
-                BINNastav((Tester.BINPIN)OPERACE_TEST_PRISTROJE, false, ModbusPPZ.ADDR.addr70);
+                BINNastav(Tester.BINPIN.BIN5, false, ModbusPPZ.ADDR.addr70);
                 BINNastav(Tester.BINPIN.TEST_PS_ON_CPU, true, ModbusPPZ.ADDR.addr70);
             }
 

@@ -212,9 +212,7 @@ namespace Testovani
 				OdpojSignal();
 				VybijKondyVCC();
 				ZNastav(15,0);
-				// The operation constant is cast to a BIN pin, so OPERACE_EDT_INIC must hold a
-				// valid BINPIN value.
-				BINNastav((Tester.BINPIN)OPERACE_EDT_INIC,true,INDUL);
+				BINNastav(Tester.BINPIN.BIN6,true,INDUL);
 				MNastav(MERVST.ST_50uA_500uA);
 				// Waits 1 s before the current reading on the 50-500 uA range so the supply
 				// settles before a current this small is measured.
@@ -262,7 +260,7 @@ namespace Testovani
 				VybijKondyVCC();
 				// The supply is set to 8 V, while the keys and comments refer to 9 V.
 				ZNastav(8,0);
-				BINNastav((Tester.BINPIN)OPERACE_EDT_INIC,true,INDUL);
+				BINNastav(Tester.BINPIN.BIN6,true,INDUL);
 				key="PWR4_IVST_9V_MIN";
 				MNastav(MERVST.ST_50uA_500uA);
 				wait.ms(1000);

@@ -209,8 +209,7 @@ namespace Testovani
             {
                 string j = "IVST_3V0_ZAT_MIN";
                 ZNastav(3.5, 0);
-                // This pin is given as a cast constant, unlike the enum members used elsewhere.
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN6, true);
                 MUXNastav(MUX0.MUX0_10_U_NAP38_28V, MUX1.Disabled, MUX2.Disabled, MUX3.MUX3_3_POMOCNA_SIN_1, MUX4.Disabled, MUX5.Disabled, MUX6.MUX6_01_thr_Dol_3V3, MUX7.Disabled);
                 DMUXNastav(DMUX0.MUX_01_Z_NAST_3V, DMUX1.Disabled, DMUX2.Disabled, DMUX3.MUX_01_POM_SIN_PRETECE, DMUX4.Disabled, DMUX5.Disabled, DMUX6.Disabled, DMUX7.Disabled);
                 wait.ms(1500);
@@ -306,7 +305,7 @@ namespace Testovani
                 ZNastav(3.8, 0.9);
                 BINNastav(BINPIN.OPERACE_MODEM_POWER_LTE_0V8, true);
                 wait.ms(1000);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 wait.ms(1000);
                 BINNastav(BINPIN.OPERACE_EDT_INIC, true);
                 MNastav(MERVST.V_DIGITAL_1024_POCKEJ_THR_PRETECE);

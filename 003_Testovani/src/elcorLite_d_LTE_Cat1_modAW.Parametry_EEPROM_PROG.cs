@@ -427,7 +427,7 @@ namespace Testovani
 
                 //testerOpen
                 ZNastav(5, 0);
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN6, true);
                 wait.ms(1000);
                 // PULZ_ON is switched on only after the 1 s wait following EDT_INIC, and the
                 // current is read only after a further 2 s.

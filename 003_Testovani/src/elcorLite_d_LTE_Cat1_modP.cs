@@ -64,7 +64,7 @@ namespace Testovani
 
                 ZNastav(0, C.U_BAT);
 
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 BINNastav(C.K10_UBAT, true);
                 
                 wait.ms(500);
@@ -106,7 +106,7 @@ namespace Testovani
 
                 ZNastav(0, C.U_BAT);
 
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 BINNastav(C.K10_UBAT, true);
 
                 wait.ms(500);
@@ -154,7 +154,7 @@ namespace Testovani
                 ZNastav(0, C.naskok_kal_zdroje);
                 wait.ms(200);
 
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
 
 
                 // Standby current is polled for up to ten seconds until it falls within the I_KLID
@@ -209,7 +209,7 @@ namespace Testovani
                 // The supply is set and the test instrument is switched on with RS232 routed. Only
                 // after 100 ms is the second RS232 line connected.
                 ZNastav(0, 4.5);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 wait.ms(100);
 
                 MUXNastav(C.MUX0DK, C.MUX1_RS232, C.MUX2DK, C.MUX3DK, C.MUX4_RS232, C.MUX5_RS232, C.MUX6DK, C.MUX7DK);
@@ -311,7 +311,7 @@ namespace Testovani
                 usbC1.Open_Desc(_CONN1.Descrition, 115200);
                 ZNastav(0, 6);
 
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 MUXNastav(C.MUX0DK, C.MUX1DK, C.MUX2_TOPENI, C.MUX3U_BAT, C.MUX4DK, C.MUX5DK, C.MUX6DK, C.MUX7DK);
                 DMUXNastav(C.DMUX0DK, C.DMUX1DK, C.DMUX2DK, C.DMUX3DK, C.DMUX4_RS232, C.DMUX5_RS232, C.DMUX6DK, C.DMUX7DK);
                 wait.ms(200);
@@ -511,7 +511,7 @@ namespace Testovani
                 // The first supply output is set to 4.5 V here, while the other tests use the
                 // second output. The load inductor is added one second after initialization.
                 ZNastav(4.5, 0);
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN6, true);
                 wait.ms(1000);
                 BINNastav(C.S77_P3, true);// induktor
 
@@ -574,7 +574,7 @@ namespace Testovani
 
                 ZNastav(0, C.naskok_kal_zdroje);
 
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 BINNastav(C.K1_UBAT, true);
 
                 MNastav(_MERENI.A4, 0);
@@ -654,7 +654,7 @@ namespace Testovani
                 DMUXNastav(C.DMUX0DK, C.DMUX1DSR_GPS, C.DMUX2DK, C.DMUX3DK, C.DMUX4DK, C.DMUX5DK, C.DMUX6DK, C.DMUX7DK);
 
                 ZNastav(C.nap_parazity, 0);
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN6, true);
                 MNastav(_MERENI.A4, 0);
                 wait.ms(1000);
                 double d;
@@ -710,7 +710,7 @@ namespace Testovani
                 DMUXNastav(C.DMUX0DK, C.DMUX1DK, C.DMUX2DK, C.DMUX3DK, C.DMUX4DK, C.DMUX5DK, C.DMUX6DK, C.DMUX7DK);
 
                 ZNastav(C.nap_parazity, 0);
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN6, true);
                 MNastav(_MERENI.A4, 0);
                 wait.ms(1000);
                 double d;

@@ -234,7 +234,7 @@ namespace Testovani
                 ZNastav(AIN0, 3.5);
                 // Holds the MCU and boot lines so the board's processor stays off the I2C bus
                 // while the tester reads the EEPROM.
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 BINNastav(REdtBOOT, true);
                 wait.ms(100);
                 // Reads the whole module-info block in one transfer; the buffer length sets how
@@ -261,7 +261,7 @@ namespace Testovani
                 MUXNastav(MUX0.mux_A, MUX1.mux_A, MUX2.mux_B, MUX3.mux_B, MUX4.mux_A, MUX5.mux_A, MUX6.mux_C, MUX7.mux_A); //4 EEPROM M24C01 I2C(RUN/STOP)*/
                 DMUXNastav(0x0, 0x0, 0x6, 0x4, 0x0, 0x0, 0x6, 0x0);
                 ZNastav(AIN0, 3.5);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 BINNastav(REdtBOOT, true);
                 wait.ms(100);
                 CteniI2C(EEPROM_I2C_address, EEPROM_ADDR_T_MODULE_INFO, ref rxData, rxData.Length, 4);
@@ -286,7 +286,7 @@ namespace Testovani
                 MUXNastav(MUX0.mux_A, MUX1.mux_A, MUX2.mux_B, MUX3.mux_B, MUX4.mux_A, MUX5.mux_A, MUX6.mux_C, MUX7.mux_A); //4 EEPROM M24C01 I2C(RUN/STOP)*/
                 DMUXNastav(0x0, 0x0, 0x6, 0x4, 0x0, 0x0, 0x6, 0x0);
                 ZNastav(AIN0, 3.5);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 BINNastav(REdtBOOT, true);
                 wait.ms(100);
                 // The block is rebuilt from scratch, so any other fields already stored in the
@@ -309,7 +309,7 @@ namespace Testovani
                 string param = "IVST_5V0_ZAT_MIN";
 
                 ZNastav(5, 0);//napajení nastavené na 5V
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN6, true);
                 // Let the board settle on 5 V before enabling the load, otherwise the inrush would
                 // be measured.
                 wait.ms(1000);
@@ -358,7 +358,7 @@ namespace Testovani
 
                 ZNastav(AIN0, 5);
                 wait.ms(200); //kalibrovat pouze při 5V
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
 
                 param = "I_KLID_MIN";
                 MNastav(INA_PROUD, 0);
@@ -391,7 +391,7 @@ namespace Testovani
             {
                 string param = "FLASH_FW";
                 ZNastav(AIN0, 6); //napajeni 6V
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true); //REdtMCU
+                BINNastav(BINPIN.BIN5, true); //REdtMCU
                 wait.ms(1000);
                 MUXNastav(MUX0.mux_A, MUX1.mux_A, MUX2.mux_A, MUX3.mux_A, MUX4.mux_A, MUX5.mux_A, MUX6.mux_A, MUX7.mux_B); //RXD0, TXD0, MonitorPrint
                 DMUXNastav(0x0, 0x0, 0x0, 0x0, 0x0, 0x0, 0x0, 0x4);
@@ -420,7 +420,7 @@ namespace Testovani
                 MUXNastav(MUX0.mux_A, MUX1.mux_A, MUX2.mux_A, MUX3.mux_A, MUX4.mux_B, MUX5.mux_C, MUX6.mux_A, MUX7.mux_A); //napajení modemu
                 DMUXNastav(0x0, 0x0, 0x0, 0x0, 0x6, 0x5, 0x0, 0x0);
                 ZNastav(AIN0, 5); //napajeni 5V
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true); //REdtMCU
+                BINNastav(BINPIN.BIN5, true); //REdtMCU
                 wait.ms(100);
                 // The modem is powered first, then the second step connects its UART, so the
                 // tester does not drive lines into an unpowered modem.
@@ -497,7 +497,7 @@ namespace Testovani
                 usbC1.Open_Desc("PPZ148C1", 57600);
 
                 ZNastav(AIN0, (double)5);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true); //REdtMCU
+                BINNastav(BINPIN.BIN5, true); //REdtMCU
 
                 MUXNastav(MUX0.mux_A, MUX1.mux_A, MUX2.mux_D, MUX3.mux_B, MUX4.mux_A, MUX5.mux_A, MUX6.mux_A, MUX7.mux_A); //napětí на RST
                 DMUXNastav(0x0, 0x0, 0x0, 0x0, 0x6, 0x5, 0x0, 0x0);
@@ -610,7 +610,7 @@ namespace Testovani
 
                 DMUXNastav(0x0, 0x3, 0x6, 0x4, 0x0, 0x0, 0x6, 0x0);
                 ZNastav(AIN0, (double)4);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true); //REdtMCU
+                BINNastav(BINPIN.BIN5, true); //REdtMCU
                 BINNastav(REdtBOOT, true); //REdtBOOT
                 BINNastav(_HCI1, true); //zapnutí napájení z HCI
                 wait.ms(5000); //FW+BOOT
@@ -662,7 +662,7 @@ namespace Testovani
                 DMUXNastav(0x0, 0x0, 0x0, 0x2, 0x0, 0x0, 0x0, 0x0);
                 MNastav(INA_NAPETI, 0);
                 ZNastav(AIN0, 5);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true); //REdtMCU
+                BINNastav(BINPIN.BIN5, true); //REdtMCU
                 wait.ms(1000);
                 double napajeciN6V;
                 MCti(out napajeciN6V);

@@ -43,9 +43,9 @@ namespace Testovani
                 ZNastav(3.8, 0.9);
                 BINNastav(BINPIN.PIN4, true);
                 wait.ms(1000);
-                // The channel cast from OPERACE_TEST_PRISTROJE is turned on after PIN4. Each is
+                // BIN5 is turned on after PIN4. Each is
                 // followed by a 1 s wait before any measurement.
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true);
+                BINNastav(BINPIN.BIN5, true);
                 wait.ms(1000);
 
                 BINNastav(BINPIN.PIN0, true);
@@ -452,7 +452,7 @@ namespace Testovani
                 //         D0		                D1	                    D2			          D3	                D4	                E1	                E2	                E3	                E4
                 DMUXNastav(DMUX0.DMUX1_2, DMUX0.DMUX3_7, DMUX0.disable, DMUX0.disable, DMUX0.disable, DMUX0.disable, DMUX0.disable, DMUX0.disable);
                 ZNastav(3.5, 0);
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN6, true);
                 MNastav(MERVST.U, 0);
                 wait.ms(1000);
                 double vysledek;
@@ -498,7 +498,7 @@ namespace Testovani
                 //         D0		                D1	                    D2			          D3	                D4	                E1	                E2	                E3	                E4
                 DMUXNastav(DMUX0.DMUX1_2, DMUX0.disable, DMUX0.disable, DMUX0.disable, DMUX0.disable, DMUX0.disable, DMUX0.disable, DMUX0.disable);
                 ZNastav(3.5, 0);
-                BINNastav((BINPIN)OPERACE_EDT_INIC, true);
+                BINNastav(BINPIN.BIN6, true);
                 MNastav(MERVST.U, 0);
                 wait.ms(1000);
                 double vysledek;

@@ -48,9 +48,8 @@ namespace Testovani
                     DMUXEnable(ModbusPPZ.ADDR.U30, false);
                     MUXNastav(MUX0.A, MUX1.B, MUX2.B, MUX3.B, MUX4.B, MUX5.B, MUX6.A, MUX7.B);
                     DMUXNastav(1, 0, 0, 0, 0, 0, 0, 0, ModbusPPZ.ADDR.U30);
-                    // The pin comes from the OPERACE_TEST_PRISTROJE constant cast to BINPIN, and
-                    // the same cast releases it after the current reading below.
-                    BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true, ModbusPPZ.ADDR.U30);
+                    // BIN5 is released again after the current reading below.
+                    BINNastav(BINPIN.BIN5, true, ModbusPPZ.ADDR.U30);
                     wait.ms(300);
                     MNastav(MERVST.DC, 0);
                     if (!poLaku)
@@ -79,7 +78,7 @@ namespace Testovani
                         frm.Uloz_do_table(text, hodnota.ToString(), 1);
                         frm.Uloz_do_table("DO_POL_I_MAX", hodnota.ToString(), 1);
                     }
-                    BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, false, ModbusPPZ.ADDR.U30);
+                    BINNastav(BINPIN.BIN5, false, ModbusPPZ.ADDR.U30);
 
                     text = "DO_UEXT_MIN";
                     ZNastav(3.6, 5);
@@ -345,9 +344,8 @@ namespace Testovani
                     DMUXEnable(ModbusPPZ.ADDR.U30, false);
                     MUXNastav(MUX0.B, MUX1.B, MUX2.B, MUX3.C, MUX4.B, MUX5.B, MUX6.A, MUX7.B);
                     DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0, ModbusPPZ.ADDR.U30);
-                    // The pin comes from the OPERACE_EDT_INIC constant cast to BINPIN and is not
-                    // released in this method; NODO_I_MIN uses the same cast.
-                    BINNastav((BINPIN)OPERACE_EDT_INIC, true, ModbusPPZ.ADDR.U30);
+                    // BIN6 is not released in this method; NODO_I_MIN sets it too.
+                    BINNastav(BINPIN.BIN6, true, ModbusPPZ.ADDR.U30);
                     wait.ms(300);
                     MNastav(MERVST.DC, 0);
                     if (!poLaku)
@@ -503,7 +501,7 @@ namespace Testovani
             {
                 // Runs only in mode "L". It drops the supply through ZNastav(0, 4), waits 2 s,
                 // then measures current and LDO voltage for two fault states, one with PIN5 and
-                // one with the OPERACE_EDT_INIC pin closed.
+                // one with BIN6 closed.
                 if (frm.mod.Equals("L"))
                 {
                     OdpojSignal();
@@ -532,7 +530,7 @@ namespace Testovani
                     // applied together.
                     BINNastav(BINPIN.PIN5, false, ModbusPPZ.ADDR.U30);
                     text = "NOCOM1_I_MIN";
-                    BINNastav((BINPIN)OPERACE_EDT_INIC, true, ModbusPPZ.ADDR.U30);
+                    BINNastav(BINPIN.BIN6, true, ModbusPPZ.ADDR.U30);
                     wait.ms(300);
                     DMUXEnable(ModbusPPZ.ADDR.U28, false);
                     DMUXEnable(ModbusPPZ.ADDR.U30, false);

@@ -211,7 +211,7 @@ namespace Testovani
                 ZNastav(3.600, 3.550);
                 // Test-mode input is held active for the power measurements and released before
                 // the digital-input counts are taken.
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true, ModbusPPZ.ADDR.B16);
+                BINNastav(BINPIN.BIN5, true, ModbusPPZ.ADDR.B16);
                 wait.s(2);
 
                 DMUXEnable(ModbusPPZ.ADDR.B16, false);
@@ -288,7 +288,7 @@ namespace Testovani
                 frm.Uloz_do_table(popis, hodnota.ToString(), 2);
                 frm.Uloz_do_table("PL_PWR_VCC33_MAX", hodnota.ToString(), 2);
 
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, false, ModbusPPZ.ADDR.B16);
+                BINNastav(BINPIN.BIN5, false, ModbusPPZ.ADDR.B16);
                 wait.s(2);
 
                 NastavKomunikaciHIE();
@@ -397,9 +397,9 @@ namespace Testovani
                 {
                     popis = "PL_COM1_TXD_RXD";
                     ZNastav(3.58, 5);
-                    // OPERACE_EDT_INIC is turned on for the COM1 check and turned off again
+                    // BIN6 is turned on for the COM1 check and turned off again
                     // afterwards.
-                    BINNastav((BINPIN)OPERACE_EDT_INIC, true, ModbusPPZ.ADDR.B17);
+                    BINNastav(BINPIN.BIN6, true, ModbusPPZ.ADDR.B17);
                     NastavKomunikaciHIE();
                     PELMELIO.Pelmelio.Protokol5Toshiba(usbC1, VYROBNI_PRIKAZ.InitContact);
                     if (frm.mod.Equals("A")) NastavKomunikaciCOM1_RS485();
@@ -415,7 +415,7 @@ namespace Testovani
                     catch (Exception) { testPL = "ERR"; }
 
                     frm.Uloz_do_table(popis, testPL);
-                    BINNastav((BINPIN)OPERACE_EDT_INIC, false, ModbusPPZ.ADDR.B17);
+                    BINNastav(BINPIN.BIN6, false, ModbusPPZ.ADDR.B17);
 
                 }
 

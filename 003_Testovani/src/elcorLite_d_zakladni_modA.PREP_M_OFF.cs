@@ -34,9 +34,7 @@ namespace Testovani
                 // this.
                 Testy.jlink.InitCommands();
                 Testy.wait.ms(100);
-                // OPERACE_EDT_INIC is cast to a BINPIN value, so it must match a valid member of
-                // that enum.
-                Testy.BINNastav((Tester.BINPIN)OPERACE_EDT_INIC, true, ModbusPPZ.ADDR.DetekceRozhrani);
+                Testy.BINNastav(Tester.BINPIN.BIN6, true, ModbusPPZ.ADDR.DetekceRozhrani);
                 double d;
 
                 string cislotestu = "PREP_M_OFF";

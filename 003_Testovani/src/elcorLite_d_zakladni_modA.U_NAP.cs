@@ -35,8 +35,8 @@ namespace Testovani
 				MUXNastav(MUX0.OTEV, MUX1.OTEV, MUX2.OTEV, MUX3.OTEV, MUX4.OTEV, MUX5.OTEV, MUX6.OTEV, MUX7.OTEV);
 				wait.ms(1000);
 
-				// OPERACE_EDT_INIC is cast to BINPIN and driven on the DMUX_OUT_2 output.
-				BINNastav((BINPIN)OPERACE_EDT_INIC, true, ADDR.DMUX_OUT_2);
+				// BIN6 is driven on the DMUX_OUT_2 output.
+				BINNastav(BINPIN.BIN6, true, ADDR.DMUX_OUT_2);
 
 				string s = "U_NAP_MIN";
 				DMUXEnable(ADDR.DMUX_OUT_2, false);

@@ -301,13 +301,13 @@ namespace Testovani
                 }
                 frm.Uloz_do_table(testName2, value.ToString());
 
-                // Programming routes the fixture to the programmer through OPERACE_TEST_PRISTROJE
+                // Programming routes the fixture to the programmer through BIN5
                 // with both DMUX banks disabled. The routing is released again after the flash.
                 testName2 = "PROG_FW_KLAV";
                 frm.Blikej_gridem(testName2);
                 DMUXEnable(ADDR.D4067_ADDR_1, false);
                 DMUXEnable(ADDR.D4067_ADDR_0, false);
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, true, ADDR.D4067_ADDR_1);
+                BINNastav(BINPIN.BIN5, true, ADDR.D4067_ADDR_1);
 
 
                 // The firmware path comes from the PATH cell of the current grid row and is
@@ -345,7 +345,7 @@ namespace Testovani
 
                 frm.Uloz_do_table(testName2, "OK");
 
-                BINNastav((BINPIN)OPERACE_TEST_PRISTROJE, false, ADDR.D4067_ADDR_1);
+                BINNastav(BINPIN.BIN5, false, ADDR.D4067_ADDR_1);
 
 
                 // JAZ_IN checks one digital input on PA15. It is read with the input unconnected
