@@ -22,7 +22,7 @@ namespace Testovani
 
 
                 Testy.ZNastav(10, 0); 
-                Testy.BINNastav(OPERACE_EDT_INIC); 
+                Testy.BINNastav(64); 
                 Testy.MNastav(Tester.MERVST.CidlaMS, 0); //Nastavení multimetru  
 
                 // 1000 ms follows a change of supply or binary state, while 100 ms is used where
@@ -322,7 +322,7 @@ namespace Testovani
                 Testy.DMUXNastav(0, 0, 0, 0, 0, 4, 1, 0);
 
                 Testy.ZNastav(10, 0);                 
-                Testy.BINNastav(OPERACE_EDT_INIC);
+                Testy.BINNastav(64);
                 Testy.MNastav(Tester.MERVST.CidlaMS, 0); //Nastavení multimetru  
 
 
@@ -449,7 +449,7 @@ namespace Testovani
 
 
                 Testy.ZNastav(15, 0);
-                Testy.BINNastav(OPERACE_EDT_INIC); 
+                Testy.BINNastav(64); 
                 Testy.MNastav(Tester.MERVST.CidlaMS, 0); //Nastavení multimetru  
 
                 // The 1000 ms settle is used after the supply is raised to 15, before the
@@ -583,7 +583,7 @@ namespace Testovani
                 Testy.MUXNastav(Tester.MUX0.Nic, Tester.MUX1.Nic, Tester.MUX2.Nic, Tester.MUX3.MUX_ZESUL, Tester.MUX4.Nic, Tester.MUX5.Nic, Tester.MUX6.MUX_11V_NJB, Tester.MUX7.Nic);
                 Testy.DMUXNastav(0, 0, 0, 3, 0, 0, 0, 0);
 
-                Testy.BINNastav(OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
 
                 Testy.MNastav(Tester.MERVST.DCV, 0); //Nastavení multimetru  
 

@@ -36,7 +36,7 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.MUX0_Bat2_MinusBAT2, Tester.MUX1.MUX1_Bat2_MinusBAT2, Tester.MUX2.MUX2_Bat2_MinusBAT2,
                     Tester.MUX3.MUX3_Bat2_MinusBAT2, Tester.MUX4.MUX4_Set1_Set2_Bat1_LDI, Tester.MUX5.MUX5_U_REF, Tester.MUX6.MUX6_Bat2_MinusBAT2, Tester.MUX7.MUX7_Bat2_MinusBAT2);
                 DMUXNastav(0, 0, 7, 7, 0, 1, 7, 0);
-                BINNastav(Testovani.Testy.OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
 
                 // The range code is shifted into bit 2 and above, alongside the channel bits.
                 MNastav(Tester.MERVST.MERVST_V_0_0 + ((byte)Tester.MERROZSAH.MERROZSAH_30_V << 2), 0);

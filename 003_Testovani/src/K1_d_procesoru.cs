@@ -131,7 +131,7 @@ namespace Testovani
                 Testy.ZNastav(0, 12);
                 wait.ms(500);
 
-                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
 
                 // b[90] assumes the response holds at least 91 bytes. A shorter or null reply
                 // throws here rather than being stored as ERR.
@@ -168,7 +168,7 @@ namespace Testovani
                 Testy.MNastav(MERVST.TLAK);
                 Testy.ZNastav(0, 12);
 
-                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.wait.ms(500);
 
                 // 1056 is bits 5 and 10 set (32 + 1024), applied after the general test-operation
@@ -242,7 +242,7 @@ namespace Testovani
                 Testy.ZNastav(0, 12);
                 wait.ms(500);
 
-                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
 
                 PELMELIO.Pelmelio.WriteParam(Testy.usbC0, Application.StartupPath + Testy.GetPath(parametr));
 
@@ -281,7 +281,7 @@ namespace Testovani
                 string parametr = "COM_RS232_P3-CPU";
                 double result;
 
-                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
 
                 Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
 
@@ -316,7 +316,7 @@ namespace Testovani
             {
                 string parametr = "COM_RS485_P3-CPU";
 
-                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
 
                 Testy.DMUXNastav(2, 1, 0, 0, 0, 0, 0, 0);
 
@@ -341,7 +341,7 @@ namespace Testovani
             {
                 string parametr = "COM_RS485_P0-CPU";
 
-                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
 
                 Testy.DMUXNastav(3, 3, 0, 0, 1, 1, 0, 0);
 
@@ -364,7 +364,7 @@ namespace Testovani
                 string parametr = "COM_RS232_P1-CPU";
                 double result;
 
-                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.DMUXNastav(1, 2, 0, 0, 2, 2, 0, 0);
                 Testy.MUXNastav((MUX0)5, (MUX1)6, (MUX2)7, (MUX3)7, (MUX4)6, (MUX5)5, (MUX6)2, (MUX7)7);
                 Testy.ZNastav(0, 12);
@@ -394,7 +394,7 @@ namespace Testovani
                 string parametr = "U_CTS_P3+";
                 double result;
 
-                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.DMUXNastav(0, 0, 4, 7, 0, 0, 0, 0);
                 Testy.MUXNastav((MUX0)7, (MUX1)7, (MUX2)0, (MUX3)3, (MUX4)7, (MUX5)7, (MUX6)2, (MUX7)7);
                 Testy.MNastav(MERVST.CTI_D, 0);
@@ -439,7 +439,7 @@ namespace Testovani
             {
                 double t = 0;
 
-                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.ZNastav(0, 12);
 
                 for (ushort k = 0; k < 4; k++)
@@ -481,7 +481,7 @@ namespace Testovani
             {
                 double result = 0;
 
-                Testy.BINNastav(Testy.OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.MUXNastav((MUX0)7, (MUX1)7, (MUX2)1, (MUX3)7, (MUX4)7, (MUX5)3, (MUX6)2, (MUX7)7);
                 Testy.MNastav(MERVST.CTI_D, 0);
                 Testy.ZNastav(0, 12);

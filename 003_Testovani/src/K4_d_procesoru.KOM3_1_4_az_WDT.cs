@@ -230,7 +230,7 @@ namespace Testovani
                 parametr = "DBIN0";
                 frm.Blikej_gridem(parametr);
                 meas = string.Empty;
-                BINNastav(OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
                 for (int i = 0; i < 5; i++)
                 {
                     frm.DotazStopTest();

@@ -365,7 +365,7 @@ namespace Testovani
                 ZNastav(kalibU0, 0);
                 MUXNastav(MUX0.MUX0C2, MUX1.OTEVRENO, MUX2.OTEVRENO, MUX3.OTEVRENO, MUX4.MUX4C2, MUX5.OTEVRENO, MUX6.OTEVRENO, MUX7.OTEVRENO);
                 DMUXNastav(2, 0, 0, 0, 3, 0, 0, 0);
-                BINNastav((UInt16)OPERACE_TEST_MODULU);        // BINáč do funkčního módu
+                BINNastav(53);        // BINáč do funkčního módu
                 MNastav(MERVST.MERIC_I_PROUD, 0);
                 wait.ms(3000);
                 CekejNaInterval(par, out i, 3, 100, 3000, 500);      // poslední je timeout v ms

@@ -374,9 +374,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
                 MNastav(Tester.MERVST.zdroj_RG_V, 0); //DMM, načti 9V (aktuální baterie)
                 ZNastav(9, 0);
-                // Unlike the other measurements, the BIN word here comes from a constant rather
-                // than a literal.
-                BINNastav((UInt16)OPERACE_PARAMETRIZACE1);
+                BINNastav(82);
                 wait.ms(1000);
                 CtiPrumer(out meznamereno, takt_ms, timeOut);
                 double ic = meznamereno / 10;

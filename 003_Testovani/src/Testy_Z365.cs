@@ -320,7 +320,7 @@ namespace Testovani {
                 bool repase = frm.FindControl("Repase") != null;
 
                 ZNastav(3.7, 0);
-                BINNastav(OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
                 MUXNastav(MUX0.NEZAP, MUX1.NEZAP,      MUX2.UBAT, MUX3.UBAT, MUX4.HAL, MUX5.NEZAP, MUX6.NEZAP, MUX7.NEZAP);
                 DMUXNastav(0,             0,          7,         7,          0,               0,               0,          0);
                
@@ -442,7 +442,7 @@ namespace Testovani {
                 byte[] cmd = new byte[19];
                 byte[] recPar;
                 cmd[0] = 0xcc;
-                Testy.BINNastav(OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.ZNastav(3.7, 0);
                 Testy.MUXNastav(MUX0.NEZAP, MUX1.NEZAP, MUX2.UBAT, MUX3.UBAT, MUX4.HAL, MUX5.NEZAP, MUX6.NEZAP, MUX7.NEZAP);
                 Testy.DMUXNastav(0, 0, 7, 7, 0, 0, 0, 0);
@@ -485,7 +485,7 @@ namespace Testovani {
                 string P = "IKL";
                 double pp;                           // pro proud v uA
 
-                Testy.BINNastav(OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.ZNastav(3.7, 0);
                 Testy.MUXNastav(MUX0.NEZAP, MUX1.NEZAP, MUX2.UBAT, MUX3.UBAT, MUX4.HAL, MUX5.NEZAP, MUX6.NEZAP, MUX7.NEZAP);
                 Testy.DMUXNastav(0, 0, 7, 7, 0, 0, 0, 0);
@@ -507,7 +507,7 @@ namespace Testovani {
                 // IKLUM includes the chip in its sleep state.
                 Uspor_mod_DS2756();     // prepese DS2756 do stavu spanku - cchip se bude uspavat, spotrebuje jednou za ~pul roku ~20mAh
 
-                Testy.BINNastav(OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.ZNastav(3.7, 0);
                 
                 Testy.wait.ms(WAIT_STAB_100);
@@ -530,7 +530,7 @@ namespace Testovani {
                 double pmer2 = 0;           // pro stejnosmerne napeti na baterii-
                 double UD1 = 0;             // promenna pro rozdil napeti na pinech baterie
 
-                Testy.BINNastav(OPERACE_TEST_PRISTROJE);                                                        // BATERIE ODPOJENY OD PPZ226.PAN1 Od 22.09.09 + 2004, Z172 - piny3-4 nezapojeny
+                Testy.BINNastav(32);                                                        // BATERIE ODPOJENY OD PPZ226.PAN1 Od 22.09.09 + 2004, Z172 - piny3-4 nezapojeny
                 Testy.ZNastav(3.7, 0);
                 Testy.MUXNastav(MUX0.NEZAP, MUX1.NEZAP, MUX2.HAL, MUX3.NEZAP, MUX4.NEZAP, MUX5.NEZAP, MUX6.U_2, MUX7.NEZAP);
                 Testy.DMUXNastav(0, 0, 1, 0, 0, 0, 0, 0);
@@ -589,7 +589,7 @@ namespace Testovani {
                 string P = "UJ1OFF";
                 double pmer, prol, UB=0;
 
-                Testy.BINNastav(OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.ZNastav(3.7, 0);
                 Testy.MUXNastav(MUX0.NEZAP, MUX1.NEZAP, MUX2.HAL, MUX3.NEZAP, MUX4.NEZAP, MUX5.NEZAP, MUX6.U_2, MUX7.NEZAP);   //Od 22.09.09 + 2004, Z172 - piny3-4 nezapojeny
                 Testy.DMUXNastav(0, 0, 1, 0, 0, 0, 0, 0);

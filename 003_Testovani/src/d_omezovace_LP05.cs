@@ -177,9 +177,7 @@ namespace Testovani
             private static void IZ_D3()
             {
                 String param = "IZ_D3_MIN"; Double I;
-                // Unlike the other IZ steps, the binary output comes from a constant rather than a
-                // literal.
-                BINNastav((ushort)OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
                 ZNastav(10, 0);
                 MUXNastav(MUX0.vupl, MUX1.IZ1W20, MUX2.vupl, MUX3.vupl, MUX4.vupl, MUX5.vupl, MUX6.GB2_12, MUX7.vupl); DMUXNastav(0, 3, 0, 0, 0, 0, 2, 0);
                 MNastav(Tester.MERVST.IZ1W20, 0);

@@ -366,7 +366,7 @@ namespace Testovani
                 //--------------------------------------------------------
                 // Komunikace s baterií přes 1-Wire sběrnici                        
                 //--------------------------------------------------------
-                BINNastav(OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
 
                 MUXNastav(
                     MUX0.F,
@@ -587,7 +587,7 @@ namespace Testovani
                 hex[0] = 0xcc;
 
                 // Nastaveni parametru
-                BINNastav(OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
 
                 ZNastav(3.7, 0);
 
@@ -663,7 +663,7 @@ namespace Testovani
                 double proud = 0;
 
                 // Nastavení propojek.
-                BINNastav(OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
 
                 ZNastav(3.7, 0);
                 MUXNastav(
@@ -734,7 +734,7 @@ namespace Testovani
                     0,
                     0);
 
-                BINNastav(OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
 
                 MNastav(MERVST.M_I_4k7, 0);
 
@@ -785,7 +785,7 @@ namespace Testovani
                     0);
 
                 // Komunikace s 1W
-                BINNastav(OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
 
                 // Mereni
                 MNastav(MERVST.E_I_2k, 0);
@@ -950,7 +950,7 @@ namespace Testovani
                     0,
                     0);
 
-                BINNastav(OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
 
                 MNastav(MERVST.E_I_2k, 0);
                 wait.ms(300);
@@ -1041,7 +1041,7 @@ namespace Testovani
                 double X;  // Pomocná proměnná
                 double nula;               
 
-                BINNastav(OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
 
                 // Nastavení napětí
                 ZNastav(3.7, 0);
@@ -1506,7 +1506,7 @@ namespace Testovani
                     0,
                     0);
 
-                BINNastav(OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
 
                 wait.ms(300);
 

@@ -19,7 +19,7 @@ namespace Testovani
                 Testy.MNastav(Tester.MERVST.Proud120A, (int)(0.000));                                                             // proudovy shunt nastav v mA
                 Testy.MUXNastav(Tester.MUX0.m, Tester.MUX1.m, Tester.MUX2.Z120, Tester.MUX3.m, Tester.MUX4.m, Tester.MUX5.m, Tester.MUX6.A, Tester.MUX7.m);            // GB1, UGB2
                 Testy.DMUXNastav(0, 0, 1, 0, 0, 0, 0, 0);
-                Testy.BINNastav(OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.wait.ms(300);
 
                 Testy.CtiPrumer(out proud, 100, 500);
@@ -353,7 +353,7 @@ namespace Testovani
                 EEPROM.WRITE_DS2756_EEPROM_1 unqRet = new EEPROM.WRITE_DS2756_EEPROM_1();
 
                 Testy.ZNastav(3.7, 0.000);
-                Testy.BINNastav(OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.MUXNastav(Tester.MUX0.m, Tester.MUX1.m, Tester.MUX2.E, Tester.MUX3.E, Tester.MUX4.D, Tester.MUX5.m, Tester.MUX6.m, Tester.MUX7.m);             //UBAT_B_TP
                 Testy.DMUXNastav(0, 0, 7, 7, 4, 0, 0, 0);
   
@@ -482,7 +482,7 @@ namespace Testovani
             {
                 byte[] zprava = new byte[19];
                 zprava[0] = 0xCC;
-                Testy.BINNastav(OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.ZNastav(3.7, 0.000);
                 Testy.MUXNastav(Tester.MUX0.m, Tester.MUX1.m, Tester.MUX2.E, Tester.MUX3.E, Tester.MUX4.D, Tester.MUX5.m, Tester.MUX6.m, Tester.MUX7.m);             //UBAT_B_TP
                 Testy.DMUXNastav(0, 0, 7, 7, 4, 0, 0, 0);
@@ -532,7 +532,7 @@ namespace Testovani
                 string parametr = "IKL";
                 double proud = 0;
 
-                Testy.BINNastav(OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.ZNastav(3.7, 0.000);
                 Testy.MUXNastav(Tester.MUX0.m, Tester.MUX1.m, Tester.MUX2.E, Tester.MUX3.E, Tester.MUX4.D, Tester.MUX5.m, Tester.MUX6.m, Tester.MUX7.m);             //UBAT_B_TP
                 Testy.DMUXNastav(0, 0, 7, 7, 4, 0, 0, 0);
@@ -556,7 +556,7 @@ namespace Testovani
                 Testy.wait.ms(100);
                 Testy.MUXNastav(Tester.MUX0.m, Tester.MUX1.m, Tester.MUX2.m, Tester.MUX3.m, Tester.MUX4.m, Tester.MUX5.m, Tester.MUX6.m, Tester.MUX7.m);
                 Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
-                Testy.BINNastav(OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.MNastav(Tester.MERVST.Proud120MA, 0);
                 // The window here is 0.5 against 50 for IKL, since the sleep current is far
                 // smaller, and the wait is allowed up to 10 s.
@@ -575,7 +575,7 @@ namespace Testovani
                 Testy.ZNastav(3.7, 0.000);
                 Testy.MUXNastav(Tester.MUX0.m, Tester.MUX1.m, Tester.MUX2.Z120, Tester.MUX3.m, Tester.MUX4.m, Tester.MUX5.m, Tester.MUX6.A, Tester.MUX7.m);
                 Testy.DMUXNastav(0, 0, 1, 0, 0, 0, 0, 0);
-                Testy.BINNastav(OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.MNastav(Tester.MERVST.Proud120A, 0);
                 Testy.wait.ms(200);
 
@@ -639,7 +639,7 @@ namespace Testovani
                 Testy.ZNastav(3.7, 0.000);
                 Testy.MUXNastav(Tester.MUX0.m, Tester.MUX1.m, Tester.MUX2.Z120, Tester.MUX3.m, Tester.MUX4.m, Tester.MUX5.m, Tester.MUX6.A, Tester.MUX7.m);             //RCJ17
                 Testy.DMUXNastav(0, 0, 1, 0, 0, 0, 0, 0);
-                Testy.BINNastav(OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.MNastav(Tester.MERVST.Proud120A, (int)(0));
                 Testy.wait.ms(100);
 

@@ -23,7 +23,7 @@ namespace Testovani
                 string en = "UJ1OFF";
                 double Uxxx; double U1 = 0; double U2 = 0; double Uzdroje = 0;
 
-                BINNastav(OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
                 ZNastav(3.7, 0);
                 MUXNastav(MUX0.UJ12, MUX1.IGB2, MUX2.QvOVCI, MUX3.IZ20b, MUX4.NC, MUX5.NC, MUX6.IZKRATb, MUX7.IZ20a);
                 DMUXNastav(0, 0, 1, 0, 0, 0, 0, 0);
@@ -254,7 +254,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 1, 0, 0, 0, 0, 0);
 
                 //seřízení
-                BINNastav(OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
 
                 wait.ms(100);
                 MCti(out UBAT);
@@ -298,7 +298,7 @@ namespace Testovani
                 MUXNastav(MUX0.UJ12, MUX1.IGB2, MUX2.QvOVCI, MUX3.IZ20b, MUX4.NC, MUX5.NC, MUX6.IZKRATb, MUX7.IZ20a);
                 DMUXNastav(0, 0, 1, 0, 0, 0, 0, 0);
                 //seřízení
-                BINNastav(OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
 
                 wait.ms(100);
                 MCti(out UBAT);

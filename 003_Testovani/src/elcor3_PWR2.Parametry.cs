@@ -220,7 +220,7 @@ namespace Testovani
 
 
                 // 2) Změř kalibrační konstantu 3A vůči 200mA
-                BINNastav(OPERACE_EDT_INIC);               // kalibrační algoritmus
+                BINNastav(64);               // kalibrační algoritmus
                 MNastav(MERVST.DC20, 0);                   // přesné měření
                 ZNastav(3, 0);                             // INFO: kalibrace 3 ampéry!!!
                 wait.ms(100);
@@ -267,7 +267,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
 
                 ZNastav(4.5, 0);
-                BINNastav(OPERACE_EDT_INIC);                
+                BINNastav(64);                
                 wait.ms(200);
 
                 // The 200 ms and 1000 ms waits let the board power up after 4.5 V is applied and
@@ -302,7 +302,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 6, 4, 0, 0, 6, 0);
 
                 ZNastav(4.5, 0);
-                BINNastav(OPERACE_EDT_INIC);                
+                BINNastav(64);                
                 wait.ms(200);
 
                 BINNastav(0x70);
@@ -337,7 +337,7 @@ namespace Testovani
                 MUXNastav(0b111, 0b111, 0b111, 0b000, 0b111, 0b111, 0b111, 0b111);
                 DMUXNastav(0, 0, 0, 0, 0, 0,      0, 0);
 
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 MNastav(MERVST.R50, 0); //DC0.3
                 ZNastav(2.2, 0);             
 
@@ -393,7 +393,7 @@ namespace Testovani
                 MUXNastav(0b111, 0b111, 0b111, 0b000, 0b111, 0b111, 0b111, 0b111);
                 DMUXNastav(0, 0, 0, 0, 0, 0,      0, 0);
 
-                BINNastav(OPERACE_EDT_INIC);             
+                BINNastav(64);             
                 MNastav(MERVST.R50, 0); //DC0.3
                 ZNastav(6, 0);             
 
@@ -446,7 +446,7 @@ namespace Testovani
                 string[] nameMinMax = { "BAT_IZAT_MIN", "BAT_IZAT_MAX" }; 
                 MUXNastav(0b111, 0b011, 0b111, 0b000, 0b111, 0b111, 0b010, 0b111);
                 DMUXNastav(0, 6, 7, 0, 0, 0,      0, 1);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 MNastav(MERVST.R50, 0);  
                 ZNastav(4, 0);   
                 wait.ms(200);                       

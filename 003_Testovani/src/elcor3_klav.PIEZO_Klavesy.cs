@@ -40,7 +40,7 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.MUX0T0, Tester.MUX1.MUX0T0, Tester.MUX2.MUX0I0, Tester.MUX3.MUX0I0, Tester.MUX4.MUX0T0, Tester.MUX5.MUX0T0, Tester.MUX6.MUX0I1, Tester.MUX7.MUX0T0);
                 DMUXNastav(0, 0, 7, 7, 0, 0, 7, 0);
 
-                BINNastav((ushort)OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
 
                 MNastav(Tester.MERVST.MComparator, 0);
                 ZNastav(3.6, 0);
@@ -105,7 +105,7 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.MUX0T0, Tester.MUX1.MUX0T0, Tester.MUX2.MUX0I0, Tester.MUX3.MUX0I0, Tester.MUX4.MUX0I1, Tester.MUX5.MUX0I2, Tester.MUX6.MUX0I1, Tester.MUX7.MUX0T0);
                 DMUXNastav(0, 0, 7, 7, 0, 1, 7, 0);
 
-                BINNastav((ushort)OPERACE_TEST_PRISTROJE);
+                BINNastav(32);
 
                 MNastav(Tester.MERVST.MVoltmetr_m, 0);
                 ZNastav(3.6, 0);

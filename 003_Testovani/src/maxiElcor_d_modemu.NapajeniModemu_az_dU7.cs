@@ -27,7 +27,7 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.MUX0_ZDROJ_PLUS, Tester.MUX1.MUX1_n_OCHR_OK, Tester.MUX2.MUX2_, Tester.MUX3.MUX3_, Tester.MUX4.MUX4_, Tester.MUX5.MUX5_, Tester.MUX6.MUX6_EDT_OK, Tester.MUX7.MUX7_);
                 //START modemu na 38400Bd na 1 druhym komparatorem + komparator dat pro modem
                 DMUXNastav(0, 0, 0, 0, 0, 0, 2, 0);           // EDT_en=1
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 wait.ms(1000);
             }
             static void NapajeniModemuServ2On()
@@ -42,7 +42,7 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.MUX0_ZDROJ_PLUS, Tester.MUX1.MUX1_n_OCHR_OK, Tester.MUX2.MUX2_, Tester.MUX3.MUX3_, Tester.MUX4.SERVIS, Tester.MUX5.MUX5_, Tester.MUX6.MUX6_EDT_OK, Tester.MUX7.MUX7_);
                 //START modemu na 38400Bd + komparator dat pro modem
                 DMUXNastav(1, 1, 0, 0, 0, 0, 2, 0);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 // Unlike NapajeniModemu2On, this variant also routes the SERVIS input and asserts
                 // DTR on usbC0.
                 usbC0.SetDtr(true);
@@ -254,7 +254,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);                                         // změna elcor-d-modemu
 
                 MNastav(Tester.MERVST.MER19_200V, 0);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 /////////////////////////////////////
                 // úprava pro modem Elcor-d
                 wait.ms(6000);
@@ -263,7 +263,7 @@ namespace Testovani
                 // tests.
                 BINNastav(96);
                 wait.ms(2000);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 /////////////////////////////////////
 
                 CekejNaIntervalPrumerMin(nazeva, out meren, 3, 200, 25000, 2000);
@@ -300,7 +300,7 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);                                         // změna elcor-d-modemu
 
                 MNastav(Tester.MERVST.MER19_200V, 0);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
 
                 /////////////////////////////////////
                 // úprava pro modem Elcor-d
@@ -351,11 +351,11 @@ namespace Testovani
 
                 /////////////////////////////////////
                 // úprava pro modem Elcor-d
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 wait.ms(6000);
                 BINNastav(96);
                 wait.ms(2000);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 /////////////////////////////////////
 
                 CekejNaIntervalPrumerMin(nazeva, out meren, 3, 200, 5000, 1000);
@@ -370,11 +370,11 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.MUX0_, Tester.MUX1.MUX1_, Tester.MUX2.MUX2_, Tester.MUX3.MUX3_, Tester.MUX4.MUX4_, Tester.MUX5.MUX5_Z3_RESET, Tester.MUX6.MUX6_EDT_OK, Tester.MUX7.MUX7_);        //XLR11 0 XLR12 1
                 DMUXNastav(0, 0, 0, 0, 0, 3, OUT8_SER_TYP2, 0);        //modem zapnut v IKL_2_ON_RESET
                 MNastav(Tester.MERVST.MER5_f, 0);
-                BINNastav(OPERACE_EDT_INIC);                             /////////////////////////////////////
+                BINNastav(64);                             /////////////////////////////////////
                 wait.ms(6000);                                                               // úprava pro modem Elcor-d
                 BINNastav(96);
                 wait.ms(2000);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 wait.ms(500);
                 /////////////////////////////////////
 
@@ -392,7 +392,7 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.MUX0_, Tester.MUX1.MUX1_, Tester.MUX2.MUX2_, Tester.MUX3.MUX3_, Tester.MUX4.MUX4_, Tester.MUX5.MUX5_Z3_RESET, Tester.MUX6.MUX6_EDT_OK, Tester.MUX7.MUX7_);         //XLR11 0
                 DMUXNastav(0, 0, 0, 0, 0, 1, OUT8_SER_TYP2, 0);             // SER_TYP2 = 1 pro elcor-d modem - 3,32V
                 MNastav(Tester.MERVST.MER5_f, 0);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 wait.ms(1500);
 
                 // The first state is read once with no averaging. The second state is averaged
@@ -421,7 +421,7 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.MUX0_, Tester.MUX1.MUX1_, Tester.MUX2.MUX2_, Tester.MUX3.MUX3_, Tester.MUX4.MUX4_, Tester.MUX5.MUX5_Z3_RESET, Tester.MUX6.MUX6_EDT_OK, Tester.MUX7.MUX7_);
                 DMUXNastav(0, 0, 0, 0, 0, 2, OUT8_SER_TYP2, 0);             // SER_TYP2 = 0 bez elcor-d modemem 0,14V
                 MNastav(Tester.MERVST.MER5_f, 0);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 wait.ms(1500);
 
                 // Single reading of the 0,14V state, taken before the averaged reading of the
@@ -447,7 +447,7 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.MUX0_, Tester.MUX1.MUX1_, Tester.MUX2.MUX2_, Tester.MUX3.MUX3_, Tester.MUX4.MUX4_, Tester.MUX5.MUX5_Z3_RESET, Tester.MUX6.MUX6_EDT_OK, Tester.MUX7.MUX7_);        //XLR11 0 XLR12 1
                 DMUXNastav(0, 0, 0, 0, 0, 0, OUT8_SER_TYP2, 0);        //modem zapnut v IKL_2_ON_RESET
                 MNastav(Tester.MERVST.MER5_f, 0);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 wait.ms(1000);
 
                 CekejNaIntervalPrumerMin(nazeva, out meren, 3, 200, 5000, 1000);
@@ -490,11 +490,11 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 3, 0, 0, OUT8_SER_TYP2, 0);                    // modem zapnut před Z1 a bude ochranný komparátor reagovat
                 MNastav(Tester.MERVST.MER5_f, 0);
                 // spustit normální modem
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 wait.ms(6000);
                 BINNastav(96);                                                               // typ kontroleru Maxi.El Cor D V3.0
                 wait.ms(2000);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 //kalibrace zdroje s modemu Maxi.El. Cor D
                 CtiPrumer(out kalibrovane, 100, 500);
                 // Sets the supply to 14.4 minus the averaged meter reading. Example: a reading of
@@ -536,11 +536,11 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.MUX0_, Tester.MUX1.MUX1_, Tester.MUX2.MUX2_n_OCHR_OK, Tester.MUX3.MUX3_Z3, Tester.MUX4.MUX4_, Tester.MUX5.MUX5_, Tester.MUX6.MUX6_EDT_OK, Tester.MUX7.MUX7_);
                 DMUXNastav(0, 0, 0, 3, 0, 0, OUT8_SER_TYP2, 0);                    // MUX6=0 EDT_TXD=0 pro zadavací server
                 MNastav(Tester.MERVST.MER5_f, 0);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 wait.ms(6000);
                 BINNastav(96);                                                               // typ kontroleru Maxi.El Cor D V3.0
                 wait.ms(2000);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 CtiPrumer(out kalibrovane, 100, 500);
                 // The supply is corrected the same way as in U7_TP5Z. The resulting target value
                 // is then never applied to the supply, so the current is measured at the corrected
@@ -602,7 +602,7 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.MUX0_, Tester.MUX1.MUX1_, Tester.MUX2.MUX2_, Tester.MUX3.MUX3_Z3, Tester.MUX4.MUX4_, Tester.MUX5.MUX5_, Tester.MUX6.MUX6_EDT_OK, Tester.MUX7.MUX7_);
                 DMUXNastav(0, 0, 0, 3, 0, 0, OUT8_SER_TYP2, 0);
                 MNastav(Tester.MERVST.MER5_f, 0);
-                BINNastav(OPERACE_EDT_INIC);
+                BINNastav(64);
                 wait.ms(6000);
                 /////////////////////////////////////
                 // úprava pro modem Elcor-d

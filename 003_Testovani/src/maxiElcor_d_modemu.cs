@@ -22,14 +22,14 @@ namespace Testovani
                 Testy.DMUXNastav(0, 0, 1, 4, 0, 0, 0, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
-                // The outputs are driven to OPERACE_EDT_INIC, then to 96 for 2 s, then back again.
+                // The outputs are driven to 64, then to 96 for 2 s, then back again.
                 // The 6 s and 2 s waits set how long each state lasts, so shortening them changes
                 // the state the board is in when it is measured.
-                Testy.BINNastav(OPERACE_EDT_INIC);
+                Testy.BINNastav(64);
                 Testy.wait.ms(6000);
                 Testy.BINNastav(96);
                 Testy.wait.ms(2000);
-                Testy.BINNastav(OPERACE_EDT_INIC);
+                Testy.BINNastav(64);
 
                 // This settling time comes after the last output change and before the first
                 // reading.
@@ -117,11 +117,11 @@ namespace Testovani
                 Testy.DMUXNastav(0, 0, 0, 2, 0, 0, 0, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
-                Testy.BINNastav(OPERACE_EDT_INIC);
+                Testy.BINNastav(64);
                 Testy.wait.ms(6000);
                 Testy.BINNastav(96);
                 Testy.wait.ms(2000);
-                Testy.BINNastav(OPERACE_EDT_INIC);
+                Testy.BINNastav(64);
 
                 Testy.CekejNaIntervalPrumerMin(param, out temp, 3, 200, 5000, 1000);
                 Testy.frm.Uloz_do_table(param, temp.ToString(), 3);
@@ -164,11 +164,11 @@ namespace Testovani
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
                 Testy.wait.ms(500);
-                Testy.BINNastav(OPERACE_EDT_INIC);
+                Testy.BINNastav(64);
                 Testy.wait.ms(6000);
                 Testy.BINNastav(96);
                 Testy.wait.ms(2000);
-                Testy.BINNastav(OPERACE_EDT_INIC);
+                Testy.BINNastav(64);
                 Testy.wait.ms(500);
                 // This reading is used to correct the supply setting in the next step.
                 Testy.MCti(out temp);
@@ -223,11 +223,11 @@ namespace Testovani
                 Testy.DMUXNastav(0, 0, 0, 3, 0, 0, 2, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
-                Testy.BINNastav(OPERACE_EDT_INIC);
+                Testy.BINNastav(64);
                 Testy.wait.ms(6000);
                 Testy.BINNastav(96);
                 Testy.wait.ms(2000);
-                Testy.BINNastav(OPERACE_EDT_INIC);
+                Testy.BINNastav(64);
                 Testy.wait.ms(500);
                 Testy.MCti(out temp);
 
@@ -277,11 +277,11 @@ namespace Testovani
                 Testy.DMUXNastav(0, 0, 1, 4, 0, 0, 0, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
-                Testy.BINNastav(OPERACE_EDT_INIC);
+                Testy.BINNastav(64);
                 Testy.wait.ms(6000);
                 Testy.BINNastav(96);
                 Testy.wait.ms(2000);
-                Testy.BINNastav(OPERACE_EDT_INIC);
+                Testy.BINNastav(64);
 
                 Testy.wait.ms(500);
                 
@@ -307,7 +307,7 @@ namespace Testovani
                 Testy.MUXNastav(Tester.MUX0.TL, Tester.MUX1.TL, Tester.MUX2.TL, Tester.MUX3.PRMIY_Ctyrka, Tester.MUX4.TL, Tester.MUX5.TL, Tester.MUX6.NE, Tester.MUX7.TL);
                 Testy.DMUXNastav(0, 0, 0, 7, 0, 0, 2, 0);
 
-                Testy.BINNastav(OPERACE_EDT_INIC);
+                Testy.BINNastav(64);
                 Testy.wait.ms(6000);
                 
                 // TStart is followed by a check of the tester error state. The 6 s wait lets the
@@ -360,11 +360,11 @@ namespace Testovani
                 Testy.DMUXNastav(0, 0, 0, 3, 0, 0, 2, 0);
                 Testy.MNastav(Tester.MERVST.V_DC_5, 0);
 
-                Testy.BINNastav(OPERACE_EDT_INIC);
+                Testy.BINNastav(64);
                 Testy.wait.ms(6000);
                 Testy.BINNastav(96);
                 Testy.wait.ms(2000);
-                Testy.BINNastav(OPERACE_EDT_INIC);
+                Testy.BINNastav(64);
                 Testy.wait.ms(500);
                 Testy.MCti(out result);
 

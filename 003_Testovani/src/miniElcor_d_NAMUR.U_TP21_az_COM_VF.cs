@@ -56,7 +56,7 @@ namespace Testovani
                 // them. The order 48 then 2096 connects the load only after the module has been
                 // powered.
                 Testy.ZNastav(3.3, 3.6);
-                Testy.BINNastav(OPERACE_TEST_PRISTROJE);
+                Testy.BINNastav(32);
                 Testy.wait.ms(400); 
                 Testy.BINNastav(48);
                 Testy.wait.ms(400); 
@@ -513,7 +513,7 @@ namespace Testovani
                 Testy.ZNastav(3.6, 3.6); 
 
                 Testy.MNastav(MERVST.U_osc_rez, 0);
-                Testy.BINNastav(OPERACE_TEST_PRISTROJE); 
+                Testy.BINNastav(32); 
                 Testy.wait.ms(400); 
                 Testy.BINNastav(48);
                 Testy.wait.ms(400); 
