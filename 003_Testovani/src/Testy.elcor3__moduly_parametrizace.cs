@@ -139,7 +139,7 @@ namespace Testovani
                 // bytes 0x1A 0x2B, and a shorter string makes Substring throw.
                 var data = new []{new { adresa = 0, pocetReg = 1, data = new byte[] { Convert.ToByte(Testy.Hodnota(parametr).Substring(0, 2), 16), Convert.ToByte(Testy.Hodnota(parametr).Substring(2, 2), 16) } },
                                   new { adresa = 2, pocetReg = 2, data = new byte[] { SN[3], SN[2], SN[1], SN[0] } },
-                                  new { adresa = 9, pocetReg = 2, data = new byte[] { 0x43, OPERACE_EDT_INIC, 0, 0 } }
+                                  new { adresa = 9, pocetReg = 2, data = new byte[] { 0x43, 0x40, 0, 0 } }
                 };
 
                 GetPort(AdrModul);

@@ -364,7 +364,7 @@ namespace Testovani {
                 cmd[1] = 108; cmd[2] = 16; cmd[3] = 0; cmd[4] = 0;
                 Testy.SProved(SFUNKCE.SPEC, 5, 0, cmd, out rec);
 
-                cmd[1] = 105; cmd[2] = OPERACE_TEST_PRISTROJE;
+                cmd[1] = 105; cmd[2] = 32;
                 Testy.SProved(SFUNKCE.SPEC, 3, 20, cmd, out rec);
 
                 // The record read from the chip is deserialized first, so fields not overwritten
@@ -395,7 +395,7 @@ namespace Testovani {
 
                 if (!(rec[4]>>6).Equals(1)) throw new Exception("fce DatCasInic (LOCK!=1)");
 
-                cmd[1] = 108; cmd[2] = OPERACE_TEST_PRISTROJE;
+                cmd[1] = 108; cmd[2] = 32;
                 // The structure is serialized into the buffer after the three command bytes, and
                 // the whole buffer length is sent, so the structure size fixes the transfer
                 // length.
@@ -403,7 +403,7 @@ namespace Testovani {
                 Testy.SProved(SFUNKCE.SPEC, cmd.Length, 0, cmd, out rec);
 
                 // prenut data do FLASH pameti
-                cmd[1] = 72; cmd[2] = OPERACE_TEST_PRISTROJE;
+                cmd[1] = 72; cmd[2] = 32;
                 Testy.SProved(SFUNKCE.SPEC, 3, 0, cmd, out rec);
 
                 // spotrebuji ~ 20mAh
@@ -421,7 +421,7 @@ namespace Testovani {
                 // residue passes the same way as a positive one.
                 if (!proud_abs.Equals(0)) throw new Exception("Nepodařilo se vynulovat proud. reg. v 1Wire(proudDS2756=" + proud.ToString("0.000") + ", a má být 0,000A)");
 
-                cmd[1] = 105; cmd[2] = OPERACE_TEST_PRISTROJE;
+                cmd[1] = 105; cmd[2] = 32;
                 Testy.SProved(SFUNKCE.SPEC, 3, 20, cmd, out rec);
                 dsEProued.Deserialize(rec, 4);
 
@@ -459,7 +459,7 @@ namespace Testovani {
                 if (!(recPar[4] >> 6).Equals(1)) throw new Exception("fce Uspor_mod_DS2756(LOCK!=1)");
 
                 // 2) DS2756 - prechod do low power mod
-                cmd[1] = 108; cmd[2] = 0x31; cmd[3] = OPERACE_TEST_PRISTROJE;                                   // zapiseme 53 do EEPROM, kod pro prechazeni do low power mod
+                cmd[1] = 108; cmd[2] = 0x31; cmd[3] = 0x20;                                   // zapiseme 53 do EEPROM, kod pro prechazeni do low power mod
                 Testy.SProved(SFUNKCE.SPEC, 4, 0, cmd, out recPar);
 
                 cmd[1] = 0x48; cmd[2] = 0x31;                                                                   // kopiruj data z EEPROM

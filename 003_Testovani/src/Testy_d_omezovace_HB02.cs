@@ -308,12 +308,12 @@ namespace Testovani
 
                 //vložit do par1 data, která chci do EEPROMky zapsat
                 odesilam[1] = 0x6C;     //zápis až byte
-                odesilam[2] = OPERACE_TEST_PRISTROJE;     //DatumCasDS
+                odesilam[2] = 0x20;     //DatumCasDS
                 par1.Serialize(odesilam, 3);
                 SProved(SFUNKCE._test_OWdevices, odesilam.Length, 0, odesilam, out prijimamData);
                 // Copies the block so the following reads see the written data.
                 odesilam[1] = 0x48;     //skopírování paměti EEPROM (NEvolatile) do SRAM (volatile)
-                odesilam[2] = OPERACE_TEST_PRISTROJE;     //DatumCas           
+                odesilam[2] = 0x20;     //DatumCas           
                 SProved(SFUNKCE._test_OWdevices, 3, 0, odesilam, out prijimamData);
 
                 // Assembly 1234 gets different capacity and self-discharge values. All other
@@ -345,12 +345,12 @@ namespace Testovani
 
                 //vložit do par2 data, která chci do EEPROMky zapsat    //zápis 18B najednou nelze
                 odesilam[1] = 0x6C;     //zápis až byte
-                odesilam[2] = OPERACE_EDT_INIC; 
+                odesilam[2] = 0x40; 
                 par2.Serialize(odesilam, 3);
                 SProved(SFUNKCE._test_OWdevices, odesilam.Length, 0, odesilam, out prijimamData);
 
                 odesilam[1] = 0x48;     //skopírování paměti NVRAM do SRAM
-                odesilam[2] = OPERACE_EDT_INIC;
+                odesilam[2] = 0x40;
                 SProved(SFUNKCE._test_OWdevices, 3, 0, odesilam, out prijimamData);
 
                 // Without a battery, the supply is cycled off for 500 ms and back on, so the chip
@@ -381,7 +381,7 @@ namespace Testovani
 
                 //kontrola, zda se zapsali správné parametry
                 odesilam[1] = 0x69; //Function Cmd: Read Data (F0h)
-                odesilam[2] = OPERACE_TEST_PRISTROJE; //Function Parameter B1h: Memory Bank;                   
+                odesilam[2] = 0x20; //Function Parameter B1h: Memory Bank;                   
                 SProved(SFUNKCE._test_OWdevices, 3, 20, odesilam, out prijimamData);
                 par1_cist.Deserialize(prijimamData, 4);
 
@@ -392,7 +392,7 @@ namespace Testovani
                 
 
                 odesilam[1] = 0x69; //Function Cmd: Read Data (F0h)
-                odesilam[2] = OPERACE_EDT_INIC; //Function Parameter B1h: Memory Bank
+                odesilam[2] = 0x40; //Function Parameter B1h: Memory Bank
                 SProved(SFUNKCE._test_OWdevices, 3, 20, odesilam, out prijimamData);
                 par2_cist.Deserialize(prijimamData, 4);
 
@@ -439,7 +439,7 @@ namespace Testovani
                 //volba sleepModu
                 odesilam[1] = 0x6C;
                 odesilam[2] = 0x31;
-                odesilam[3] = OPERACE_TEST_PRISTROJE;
+                odesilam[3] = 0x20;
                 SProved(SFUNKCE._test_OWdevices, 4, 0, odesilam, out prijimamData);
                 odesilam[1] = 0x48;
                 odesilam[2] = 0x31;

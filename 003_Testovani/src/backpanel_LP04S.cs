@@ -268,7 +268,7 @@ namespace Testovani
                 SProved(Tester.SFUNKCE.RW_1_WIRE, 5, 0, outPack, out recPack);
 
                 outPack[1] = 0x69;              // cCODE=105d(Block 1),
-                outPack[2] = OPERACE_TEST_PRISTROJE;              // operace DS2782read7S   
+                outPack[2] = 0x20;              // operace DS2782read7S   
 
                 SProved(Tester.SFUNKCE.RW_1_WIRE, 3, 20, outPack, out recPack);
 
@@ -295,13 +295,13 @@ namespace Testovani
                 if (!(recPack[4] >> 6).Equals(1)) throw new Exception("fce DatCasInic (LOCK!=1)");
 
                 outPack[1] = 0x6C;              // Zapis EEPROM 
-                outPack[2] = OPERACE_TEST_PRISTROJE;              // EEPROM adresa  
+                outPack[2] = 0x20;              // EEPROM adresa  
                 writeRecord.Serialize(outPack, 3);
                 
                 SProved(Tester.SFUNKCE.RW_1_WIRE, outPack.Length, 0, outPack, out recPack);
 
                 outPack[1] = 0x48;              // Write Pulse
-                outPack[2] = OPERACE_TEST_PRISTROJE;              // pocet 1ms cyklu
+                outPack[2] = 0x20;              // pocet 1ms cyklu
 
                 SProved(Tester.SFUNKCE.RW_1_WIRE, 3, 0, outPack, out recPack);
                 #endregion
@@ -328,7 +328,7 @@ namespace Testovani
                 if (!(wb == 0)) throw new Exception("Nepodařilo se vynulovat proud. reg. v 1Wire(proudDS2756=" + proud1W.ToString("0.000") + ", a má být 0,000A)");
 
                 outPack[1] = 0x69;              // cCODE=105d(Block 1),
-                outPack[2] = OPERACE_TEST_PRISTROJE;              // operace DS2782read7S  
+                outPack[2] = 0x20;              // operace DS2782read7S  
 
                 SProved(Tester.SFUNKCE.RW_1_WIRE, 3, 20, outPack, out recPack);
 
@@ -387,7 +387,7 @@ namespace Testovani
                 #region Slave na sleep
                 pack1wire[1] = 0x6C;              // Zapis EEPROM - write 1 byte - complement - register address
                 pack1wire[2] = 0x31;              // 
-                pack1wire[3] = OPERACE_TEST_PRISTROJE; //value
+                pack1wire[3] = 0x20; //value
 
                 SProved(Tester.SFUNKCE.RW_1_WIRE, 4, 0, pack1wire, out recPack);
 

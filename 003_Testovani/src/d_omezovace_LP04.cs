@@ -244,7 +244,7 @@ namespace Testovani
                         out data);
 
                 zapis[1] = 0x69;
-                zapis[2] = OPERACE_TEST_PRISTROJE;
+                zapis[2] = 0x20;
                 SProved(Tester.SFUNKCE._1W_Write, 3, 20, zapis, out data);
 
 
@@ -277,13 +277,13 @@ namespace Testovani
                     throw new Exception("fce DatCasInic (LOCK!=1)");
 
                 zapis[1] = 0x6C;
-                zapis[2] = OPERACE_TEST_PRISTROJE;
+                zapis[2] = 0x20;
                 UlozenaHodnota.Serialize(zapis, 3);
                 SProved(Tester.SFUNKCE._1W_Write, zapis.Length, 0, zapis, out data);
 
                 // zapsat zaznam o testu
                 zapis[1] = 0x48;
-                zapis[2] = OPERACE_TEST_PRISTROJE;
+                zapis[2] = 0x20;
 
                 SProved(Tester.SFUNKCE._1W_Write, 3, 0, zapis, out data);
                 // Only a bare board is power-cycled; a battery would keep the device powered
@@ -307,7 +307,7 @@ namespace Testovani
                     throw new Exception("Nepodařilo se vynulovat proud. reg. v 1Wire(proudDS2756=" + proudDS2756.ToString("0.000") + ", a má být 0,000A)");
 
                 zapis[1] = 0x69;
-                zapis[2] = OPERACE_TEST_PRISTROJE;
+                zapis[2] = 0x20;
                 SProved(Tester.SFUNKCE._1W_Write, 3, 20, zapis, out data);
                 PrectenaHodnota.Deserialize(data, 4);
                 #endregion
@@ -347,7 +347,7 @@ namespace Testovani
 
                 zapis[1] = 0x6C;
                 zapis[2] = 0x31;
-                zapis[3] = OPERACE_TEST_PRISTROJE;
+                zapis[3] = 0x20;
 
                 SProved(Tester.SFUNKCE._1W_Write, 4, 0, zapis, out data);
 

@@ -336,7 +336,7 @@ namespace Testovani
                 if (!(helpReceive[4] >> 6).Equals(1)) throw new Exception("fce DatCasInic (LOCK!=1)");
                 helpSend[1] = 0x6C; helpSend[2] = 0x10; helpSend[3] = 0; helpSend[4] = 0;
                 SProved(SFUNKCE.ONEWIRE, 5, 0, helpSend, out helpReceive);
-                helpSend[1] = 0x69; helpSend[2] = OPERACE_TEST_PRISTROJE;
+                helpSend[1] = 0x69; helpSend[2] = 0x20;
                 SProved(SFUNKCE.ONEWIRE, 3, 20, helpSend, out helpReceive);//Read EE
                 eeAkt.Deserialize(helpReceive, 4);
                 //=========================
@@ -356,14 +356,14 @@ namespace Testovani
                 // The lock state is checked again before the block write, because the earlier
                 // check only held for the calibration step.
                 if (!(helpReceive[4] >> 6).Equals(1)) throw new Exception("fce DatCasInic (LOCK!=1)");
-                helpSend[1] = 0x6C; helpSend[2] = OPERACE_TEST_PRISTROJE;
+                helpSend[1] = 0x6C; helpSend[2] = 0x20;
                 // The structure is serialized from index 3 onward, after the three command bytes.
                 // helpSend was sized 3 + StructSize so that the whole block fits.
                 eeAkt.Serialize(helpSend, 3);
                 SProved(SFUNKCE.ONEWIRE, helpSend.Length, 0, helpSend, out helpReceive);
                 // The copy command is sent only after the block is written, so that the scratchpad
                 // contents are persisted.
-                helpSend[1] = 0x48; helpSend[2] = OPERACE_TEST_PRISTROJE;
+                helpSend[1] = 0x48; helpSend[2] = 0x20;
                 SProved(SFUNKCE.ONEWIRE, 3, 0, helpSend, out helpReceive);
                 #endregion
 
@@ -388,7 +388,7 @@ namespace Testovani
                 if (!help3.Equals(0.0)) throw new Exception(string.Concat("Nepodařilo se vynulovat proud. reg. v 1Wire", "(proudDS2756=", proudDS2756.ToString("0.000"), ", a má být 0,000A)"));
                 #endregion
 
-                helpSend[1] = 0x69; helpSend[2] = OPERACE_TEST_PRISTROJE;
+                helpSend[1] = 0x69; helpSend[2] = 0x20;
                 SProved(SFUNKCE.ONEWIRE, 3, 20, helpSend, out helpReceive);//Read EE
                 helpEE.Deserialize(helpReceive, 4);
                 help = string.Empty;
@@ -419,7 +419,7 @@ namespace Testovani
 
                 // Writes the power-mode byte to address 0x31, copies it and recalls it, then reads
                 // it back for verification.
-                receiv[1] = 0x6C; receiv[2] = 0x31; receiv[3] = OPERACE_TEST_PRISTROJE;
+                receiv[1] = 0x6C; receiv[2] = 0x31; receiv[3] = 0x20;
                 SProved(SFUNKCE.ONEWIRE, 4, 0, receiv, out helpReceiv);
                 receiv[1] = 0x48; receiv[2] = 0x31;
                 SProved(SFUNKCE.ONEWIRE, 3, 0, receiv, out helpReceiv);

@@ -455,7 +455,7 @@ namespace Testovani
                 // Čtení data a času inicializace                    
                 //--------------------------------------------------------
                 hex[1] = 0x69;
-                hex[2] = OPERACE_TEST_PRISTROJE;
+                hex[2] = 0x20;
                 SProved(SFUNKCE.ID03n_citVys, 0x03, 0x14, hex, out B);
                 // The stored record is read first so that fields this method does not set keep
                 // their values on the chip, and so that PocetRepasi can be incremented.
@@ -503,7 +503,7 @@ namespace Testovani
                 // Zápis dat do paměti.
                 //----------------------------------------------
                 hex[1] = 0x6c;
-                hex[2] = OPERACE_TEST_PRISTROJE;
+                hex[2] = 0x20;
                 // Serialize fills the buffer from offset 3, behind the operation and address
                 // bytes.
                 wdsData.Serialize(hex, 3);
@@ -512,7 +512,7 @@ namespace Testovani
                 SProved(SFUNKCE.ID03n_citVys, hex.Length, 0x00, hex, out B);
 
                 hex[1] = 0x48;
-                hex[2] = OPERACE_TEST_PRISTROJE;
+                hex[2] = 0x20;
                 // The second operation on the same address follows the data write and carries no
                 // data.
                 SProved(SFUNKCE.ID03n_citVys, 0x03, 0x00, hex, out B);
@@ -549,7 +549,7 @@ namespace Testovani
                 // Čtení zapsaných dat z DS2756.
                 //--------------------------------------------------------                  
                 hex[1] = 0x69;
-                hex[2] = OPERACE_TEST_PRISTROJE;
+                hex[2] = 0x20;
                 SProved(SFUNKCE.ID03n_citVys, 0x03, 0x14, hex, out B);
                 // The readback goes into a separate structure, so the comparison below checks the
                 // chip contents, not the buffer that was sent.
@@ -632,7 +632,7 @@ namespace Testovani
                 //----------------------------------------------
                 hex[1] = 0x6c;
                 hex[2] = 0x31;    //Adresa Spec. Funk.Registru 31H
-                hex[3] = OPERACE_TEST_PRISTROJE; //Data
+                hex[3] = 0x20; //Data
                 // After the write, three more operations follow on register 31H before it is read
                 // back for the check. This order is kept as shown.
                 SProved(SFUNKCE.ID03n_citVys, 0x04, 0x00, hex, out B);

@@ -426,13 +426,13 @@ namespace Testovani
                     throw new Exception("fce DatCasInic (LOCK!=1)");
 
                 zprava[1] = 0x6C;
-                zprava[2] = OPERACE_TEST_PRISTROJE;
+                zprava[2] = 0x20;
                 unq.Serialize(zprava, 3);
                 Testy.SProved(Tester.SFUNKCE.Skip_ROM, zprava.Length, 0, zprava, out odpoved);
 
                 //reset zarizeni
                 zprava[1] = 0x48;
-                zprava[2] = OPERACE_TEST_PRISTROJE;
+                zprava[2] = 0x20;
                 Testy.SProved(Tester.SFUNKCE.Skip_ROM, 3, 0, zprava, out odpoved);
 
                 // Without batteries the supply is switched off for 500 ms and back on so the chip
@@ -461,7 +461,7 @@ namespace Testovani
                 if (!proudZaokrouhleno.Equals(0)) throw new Exception("Nepodařilo se vynulovat proud. reg. v 1Wire(proudDS2756=" + proudDS2756.ToString("0.000") + ", a má být 0,000A)");
 
                 zprava[1] = 0x69;
-                zprava[2] = OPERACE_TEST_PRISTROJE;
+                zprava[2] = 0x20;
                 Testy.SProved(Tester.SFUNKCE.Skip_ROM, 3, 20, zprava, out odpoved);
 
                 // The first four bytes of the reply are the echo of the sent command, so the
@@ -504,7 +504,7 @@ namespace Testovani
                //zapis parametru
                 zprava[1] = 0x6C;
                 zprava[2] = 0x31;
-                zprava[3] = OPERACE_TEST_PRISTROJE;
+                zprava[3] = 0x20;
                 Testy.SProved(Tester.SFUNKCE.Skip_ROM, 4, 0, zprava, out odpoved);
 
                 //prenos do pameti

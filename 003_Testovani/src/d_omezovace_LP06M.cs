@@ -819,7 +819,7 @@ namespace Testovani
                 SProved(Tester.SFUNKCE.DSHID, 3, 20, Write_LOCK, out data); //kontrola WPR
                 if (!((data[4] >> 6).Equals(1))) throw new Exception("fce Uspor_mod_DS2756(LOCK!=1)");
 
-                Write_LOCK[1] = 0x6C; Write_LOCK[2] = 0x31; Write_LOCK[3] = OPERACE_TEST_PRISTROJE;//Zápis Sleep Mode Control do 1tého bytu 0x31 paměti RAM
+                Write_LOCK[1] = 0x6C; Write_LOCK[2] = 0x31; Write_LOCK[3] = 0x20;//Zápis Sleep Mode Control do 1tého bytu 0x31 paměti RAM
                 SProved(Tester.SFUNKCE.DSHID, 4, 0, Write_LOCK, out data);
                 Write_LOCK[1] = 0x48; Write_LOCK[2] = 0x31;
                 SProved(Tester.SFUNKCE.DSHID, 3, 0, Write_LOCK, out data); //Prov.kop. Sleep Mode Control do EEPROMU  0x31  (0= normal mode, 1= smart low power mode) 

@@ -82,7 +82,7 @@ namespace Testovani
                 SProved(SFUNKCE.sf_2WireCom, 5, 0, cmd_out, out pData);
 
                 cmd_out[1] = 0x69;
-                cmd_out[2] = OPERACE_TEST_PRISTROJE;
+                cmd_out[2] = 0x20;
                 SProved(SFUNKCE.sf_2WireCom, 3, 20, cmd_out, out pData);
 
                 // Reads the existing record first so fields not set below keep their stored
@@ -117,14 +117,14 @@ namespace Testovani
                     throw new Exception("fce DatCasInic (LOCK!=1)");
 
                 cmd_out[1] = 0x6C;
-                cmd_out[2] = OPERACE_TEST_PRISTROJE;
+                cmd_out[2] = 0x20;
                 zapsano.Serialize(cmd_out, 3);
                 SProved(SFUNKCE.sf_2WireCom, cmd_out.Length, 0, cmd_out, out pData);
 
                 // Command 0x48 on the same block follows the record write and precedes the
                 // read-back.
                 cmd_out[1] = 0x48;
-                cmd_out[2] = OPERACE_TEST_PRISTROJE;
+                cmd_out[2] = 0x20;
                 SProved(SFUNKCE.sf_2WireCom, 3, 0, cmd_out, out pData);
 
                 // Without a battery, the supply is cycled off for 500 ms so the chip restarts with
@@ -151,7 +151,7 @@ namespace Testovani
                     throw new Exception("Nepodařilo se vynulovat proud. reg. v 1Wire(proudDS2756=" + proud.ToString("0.000") + ", a má být 0,000A)");
 
                 cmd_out[1] = 0x69;
-                cmd_out[2] = OPERACE_TEST_PRISTROJE;
+                cmd_out[2] = 0x20;
                 SProved(SFUNKCE.sf_2WireCom, 3, 20, cmd_out, out pData);
 
                 precteno.Deserialize(pData, 4);
@@ -192,7 +192,7 @@ namespace Testovani
 
                 cmd_out[1] = 0x6C;
                 cmd_out[2] = 0x31;
-                cmd_out[3] = OPERACE_TEST_PRISTROJE;
+                cmd_out[3] = 0x20;
                 SProved(SFUNKCE.sf_2WireCom, 4, 0, cmd_out, out pData);
 
                 cmd_out[1] = 0x48;                                 

@@ -276,7 +276,7 @@ namespace Testovani
             private static void COM_DISP()
             {
                 string v = "COM_DISP";
-                byte[] SOUT = { 0x70, 0x80, 0xC8, 0x80, 0xE0, 0x80, 0x00, OPERACE_EDT_INIC, 0xFF, 0xFF, 0xFF };
+                byte[] SOUT = { 0x70, 0x80, 0xC8, 0x80, 0xE0, 0x80, 0x00, 0x40, 0xFF, 0xFF, 0xFF };
                 byte[] SINP;
                 string r = "ERR";
 
