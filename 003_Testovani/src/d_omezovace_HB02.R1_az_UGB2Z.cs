@@ -1119,7 +1119,7 @@ namespace Testovani
                 RW_1Wire(23, 0, _toWrite);
                 StatusDS2436(STATUS_DS2436.NVB);
 
-                RW_1Wire((byte)OPERACE_TEST_KOMUNIKACE_PRISTROJE);
+                RW_1Wire((byte)0x44);
                 StatusDS2436(STATUS_DS2436.NVB);
 
 

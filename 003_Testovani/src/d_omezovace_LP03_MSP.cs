@@ -151,7 +151,7 @@ namespace Testovani
                 RW_1Wire(0x17, 0x00, data);
                 StatusDS2436(EEPROM.STATUS_DS2436.NVB);
 
-                RW_1Wire(OPERACE_TEST_KOMUNIKACE_PRISTROJE);
+                RW_1Wire(0x44);
                 StatusDS2436(EEPROM.STATUS_DS2436.NVB);
 
                 RW_1Wire(0x22);

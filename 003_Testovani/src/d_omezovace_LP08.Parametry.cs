@@ -386,10 +386,10 @@ namespace Testovani
                 // The status is checked between steps, so each command only runs once the device
                 // reports the expected state.
                 StatusDS2436(EEPROM.STATUS_DS2436.NVB);
-                RW_1Wire((byte)OPERACE_TEST_KOMUNIKACE_PRISTROJE);
+                RW_1Wire((byte)68);
                 StatusDS2436(EEPROM.STATUS_DS2436.NVB);
-                // The store-to-non-volatile command follows the data write and the communication
-                // check, so whatever was written is committed.
+                // The store-to-non-volatile command follows the data write and command 68,
+                // so whatever was written is committed.
                 RW_1Wire((byte)34); // uloz do NV
 
                 StatusDS2436(EEPROM.STATUS_DS2436.NVB);
