@@ -77,17 +77,17 @@ namespace Testovani
 
                 #region ZapisRegModbus Open E+T
 
-                Modbus.ZapisRegModbus(Testy.usbC0, 0, 0x77, AdrModul, OPERACE_EDT_INIC, 2, SECTION.Servisni, 2);
+                Modbus.ZapisRegModbus(Testy.usbC0, 0, 0x77, AdrModul, regMSP.pocitadlo1, 2, SECTION.Servisni, 2);
                 #endregion
 
                 Modbus.ZapisRegModbus(Testy.usbC0, 0, 0x77, AdrModul, 0x46, 2, SECTION.Servisni, 2);
 
                 #region ZapisRegModbus inic proces endu
-                Modbus.ZapisRegModbus(Testy.usbC0, 0, 0x77, AdrModul, Testy.OPERACE_TEST_PRISTROJE_PO_OPRAVE, 2, SECTION.Servisni, 2);
+                Modbus.ZapisRegModbus(Testy.usbC0, 0, 0x77, AdrModul, regMSP.pocitadlo3, 2, SECTION.Servisni, 2);
                 #endregion
 
                 #region ZapisRegModbus parametry
-                Modbus.ZapisRegModbus(Testy.usbC0, 0, 0x77, AdrModul, Testy.OPERACE_PARAMETRIZACE1, 2, SECTION.Servisni, 2);
+                Modbus.ZapisRegModbus(Testy.usbC0, 0, 0x77, AdrModul, regMSP.pocitadlo4, 2, SECTION.Servisni, 2);
                 #endregion
 
                 #region reset uložte parametry do EEPROM

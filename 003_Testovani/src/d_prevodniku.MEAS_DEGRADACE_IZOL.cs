@@ -154,11 +154,11 @@ namespace Testovani
                 // refused unless RD_DEG_MRANGE_MIN has filled in both limits.
                 if (Pmax_new.Equals(double.MaxValue) || Pmin_new.Equals(double.MaxValue)) throw new Exception("Neplatna hodnota rozsahu");
                 NastavKomunikaci();
-                Modbus.ZapisRegModbusVeris(usbC0, Pmin_new, OPERACE_DEGRADACE, AdrModul, regMSP.mer_rozsah_min, SECTION.Tovarni, 4);
+                Modbus.ZapisRegModbusVeris(usbC0, Pmin_new, regMSP.heslo, AdrModul, regMSP.mer_rozsah_min, SECTION.Tovarni, 4);
                 frm.Uloz_do_table(nazev, "OK");
 
                 nazev = "WR_DEG_MRANGE_MAX";
-                Modbus.ZapisRegModbusVeris(usbC0, Pmax_new, OPERACE_DEGRADACE, AdrModul, regMSP.mer_rozsah_max, SECTION.Tovarni, 4);
+                Modbus.ZapisRegModbusVeris(usbC0, Pmax_new, regMSP.heslo, AdrModul, regMSP.mer_rozsah_max, SECTION.Tovarni, 4);
                 frm.Uloz_do_table(nazev, "OK");
                 // Values written over Modbus are stored in EEPROM only after this coil is set. The
                 // 200 ms wait gives the write time to finish before power is switched off.
@@ -182,7 +182,7 @@ namespace Testovani
 
                 NastavKomunikaci();
                 Array.Reverse(data);
-                Modbus.ZapisRegModbus(usbC0, data, OPERACE_DEGRADACE, AdrModul, regMSP.calib, 1, SECTION.Tovarni, 4);
+                Modbus.ZapisRegModbus(usbC0, data, regMSP.heslo, AdrModul, regMSP.calib, 1, SECTION.Tovarni, 4);
                 Modbus.FSCoilModbus(usbC0, AdrModul, CA.WriteEEPROM, true, 1);
                 wait.ms(200);
                 // nulovat PB51
@@ -418,7 +418,7 @@ namespace Testovani
                     // Inverse of the scaling above: turns the corrected trim back into raw counts
                     // before writing. For example, with A=0, B=10 and D=5 it gives 32767.5.
                     C = (D - A) * ((double)65535 / (B - A));
-                    Modbus.ZapisRegModbusVeris(usbC0, C, OPERACE_DEGRADACE, AdrModul, (ushort)regMSP.dostaveni, SECTION.Servisni, 4);
+                    Modbus.ZapisRegModbusVeris(usbC0, C, regMSP.heslo, AdrModul, (ushort)regMSP.dostaveni, SECTION.Servisni, 4);
                     Modbus.FSCoilModbus(usbC0, (byte)AdrModul, CA.WriteEEPROM, true, 1);
                     wait.ms(500);
                     frm.Uloz_do_table(nazev, prumer0.ToString(), 2);
@@ -517,7 +517,7 @@ namespace Testovani
                 if ((b.buffer.Count > 0) && (b.pocatecniAdresaRegistru > 0))
                 {
                     byte[] nd = b.buffer.ToArray();
-                    MODBUS.Modbus.ZapisRegModbus(usbC0, nd, OPERACE_DEGRADACE, AdrModul, (System.UInt16)b.pocatecniAdresaRegistru, (System.Byte)(nd.Length / 2), SECTION.Tovarni, 4);
+                    MODBUS.Modbus.ZapisRegModbus(usbC0, nd, regMSP.heslo, AdrModul, (System.UInt16)b.pocatecniAdresaRegistru, (System.Byte)(nd.Length / 2), SECTION.Tovarni, 4);
                     b.buffer = new List<byte>();
                 }
             }

@@ -520,10 +520,10 @@ namespace Testovani
                 Modbus.FSCoilModbus(usbC0, AdrModul, CA.StartOdmer, true, 1);
                 wait.ms(200);
                 double value;
-                Modbus.CtiRegModbusPelraro(usbC0, out value, AdrModul, OPERACE_KONFIGURACE_MODEMU, 2);
+                Modbus.CtiRegModbusPelraro(usbC0, out value, AdrModul, regMSP.UP, 2);
                 frm.Uloz_do_table(parametr, value.ToString(), 2);
 
-                Modbus.CtiRegModbusPelraro(usbC0, out value, AdrModul, OPERACE_PREHRAVANI_FW_MODEMU, 2);
+                Modbus.CtiRegModbusPelraro(usbC0, out value, AdrModul, regMSP.UT, 2);
                 frm.Uloz_do_table("RD_UT", value.ToString(), 2);
 
                 OdpojSignal();
@@ -586,9 +586,9 @@ namespace Testovani
                 // Hardware variant and PCB version go into register 0, and the serial number into
                 // registers 2–3, both in the factory section. They persist only after the
                 // WriteEEPROM coil.
-                Modbus.ZapisRegModbus(usbC0, iadata, (ushort)OPERACE_DEGRADACE, (byte)AdrModul, 0, (byte)1, SECTION.Tovarni, 4);
+                Modbus.ZapisRegModbus(usbC0, iadata, regMSP.heslo, (byte)AdrModul, 0, (byte)1, SECTION.Tovarni, 4);
 
-                Modbus.ZapisRegModbus(usbC0, long.Parse(frm.txtVyrC.Text), (ushort)OPERACE_DEGRADACE, (byte)AdrModul, 2, (byte)2, SECTION.Tovarni, 4);
+                Modbus.ZapisRegModbus(usbC0, long.Parse(frm.txtVyrC.Text), regMSP.heslo, (byte)AdrModul, 2, (byte)2, SECTION.Tovarni, 4);
                 Modbus.FSCoilModbus(usbC0, AdrModul, CA.WriteEEPROM, true, 1);
                 wait.ms(200);
                 ZNastav(0, 0);
@@ -605,7 +605,7 @@ namespace Testovani
                 NastavKomunikaci();
                 // The serial number is written before the file contents, so a file that also
                 // contains registers 2–3 would override it.
-                Modbus.ZapisRegModbus(usbC0, long.Parse(frm.txtVyrC.Text), (ushort)OPERACE_DEGRADACE, (byte)AdrModul, 2, (byte)2, SECTION.Tovarni, 4);
+                Modbus.ZapisRegModbus(usbC0, long.Parse(frm.txtVyrC.Text), regMSP.heslo, (byte)AdrModul, 2, (byte)2, SECTION.Tovarni, 4);
                 ZapisZeSouboru(parametr);
                 frm.Uloz_do_table(parametr, "OK");
 
@@ -613,12 +613,12 @@ namespace Testovani
                 ZapisZeSouboru(parametr);
                 // Writing is unlocked again before each password change, because each command is
                 // preceded by its own enable and data write.
-                Modbus.PovolZapisModbus(usbC0, AdrModul, OPERACE_DEGRADACE, SECTION.Tovarni, 2);
-                Modbus.ZapisRegModbus(usbC0, iadata, (byte)AdrModul, (ushort)OPERACE_DEGRADACE, (byte)2, 2);
+                Modbus.PovolZapisModbus(usbC0, AdrModul, regMSP.heslo, SECTION.Tovarni, 2);
+                Modbus.ZapisRegModbus(usbC0, iadata, (byte)AdrModul, regMSP.heslo, (byte)2, 2);
 
                 Modbus.FSCoilModbus(usbC0, AdrModul, CA.ChangeUserPassword, true, 1);
-                Modbus.PovolZapisModbus(usbC0, AdrModul, OPERACE_DEGRADACE, SECTION.Tovarni, 2);
-                Modbus.ZapisRegModbus(usbC0, iadata, (byte)AdrModul, (ushort)OPERACE_DEGRADACE, (byte)2, 2);
+                Modbus.PovolZapisModbus(usbC0, AdrModul, regMSP.heslo, SECTION.Tovarni, 2);
+                Modbus.ZapisRegModbus(usbC0, iadata, (byte)AdrModul, regMSP.heslo, (byte)2, 2);
 
                 Modbus.FSCoilModbus(usbC0, AdrModul, CA.ChangeServicePassword, true, 1);
 
@@ -663,7 +663,7 @@ namespace Testovani
                 wait.ms(1000);
 
                 double returndata;
-                Modbus.CtiRegModbusPelraro(usbC0, out returndata, AdrModul, OPERACE_KONFIGURACE_MODEMU, 2);
+                Modbus.CtiRegModbusPelraro(usbC0, out returndata, AdrModul, regMSP.UP, 2);
                 // The raw value is scaled against a 2.7 V full scale over 65535 counts. The extra
                 // /4 applies only to channel 1, e.g. 65535 counts give 0.675 V there and 2.7 V on
                 // channel 2.
@@ -674,7 +674,7 @@ namespace Testovani
 
                 parametr = "CH2_2V7_MIN";
 
-                Modbus.CtiRegModbusPelraro(usbC0, out returndata, AdrModul, OPERACE_PREHRAVANI_FW_MODEMU, 2);
+                Modbus.CtiRegModbusPelraro(usbC0, out returndata, AdrModul, regMSP.UT, 2);
                 returndata = 2.7 / 65535 * returndata;
                 frm.Uloz_do_table(parametr, returndata.ToString(), 2);
                 frm.Uloz_do_table("CH2_2V7_MAX", returndata.ToString(), 2);
@@ -688,7 +688,7 @@ namespace Testovani
                 NastavKomunikaci();
                 wait.ms(1000);
                 double returndata;
-                Modbus.CtiRegModbusPelraro(usbC0, out returndata, AdrModul, OPERACE_KONFIGURACE_MODEMU, 2);
+                Modbus.CtiRegModbusPelraro(usbC0, out returndata, AdrModul, regMSP.UP, 2);
                 returndata = 2.8 / 65535 * returndata / 4;
                 frm.Uloz_do_table(parametr, returndata.ToString(), 2);
 
@@ -703,7 +703,7 @@ namespace Testovani
                 ZapisHodnotu(parametr, returndata - 3, 3);
                 ZapisHodnotu("CH2_T_MAX", returndata + 3, 3);
 
-                Modbus.CtiRegModbusPelraro(usbC0, out returndata, AdrModul, OPERACE_PREHRAVANI_FW_MODEMU, 2);
+                Modbus.CtiRegModbusPelraro(usbC0, out returndata, AdrModul, regMSP.UT, 2);
                 // The module reports temperature in 1/256 units, e.g. 6400 is 25.
                 returndata = returndata / 256;
                 frm.Uloz_do_table(parametr, returndata.ToString(), 2);
@@ -717,7 +717,7 @@ namespace Testovani
                 long returndata = 0;
                 wait.ms(1000);
                 NastavKomunikaci();
-                Modbus.CtiRegModbus(usbC0, out returndata, AdrModul, (ushort)OPERACE_PARAMETRIZACE1, (ushort)1, 2);
+                Modbus.CtiRegModbus(usbC0, out returndata, AdrModul, regMSP.status, (ushort)1, 2);
                 // Only the bits set in STATUS_MASK are kept, so unrelated status bits do not
                 // affect the stored result.
                 returndata = returndata & long.Parse(Hodnota("STATUS_MASK"));

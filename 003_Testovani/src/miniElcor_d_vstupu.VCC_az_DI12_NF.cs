@@ -458,10 +458,10 @@ namespace Testovani
                 Testy.DMUXNastav((ushort) 0, (ushort) 0, (ushort) 256, (ushort) 0, (ushort) 0, (ushort) 0, (ushort) 0, (ushort) 0);
                 for (int tt = 0; tt < 5; tt++)
                 {
-                    MODBUS.Modbus.CtiRegModbus(usbC0, out DIN1, (Byte) AdrModul, (ushort) OPERACE_EDT_INIC, 2, 2);
+                    MODBUS.Modbus.CtiRegModbus(usbC0, out DIN1, (Byte) AdrModul, regMSP.pocitadlo1, 2, 2);
                     DIN2 = DIN1;
 
-                    MODBUS.Modbus.CtiRegModbus(usbC0, out DIN1, (Byte) AdrModul, (ushort) OPERACE_DEGRADACE, 2, 2);
+                    MODBUS.Modbus.CtiRegModbus(usbC0, out DIN1, (Byte) AdrModul, regMSP.pocitadloTemp1, 2, 2);
                     DIN2 += DIN1;
                     if (DIN2.Equals(0))
                         wait.ms(1000);
@@ -521,14 +521,14 @@ namespace Testovani
 
                 frm.DotazStopTest();
 
-                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, (ushort) OPERACE_DEGRADACE, 2, SECTION.Servisni, 2);
-                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, (ushort) OPERACE_EDT_INIC, 2, SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, regMSP.pocitadloTemp1, 2, SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, regMSP.pocitadlo1, 2, SECTION.Servisni, 2);
                 MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, 72, 2, SECTION.Servisni, 2);
                 MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, 70, 2, SECTION.Servisni, 2);
                 MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, 78, 2, SECTION.Servisni, 2);
-                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, (ushort) OPERACE_TEST_PRISTROJE_PO_OPRAVE, 2, SECTION.Servisni, 2);
-                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, (ushort) OPERACE_PARAMETRIZACE3, 2, SECTION.Servisni, 2);
-                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, (ushort) OPERACE_PARAMETRIZACE1, 2, SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, regMSP.pocitadlo3, 2, SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, regMSP.pocitadloTemp4, 2, SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, regMSP.pocitadlo4, 2, SECTION.Servisni, 2);
                 MODBUS.Modbus.FSCoilModbus(usbC0, (byte) AdrModul, MODBUS.CA.WriteEEPROM, true, 2);
                 wait.ms(300);
                 MODBUS.Modbus.FSCoilModbus(usbC0, (byte) AdrModul, MODBUS.CA.Reset_nacti_koef_MS, true, 2);
@@ -550,7 +550,7 @@ namespace Testovani
 
                 Testy.DMUXNastav((ushort) 0, (ushort) 0, (ushort) 4, (ushort) 0, (ushort) 7, (ushort) 7, (ushort) 7, (ushort) 7);
                 GenerujNfPulsy_DI12(10, 10, 10);
-                MODBUS.Modbus.CtiRegModbus(usbC0, out DIN, (Byte) AdrModul, (ushort) OPERACE_EDT_INIC, 2, 2);
+                MODBUS.Modbus.CtiRegModbus(usbC0, out DIN, (Byte) AdrModul, regMSP.pocitadlo1, 2, 2);
                 frm.Uloz_do_table(TestPointName, ((UInt16) DIN).ToString());
 
                 TestPointName = "DI2_NF";
@@ -586,14 +586,14 @@ namespace Testovani
 
                 // Counters are cleared after the reload and saved again. Otherwise pulses counted
                 // during configuration would add to the NF result.
-                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, (ushort) OPERACE_DEGRADACE, 2, SECTION.Servisni, 2);
-                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, (ushort) OPERACE_EDT_INIC, 2, SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, regMSP.pocitadloTemp1, 2, SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, regMSP.pocitadlo1, 2, SECTION.Servisni, 2);
                 MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, 72, 2, SECTION.Servisni, 2);
                 MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, 70, 2, SECTION.Servisni, 2);
                 MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, 78, 2, SECTION.Servisni, 2);
-                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, (ushort) OPERACE_TEST_PRISTROJE_PO_OPRAVE, 2, SECTION.Servisni, 2);
-                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, (ushort) OPERACE_PARAMETRIZACE3, 2, SECTION.Servisni, 2);
-                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, (ushort) OPERACE_PARAMETRIZACE1, 2, SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, regMSP.pocitadlo3, 2, SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, regMSP.pocitadloTemp4, 2, SECTION.Servisni, 2);
+                MODBUS.Modbus.ZapisRegModbus(usbC0, 0L, 119, (Byte) AdrModul, regMSP.pocitadlo4, 2, SECTION.Servisni, 2);
                 MODBUS.Modbus.FSCoilModbus(usbC0, (byte) AdrModul, MODBUS.CA.WriteEEPROM, true, 2);
                 wait.ms(300);
                 MODBUS.Modbus.FSCoilModbus(usbC0, (byte) AdrModul, MODBUS.CA.Reset_nacti_koef_MS, true, 2);

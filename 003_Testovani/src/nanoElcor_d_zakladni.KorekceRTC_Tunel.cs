@@ -25,10 +25,10 @@ namespace Testovani {
                 // The old correction is zeroed first so the measured period reflects the
                 // uncorrected oscillator.
                 Modbus.ZapisRegModbusTunel(usbC0, 0, 0x77, AdrModul, 0x06, 1, SECTION.Tovarni);
-                Modbus.ZapisRegModbusTunel(usbC0, 0, 0x77, AdrModul, OPERACE_EDT_INIC, 2);
+                Modbus.ZapisRegModbusTunel(usbC0, 0, 0x77, AdrModul, regMSP.pocitadlo1, 2);
                 Modbus.ZapisRegModbusTunel(usbC0, 0, 0x77, AdrModul, 0x46, 2);
-                Modbus.ZapisRegModbusTunel(usbC0, 0, 0x77, AdrModul, OPERACE_TEST_PRISTROJE_PO_OPRAVE, 2);
-                Modbus.ZapisRegModbusTunel(usbC0, 0, 0x77, AdrModul, OPERACE_PARAMETRIZACE1, 2);
+                Modbus.ZapisRegModbusTunel(usbC0, 0, 0x77, AdrModul, regMSP.pocitadlo3, 2);
+                Modbus.ZapisRegModbusTunel(usbC0, 0, 0x77, AdrModul, regMSP.pocitadlo4, 2);
                 Modbus.FSCoilModbusTunel(usbC0, AdrModul, CA.WriteEEPROM, true);
                 wait.ms(300);
                 Modbus.FSCoilModbusTunel(usbC0, AdrModul, CA.Reset_nacti_koef_MS, true);
