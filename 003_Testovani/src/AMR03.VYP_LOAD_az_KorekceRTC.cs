@@ -3,7 +3,6 @@ using System;
 using System.Threading;
 using MODBUS;
 using Telves.Comms.Core.Enums;
-using PARAMETRIZACE2 = Testovani.Testy;
 
 #pragma warning disable 659
 namespace Testovani {
@@ -342,10 +341,10 @@ namespace Testovani {
                     try {
                         // The counters are zeroed, saved to EEPROM and reloaded by reset before
                         // pulsing, so the logged counts hold only the pulses generated here.
-                        Modbus.ZapisRegModbusTunel(usbC0, 0, PARAMETRIZACE2.OPERACE_PARAMETRIZACE2, AdrModul, 43, 2, SECTION.Servisni);
-                        Modbus.ZapisRegModbusTunel(usbC0, 0, PARAMETRIZACE2.OPERACE_PARAMETRIZACE2, AdrModul, 49, 2, SECTION.Servisni);
-                        Modbus.ZapisRegModbusTunel(usbC0, 0, PARAMETRIZACE2.OPERACE_PARAMETRIZACE2, AdrModul, 55, 2, SECTION.Servisni);
-                        Modbus.ZapisRegModbusTunel(usbC0, 0, PARAMETRIZACE2.OPERACE_PARAMETRIZACE2, AdrModul, 61, 2, SECTION.Servisni);
+                        Modbus.ZapisRegModbusTunel(usbC0, 0, 83, AdrModul, 43, 2, SECTION.Servisni);
+                        Modbus.ZapisRegModbusTunel(usbC0, 0, 83, AdrModul, 49, 2, SECTION.Servisni);
+                        Modbus.ZapisRegModbusTunel(usbC0, 0, 83, AdrModul, 55, 2, SECTION.Servisni);
+                        Modbus.ZapisRegModbusTunel(usbC0, 0, 83, AdrModul, 61, 2, SECTION.Servisni);
                         Modbus.FSCoilModbusTunel(usbC0, AdrModul, CA.WriteEEPROM, true);
                         wait.ms(300);
                         Modbus.FSCoilModbusTunel(usbC0, AdrModul, CA.Reset_nacti_koef_MS, true);
@@ -505,7 +504,7 @@ namespace Testovani {
                     if (frm.StopTest)
                         break;
                     try {
-                        Modbus.ZapisRegModbusTunel(usbC0, 0, PARAMETRIZACE2.OPERACE_PARAMETRIZACE2, AdrModul, 11, 1, SECTION.Servisni);
+                        Modbus.ZapisRegModbusTunel(usbC0, 0, 83, AdrModul, 11, 1, SECTION.Servisni);
                     } catch (Exception) {
                         if (pokus == 9)
                             throw;
@@ -521,20 +520,20 @@ namespace Testovani {
                 // before measuring, so the period is measured without an earlier correction
                 // applied. The values are saved to EEPROM and the module is reset so they are
                 // reloaded.
-                Modbus.ZapisRegModbusTunel(usbC0, 0, PARAMETRIZACE2.OPERACE_PARAMETRIZACE2, AdrModul, 6, 1, SECTION.Tovarni);
-                Modbus.ZapisRegModbusTunel(usbC0, 0, PARAMETRIZACE2.OPERACE_PARAMETRIZACE2, AdrModul, 43, 2, SECTION.Servisni);
-                Modbus.ZapisRegModbusTunel(usbC0, 0, PARAMETRIZACE2.OPERACE_PARAMETRIZACE2, AdrModul, 49, 2, SECTION.Servisni);
-                Modbus.ZapisRegModbusTunel(usbC0, 0, PARAMETRIZACE2.OPERACE_PARAMETRIZACE2, AdrModul, 55, 2, SECTION.Servisni);
-                Modbus.ZapisRegModbusTunel(usbC0, 0, PARAMETRIZACE2.OPERACE_PARAMETRIZACE2, AdrModul, 61, 2, SECTION.Servisni);
+                Modbus.ZapisRegModbusTunel(usbC0, 0, 83, AdrModul, 6, 1, SECTION.Tovarni);
+                Modbus.ZapisRegModbusTunel(usbC0, 0, 83, AdrModul, 43, 2, SECTION.Servisni);
+                Modbus.ZapisRegModbusTunel(usbC0, 0, 83, AdrModul, 49, 2, SECTION.Servisni);
+                Modbus.ZapisRegModbusTunel(usbC0, 0, 83, AdrModul, 55, 2, SECTION.Servisni);
+                Modbus.ZapisRegModbusTunel(usbC0, 0, 83, AdrModul, 61, 2, SECTION.Servisni);
                 Modbus.FSCoilModbusTunel(usbC0, AdrModul, CA.WriteEEPROM, true);
                 wait.ms(300);
                 Modbus.FSCoilModbusTunel(usbC0, AdrModul, CA.Reset_nacti_koef_MS, true);
                 wait.ms(300);
-                Modbus.InicHeselMspTunel(usbC0, PARAMETRIZACE2.OPERACE_PARAMETRIZACE2, AdrModul);
+                Modbus.InicHeselMspTunel(usbC0, 83, AdrModul);
                 frm.DotazStopTest();
                 // Writes 1 to register 10; the 5 s wait below gives the module time to settle
                 // before the period is counted.
-                Modbus.ZapisRegModbusTunel(usbC0, 1, PARAMETRIZACE2.OPERACE_PARAMETRIZACE2, AdrModul, 10, 1, SECTION.Tovarni);
+                Modbus.ZapisRegModbusTunel(usbC0, 1, 83, AdrModul, 10, 1, SECTION.Tovarni);
                 frm.DotazStopTest();
                 wait.ms(5000);
 
@@ -594,7 +593,7 @@ namespace Testovani {
                 else
                     value_to_write += 0.5;
 
-                Modbus.ZapisRegModbusTunel(usbC0, (long)value_to_write, PARAMETRIZACE2.OPERACE_PARAMETRIZACE2, AdrModul, 6, 1, SECTION.Tovarni);
+                Modbus.ZapisRegModbusTunel(usbC0, (long)value_to_write, 83, AdrModul, 6, 1, SECTION.Tovarni);
 
                 // The cast to Int16 wraps silently if the value falls outside -32768..32767, so
                 // the out value can differ from the long written to register 6. The out value

@@ -111,20 +111,20 @@ namespace Testovani
 
                 frm.DotazStopTest();
 
-                Modbus.InicHeselMspTunel(usbC0, OPERACE_PARAMETRIZACE2, AdrModul);
+                Modbus.InicHeselMspTunel(usbC0, 83, AdrModul);
                 frm.DotazStopTest();
 
                 // The serial number from the form goes into the factory section at register 2,
                 // spanning 2 registers.
-                Modbus.ZapisRegModbusTunel(usbC0, Convert.ToInt64(frm.txtVyrC.Text), OPERACE_PARAMETRIZACE2, (byte)AdrModul, 2, 2, SECTION.Tovarni);
+                Modbus.ZapisRegModbusTunel(usbC0, Convert.ToInt64(frm.txtVyrC.Text), 83, (byte)AdrModul, 2, 2, SECTION.Tovarni);
 
                 ConfigRegMSP(arrInicIndell, ref inicRozsah, CONFIG_MSP.OUT_IN_IMP_NF);
 
                 // ConfigRegMSP fills a byte count in inicRozsah, and the register count is half of
                 // it. For example, 8 bytes give 4 registers.
-                Modbus.ZapisRegModbusTunel(usbC0, arrInicIndell, OPERACE_PARAMETRIZACE2, (byte)AdrModul, 10, (byte)(inicRozsah / 2), SECTION.Servisni);
+                Modbus.ZapisRegModbusTunel(usbC0, arrInicIndell, 83, (byte)AdrModul, 10, (byte)(inicRozsah / 2), SECTION.Servisni);
 
-                Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, (byte)AdrModul, 30, (byte)2, SECTION.Servisni);
+                Modbus.ZapisRegModbusTunel(usbC0, 0, 83, (byte)AdrModul, 30, (byte)2, SECTION.Servisni);
 
                 // The writes are committed to EEPROM and then the device is reset. The check below
                 // reads the stored values, not the working copies.
@@ -236,7 +236,7 @@ namespace Testovani
                     if (frm.StopTest) { break; }
                     try
                     {
-                        Modbus.ZapisRegModbusTunel(usbC0, 4, OPERACE_PARAMETRIZACE2, (byte)AdrModul, 10, 1, SECTION.Tovarni);
+                        Modbus.ZapisRegModbusTunel(usbC0, 4, 83, (byte)AdrModul, 10, 1, SECTION.Tovarni);
                     }
                     catch (Exception)
                     {
@@ -310,7 +310,7 @@ namespace Testovani
                     {
                         // The offset register 7 is zeroed first, so the raw reading below carries
                         // no old correction and the new offset is computed from scratch.
-                        Modbus.ZapisRegModbusTunel(usbC0, 0, OPERACE_PARAMETRIZACE2, (byte)AdrModul, 7, 1, SECTION.Tovarni);
+                        Modbus.ZapisRegModbusTunel(usbC0, 0, 83, (byte)AdrModul, 7, 1, SECTION.Tovarni);
                     }
                     catch (Exception)
                     {
@@ -327,7 +327,7 @@ namespace Testovani
                 double RefVoltageReg;
                 long ADCReg;
                 double temp;
-                Modbus.CtiRegModbusTunel(usbC0, out ADCReg, (byte)AdrModul, OPERACE_PREHRAVANI_FW_MODEMU, 1);
+                Modbus.CtiRegModbusTunel(usbC0, out ADCReg, (byte)AdrModul, 73, 1);
                 // The raw count is scaled by k to the same unit as the reference measurement.
                 temp = ADCReg * k;
                 MCti(out RefVoltageReg);
@@ -343,7 +343,7 @@ namespace Testovani
                 if (platnost < 0) { platnost -= 0.5; } else { platnost += 0.5; } //zaokrouhleni ciselne osy
 
                 //zápis opravy do MSP
-                Modbus.ZapisRegModbusTunel(usbC0, (long)platnost, OPERACE_PARAMETRIZACE2, (byte)AdrModul, 7, 1, SECTION.Tovarni);
+                Modbus.ZapisRegModbusTunel(usbC0, (long)platnost, 83, (byte)AdrModul, 7, 1, SECTION.Tovarni);
                 wait.ms(300);
 
                 //--------------kontrola
@@ -392,7 +392,7 @@ namespace Testovani
                     if (frm.StopTest) { break; }
                     try
                     {
-                        Modbus.CtiRegModbusTunel(usbC0, out RefVoltageReg, (byte)AdrModul, OPERACE_PREHRAVANI_FW_MODEMU, 1);
+                        Modbus.CtiRegModbusTunel(usbC0, out RefVoltageReg, (byte)AdrModul, 73, 1);
                     }
                     catch (Exception)
                     {
