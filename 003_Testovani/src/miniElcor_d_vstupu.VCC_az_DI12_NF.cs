@@ -40,10 +40,10 @@ namespace Testovani
                 int iadd = 8;
                 byte[] dat2write = new byte[18];
                 // The first reply byte pair is skipped and the next eight bytes are taken as the
-                // board code; its first byte must equal OPERACE_TEST_MODULU.
+                // board code; its first byte must equal 0x35.
                 SProved(SFUNKCE.CODE_ID_CHIP_CODE, 2, 20, buff, out OdpovedT);
                 Buffer.BlockCopy(OdpovedT, 2, pwd2, 0, 8);
-                if (!pwd2[0].Equals((byte) OPERACE_TEST_MODULU))
+                if (!pwd2[0].Equals((byte) 0x35))
                     throw (new Exception("fce OdblokujDeskuDS2756(!adrChipBoard[0].Equals(0x35))"));
 
                 // Builds an 8-byte block by XOR of the board code taken in reverse order with pwd.
@@ -64,7 +64,7 @@ namespace Testovani
                 if (!((OdpovedT[4] >> 6) == 1))
                     throw (new Exception("fce OdblokujDeskuDS2756(LOCK!=1)"));
 
-                buff[1] = 0x6c; buff[2] = (byte) OPERACE_EDT_INIC;
+                buff[1] = 0x6c; buff[2] = 0x40;
 
                 // dat2write layout: bytes 0..9 hold the XOR block with its CRC, bytes 10..17 hold
                 // pwd_key. buff then carries it from index 3, and 3 + 18 = 21 matches the buffer
@@ -77,11 +77,11 @@ namespace Testovani
                 SProved(SFUNKCE.ONE_WIRE, buff.Length, 0, buff, out OdpovedT);
                 // The following two commands are sent with no reply expected, and their order is
                 // kept as written before the read-back.
-                buff[1] = 0x48; buff[2] = (byte) OPERACE_EDT_INIC;
+                buff[1] = 0x48; buff[2] = 0x40;
                 SProved(SFUNKCE.ONE_WIRE, 3, 0, buff, out OdpovedT);
-                buff[1] = 0xb8; buff[2] = (byte) OPERACE_EDT_INIC;
+                buff[1] = 0xb8; buff[2] = 0x40;
                 SProved(SFUNKCE.ONE_WIRE, 3, 0, buff, out OdpovedT);
-                buff[1] = 0x69; buff[2] = (byte) OPERACE_EDT_INIC;
+                buff[1] = 0x69; buff[2] = 0x40;
                 // Reads back 22 bytes. The data starts at reply index 4 and is compared with all
                 // 18 bytes written; any mismatch throws.
                 SProved(SFUNKCE.ONE_WIRE, 3, 22, buff, out OdpovedT);
