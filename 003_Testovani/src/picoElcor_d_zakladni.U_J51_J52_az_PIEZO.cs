@@ -830,8 +830,8 @@ namespace Testovani
                 // begin with a path separator.
                 string hexPath = Application.StartupPath + frm.grid.Rows[frm.idRowGrid].Cells["PATH"].Value.ToString();
 
-                // The report is only printed to the monitor. LOAD_MSP is stored as OK whatever the
-                // report says.
+                // The report is printed to the monitor; a failed flash throws out of Run, so LOAD_MSP
+                // is stored as OK only after a good one.
                 USBFLASHPRO430.USBFlashPro430.Run(new object[] { "ProgMSP_SBW", hexPath, MspListIndex });
                 Testy.MonitorPrint(USBFLASHPRO430.USBFlashPro430.report);
 

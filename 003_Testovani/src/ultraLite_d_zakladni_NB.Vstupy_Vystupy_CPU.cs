@@ -335,8 +335,8 @@ namespace Testovani
                 File.Move(fileModified, modifFile);
                 fileModified = modifFile;
 
-                // The programming result is only printed to the monitor. PROG_FW_KLAV is recorded
-                // as OK whatever the report says.
+                // The programming result is printed to the monitor; a failed flash throws out of Run,
+                // so PROG_FW_KLAV is recorded as OK only after a good one.
                 USBFLASHPRO430.USBFlashPro430.Run(new object[] { "ProgMSP_SBW_all", fileModified, MspListIndex }); // parameters inputs
                 MonitorPrint(USBFLASHPRO430.USBFlashPro430.report);
                 // The modified image holds this board's serial number and is deleted right after
