@@ -141,11 +141,10 @@ namespace Myarray
         }
         public static void StringPlusStringToBytes(ref System.Array arrB, string str)
         {
-            // The buffer grows by the untrimmed length but the trimmed bytes are copied, so a
-            // string with outer spaces copies fewer bytes than the count passed to Copy, which
-            // then throws.
+            // Outer spaces are trimmed first, so the buffer grows by the length actually copied.
+            str = str.Trim();
             MyArray.ResizeRef(ref arrB, arrB.Length + str.Length);
-            System.Array.Copy((new System.Text.ASCIIEncoding()).GetBytes(str.Trim()), 0, arrB, arrB.Length - str.Length, str.Length);
+            System.Array.Copy((new System.Text.ASCIIEncoding()).GetBytes(str), 0, arrB, arrB.Length - str.Length, str.Length);
         }
         public static void BytesPlusBytes(ref System.Array arrB, byte[] bytes,int pocet)
         {
