@@ -154,12 +154,11 @@ namespace Myarray
         }
         public static void Copy2DArrTo2DArr(object[,] srcArr, int srcOffsetX, object[,] dstArr, int dstOffsetX, int CountX, int CountY)
         {
-            // The loop bound is CountX, not srcOffsetX plus CountX, so srcOffsetX rows are skipped
-            // from the count.
-            for (int i = srcOffsetX; i < CountX; i++)
+            // Copies CountX rows from row srcOffsetX of the source to row dstOffsetX of the destination.
+            for (int i = 0; i < CountX; i++)
             {
                 for (int j = 0; j < CountY; j++)
-                    dstArr[i + dstOffsetX, j] = srcArr[i, j];
+                    dstArr[i + dstOffsetX, j] = srcArr[i + srcOffsetX, j];
             }
         }
         /// <summary>
