@@ -201,6 +201,37 @@ namespace Tests
         }
 
         [Fact]
+        public void MyArray_AppendAndCopyHelpers()
+        {
+            System.Array a = new byte[] { 1 };
+            MyArray.StringPlusStringToBytes(ref a, " AB ");           // outer spaces are trimmed off
+            Assert.Equal(new byte[] { 1, (byte)'A', (byte)'B' }, a);
+            object[,] src = { { 1, 2 }, { 3, 4 }, { 5, 6 } };
+            object[,] dst = new object[3, 2];
+            MyArray.Copy2DArrTo2DArr(src, 1, dst, 0, 2, 2);           // rows 1 and 2 into rows 0 and 1
+            Assert.Equal(new object[] { 3, 4, 5, 6, null, null }, dst.Cast<object>().ToArray());
+        }
+
+        [Fact]
+        public void MyArray_SearchReceivedBuffer()
+        {
+            byte[] ok = { 0xAA, 0x55 };
+            byte[] rx = { 1, 0xAA, 0x55, 0, 0, 0, 0, 0 };
+            int pocet = 3;
+            Assert.True(MyArray.CompareBuffPosuv(rx, ref pocet, ok, 2, 2));   // found and shifted to the start
+            Assert.Equal(2, pocet);
+            Assert.Equal(ok, rx.Take(2).ToArray());
+            rx = new byte[] { 1, 0xAA, 0x55, 0, 0, 0, 0, 0 };
+            pocet = 2;                                                          // 0x55 is stale, not received
+            Assert.False(MyArray.CompareBuffPosuv(rx, ref pocet, ok, 2, 2));
+            rx = new byte[] { 1, 2, 3, 4, 5, 6, 7, 0xAA };
+            pocet = 8;                                                          // a full buffer, the pattern cut off at its end
+            Assert.False(MyArray.CompareBuffPosuv(rx, ref pocet, ok, 2, 2));
+            Assert.Equal(-1, MyArray.CompareBuffIndex(rx, 8, ok, 2));
+            Assert.Equal(0, MyArray.CompareBuffIndex(ok, 2, ok, 2));           // the reply is exactly the pattern
+        }
+
+        [Fact]
         public void Excel_ExportsGridToNewAndExistingWorkbook()
         {
             string soubor = Path.Combine(Path.GetTempPath(), "GenDBTests.xlsx");

@@ -672,10 +672,9 @@ namespace Myarray
             if (pocetRx >= pocetZnakuTx && pocetTx >= pocetZnakuTx)
             {
                 int i = 0;
-                for (i = 0; i < pocetRx; i++)
+                for (i = 0; i <= pocetRx - pocetZnakuTx; i++)
                 {
-                    // The scan runs up to pocetRx, so a match near the end may read past the valid
-                    // data.
+                    // The scan stops where the pattern still fits inside the valid data.
                     if (CompareBuff(rx, i, tx, 0, pocetZnakuTx))//nalezena retezce tx v rx na indexu i
                     {
                         if (i > 0)
@@ -698,12 +697,12 @@ namespace Myarray
         }
         public static int CompareBuffIndex(byte[] rx, int pocetRx, byte[] tx, int pocetTx)
         {
-            // Requires strictly more received bytes than the pattern length; returns the first
+            // Requires at least as many received bytes as the pattern length; returns the first
             // match index or -1.
-            if (pocetRx > pocetTx)
+            if (pocetRx >= pocetTx)
             {
                 int i = 0;
-                for (i = 0; i < pocetRx; i++)
+                for (i = 0; i <= pocetRx - pocetTx; i++)
                 {
                     if (CompareBuff(rx, i, tx, 0, pocetTx))//nalezena retezce tx v rx na indexu i
                         return (i);
