@@ -530,7 +530,8 @@ namespace Testovani
             {
                 try
                 {
-                    gdbServer.CloseMainWindow();
+                    if (!gdbServer.CloseMainWindow())
+                        gdbServer.Kill();
                     gdbServer.Dispose();
                     WriteLogFile();
                     gdbServer = null;
