@@ -346,8 +346,8 @@ namespace Testovani
                 // leave the meter in the wrong mode for the steps that follow.
                 Testy.MUXNastav(Tester.MUX0.Nic, Tester.MUX1.Nic, Tester.MUX2.Nic, Tester.MUX3.MUX_25V_A, Tester.MUX4.Nic, Tester.MUX5.MUX_11V, Tester.MUX6.MUX_11V_NJB, Tester.MUX7.Nic);
                 Testy.DMUXNastav(0, 0, 0, 7, 0, 4, 0, 0);
-                Testy.MCti(out hodnota);
                 wait.ms(100);//Čekání než se ustálí napětí 
+                Testy.MCti(out hodnota);
 
                 frm.Uloz_do_table(nazevKroku, hodnota.ToString(), 2);
 
@@ -357,8 +357,8 @@ namespace Testovani
                 nazevKroku="U_TP9_10V_MIN";
                 Testy.MUXNastav(Tester.MUX0.Nic, Tester.MUX1.MUX_2_5V, Tester.MUX2.Nic, Tester.MUX3.Nic, Tester.MUX4.Nic, Tester.MUX5.MUX_11V, Tester.MUX6.MUX_11V_NJB, Tester.MUX7.Nic);
                 Testy.DMUXNastav(0, 2, 0, 0, 0, 4, 0, 0);
-                Testy.MCti(out hodnota);
                 wait.ms(100);//Čekání než se ustálí napětí 
+                Testy.MCti(out hodnota);
 
                 frm.Uloz_do_table(nazevKroku, hodnota.ToString(), 2);
 
@@ -369,8 +369,8 @@ namespace Testovani
                 nazevKroku="U_TP10_10V_MIN";
                 Testy.MUXNastav(Tester.MUX0.Nic, Tester.MUX1.MUX_2_5V, Tester.MUX2.Nic, Tester.MUX3.Nic, Tester.MUX4.Nic, Tester.MUX5.MUX_11V, Tester.MUX6.MUX_11V_NJB, Tester.MUX7.Nic);
                 Testy.DMUXNastav(0, 4, 0, 0, 0, 4, 0, 0);
-                Testy.MCti(out hodnota);
                 wait.ms(100);//Čekání než se ustálí napětí 
+                Testy.MCti(out hodnota);
 
                 frm.Uloz_do_table(nazevKroku, hodnota.ToString(), 2);
 
@@ -380,8 +380,8 @@ namespace Testovani
                 nazevKroku="U_TP29_10V_MIN";
                 Testy.MUXNastav(Tester.MUX0.Nic, Tester.MUX1.Nic, Tester.MUX2.MUX_25V_3, Tester.MUX3.Nic, Tester.MUX4.Nic, Tester.MUX5.MUX_11V, Tester.MUX6.MUX_11V_NJB, Tester.MUX7.Nic);
                 Testy.DMUXNastav(0, 0, 1, 0, 0, 4, 0, 0);
-                Testy.MCti(out hodnota);
                 wait.ms(100);//Čekání než se ustálí napětí 
+                Testy.MCti(out hodnota);
 
                 frm.Uloz_do_table(nazevKroku, hodnota.ToString(), 2);
 
@@ -392,8 +392,8 @@ namespace Testovani
                 nazevKroku="U_TP40_10V_MIN";
                 Testy.MUXNastav(Tester.MUX0.Nic, Tester.MUX1.MUX_2_5V, Tester.MUX2.Nic, Tester.MUX3.Nic, Tester.MUX4.Nic, Tester.MUX5.MUX_11V, Tester.MUX6.MUX_11V_NJB, Tester.MUX7.Nic);
                 Testy.DMUXNastav(0, 1, 0, 0, 0, 4, 0, 0);
-                Testy.MCti(out hodnota);
                 wait.ms(100);//Čekání než se ustálí napětí 
+                Testy.MCti(out hodnota);
 
                 frm.Uloz_do_table(nazevKroku, hodnota.ToString(), 2);
 
@@ -403,8 +403,8 @@ namespace Testovani
                 nazevKroku="U_TP41_10V_MIN";
                 Testy.MUXNastav(Tester.MUX0.Nic, Tester.MUX1.Nic, Tester.MUX2.Nic, Tester.MUX3.Nic, Tester.MUX4.MUX_25V_4, Tester.MUX5.MUX_11V, Tester.MUX6.MUX_11V_NJB, Tester.MUX7.Nic);
                 Testy.DMUXNastav(0, 0, 0, 0, 1, 4, 0, 0);
-                Testy.MCti(out hodnota);
                 wait.ms(100);//Čekání než se ustálí napětí 
+                Testy.MCti(out hodnota);
 
                 frm.Uloz_do_table(nazevKroku, hodnota.ToString(), 2);
 
@@ -414,8 +414,8 @@ namespace Testovani
                 nazevKroku="U_TP42_10V_MIN";
                 Testy.MUXNastav(Tester.MUX0.MUX_25V_5, Tester.MUX1.Nic, Tester.MUX2.Nic, Tester.MUX3.Nic, Tester.MUX4.Nic, Tester.MUX5.MUX_11V, Tester.MUX6.MUX_11V_NJB, Tester.MUX7.Nic);
                 Testy.DMUXNastav(1, 0, 0, 0, 0, 4, 0, 0);
-                Testy.MCti(out hodnota);
                 wait.ms(100);//Čekání než se ustálí napětí 
+                Testy.MCti(out hodnota);
 
                 frm.Uloz_do_table(nazevKroku, hodnota.ToString(), 2);
 
@@ -425,8 +425,8 @@ namespace Testovani
                 nazevKroku="U_TP30_10V_MIN";
                 Testy.MUXNastav(Tester.MUX0.Nic, Tester.MUX1.MUX_2_5V, Tester.MUX2.Nic, Tester.MUX3.Nic, Tester.MUX4.Nic, Tester.MUX5.MUX_11V, Tester.MUX6.MUX_11V_NJB, Tester.MUX7.Nic);
                 Testy.DMUXNastav(0, 6, 0, 0, 0, 4, 0, 0);
-                Testy.MCti(out hodnota);
                 wait.ms(100);//Čekání než se ustálí napětí 
+                Testy.MCti(out hodnota);
 
                 frm.Uloz_do_table(nazevKroku, hodnota.ToString(), 2);
 
@@ -436,8 +436,8 @@ namespace Testovani
                 nazevKroku="U_TP31_10V_MIN";
                 Testy.MUXNastav(Tester.MUX0.MUX_25V_5, Tester.MUX1.Nic, Tester.MUX2.Nic, Tester.MUX3.Nic, Tester.MUX4.Nic, Tester.MUX5.MUX_11V, Tester.MUX6.MUX_11V_NJB, Tester.MUX7.Nic);
                 Testy.DMUXNastav(5, 0, 0, 0, 0, 4, 0, 0);
-                Testy.MCti(out hodnota);
                 wait.ms(100);//Čekání než se ustálí napětí 
+                Testy.MCti(out hodnota);
 
                 frm.Uloz_do_table(nazevKroku, hodnota.ToString(), 2);
 
