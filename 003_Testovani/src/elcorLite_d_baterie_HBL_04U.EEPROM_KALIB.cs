@@ -301,8 +301,8 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 7, 0, 0, 0, 0);
                 MNastav(Tester.MERVST.DC_RESISTN, 0);
                 double merSig;
-                MCti(out merSig);
                 wait.ms(100);
+                MCti(out merSig);
                 // The stored value is the reading divided by the measured current. For example,
                 // 0.5 / 0.25 gives 2.
                 merSig = merSig / I_VYST;
@@ -313,8 +313,8 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.Nema, Tester.MUX1.Nema, Tester.MUX2.Nema, Tester.MUX3.Na_vstupu_D3, Tester.MUX4.Nema, Tester.MUX5.P_D5, Tester.MUX6.Nema, Tester.MUX7.Nema);
                 DMUXNastav(0, 0, 0, 0, 0, 6, 0, 0);
                 MNastav(Tester.MERVST.DC_RESISTN, 0);
-                MCti(out merSig);
                 wait.ms(100);
+                MCti(out merSig);
                 merSig = merSig / I_VYST;
                 frm.Uloz_do_table(strNazevMereni, merSig.ToString(), 1);
                 frm.Uloz_do_table("R9_MAX", merSig.ToString(), 1);
@@ -323,8 +323,8 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.VBAT_OUT, Tester.MUX1.Nema, Tester.MUX2.Nema, Tester.MUX3.P_D1, Tester.MUX4.Nema, Tester.MUX5.Nema, Tester.MUX6.Nema, Tester.MUX7.Nema);
                 DMUXNastav(6, 0, 0, 0, 0, 0, 0, 0);
                 MNastav(Tester.MERVST.DC_VOLTAG, 0);
-                MCti(out merSig);
                 wait.ms(100);
+                MCti(out merSig);
                 merSig = merSig / I_VYST;
                 frm.Uloz_do_table(strNazevMereni, merSig.ToString(), 1);
                 frm.Uloz_do_table("F1_MAX", merSig.ToString(), 1);
@@ -334,8 +334,8 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.P_STAV_BAT, Tester.MUX1.Nema, Tester.MUX2.P_D6, Tester.MUX3.Nema, Tester.MUX4.Nema, Tester.MUX5.Nema, Tester.MUX6.Nema, Tester.MUX7.Nema);
                 DMUXNastav(6, 0, 0, 7, 0, 0, 0, 0);     // 7 je na BATname640
                 MNastav(Tester.MERVST.DC_RESISTN, 0);
-                MCti(out merSig);
                 wait.ms(100);
+                MCti(out merSig);
                 frm.Uloz_do_table(strNazevMereni, merSig.ToString(), 1);
                 frm.Uloz_do_table("Q1_MAX", merSig.ToString(), 1);
 
@@ -344,8 +344,8 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.Nema, Tester.MUX1.Nema, Tester.MUX2.Nema, Tester.MUX3.Nema, Tester.MUX4.Nema, Tester.MUX5.P_IZAT, Tester.MUX6.Z1_UBAT, Tester.MUX7.Nema);
                 DMUXNastav(0, 0, 0, 0, 0, 6, 0, 0);
                 MNastav(Tester.MERVST.DC_VOLTAG, 0);
-                MCti(out merSig);
                 wait.ms(100);
+                MCti(out merSig);
 
                 frm.Uloz_do_table(strNazevMereni, merSig.ToString(), 2);
                 frm.Uloz_do_table("U_I_MAX_MAX", merSig.ToString(), 2);
