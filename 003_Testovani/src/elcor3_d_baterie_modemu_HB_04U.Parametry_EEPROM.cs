@@ -357,8 +357,8 @@ namespace Testovani
                 MUXNastav(MUX0.Z40, MUX1.Z40, MUX2.UF_REZISTOR, MUX3.DC_SIGNAL_ADC_UP, MUX4.Z40, MUX5.Z40, MUX6.Z40, MUX7.Z40);
                 DMUXNastav(0, 0, 0, 7, 0, 0, 0, 0);
                 MNastav(MERVST.DC_V, 0);
-                MCti(out actVal);
                 wait.ms(100);
+                MCti(out actVal);
                 // Divides the voltage by the current to give a resistance, for example 0.05 V /
                 // 0.5 A = 0.1 Ω. A zero current gives infinity rather than an exception.
                 actVal /= I_VYST;
@@ -370,8 +370,8 @@ namespace Testovani
                 MUXNastav(MUX0.Z40, MUX1.Z40, MUX2.Z40, MUX3.DC_SIGNAL_ADC_UP, MUX4.Z40, MUX5.UF_REZISTOR, MUX6.Z40, MUX7.Z40);
                 DMUXNastav(0, 0, 0, 0, 0, 6, 0, 0);
                 MNastav(MERVST.DC_V, 0);
-                MCti(out actVal);
                 wait.ms(100);
+                MCti(out actVal);
                 actVal /= I_VYST;
                 frm.Uloz_do_table(param, actVal.ToString(), Log.PROG);
                 frm.Uloz_do_table("R15_MAX", actVal.ToString(), Log.PROG);
@@ -381,8 +381,8 @@ namespace Testovani
                 MUXNastav(MUX0.DC_UF, MUX1.Z40, MUX2.Z40, MUX3.UF_REZISTOR, MUX4.Z40, MUX5.Z40, MUX6.Z40, MUX7.Z40);
                 DMUXNastav(6, 0, 0, 0, 0, 0, 0, 0);
                 MNastav(MERVST.RESISTANCE, 0);
-                MCti(out actVal);
                 wait.ms(100);
+                MCti(out actVal);
                 actVal /= I_VYST;
                 frm.Uloz_do_table(param, actVal.ToString(), Log.PROG);
                 frm.Uloz_do_table("F1_MAX", actVal.ToString(), Log.PROG);
@@ -392,8 +392,8 @@ namespace Testovani
                 MUXNastav(MUX0.Z40, MUX1.Z40, MUX2.DC_UF, MUX3.UF_REZISTOR, MUX4.Z40, MUX5.Z40, MUX6.Z40, MUX7.Z40);
                 DMUXNastav(0, 0, 1, 7, 0, 0, 0, 3);
                 MNastav(MERVST.DC_V, 0);
-                MCti(out actVal);
                 wait.ms(100);
+                MCti(out actVal);
                 frm.Uloz_do_table(param, actVal.ToString(), Log.PROG);
                 frm.Uloz_do_table("Q2_MAX", actVal.ToString(), Log.PROG);
 
@@ -402,8 +402,8 @@ namespace Testovani
                 MUXNastav(MUX0.Z40, MUX1.Z40, MUX2.DC_UF, MUX3.UF_REZISTOR, MUX4.Z40, MUX5.Z40, MUX6.Z40, MUX7.Z40);
                 DMUXNastav(0, 0, 1, 7, 0, 0, 0, 3);
                 MNastav(MERVST.DC_V, 0);
-                MCti(out actVal);
                 wait.ms(100);
+                MCti(out actVal);
                 frm.Uloz_do_table(param, actVal.ToString(), Log.PROG);
                 frm.Uloz_do_table("Q3_MAX", actVal.ToString(), Log.PROG);
 
