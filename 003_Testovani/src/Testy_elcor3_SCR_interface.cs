@@ -30,6 +30,10 @@ namespace Testovani
                 BINNastav(0x11);
                 wait.ms(100);
 
+                double men;
+                // Blocks until the measured value falls between 3 and 4. The Modbus writes below
+                // are only useful once the board supply has settled inside that window.
+                CekejNaInterval(out men, 3, 4);
 
                 // Every group of coil writes in this file is preceded by this write-enable call,
                 // with the settle delays kept in place. The write enable and test mode are sent
@@ -43,11 +47,6 @@ namespace Testovani
                 wait.ms(300);
                 MODBUS.Modbus.FSCoilModbus(usbC0, (byte)AdrModul, MODBUS.CA.ZapEnc, true);
                 wait.ms(500);
-
-                double men;
-                // Blocks until the measured value falls between 3 and 4. The Modbus writes above
-                // are only useful once the board supply has settled inside that window.
-                CekejNaInterval(out men, 3, 4);
 
                 MUXNastav(MUX0.OW, MUX1.OW,
                           MUX2.OW, MUX3.DOUT2,
