@@ -423,8 +423,8 @@ namespace Testovani
                 MUXNastav(MUX0.NIC, MUX1.NIC, MUX2.NIC, MUX3.R3, MUX4.NIC, MUX5.NIC, MUX6.NIC, MUX7.MODBUS_332_335);
                 DMUXNastav(0, 0, 0, 7, 0, 0, 0, 3);
                 MNastav(MERVST.RDC2P_BAT, 0);
-                MCti(out proud);
                 wait.ms(100);
+                MCti(out proud);
                 proud /= proud_ref;
                 frm.Uloz_do_table(parametr, proud.ToString(), 2);
                 frm.Uloz_do_table("R3_MAX", proud.ToString(), 2);
@@ -434,8 +434,8 @@ namespace Testovani
                 MUXNastav(MUX0.NIC, MUX1.R10, MUX2.R11, MUX3.NIC, MUX4.NIC, MUX5.NIC, MUX6.NIC, MUX7.NIC);
                 DMUXNastav(0, 6, 1, 0, 0, 0, 0, 0);
                 MNastav(MERVST.UDC2P, 0);
-                MCti(out proud);
                 wait.ms(100);
+                MCti(out proud);
                 proud /= proud_ref;
                 frm.Uloz_do_table(parametr, proud.ToString(), 2);
                 frm.Uloz_do_table("F1_MAX", proud.ToString(), 2);
@@ -446,8 +446,8 @@ namespace Testovani
                 DMUXNastav(0, 0, 0, 7, 0, 0, 0, 0);
                 // Q1 and Q3 are stored as read, not divided by the reference.
                 MNastav(MERVST.RDC2P_BAT, 0);
-                MCti(out proud);
                 wait.ms(100);
+                MCti(out proud);
                 frm.Uloz_do_table(parametr, proud.ToString(), 2);
                 frm.Uloz_do_table("Q1_MAX", proud.ToString(), 2);
 
@@ -456,8 +456,8 @@ namespace Testovani
                 MUXNastav(MUX0.NIC, MUX1.NIC, MUX2.R15, MUX3.NIC, MUX4.NIC, MUX5.NIC, MUX6.NIC, MUX7.MODBUS_TX);
                 DMUXNastav(0, 0, 1, 0, 0, 0, 0, 3);
                 MNastav(MERVST.RDC2P_BAT, 0);
-                MCti(out proud);
                 wait.ms(100);
+                MCti(out proud);
                 frm.Uloz_do_table(parametr, proud.ToString(), 2);
                 frm.Uloz_do_table("Q3_MAX", proud.ToString(), 2);
 
@@ -481,8 +481,8 @@ namespace Testovani
                 MUXNastav(MUX0.NIC, MUX1.R9, MUX2.NIC, MUX3.NIC, MUX4.NIC, MUX5.NIC, MUX6.GND, MUX7.NIC);
                 DMUXNastav(0, 6, 0, 0, 0, 0, 0, 0);
                 MNastav(MERVST.UDC2P, 0);
-                MCti(out proud);
                 wait.ms(100);
+                MCti(out proud);
                 frm.Uloz_do_table(parametr, proud.ToString(), 2);
                 frm.Uloz_do_table("U_I_MAX_MAX", proud.ToString(), 2);
 

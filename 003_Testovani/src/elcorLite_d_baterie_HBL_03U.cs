@@ -281,8 +281,8 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.HIGH_Z, Tester.MUX1.HIGH_Z, Tester.MUX2.Z0_P2_CONN, Tester.MUX3.Z1_P1_CONN, Tester.MUX4.HIGH_Z, Tester.MUX5.HIGH_Z, Tester.MUX6.HIGH_Z, Tester.MUX7.HIGH_Z);
                 DMUXNastav(Tester.DMUX0.HIGH_Z, Tester.DMUX1.HIGH_Z, Tester.DMUX2.P1, Tester.DMUX3.P1, Tester.DMUX4.HIGH_Z, Tester.DMUX5.HIGH_Z, Tester.DMUX6.HIGH_Z, Tester.DMUX7.HIGH_Z);
                 MNastav(Tester.MERVST.EXT, 0);
-                MCti(out MITEM);
                 wait.ms(100);
+                MCti(out MITEM);
                 // Voltage divided by current gives resistance. For example, 0.05 V / 0.2 A = 0.25.
                 MITEM /= Ibase;
                 frm.Uloz_do_table(nazev, MITEM.ToString(), 2);
@@ -292,8 +292,8 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.HIGH_Z, Tester.MUX1.HIGH_Z, Tester.MUX2.HIGH_Z, Tester.MUX3.Z1_P1_CONN, Tester.MUX4.HIGH_Z, Tester.MUX5.HIGH_Z, Tester.MUX6.HIGH_Z, Tester.MUX7.Z0_P2_CONN);
                 DMUXNastav(Tester.DMUX0.HIGH_Z, Tester.DMUX1.HIGH_Z, Tester.DMUX2.HIGH_Z, Tester.DMUX3.Z0_P2_CONN, Tester.DMUX4.HIGH_Z, Tester.DMUX5.HIGH_Z, Tester.DMUX6.HIGH_Z, Tester.DMUX7.P1);
                 MNastav(Tester.MERVST.EXT, 0);
-                MCti(out MITEM);
                 wait.ms(100);
+                MCti(out MITEM);
                 MITEM /= Ibase;
                 frm.Uloz_do_table(nazev, MITEM.ToString(), 2);
                 frm.Uloz_do_table("R30_MAX", MITEM.ToString(), 2);
@@ -331,8 +331,8 @@ namespace Testovani
                 MUXNastav(Tester.MUX0.HIGH_Z, Tester.MUX1.HIGH_Z, Tester.MUX2.HIGH_Z, Tester.MUX3.DIRO3, Tester.MUX4.HIGH_Z, Tester.MUX5.HIGH_Z, Tester.MUX6.DIRO3, Tester.MUX7.HIGH_Z);
                 DMUXNastav(Tester.DMUX0.HIGH_Z, Tester.DMUX1.HIGH_Z, Tester.DMUX2.HIGH_Z, Tester.DMUX3.Z0_P2_CONN, Tester.DMUX4.HIGH_Z, Tester.DMUX5.HIGH_Z, Tester.DMUX6.HIGH_Z, Tester.DMUX7.P1);
                 MNastav(Tester.MERVST.SHORT, 0);
-                MCti(out MITEM);
                 wait.ms(100);
+                MCti(out MITEM);
                 frm.Uloz_do_table(nazev, MITEM.ToString(), 2);
                 frm.Uloz_do_table("U_I_MAX_MAX", MITEM.ToString(), 2);
 
@@ -533,8 +533,8 @@ namespace Testovani
                 tester.BINNastav(Tester.BINPIN.B0, true);
                 MNastav(Tester.MERVST.SHORT, 0);
                 double MITEM;
-                MCti(out MITEM);
                 wait.ms(100);
+                MCti(out MITEM);
 
                 frm.Uloz_do_table(nazev, MITEM.ToString(), 2);
                 frm.Uloz_do_table("VBAT_MAX", MITEM.ToString(), 2);
