@@ -231,9 +231,11 @@ namespace Testovani
                 Testy.wait.ms(500);
                 Testy.MCti(out temp);
 
-                // The supply is corrected to 8 minus the reading, as in U4_38Z_2. Then the meter
-                // is switched to DC current before the averaged reading.
+                // The supply is corrected to 8 minus the reading, as in U4_38Z_2. Then the DMUX
+                // leaves the voltage point, as in IIN7Z_2, and the meter is switched to DC current
+                // before the averaged reading.
                 Testy.ZNastav(8 - temp, 0);
+                Testy.DMUXNastav(0, 0, 0, 0, 0, 0, 0, 0);
 
                 Testy.MNastav(Tester.MERVST.I_DC, 0);
                 Testy.CekejNaIntervalPrumerMin(param, out temp, 3, 200, 5000, 1000);
