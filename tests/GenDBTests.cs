@@ -187,6 +187,7 @@ namespace Tests
             Assert.Equal("", MyArray.StringLine("A", 3));
             Assert.True(MyArray.CompareString("+CREG: 0,1\r\nOK", "ok"));
             Assert.False(MyArray.CompareString("ERROR", "OK"));
+            Assert.False(MyArray.CompareString("Device 0 failed", 2, "programmed", 0)); // searched from offset 2 to the end
         }
 
         [Theory]
@@ -198,6 +199,8 @@ namespace Tests
             byte[] b = new byte[4];
             MyArray.FloatToBuffVeris(b, 0, x);
             Assert.Equal(x, MyArray.BuffToFloatVeris(b, 0), 6);
+            MyArray.FloatToBuff(b, 0, x);                            // IEEE single, high byte first
+            Assert.Equal(x, MyArray.BuffToFloat(b, 0), 6);
         }
 
         [Fact]

@@ -306,12 +306,12 @@ namespace Myarray
                     // Exponent is biased by 127 into bits 7 to 14 of the high word; sign goes into
                     // bit 15.
                     Wrd[0] = (ushort)((Wrd[0] & 0x7F) | ((Exp + 127) << 7) | (Sign << 15));
-                    // Bytes are written low word first, each word little-endian, which is the
-                    // reverse of the order BuffToFloat reads.
-                    Buff[I] = (byte)Wrd[1];
-                    Buff[1 + I] = (byte)(Wrd[1] >> 8);
-                    Buff[2 + I] = (byte)Wrd[0];
-                    Buff[3 + I] = (byte)(Wrd[0] >> 8);
+                    // Bytes are written high word first, each word big-endian, the order
+                    // BuffToFloat reads.
+                    Buff[I] = (byte)(Wrd[0] >> 8);
+                    Buff[1 + I] = (byte)Wrd[0];
+                    Buff[2 + I] = (byte)(Wrd[1] >> 8);
+                    Buff[3 + I] = (byte)Wrd[1];
                 }
             }
         }
@@ -722,7 +722,7 @@ namespace Myarray
         }
         public static bool CompareString(string Str, int Offset, string Str1, int Offset1)
         {
-            for (int i = 0; i < Str.Length; i++)
+            for (int i = 0; i + Offset < Str.Length; i++)
             {
                 // Case-insensitive substring search that returns true if Str1 appears at any
                 // offset in Str.
