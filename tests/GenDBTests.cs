@@ -194,7 +194,7 @@ namespace Tests
         [InlineData(1234.5)]
         [InlineData(0.75)]
         [InlineData(-0.5)]
-        public void MyArray_VerisFloatRoundTrip(double x)
+        public void MyArray_VerisAndIeeeFloatRoundTrip(double x)
         {
             byte[] b = new byte[4];
             MyArray.FloatToBuffVeris(b, 0, x);
